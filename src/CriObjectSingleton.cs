@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// サウンド用シングルトンクラス
+/// </summary>
+public class CriObjectSingleton : SingletonMonoBehaviour<CriObjectSingleton>
+{
+}

@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Because of this attribute, Start and Update also run in the editor. Toggling m_RepositionNow in
+/// the inspector therefore re-lays the grid there too.
+/// </summary>
+[ExecuteInEditMode]
+public class GridGroup : MonoBehaviour
+{
+	public enum Arrangement
+	{
+		Horizontal,
+		Vertical
+	}
+
+	public enum Pivot
+	{
+		Start,
+		Center
+	}
+
+	/// <summary>
+	/// Both Reposition branches test m_Arrangement != 0. Any value other than Horizontal, the first
+	/// enum member, takes the Vertical layout.
+	/// </summary>
+	public GridGroup.Arrangement m_Arrangement;
+	public GridGroup.Pivot m_Pivot;
+	public float m_CellWidth = 200f;
+	public float m_CellHeight = 200f;
+	/// <summary>
+	/// When this is zero or negative, lines never wrap and every child sits on one row or column.
+	/// </summary>
+	public int m_MaxPerLine;
+	public bool m_RepositionNow;
+	public bool m_Sorted;
+	/// <summary>
+	/// This is an extra offset added per line. With Horizontal it is x per row and y per column,
+	/// which lets a grid be sheared.
+	/// </summary>
+	public Vector2 m_LineSlide;
+	public bool m_HideInactive = true;
+	private bool m_Started;
+
+	/// <summary>
+	/// m_Started gates Reposition. Any call made before Start is deferred to the next Update
+	/// instead.
+	/// </summary>
+	private void Start()
+	{
+		m_Started = true;
+		Reposition();
+	}
+
+	private void Update()
+	{
+		if (m_RepositionNow)
+		{
+			m_RepositionNow = false;
+			Reposition();
+		}
+	}
+
+	/// <summary>
+	/// string.Compare is culture-sensitive. The name order used when m_Sorted is set therefore
+	/// follows the current culture, not ordinal order.
+	/// </summary>
+	public static int SortByName(Transform a, Transform b)
+	{
+		return string.Compare(a.name, b.name);
+	}
+
+	public static int SortHorizontal(Transform a, Transform b)
+	{
+		return a.localPosition.x.CompareTo(b.localPosition.x);
+	}
+
+	public static int SortVertical(Transform a, Transform b)
+	{
+		// The arguments are reversed so that the higher y value sorts first, giving a
+		// top-to-bottom order.
+		return b.localPosition.y.CompareTo(a.localPosition.y);
+	}
+
+	/// <summary>
+	/// This sorts by the children's current positions, not by name. It reflects the last layout, so
+	/// call it after Reposition.
+	/// </summary>
+	public List<Transform> GetChildList()
+	{
+		Transform transform = base.transform;
+		List<Transform> list = new List<Transform>();
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform child = transform.GetChild(i);
+			if (!m_HideInactive || (child && child.gameObject.activeInHierarchy))
+			{
+				list.Add(child);
+			}
+		}
+		if (m_Arrangement == GridGroup.Arrangement.Horizontal)
+		{
+			list.Sort(SortHorizontal);
+		}
+		else if (m_Arrangement == GridGroup.Arrangement.Vertical)
+		{
+			list.Sort(SortVertical);
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Children are placed at cell * index. num is the position within a line and num2 is the line.
+	/// For example, Horizontal with MaxPerLine 3 and 200 by 200 cells puts the fifth visible child
+	/// (num 1, num2 1) at (200, -200).
+	/// </summary>
+	public void Reposition()
+	{
+		// Setting the flag lets Update run the layout once Start has happened.
+		if (!m_Started)
+		{
+			m_RepositionNow = true;
+			return;
+		}
+		Transform transform = base.transform;
+		int num = 0;
+		int num2 = 0;
+		// When sorted, the layout order is by child name. Otherwise it is the hierarchy order.
+		if (m_Sorted)
+		{
+			List<Transform> list = new List<Transform>();
+			for (int i = 0; i < transform.childCount; i++)
+			{
+				Transform child = transform.GetChild(i);
+				if (child && (!m_HideInactive || child.gameObject.activeInHierarchy))
+				{
+					list.Add(child);
+				}
+			}
+			list.Sort(SortByName);
+			int j = 0;
+			int count = list.Count;
+			while (j < count)
+			{
+				Transform transform2 = list[j];
+				if (!transform2.gameObject.activeInHierarchy && m_HideInactive)
+				{
+					j++;
+					continue;
+				}
+				// Each child's existing z is kept. Only x and y are laid out.
+				float z = transform2.localPosition.z;
+				transform2.localPosition = ((m_Arrangement != 0) ? new Vector3(m_CellWidth * (float)num2, (0f - m_CellHeight) * (float)num, z) : new Vector3(m_CellWidth * (float)num, (0f - m_CellHeight) * (float)num2, z));
+				transform2.localPosition += ((m_Arrangement != 0) ? new Vector3(m_LineSlide.x * (float)num, m_LineSlide.y * (float)num2, 0f) : new Vector3(m_LineSlide.x * (float)num2, m_LineSlide.y * (float)num, 0f));
+				if (++num >= m_MaxPerLine && m_MaxPerLine > 0)
+				{
+					num = 0;
+					num2++;
+				}
+				j++;
+			}
+		}
+		else
+		{
+			for (int k = 0; k < transform.childCount; k++)
+			{
+				Transform child2 = transform.GetChild(k);
+				if (!child2.gameObject.activeInHierarchy && m_HideInactive)
+				{
+					continue;
+				}
+				float z2 = child2.localPosition.z;
+				child2.localPosition = ((m_Arrangement != 0) ? new Vector3(m_CellWidth * (float)num2, (0f - m_CellHeight) * (float)num, z2) : new Vector3(m_CellWidth * (float)num, (0f - m_CellHeight) * (float)num2, z2));
+				child2.localPosition += ((m_Arrangement != 0) ? new Vector3(m_LineSlide.x * (float)num, m_LineSlide.y * (float)num2, 0f) : new Vector3(m_LineSlide.x * (float)num2, m_LineSlide.y * (float)num, 0f));
+				if (++num >= m_MaxPerLine && m_MaxPerLine > 0)
+				{
+					num = 0;
+					num2++;
+				}
+			}
+		}
+		// PivotSetup works on world positions over all children, inactive ones included. It must
+		// run after the local positions above have been set.
+		PivotSetup();
+	}
+
+	private void PivotSetup()
+	{
+		Transform transform = base.transform;
+		// With zero or one child nothing is moved, even for a Center pivot.
+		if (transform.childCount <= 1)
+		{
+			return;
+		}
+		Vector3 position = transform.GetChild(0).position;
+		Vector3 position2 = transform.GetChild(0).position;
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			if (position.x < transform.GetChild(i).position.x)
+			{
+				position.x = transform.GetChild(i).position.x;
+			}
+			if (position.y < transform.GetChild(i).position.y)
+			{
+				position.y = transform.GetChild(i).position.y;
+			}
+			if (position2.x > transform.GetChild(i).position.x)
+			{
+				position2.x = transform.GetChild(i).position.x;
+			}
+			if (position2.y > transform.GetChild(i).position.y)
+			{
+				position2.y = transform.GetChild(i).position.y;
+			}
+		}
+		// With Start the offset stays zero and children keep their grid positions.
+		Vector3 a = Vector3.zero;
+		if (m_Pivot == GridGroup.Pivot.Center)
+		{
+			// This is the centre of the children's world bounding box. For example, children at x
+			// 0 and 400 with the group at 0 are all shifted by -200.
+			Vector3 vector = (position + position2) / 2f;
+			a -= vector - base.transform.position;
+		}
+		for (int j = 0; j < transform.childCount; j++)
+		{
+			Transform child = transform.GetChild(j);
+			// z is left alone, so only the x and y centring is applied.
+			child.position += new Vector3(a.x, a.y, 0f);
+		}
+	}
+}

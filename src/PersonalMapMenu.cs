@@ -1,0 +1,365 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PersonalMapMenu : MonoBehaviour
+{
+	private const float MAP_UPDATE_INTERVAL_TIME = 0.05f;
+
+	private const float POINT_UPDATE_INTERVAL_TIME = 0.15f;
+
+	private static readonly int CATEGORY_BTN_SPRITE_CREATE_INIT = 5;
+
+	[SerializeField]
+	private DeformationalImage m_personalMap;
+
+	[SerializeField]
+	private DeformationalImage m_AfterPersonalMap;
+
+	private List<string> m_PersonalNameList;
+
+	[SerializeField]
+	private Text[] m_TextLbls;
+
+	[SerializeField]
+	private Image[] m_CategoryBtnImgs;
+
+	[SerializeField]
+	private Button[] m_CategoryButtons;
+
+	[SerializeField]
+	private PersonalParameterCategory m_PersonalMapParameterCategory;
+
+	private List<int> m_IntPersonalPointList;
+
+	private List<int> m_IntAfterPersonalPointList;
+
+	private List<int> m_CategoryWindowPointList;
+
+	[SerializeField]
+	private PersonalCategoryWindow m_PersonalCategoryWindow;
+
+	[SerializeField]
+	private UnityUIAtlas m_SkinShipAtlas;
+
+	private Sprite[] m_CategoryOnBtnsSprites = new Sprite[CATEGORY_BTN_SPRITE_CREATE_INIT];
+
+	private Sprite[] m_CategoryOffBtnSprites = new Sprite[CATEGORY_BTN_SPRITE_CREATE_INIT];
+
+	private int m_NowCategoryIndex = -1;
+
+	[SerializeField]
+	private AnimationCurve m_MapCurve;
+
+	[SerializeField]
+	private AnimationCurve m_ColorCurve;
+
+	private List<List<int>> m_PersonalBonusValueList;
+
+	private List<List<bool>> m_PersonalCompleteBonusFlgList;
+
+	private List<List<string>> m_PersonalStatusNameList;
+
+	private static readonly Color32 BEFORE_MAP_COLOR = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 120);
+
+	private static readonly Color32 AFTER_MAP_COLOR = new Color32(byte.MaxValue, 135, 135, 51);
+
+	private const string CATEGORY_BTN_ON_BASE_NAME = "skp_btn_skpmap_{0}_on";
+
+	private const string CATEGORY_BTN_OFF_BASE_NAME = "skp_btn_skpmap_{0}_off";
+
+	private bool m_IsMapSkip;
+
+	private const float MAP_ANIM_END_TIME = 2f;
+
+	private const string TWO_DIGIT_FORMAT = "00";
+
+	private Action<bool> m_CategoryWindowCloseCallback;
+
+	private void InitCommon(Data_CardParam userCardParam)
+	{
+		m_IsMapSkip = false;
+		m_PersonalBonusValueList = new List<List<int>>();
+		m_PersonalCompleteBonusFlgList = new List<List<bool>>();
+		m_PersonalStatusNameList = new List<List<string>>();
+		for (int i = 0; i < CATEGORY_BTN_SPRITE_CREATE_INIT; i++)
+		{
+			m_CategoryOnBtnsSprites[i] = m_SkinShipAtlas.GetSprite(string.Format("skp_btn_skpmap_{0}_on", (i + 1).ToString("00")));
+			m_CategoryOffBtnSprites[i] = m_SkinShipAtlas.GetSprite(string.Format("skp_btn_skpmap_{0}_off", (i + 1).ToString("00")));
+		}
+		m_PersonalNameList = new List<string>();
+		MasterPersonalData[] array = MasterBase<MasterPersonalData>.ToArray();
+		for (int j = 0; j < array.Length; j++)
+		{
+			// Names, ids and max values are collected in master-table order. Every per-category
+			// list built below shares this index, which is also the button index.
+			if (array[j].CardId == userCardParam.MstCardId)
+			{
+				m_PersonalNameList.Add(array[j].PersonalName);
+			}
+		}
+		// Labels are filled by index, so there must be at least as many personality names as
+		// labels. When there are none, the labels keep their current text.
+		if (m_PersonalNameList.Count != 0)
+		{
+			for (int k = 0; k < m_TextLbls.Length; k++)
+			{
+				m_TextLbls[k].text = m_PersonalNameList[k];
+			}
+		}
+		List<uint> list = new List<uint>(userCardParam.PersonalBonusIdList);
+		List<uint> list2 = new List<uint>();
+		List<int> list3 = new List<int>();
+		for (int l = 0; l < array.Length; l++)
+		{
+			if (array[l].CardId == userCardParam.MstCardId)
+			{
+				list2.Add(array[l].PersonalId);
+				list3.Add(array[l].PersonalMaxValue);
+			}
+		}
+		List<List<uint>> list4 = new List<List<uint>>();
+		List<List<uint>> list5 = new List<List<uint>>();
+		MasterPersonalBonusData[] array2 = MasterBase<MasterPersonalBonusData>.ToArray();
+		for (int m = 0; m < list2.Count; m++)
+		{
+			List<int> list6 = new List<int>();
+			List<uint> list7 = new List<uint>();
+			List<uint> list8 = new List<uint>();
+			for (int n = 0; n < array2.Length; n++)
+			{
+				if (list2[m] == array2[n].PersonalId)
+				{
+					// Threshold is shown as a percentage of the personality's max value, rounded
+					// to one decimal and then floored. Example: bonus 37 of max 120 gives 30.83,
+					// rounded to 30.8, floored to 30. A max value of zero throws
+					// DivideByZeroException here.
+					decimal d = (decimal)array2[n].PersonalBonusValue / (decimal)list3[m] * 100;
+					decimal num = Math.Round(d, 1);
+					int item = Mathf.FloorToInt((float)num);
+					list6.Add(item);
+					list7.Add(array2[n].PersonalStatusId);
+					list8.Add(array2[n].PersonalBonusId);
+				}
+			}
+			m_PersonalBonusValueList.Add(list6);
+			list4.Add(list7);
+			list5.Add(list8);
+		}
+		for (int num2 = 0; num2 < list5.Count; num2++)
+		{
+			List <bool> list9 = new List<bool>();
+			for (int num3 = 0; num3 < list5[num2].Count; num3++)
+			{
+				bool item2 = false;
+				// A bonus counts as complete when its id appears in the card's unlocked list.
+				// Duplicates in that list have no effect.
+				for (int num4 = 0; num4 < list.Count; num4++)
+				{
+					if (list5[num2][num3] == list[num4])
+					{
+						item2 = true;
+						break;
+					}
+				}
+				list9.Add(item2);
+			}
+			m_PersonalCompleteBonusFlgList.Add(list9);
+		}
+		MasterPersonalStatusData[] array3 = MasterBase<MasterPersonalStatusData>.ToArray();
+		for (int num5 = 0; num5 < list4.Count; num5++)
+		{
+			List <string> list10 = new List<string>();
+			for (int num6 = 0; num6 < list4[num5].Count; num6++)
+			{
+				for (int num7 = 0; num7 < array3.Length; num7++)
+				{
+					// Every status with a matching id is added. A duplicate id adds two names and
+					// an unmatched one adds none, so this list can drift out of line with the
+					// bonus and flag lists.
+					if (list4[num5][num6] == array3[num7].PersonalStatusId)
+					{
+						list10.Add(array3[num7].PersonalStatusName);
+					}
+				}
+			}
+			m_PersonalStatusNameList.Add(list10);
+		}
+		CategoryBtnImgsAllOff();
+		m_PersonalCategoryWindow.gameObject.SetActive(false);
+	}
+
+	public void Init(Data_CardParam paramData, Action<bool> categoryWindowCloseCallback)
+	{
+		InitCommon(paramData);
+		CreateMap(paramData);
+		m_CategoryWindowPointList = paramData.PersonalValueList;
+		m_CategoryWindowCloseCallback = categoryWindowCloseCallback;
+		m_PersonalMapParameterCategory.Init(m_CategoryWindowPointList, m_PersonalBonusValueList);
+	}
+
+	public void InitUpdate(Data_CardParam afterCardParam, Data_CardParam beforeCardParam, Action<bool> categoryWindowCloseCallback)
+	{
+		InitCommon(afterCardParam);
+		// The map is built from the before values, while names, bonuses and window points come
+		// from the after card. UpdateStart then animates toward the after values.
+		CreateMap(beforeCardParam);
+		m_CategoryWindowPointList = afterCardParam.PersonalValueList;
+		m_CategoryWindowCloseCallback = categoryWindowCloseCallback;
+		m_PersonalMapParameterCategory.Init(m_CategoryWindowPointList, m_PersonalBonusValueList);
+	}
+
+	private void CreateMap(Data_CardParam cardParam)
+	{
+		// The before list is kept by reference, not copied, because UpdateStart reads it later as
+		// the start shape of the animation.
+		m_IntPersonalPointList = cardParam.PersonalValueList;
+		// A copy is adjusted, so the raw values kept above stay unadjusted for later use.
+		List<int> list = new List<int>(m_IntPersonalPointList);
+		PersonalMapConverter.MapAdjustmenValue(list);
+		List<Vector2> vertices = PersonalMapConverter.ConvertCoordinateList(list, PersonalMapConverter.SKINSHIP_PERSONAL_MAP_RADIUS);
+		m_personalMap.SetVertices(vertices);
+		m_AfterPersonalMap.SetVertices(vertices);
+	}
+
+	public IEnumerator UpdateStart(Data_CardParam afterCardParam, Action endCallback = null)
+	{
+		List<int> beforePersonalPointList = m_IntPersonalPointList;
+		m_IntAfterPersonalPointList = new List<int>(afterCardParam.PersonalValueList);
+
+		List<Vector2> afterVectorList = new List<Vector2>();
+		List<Vector2> beforeVectorList = new List<Vector2>();
+		for(int i = 0; i < m_IntAfterPersonalPointList.Count; ++i)
+		{
+			afterVectorList.Add(PersonalMapConverter.ConvertCoordinate(m_IntAfterPersonalPointList[i], i, PersonalMapConverter.SKINSHIP_PERSONAL_MAP_RADIUS, PersonalMapConverter.SKINSHIP_PERSONAL_MAP_POINT_ADJUST));
+		}
+		for (int j = 0; j < beforePersonalPointList.Count; ++j)
+		{
+			beforeVectorList.Add(PersonalMapConverter.ConvertCoordinate(beforePersonalPointList[j], j, PersonalMapConverter.SKINSHIP_PERSONAL_MAP_RADIUS, PersonalMapConverter.SKINSHIP_PERSONAL_MAP_POINT_ADJUST));
+		}
+
+		float startTime = Time.timeSinceLevelLoad;
+		float endTime = 2f;
+		float diffTime = 0f;
+		m_AfterPersonalMap.color = BEFORE_MAP_COLOR;
+		// Drawing follows the per-frame SetVerticesNoUpdate calls only while this is on. It is
+		// turned off again once the loop ends.
+		m_AfterPersonalMap.IsSetUpdate(true);
+		while (true)
+		{
+			diffTime = Time.timeSinceLevelLoad - startTime;
+			float rate = diffTime / endTime;
+			float mapCurve = m_MapCurve.Evaluate(rate);
+			float colorCurve = m_ColorCurve.Evaluate(rate);
+
+			// Builds exactly five vertices, so both point lists must have at least five entries or
+			// this throws.
+			m_AfterPersonalMap.SetVerticesNoUpdate(new List<Vector2>{
+				Vector2.Lerp(beforeVectorList[0], afterVectorList[0], mapCurve),
+				Vector2.Lerp(beforeVectorList[1], afterVectorList[1], mapCurve),
+				Vector2.Lerp(beforeVectorList[2], afterVectorList[2], mapCurve),
+				Vector2.Lerp(beforeVectorList[3], afterVectorList[3], mapCurve),
+				Vector2.Lerp(beforeVectorList[4], afterVectorList[4], mapCurve)
+			});
+
+			m_AfterPersonalMap.color = Color.Lerp(BEFORE_MAP_COLOR, AFTER_MAP_COLOR, colorCurve);
+
+			// Reaching the end time is treated the same as a skip, so the loop exits through the
+			// same flag MapUpdateSkip sets.
+			if (diffTime > endTime)
+			{
+				m_IsMapSkip = true;
+			}
+            // The yield sits between setting and testing the flag, so one more frame is drawn
+            // before the loop breaks. A skip that arrives during the wait is seen on the next
+            // check.
+            yield return null;
+			if (m_IsMapSkip)
+			{
+				break;
+			}
+		}
+		SoundManager.PlaySE(65u);
+		m_AfterPersonalMap.IsSetUpdate(false);
+		yield return new WaitForSeconds(1f);
+		if (endCallback != null)
+		{
+			endCallback();
+		}
+	}
+
+	public void MapUpdateSkip()
+	{
+		m_IsMapSkip = true;
+		List<int> list = new List<int>(m_IntAfterPersonalPointList);
+		PersonalMapConverter.MapAdjustmenValue(list);
+		List<Vector2> vertices = PersonalMapConverter.ConvertCoordinateList(list, PersonalMapConverter.SKINSHIP_PERSONAL_MAP_RADIUS);
+		m_AfterPersonalMap.SetVertices(vertices);
+		m_AfterPersonalMap.color = AFTER_MAP_COLOR;
+	}
+
+	public void OnCategoryDown(int windowNum)
+	{
+		// Pressing the category that is already open does nothing. The index is reset to -1 when
+		// the window closes, so the same category can be opened again after that.
+		if (m_NowCategoryIndex == windowNum)
+		{
+			return;
+		}
+		m_NowCategoryIndex = windowNum;
+		SoundManager.PlaySE(8u);
+		// The index is recorded before this check, so with no bonus data a second press of the
+		// same button is ignored as well.
+		if (m_PersonalBonusValueList.Count == 0)
+		{
+			return;
+		}
+		if (m_CategoryWindowCloseCallback != null)
+		{
+			// false reports that a window is opening. The close delegate below passes true.
+			m_CategoryWindowCloseCallback(false);
+		}
+		for (int i = 0; i < m_CategoryBtnImgs.Length; i++)
+		{
+			if (i == windowNum)
+			{
+				m_CategoryBtnImgs[i].SetSprite(m_CategoryOnBtnsSprites[i]);
+				// The selected button is disabled so it cannot be pressed again while it is
+				// showing its on sprite.
+				m_CategoryButtons[i].enabled = false;
+			}
+			else
+			{
+				m_CategoryBtnImgs[i].SetSprite(m_CategoryOffBtnSprites[i]);
+				m_CategoryButtons[i].enabled = true;
+			}
+		}
+		m_PersonalCategoryWindow.Init(m_PersonalNameList[windowNum], m_CategoryWindowPointList[windowNum], m_PersonalBonusValueList[windowNum], m_PersonalStatusNameList[windowNum], m_PersonalCompleteBonusFlgList[windowNum], delegate
+		{
+			CategoryBtnImgsAllOff();
+			if (m_CategoryWindowCloseCallback != null)
+			{
+				m_CategoryWindowCloseCallback(true);
+			}
+		});
+		m_PersonalCategoryWindow.gameObject.SetActive(true);
+	}
+
+	private void CategoryBtnImgsAllOff()
+	{
+		// -1 means no category is selected, so any button press opens its window.
+		m_NowCategoryIndex = -1;
+		for (int i = 0; i < m_CategoryBtnImgs.Length; i++)
+		{
+			m_CategoryBtnImgs[i].SetSprite(m_CategoryOffBtnSprites[i]);
+			m_CategoryButtons[i].enabled = true;
+		}
+	}
+
+	public void CategoryWindowClose()
+	{
+		m_PersonalCategoryWindow.WindowClose();
+	}
+}
