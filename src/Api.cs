@@ -87,7 +87,7 @@ public class Api : SingletonMonoBehaviour<Api>
 
 	//--------------------  メソッド  --------------------//
 	//----------リクエスト
-	public static void Request(string api, Hashtable hash, Action<object> success, Func<IEnumerator> failed)
+	public static void Request(string api, Hashtable hash, Action<object> success, Func<IEnumerator> failed = null)
 	{
 		// Default request: loading indicator on, maintenance handling on.
 		Instance.request(api, hash, success, failed, true, false, true);
@@ -411,7 +411,7 @@ public class Api : SingletonMonoBehaviour<Api>
 
 		var market_url = data.getValue<string>("market_url");
 
-		App.OpenURL(market_url);
+		Application.OpenURL(market_url);
 		yield break;
 	}
 

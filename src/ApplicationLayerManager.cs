@@ -101,7 +101,7 @@ public class ApplicationLayerManager
 				{
 					var prefixIndex = message.IndexOf("/") + 1;
 					string URL = message.Substring(prefixIndex);
-					App.OpenURL(URL);
+					Application.OpenURL(URL);
 					break;
 				}
 				case "open_URL_Question":	// 問題報告URLを開く場合
@@ -112,7 +112,7 @@ public class ApplicationLayerManager
 					questHash["id_token"] = Global.GetPlayerConfigData().AppIdToken;
 					questHash["access_token"] = Global.GetPlayerConfigData().AppAccessToken;
 					string directURL = Server.DirectParameterAdd(URL, questHash);
-					App.OpenURL(directURL);
+					Application.OpenURL(directURL);
 					break;
 				}
 				case "return_title":

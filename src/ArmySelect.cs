@@ -37,7 +37,7 @@ public class ArmySelect : BaseMenu
 
 	void OnClickArmy( int num )
 	{
-		SoundManager.PlaySE( eSE.SE_018 );
+		SoundManager.PlaySE( 2u );
 		// Blocks input until the next menu loads, so a second tap cannot start another fade.
 		ScreenManager.touchGuardEnable = true;
 		var hash = new Dictionary<string,object>();
@@ -119,7 +119,7 @@ public class ArmySelect : BaseMenu
 
 	public void OnClickFriendShip()
 	{
-		SoundManager.PlaySE( eSE.SE_018 );
+		SoundManager.PlaySE( 2u );
 		var hash = new Dictionary<string,object>();
 		hash.Add( "back", eMenu.ArmySelect );
 		ScreenManager.FadeOut(

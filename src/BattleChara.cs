@@ -107,7 +107,7 @@ public class BattleChara : MonoBehaviour
 	}
 
 	// 初期化
-	public virtual void Init(bool isEmpty, long _nowHP, long maxHP,Sprite charaSpr, Sprite charaThumSpr, GameObject atkEff, GameObject crtAtkEff, Sprite cardStandSpr, GameObject cardSkillEff = null) {
+	public virtual void Init(bool isEmpty, long _nowHP, long maxHP,Sprite charaSpr, Sprite charaThumSpr, GameObject atkEff, GameObject crtAtkEff, Sprite cardStandSpr = null, GameObject cardSkillEff = null) {
 		m_IsEmpty = isEmpty;
 
 		m_CharaSpr = charaSpr;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using OBREDEX.Manager;
 
 /// <summary>
 /// Two-character combined attack cut-in: eye close-up, then the attack scene with one hit per
@@ -215,7 +214,7 @@ public class BattleCutInDoubleAttack : BattleCutInBase
 		//子供の表示
 		m_CutInDoubleAttack02.disp(false);
 
-		if (m_ActorsTeamType == BattleConfig.eActorsTeamType.ENEMY)
+		if (m_ActorsTeamType == BattleConfig.eActorsTeamType.Enemy)
 		{
 			m_CutInDoubleAttack02.PlayAnim("DoubleAttack_022");
 		}

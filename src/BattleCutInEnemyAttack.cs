@@ -27,7 +27,7 @@ public class BattleCutInEnemyAttack : BattleCutInAttack
 			m_Chara.Show(m_Face, Vector3.zero, m_Form);
 		}
 
-		if (m_VoiceType != BattleConfig.eBattleVoiceType.NULL)
+		if (m_VoiceType != BattleConfig.eBattleVoiceType.None)
 		{
 			UtilBattle.PlayVoice(m_VoiceType, m_CharaID);
 		}

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
 using System.Linq;
-using BattleScene;
-using Network;
 
 /// <summary>
 /// ヒーリングカットイン
@@ -193,8 +191,8 @@ public class BattleCutInHeal : BattleCutInBase
 		List<MasterCharaMessageData> masterCharaMessage = masterCharaMessages.FindAll(x => x.CharaId == m_CharaID);
 		if (masterCharaMessage != null)
 		{
-			m_HealRequestMsg = masterCharaMessage.Find(x => x.MessageType == (uint)BattleConfig.eCharaMessageType.Heal_Request);
-			m_HealTHANKMsg = masterCharaMessage.Find(x => x.MessageType == (uint)BattleConfig.eCharaMessageType.Heal_Thank);
+			m_HealRequestMsg = masterCharaMessage.Find(x => x.MessageType == (uint)MasterCharaMessageData.eMessageType.BATTLE_HEAL_REQUEST);
+			m_HealTHANKMsg = masterCharaMessage.Find(x => x.MessageType == (uint)MasterCharaMessageData.eMessageType.BATTLE_HEAL_THANK);
 		}
 
 		// 回復(請求)のメッセージを表示
@@ -245,7 +243,7 @@ public class BattleCutInHeal : BattleCutInBase
 
 		m_CutInChild.disp(false);
 
-		SoundManager.PlaySE(SoundDefine.eSE.SE_CH_0013); ;
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.HealInjury); ;
 
 		//カットイン表示完了まで待つ
 		bool endFlag = false;
@@ -338,7 +336,7 @@ public class BattleCutInHeal : BattleCutInBase
 		SetActiveHealHelp(false);
 		m_CharaLongButton.interactabale = false;
 
-		SoundManager.PlaySE(SoundDefine.eSE.SE_CH_0015);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.Heal);
 
 		m_HealEndEff.SetActive(true);
 		// 700 / 1000f = 0.7 seconds for the heal-end effect before the face changes.
@@ -418,7 +416,7 @@ public class BattleCutInHeal : BattleCutInBase
 
 	private void RejectHeal()
 	{
-		SoundManager.PlaySE(SoundDefine.eSE.SE_CH_0016);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.HealReject);
 
 		// 終了
 		m_RejectHealCallback();
@@ -557,7 +555,7 @@ public class BattleCutInHeal : BattleCutInBase
 	{
 		if(m_HealTouchEff.activeSelf == false)
 		{
-			SoundManager.PlaySE(SoundDefine.eSE.SE_CH_0014);
+			SoundManager.PlaySE((uint)BattleConfig.eSeNo.HealLongPress);
 			HealingEffectActive(true);
 		}
 
@@ -575,7 +573,7 @@ public class BattleCutInHeal : BattleCutInBase
 	/// </summary>
 	public void LongPress()
 	{
-		SoundManager.StopSEGroup(SoundDefine.eSE.SE_CH_0014);
+		SoundManager.StopSEGroup((uint)BattleConfig.eSeNo.HealLongPress);
 		HealingEffectActive(false);
 		m_LongPressEnd = true;
 	}
@@ -594,7 +592,7 @@ public class BattleCutInHeal : BattleCutInBase
 		if(m_LongPressEnd == false)
 		{
 			// 何かしらの原因で終了したとき
-			SoundManager.StopSEGroup(SoundDefine.eSE.SE_CH_0014);
+			SoundManager.StopSEGroup((uint)BattleConfig.eSeNo.HealLongPress);
 			HealingEffectActive(false);
 
 			// 回復(請求)のメッセージを表示

@@ -62,7 +62,7 @@ public class BattleCutInLose : BattleCutInBase
 		m_BGGroup.gameObject.SetActive(true);
 		m_CutInChild.disp(false);
 
-		SoundManager.PlaySE(SoundDefine.eSE.SE_CH_0008);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.Lose);
 
 		// The end callback runs directly and End() is never called; whoever receives the callback
 		// must handle the cut-in finishing.

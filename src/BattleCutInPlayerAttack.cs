@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
-using BattleScene;
 
 /// <summary>
 /// バトルカットインプレイヤー攻撃用。

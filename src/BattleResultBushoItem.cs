@@ -182,7 +182,7 @@ public class BattleResultBushoItem : MonoBehaviour
 		if (m_NowExp >= m_MaxExp)
 		{
 			// 報酬内容(人物Lvアップ時)：人物Lvアップ.mp3
-			SoundManager.PlaySE(Configuration.SeName.SE_LVUP_000);
+			SoundManager.PlaySE((uint)BattleConfig.eSeNo.CardLvUp);
 			m_BusholevelEff.SetActive(true);
 
 			UpdateNextLevel();

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Resource_Battle;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// エリア報告で取得した報酬ポップアップ

@@ -204,12 +204,12 @@ public class LoginBonusGroup : MonoBehaviour
 			return;
 		}
 
-		if (Data_LoginBonus.eTotalLoginBonusCount.Error == totalLoginBonusCount)
+		if (Data_LoginBonus.eTotalLoginBonusCount.None == totalLoginBonusCount)
 		{
 			return;
 		}
 
-		// Any count other than Error or Seven uses the 10-day sprite.
+		// Any count other than None or Seven uses the 10-day sprite.
 		if (Data_LoginBonus.eTotalLoginBonusCount.Seven == totalLoginBonusCount)
 		{
 			m_LastBonusDayImage.sprite = m_LastBonusDay7DaySprite;

@@ -191,6 +191,6 @@ public class Splash : MonoBehaviour
 		ScreenManager.touchGuardEnable = true;
 
 		// タイトルシーンへ.
-		App.LoadLevel("Title");
+		Application.LoadLevel("Title");
 	}
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.IO;
 
 using UnityEngine;
-using MC2Core;
 using com.adjust.sdk;
 using Prime31;
 

@@ -145,7 +145,7 @@ public class Boot : MonoBehaviour
 	{
 		ScreenManager.DispFadeBoad(true);
 		ScreenManager.touchGuardEnable = true;
-		App.LoadLevel("Splash");
+		Application.LoadLevel("Splash");
 	}
 	
 	public void OnUserDataDelete()

@@ -296,7 +296,7 @@ public class CardInfo : MonoBehaviour
             this.m_RarityDisplayer.SetRarity(mstCard.CardRare, RarityDisplayer.ConvertToRarityColorWithSilverFromCardRareColor(mstCard.CardRare, mstCard.CardRareColor));
 
             //タイプアイコン
-            if (mstCard.CardRare == (int)RarityDisplayer.eRarityColor.SilverSR)
+            if (mstCard.CardRare == (int)Configuration.eCardRare.S)
             {
                 this.m_TypeColorIcon.SetSprite(this.m_CardFrameAtlas.GetSprite(string.Format(this.CARD_TYPE_S_ICON_BASE_NAME, SenkokuUtil.GetCardTypeName(mstCard.CardType))), true);
             }
@@ -313,23 +313,23 @@ public class CardInfo : MonoBehaviour
             }
 
             //フレーム画像
-            m_FrameImg.gameObject.SetActive(mstCard.CardRare != (int)RarityDisplayer.eRarityColor.SilverSR);
-            if (mstCard.CardRare != (int)RarityDisplayer.eRarityColor.SilverSR)
+            m_FrameImg.gameObject.SetActive(mstCard.CardRare != (int)Configuration.eCardRare.S);
+            if (mstCard.CardRare != (int)Configuration.eCardRare.S)
             {
                 this.m_FrameImg.SetSprite(m_CardFrameAtlas.GetSprite(string.Format(this.CARD_FRAME_BASE_NAME, SenkokuUtil.GetSmallRarityText(mstCard.CardRare))), false);
             }
 
             //カード名画像
-            this.m_SCardNameImg.gameObject.SetActive(mstCard.CardRare == (int)RarityDisplayer.eRarityColor.SilverSR);
-            this.m_CardNameImg.gameObject.SetActive(mstCard.CardRare != (int)RarityDisplayer.eRarityColor.SilverSR);
-            if (mstCard.CardRare == (int)RarityDisplayer.eRarityColor.SilverSR)
+            this.m_SCardNameImg.gameObject.SetActive(mstCard.CardRare == (int)Configuration.eCardRare.S);
+            this.m_CardNameImg.gameObject.SetActive(mstCard.CardRare != (int)Configuration.eCardRare.S);
+            if (mstCard.CardRare == (int)Configuration.eCardRare.S)
             {
                 yield return StartCoroutine(this.SetSCardNameResource(_mstID));
             }
             else
             {
-                // GoldSR cards load their name image under the GoldSSR rarity value.
-                yield return StartCoroutine(this.SetCardNameResource(_mstID, mstCard.CardRare == (int)RarityDisplayer.eRarityColor.GoldSR ? (int)RarityDisplayer.eRarityColor.GoldSSR : mstCard.CardRare));
+                // SR cards load their name image under the UR rarity value.
+                yield return StartCoroutine(this.SetCardNameResource(_mstID, mstCard.CardRare == (int)Configuration.eCardRare.SR ? (int)Configuration.eCardRare.UR : mstCard.CardRare));
             }
 
             //家紋表示設定
@@ -353,10 +353,10 @@ public class CardInfo : MonoBehaviour
     private void SetCrest(MasterCardData _mstCard)
     {
         //SRカードは家紋表示しない
-        m_FamilyCrestIcon.gameObject.SetActive(_mstCard.CardRare != (int)RarityDisplayer.eRarityColor.SilverSR);
-        // The crest stays hidden for SilverSR. If the chara or union master is missing, the icon
+        m_FamilyCrestIcon.gameObject.SetActive(_mstCard.CardRare != (int)Configuration.eCardRare.S);
+        // The crest stays hidden for S. If the chara or union master is missing, the icon
         // keeps whatever sprite it had before.
-        if (_mstCard.CardRare != (int)RarityDisplayer.eRarityColor.SilverSR)
+        if (_mstCard.CardRare != (int)Configuration.eCardRare.S)
         {
             var charaMst = MasterBase<MasterCharaData>.Get(_mstCard.CharaId.ToString());
             if (charaMst != null)
@@ -364,8 +364,8 @@ public class CardInfo : MonoBehaviour
                 var unionMst = MasterBase<MasterUnionData>.Get(charaMst.UnionId.ToString());
                 if (unionMst != null)
                 {
-                    // GoldSR uses the fixed "r" prefix instead of its rarity text.
-                    if(_mstCard.CardRare == (int)RarityDisplayer.eRarityColor.GoldSR)
+                    // SR uses the fixed "r" prefix instead of its rarity text.
+                    if(_mstCard.CardRare == (int)Configuration.eCardRare.SR)
                     {
                         // The union id is padded to three digits, so union 7 becomes "007".
                         m_FamilyCrestIcon.SetSprite(this.m_CardFrameAtlas.GetSprite(string.Format(this.CARD_CREST_ICON_BASE_NAME, this.CARD_CREST_RARE_NAME, unionMst.UnionId.ToString(THREE_DIGIT_FORMAT))), false);
@@ -386,9 +386,9 @@ public class CardInfo : MonoBehaviour
     private void SetCurve(MasterCardData _mstCard)
     {
         //曲線はSR、SSRのみ
-        this.m_CardCurve.gameObject.SetActive(_mstCard.CardRare == (int)RarityDisplayer.eRarityColor.GoldSR || _mstCard.CardRare == (int)RarityDisplayer.eRarityColor.GoldSSR);
-        // Only GoldSR and GoldSSR cards show the curve; it is hidden for every other rarity.
-        if (_mstCard.CardRare == (int)RarityDisplayer.eRarityColor.GoldSR || _mstCard.CardRare == (int)RarityDisplayer.eRarityColor.GoldSSR)
+        this.m_CardCurve.gameObject.SetActive(_mstCard.CardRare == (int)Configuration.eCardRare.SR || _mstCard.CardRare == (int)Configuration.eCardRare.UR);
+        // Only SR and UR cards show the curve; it is hidden for every other rarity.
+        if (_mstCard.CardRare == (int)Configuration.eCardRare.SR || _mstCard.CardRare == (int)Configuration.eCardRare.UR)
         {
             this.m_CardCurve.SetSprite(m_CardFrameAtlas.GetSprite(string.Format(this.CARD_CURVE_FRAME_BASE_NAME, SenkokuUtil.GetSmallRarityText(_mstCard.CardRare))), false);
         }

@@ -179,7 +179,7 @@ public class CardList : MonoBehaviour
 
                 // Limit-break entries must have at least one SaleItemList item, because element 0
                 // supplies the item ID.
-                if (userCardParamList[id].GetCardType == CardGridItem.LIMIT_BREAK_CARD_TYPE)
+                if (userCardParamList[id].GetCardType == (int)Data_GachaList.eGachaResultType.MaxLimitBreak)
                 {
                     // 上限解放カードのときは上限開放枠をつける
                     yield return StartCoroutine(ResourceLoad.LoadItemTexture(
@@ -559,7 +559,7 @@ public class CardList : MonoBehaviour
     private void SetEvolveUISet(MasterCardData _mstData, CardGridItem _gridItem, Data_CardParam _userCardParam)
     {
         // 2：進化後表示
-        if (_userCardParam.EvolutionState == (int)Configuration.EvolutionState.CHECK)
+        if (_userCardParam.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLVED)
         {
             _gridItem.SetEvolvedTypeColorIcon(string.Format(TYPE_COLOR_ICON_NAME, SenkokuUtil.GetCardTypeName(_mstData.CardType)));
             _gridItem.SetEvolvedFlame();
@@ -568,15 +568,15 @@ public class CardList : MonoBehaviour
         // レアリティアイコンのセット
         _gridItem.SetRareIcon(_mstData.CardRare, RarityDisplayer.ConvertToRarityColorFromCardRareColor(_mstData.CardRareColor));
         // 1：進化チェックする
-        if (_userCardParam.EvolutionState == (int)Configuration.EvolutionState.CHECK_RIBBON)
+        if (_userCardParam.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLUTION_POSSIBLE)
         {
             _gridItem.SetTypeIcon(string.Format(TYPE_ICON_NAME_FORMAT, TYPE_ICON_NAME_EVOLUTION));
         }
 
         // 1:カードの覚醒チェックを行う
         // 2:完全体チェックを行う
-        if (_userCardParam.BreakAwayState == (int)Configuration.BreakAwayState.CHECK_SHOW ||
-            _userCardParam.BreakAwayState == (int)Configuration.BreakAwayState.COMPLETE)
+        if (_userCardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY ||
+            _userCardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY_RELEASE)
         {
             _gridItem.SetTypeIcon(string.Format(TYPE_ICON_NAME_FORMAT, TYPE_ICON_BREAKAWAY));
             _gridItem.SetBreakAwayCover();
@@ -591,7 +591,7 @@ public class CardList : MonoBehaviour
     {
         switch (_userCardParam.GetCardType)
         {
-            case CardGridItem.VALIABLE_CARD_TYPE:
+            case (int)Data_GachaList.eGachaResultType.LimitBreak:
                 // 限界突破用Mapの生成
                 _gridItem.SetLimitBreak(_userCardParam.LimitBreakNum);
 
@@ -606,7 +606,7 @@ public class CardList : MonoBehaviour
             // position, including this one, and adds them to the base count. For example, if
             // positions 1 and 4 are the same such card, position 1 shows the base plus 1 and
             // position 4 shows the base plus 2.
-            case CardGridItem.LIMIT_BREAK_CARD_TYPE:
+            case (int)Data_GachaList.eGachaResultType.MaxLimitBreak:
                 // 持っている数を検索して、創った本数をつける
                 uint mstItemId = _userCardParam.SaleItemList[0].MstItemId;
                 int needCount = _userCardParam.SaleItemList[0].ItemCount;
@@ -617,7 +617,7 @@ public class CardList : MonoBehaviour
                     if (i > _index) break;
 
                     // 同じカードで、上限解放有りのカード有り
-                    if (listcp[i].MstCardId == _userCardParam.MstCardId && listcp[i].GetCardType == CardGridItem.LIMIT_BREAK_CARD_TYPE)
+                    if (listcp[i].MstCardId == _userCardParam.MstCardId && listcp[i].GetCardType == (int)Data_GachaList.eGachaResultType.MaxLimitBreak)
                     {
                         m_MaxLimitBreakCardCount++;
                     }
@@ -636,19 +636,19 @@ public class CardList : MonoBehaviour
                 break;
 
             // Ordinary cards in a draw result only get the NEW ribbon, with no blink.
-            case CardGridItem.NOMAL_CARD_TYPE:
+            case (int)Data_GachaList.eGachaResultType.New:
                 // NEWマークの生成
                 _gridItem.SetTypeIcon(string.Format(TYPE_ICON_NAME_FORMAT, TYPE_ICON_NEW));
                 break;
 
-            case CardGridItem.TRASURE_CARD_TYPE:
+            case (int)Data_GachaList.eGachaResultType.None:
                 break;
         }
     }
 
     private string GetFlameImg(int evolutionState)
     {
-        if (evolutionState == (int)Configuration.EvolutionState.CHECK)
+        if (evolutionState == (int)Configuration.eCardEvolutionState.EVOLVED)
         {
             return string.Format(FRAME_FORMAT_NAME, FRAME_EVOLUTION_NAME);
         }

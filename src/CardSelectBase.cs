@@ -213,7 +213,7 @@ public class CardSelectBase : CharaSelectBase
                 break;
         }
 
-        CommonUI.SetButtonLayout(m_Type == eType.SkinShip ? CommonUI.eButtonLayout.BackOnly : CommonUI.eButtonLayout.AllButton);
+        CommonUI.SetButtonLayout(m_Type == eType.SkinShip ? CommonUI.eButtonLayout.LayoutE : CommonUI.eButtonLayout.LayoutA);
         CommonUI.HideFooter();
         CommonUI.ShowHome();
     }

@@ -496,7 +496,7 @@ public class CardStatus : BaseMenu
 
         m_IsAnim = true;
 
-        SoundManager.PlaySE(SoundManager.SEID.SE001);
+        SoundManager.PlaySE(1u);
 
         m_CardZoomTapGuard.SetActive(true);
         // The lock icon sits on the front root apart from the card, so it is hidden during zoom
@@ -590,7 +590,7 @@ public class CardStatus : BaseMenu
         // overlapping requests. On failure it stays false and the button stays inert.
         m_isLockDone = false;
 
-        SoundManager.PlaySE(SoundManager.SEID.SE002);
+        SoundManager.PlaySE(2u);
 
         // The server toggles the lock itself; isLock is not sent, and the state shown comes from
         // lock_flg in the response.
@@ -602,7 +602,7 @@ public class CardStatus : BaseMenu
     /// </summary>
     public void OnCardEvolvedChange()
     {
-        SoundManager.PlaySE(SoundManager.SEID.SE008);
+        SoundManager.PlaySE(8u);
 
         EvolvedChangeBtnSet(!m_IsCardEvolution);
 
@@ -617,7 +617,7 @@ public class CardStatus : BaseMenu
     /// </summary>
     public void OnRemoveAlbum()
     {
-        SoundManager.PlaySE(SoundManager.SEID.SE002);
+        SoundManager.PlaySE(2u);
 
         PopupManager.ShowTwoSelect(GlobalText.GetText(GlobalTextID.CARD_STATUS_TAKEOUT_ALBUM_TITLE),
                                    GlobalText.GetText(GlobalTextID.CARD_STATUS_TAKEOUT_ALBUM_CONTENT),
@@ -655,7 +655,7 @@ public class CardStatus : BaseMenu
     /// </summary>
     public void OnMoveCardStory()
     {
-        SoundManager.PlaySE(SoundManager.SEID.SE002);
+        SoundManager.PlaySE(2u);
 
         var hash = new Dictionary<string, object>();
         hash.Add("selected_card_id", m_MstCardId);

@@ -101,7 +101,7 @@ public class ChapterSelectGroup : MonoBehaviour
 		// 開いているのと同じならば閉じる
 		if( m_OpeningItem == m_Items[index] )
 		{
-			SoundManager.PlaySE( eSE.SE_019 );
+			SoundManager.PlaySE( 3u );
 			CloseStory();
 			if( m_OnSelectChapter != null )
 			{
@@ -110,7 +110,7 @@ public class ChapterSelectGroup : MonoBehaviour
 			return;
 		}
 
-		SoundManager.PlaySE( eSE.SE_018 );
+		SoundManager.PlaySE( 2u );
 		m_AnimCoroutine = StartCoroutine( ShowStoryCoroutine(m_Items[index]) );
 	}
 

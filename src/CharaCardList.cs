@@ -3,11 +3,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UI.Common;
-using ElementCommon;
-using UISound;
-using UnityEngine.Assertions;
-using UI.Story;
 
 /// <summary>
 /// 通常の図鑑カード一覧

@@ -1,4 +1,3 @@
-using ElementCommon;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

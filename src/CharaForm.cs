@@ -1,4 +1,3 @@
-using UISound;
 using UnityEngine;
 using UnityUI;
 

@@ -447,6 +447,15 @@ public class Configuration
 		CantRecieve = 11,
 	}
 
+	/// <summary>ログインボーナス有無 (userLogin の isLoginBonusFlg)</summary>
+	public enum eLoginBonusFlg
+	{
+		/// <summary>なし</summary>
+		NONE = 0,
+		/// <summary>あり</summary>
+		EXIST = 1,
+	}
+
 	/// <summary>BGM定義</summary>
 	public enum eBGMNo
 	{

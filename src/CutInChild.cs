@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using XS.UniTween;
 
 /// <summary>
 /// カットインの子供

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TownDefense;
 using UnityEngine;
 using UnityEngine.UI;
 

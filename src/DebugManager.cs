@@ -723,7 +723,7 @@ public class DebugProfileStats : MonoBehaviour {
 
 	private bool IsShow() {
 		return	   DebugManager.IsEnableState(DebugManager.eState.EnableDebug_DispAll) != false
-				&& App.isPlaying == true;
+				&& Application.isPlaying == true;
 	}
 
 	// メモリー情報のプロファイル.

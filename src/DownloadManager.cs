@@ -269,7 +269,7 @@ public class DownloadManager
             () => {
                 success();
             },
-            isCryptEnable: true
+            isCrypto: false
         );
     }
 
@@ -455,7 +455,7 @@ public class DownloadManager
             {
                 success();
             },
-            isCryptEnable: true
+            isCrypto: false
         );
     }
 
@@ -496,8 +496,7 @@ public class DownloadManager
                         DLListToJsonList(strJson);
                         LocalLoadFinish();
                     }
-                },
-            needAlert: false
+                }
             );
         }
         // ローカルにリストが無かった場合

@@ -99,7 +99,7 @@ public class EventStoryBannerList : PagingListBase<MenuEventSelectItem>
 
     void OnClickBanner(int i)
     {
-        SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP01);
+        SoundManager.PlaySE(2u);
         if(m_OnEventSelect != null)
         {
             m_OnEventSelect(eventList[i]);

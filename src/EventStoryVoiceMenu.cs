@@ -40,7 +40,7 @@ public class EventStoryVoiceMenu : BaseMenu
 
     public void OnClickSort()
     {
-        SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP04);
+        SoundManager.PlaySE(8u);
 		isAscendingOrder = !isAscendingOrder;
 
         // The icon is flipped first because Compare reads the direction from it.
@@ -57,7 +57,7 @@ public class EventStoryVoiceMenu : BaseMenu
 
     public void OnClickFilter()
     {
-        SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP01);
+        SoundManager.PlaySE(2u);
 
         PopupManager.ShowPopupSelectPeriod(
             GlobalText.GetText(eTextFileId.Menu, "common_filter"),
@@ -103,7 +103,7 @@ public class EventStoryVoiceMenu : BaseMenu
 
     public void OnAllDelete()
     {
-        SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP01);
+        SoundManager.PlaySE(2u);
         // Builds one "event/<id>" voice path per event currently listed, so filtered-out events
         // are left untouched.
         var dataList = new string[eventList.Count];

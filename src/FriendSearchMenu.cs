@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using SenkuServerProto;
 
 /// <summary>
 /// Player search screen. The search button stays disabled until the input parses as an int. Only
@@ -170,7 +169,7 @@ public class FriendSearchMenu : BaseMenu
 	/// <param name="targetUserName"></param>
 	private void OnUserFollow ( uint userId , string targetUserName )
 	{
-		Global.FriendFollow ( userId , targetUserName , ( int )eFollowMode.FOLLOW , null );
+		Global.FriendFollow ( userId , targetUserName , ( int )Configuration.eFollowType.Follow , null );
 	}
 
 	/// <summary>
@@ -184,19 +183,19 @@ public class FriendSearchMenu : BaseMenu
 			var data = new Data_FriendSearch ( result );
 			if ( data != null )
 			{
-				// Result types other than NOT_FIND and GET_FRIEND show nothing. On GET_FRIEND the
+				// Result types other than SEARCH_FAILED and SUCCESS show nothing. On SUCCESS the
 				// thumbnail load is awaited before the popup, so the popup receives a loaded
 				// sprite.
 				switch ( data.FriendSearchResultType )
 				{
 				//そんなフレンドなかった
-					case ( int )eFriendSearchResultType.NOT_FIND :
+					case ( int )Configuration.eFollowResultType.SEARCH_FAILED :
 					{
 						PopupManager.ShowPopupCommonConfirmMessage ( GlobalText.GetText ( GlobalTextID.FRIEND_FOLLOW_FAILD_TITLE , string.Empty ) ,GlobalText.GetText ( GlobalTextID.FRIEND_SEARCH_RESULT_POPUP_NOT_FOUND , string.Empty ) , null , true );
 						break;
 					}
 				//あったよ
-					case ( int )eFriendSearchResultType.GET_FRIEND :
+					case ( int )Configuration.eFollowResultType.SUCCESS :
 					{
 						//サムネイル読み込み
 						yield return GetFriendThumnail ( data.LeaderCardId );

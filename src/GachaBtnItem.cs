@@ -72,27 +72,27 @@ public class GachaBtnItem : MonoBehaviour
         m_GachaName = typeParamData.GachaName;
 
         string str = string.Empty;
-        // Picks the unit word shown under the cost; for other gacha types a MAI price type
+        // Picks the unit word shown under the cost; for other gacha types an ITEM price type
         // overrides the default word.
         switch(gachaType)
         {
-        case (int)Data_GachaList.eGachaType.MAI:
+        case (int)Data_GachaList.eGachaType.SCOUT:
             str = GlobalText.GetText(GlobalTextID.GACHA_CONSUME_ITEM_MAI);
             break;
-        case (int)Data_GachaList.eGachaType.PT:
+        case (int)Data_GachaList.eGachaType.POINT:
             str = GlobalText.GetText(GlobalTextID.GACHA_CONSUME_ITEM_PT);
             break;
         default:
             str = GlobalText.GetText(GlobalTextID.GACHA_CONSUME_ITEM_KO);
-            if(typeParamData.PriceType == (int)Data_GachaList.ePriceType.MAI)
+            if(typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.ITEM)
             {
                 str = GlobalText.GetText(GlobalTextID.GACHA_CONSUME_ITEM_MAI);
             }
             break;
         }
 
-        // The billing icon shows only for CHARGE and PAY gacha types.
-        if(gachaType == (int)Data_GachaList.eGachaType.CHARGE || gachaType == (int)Data_GachaList.eGachaType.PAY)
+        // The billing icon shows only for NORMAL and PAY gacha types.
+        if(gachaType == (int)Data_GachaList.eGachaType.NORMAL || gachaType == (int)Data_GachaList.eGachaType.PAY)
         {
             m_BillingIcon.SetActive(true);
         }
@@ -205,7 +205,7 @@ public class GachaBtnItem : MonoBehaviour
     //----------------------------------------------------------------------
     public void OnGachaClick()
     {
-        SoundManager.PlaySE((uint)Sound.eSE.SE_031_2);
+        SoundManager.PlaySE(2u);
         
         if(m_OnceLimitFlg)
         {

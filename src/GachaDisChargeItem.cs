@@ -48,7 +48,7 @@ public class GachaDisChargeItem : MonoBehaviour
     //----------------------------------------------------------------------
     public void OnItemClick()
     {
-        SoundManager.PlaySE((uint)Sound.eSE.SE_031_2);
+        SoundManager.PlaySE(2u);
 
         System.Collections.Hashtable _hash = new System.Collections.Hashtable();
         _hash["userID"] = Global.UserId;

@@ -41,7 +41,7 @@ public class GachaManager : MonoBehaviour
 
         useItemCount = GetUseItemCount(typeParamData);
 
-        // Unit word comes from the gacha type; a MAI price type overrides it for the confirm
+        // Unit word comes from the gacha type; an ITEM price type overrides it for the confirm
         // popup.
         string itemUnit = Global.GetItemUnitWord((Data_GachaList.eGachaType)gachaListParam.GachaType);
         if(gachaListParam.GachaType == (int)Data_GachaList.eGachaType.PAY && typeParamData.ScoutFlg == false)
@@ -49,7 +49,7 @@ public class GachaManager : MonoBehaviour
             itemUnit = Global.GetItemUnitWord(Data_GachaList.eGachaType.PAY);
         }
 
-        if (typeParamData.PriceType == (int)Data_GachaList.ePriceType.MAI)
+        if (typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.ITEM)
         {
             itemUnit = GlobalText.GetText(GlobalTextID.GACHA_CONSUME_ITEM_MAI);
         }
@@ -66,7 +66,7 @@ public class GachaManager : MonoBehaviour
             remainingCount = (int)useItemCount - typeParamData.PriceCount;
 
             // Stone prices go through billing first; item prices call the server draw directly.
-            if(typeParamData.PriceType == (int)Data_GachaList.ePriceType.PAY || typeParamData.PriceType == (int)Data_GachaList.ePriceType.CHARGE)
+            if(typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.PAY || typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.NOTPAY)
             {
                 endEvent = () => GachaRegistAction(typeParamData.PriceType, gachaListParam.MstGachaDisplayId, typeParamData.GachaSetId, unionSelectIndex, gachaListParam, typeParamData, gachaScoutParam);
             }
@@ -87,7 +87,7 @@ public class GachaManager : MonoBehaviour
         {
             // Short on stones opens the shop when the popup is confirmed; short on items gets no
             // end event.
-            if (typeParamData.PriceType == (int)Data_GachaList.ePriceType.PAY || typeParamData.PriceType == (int)Data_GachaList.ePriceType.CHARGE)
+            if (typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.PAY || typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.NOTPAY)
             {
                 popupType = PopupGachaConsumeConfirm.eGachaConsumePopupType.NotEnoughBillingItem;
                 endEvent = () => ShopManager.OpenShop();
@@ -105,7 +105,7 @@ public class GachaManager : MonoBehaviour
     }
 
     /// <summary>
-    /// PAY prices count only paid stones, CHARGE prices count all stones, and anything else counts
+    /// PAY prices count only paid stones, NOTPAY prices count all stones, and anything else counts
     /// the held item with id PriceValue.
     /// </summary>
     private static int GetUseItemCount(Data_GachaTypeParam _typeParamData)
@@ -114,10 +114,10 @@ public class GachaManager : MonoBehaviour
 
         switch(_typeParamData.PriceType)
         {
-        case (int)Data_GachaList.ePriceType.PAY:
+        case (int)Data_GachaTypeParam.ePriceType.PAY:
             itemCount = Global.PayStoneCount;
             break;
-        case (int)Data_GachaList.ePriceType.CHARGE:
+        case (int)Data_GachaTypeParam.ePriceType.NOTPAY:
             itemCount = Global.TotalStoneCount;
             break;
         default:
@@ -136,7 +136,7 @@ public class GachaManager : MonoBehaviour
         // type.
         Billing.eUseType useType = Billing.eUseType.OnceGacha;
 
-        if (priceType == (int)Data_GachaList.ePriceType.PAY)
+        if (priceType == (int)Data_GachaTypeParam.ePriceType.PAY)
         {
             if (typeParamData.PriceCount == 1)
             {
@@ -288,7 +288,7 @@ public class GachaManager : MonoBehaviour
         //報酬リストをもっていたら
         if (s_GachaResultRewardList.Count > 0)
         {
-            SoundManager.PlaySE((uint)Sound.eSE.SE_059);
+            SoundManager.PlaySE(10u);
 
             PopupManager.ShowPopupADVReward(GlobalText.GetText(GlobalTextID.GACHA_RESULT_POPUP_TITLE), s_PresentText, s_GachaResultRewardList, s_PopupCallback);
         }

@@ -52,11 +52,11 @@ public class GachaMenu : BaseMenu
 			{
 			case TouchInput.eFlickDir.Left:
 				num = 1;
-				SoundManager.PlaySE(SoundManager.eSEName.Tap1);
+				SoundManager.PlaySE(4u);
 				break;
 			case TouchInput.eFlickDir.Right:
 				num = -1;
-				SoundManager.PlaySE(SoundManager.eSEName.Tap1);
+				SoundManager.PlaySE(4u);
 				break;
 			}
 			m_PageGridLayout.ShiftPage(num);
@@ -86,7 +86,7 @@ public class GachaMenu : BaseMenu
 
 	public void ArrowChangePage(int shift)
 	{
-		SoundManager.PlaySE(SoundManager.eSEName.Tap1);
+		SoundManager.PlaySE(4u);
 		m_PageGridLayout.ShiftPage(shift);
 		TabButtonActiveChange(m_PageGridLayout.pageIndex);
 	}
@@ -95,7 +95,7 @@ public class GachaMenu : BaseMenu
 	{
 		if (m_PageGridLayout.pageIndex != index)
 		{
-			SoundManager.PlaySE(SoundManager.eSEName.Save);
+			SoundManager.PlaySE(1u);
 			m_PageGridLayout.MovePage(index);
 			TabButtonActiveChange(m_PageGridLayout.pageIndex);
 		}
@@ -118,7 +118,7 @@ public class GachaMenu : BaseMenu
 		// is locked first so the tutorial cannot be skipped by leaving the menu.
 		if (!TutorialManager.IsSeccondProgress(TutorialManager.eSecondProgress.GachaArmy) && m_GachaList.GachaListParam[index].GachaType == 3)
 		{
-			InputManager.BackKeyEventLock(flag: true);
+			InputManager.BackKeyEventLock(bLock: true);
 			TutorialManager.SeccondTutorialRun(TutorialManager.eSecondProgress.GachaArmy);
 		}
 	}
@@ -187,7 +187,7 @@ public class GachaMenu : BaseMenu
 					gachaBtnContentList[k].buttonNum = k;
 					GachaGroupBtn component = gachaBtnContentList[k].GetComponent<GachaGroupBtn>();
 					component.SetNewIcon(m_GachaList.GachaListParam[k].NewFlg == 1);
-					component.SetBtn(m_GachaList.GachaListParam[k].GachaDisplaySubName, isToken: false);
+					component.SetBtn(m_GachaList.GachaListParam[k].GachaDisplaySubName, isMultiLine: false);
 				}
 			}
 		}
@@ -246,7 +246,7 @@ public class GachaMenu : BaseMenu
 
 	public void OnHome()
 	{
-		SoundManager.PlaySE(SoundManager.eSEName.Tap2);
+		SoundManager.PlaySE(2u);
 		ScreenManager.touchGuardEnable = true;
 		ScreenManager.FadeOut(delegate
 		{

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Globalization;
-using Common;
 
 /// <summary>
 /// One page of the draw screen. Init subscribes to the stone-count event, so
@@ -165,7 +164,7 @@ public class GachaPageItem : MonoBehaviour
 		SetFrame(gachaListParam);
 		UpdateStoneCountLbl();
 
-		if (gachaListParam.GachaType == (int)Constants.GachaType.Union)
+		if (gachaListParam.GachaType == (int)Data_GachaList.eGachaType.UNION)
 		{
 			SetUnionGacha(gachaListParam);
 
@@ -224,10 +223,10 @@ public class GachaPageItem : MonoBehaviour
 		// Other draw types keep the frame sprite set in the prefab.
 		switch (_gachaListParam.GachaType)
 		{
-			case (int)Constants.GachaType.PointGacha:
+			case (int)Data_GachaList.eGachaType.POINT:
 				m_GachaFlameImg.SetSprite(m_GachaAtlas.GetSprite(string.Format(GACHA_FLAME_BASE_NAME, POINTGACHA_FRAME_PURPLE)));
 				break;
-			case (int)Constants.GachaType.PayGacha:
+			case (int)Data_GachaList.eGachaType.PAY:
 				m_GachaFlameImg.SetSprite(m_GachaAtlas.GetSprite(string.Format(GACHA_FLAME_BASE_NAME, PAYGACHA_FRAME)));
 				break;
 		}
@@ -283,7 +282,7 @@ public class GachaPageItem : MonoBehaviour
 	public void GachaDetailOnClick()
 	{
 		ScreenManager.touchGuardEnable = true;
-		SoundManager.PlaySE(SoundCueName.SE_SYS_02);
+		SoundManager.PlaySE(2u);
 
 		string gachaName = m_GachaListParam.GachaDisplayName;
 		
@@ -311,8 +310,8 @@ public class GachaPageItem : MonoBehaviour
 	public void DischargeRateOnClick()
 	{
 		ScreenManager.touchGuardEnable = true;
-		SoundManager.PlaySE(SoundCueName.SE_SYS_02);
-		if(m_GachaType == (int)Constants.GachaType.Union)
+		SoundManager.PlaySE(2u);
+		if(m_GachaType == (int)Data_GachaList.eGachaType.UNION)
 		{
 			// Fetches only when neither a popup nor data is cached for the current faction.
 			// m_UnionSelectIndex must be a valid index here, since it stays unset until a faction
@@ -359,7 +358,7 @@ public class GachaPageItem : MonoBehaviour
 	{
 		if (result != null)
 		{
-			if (m_GachaType == (int)Constants.GachaType.Union)
+			if (m_GachaType == (int)Data_GachaList.eGachaType.UNION)
 			{
 				m_UnionDisChargeDatas[m_UnionSelectIndex] = new Data_GachaDisCharge(result);
 			}
@@ -374,7 +373,7 @@ public class GachaPageItem : MonoBehaviour
 
 	private void ShowDisChargeListPopup()
 	{
-		if (m_GachaType == (int)Constants.GachaType.Union)
+		if (m_GachaType == (int)Data_GachaList.eGachaType.UNION)
 		{
 			if(m_UnionDisChargeDatas[m_UnionSelectIndex] != null)
 			{
@@ -437,7 +436,7 @@ public class GachaPageItem : MonoBehaviour
 
 	public void OnUnionChangePopup()
 	{
-		SoundManager.PlaySE(SoundCueName.SE_SYS_02);
+		SoundManager.PlaySE(2u);
 		if (m_GachaUnionDataList == null)
 			return;
 		PopupManager.ShowPopupGachaUnionChange(GlobalText.GetText(GlobalTextID.GACHA_UNION_CHANGE_POPUP_TITLE), m_UnionSelectIndex, m_GachaUnionDataList, UnionChange);
@@ -450,7 +449,7 @@ public class GachaPageItem : MonoBehaviour
 	/// </summary>
 	private void GachaBtnInit(Data_GachaTypeParam singleGachaTypeParam, Data_GachaTypeParam multiGachaTypeParam, int gachaType)
 	{
-		if (gachaType == (int)Constants.GachaType.ScoutGacha)
+		if (gachaType == (int)Data_GachaList.eGachaType.SCOUT)
 		{
 			m_MultiGachaBtnItem.gameObject.SetActive(false);
 			m_ScoutGachaBtnItem.gameObject.SetActive(true);
@@ -569,7 +568,7 @@ public class GachaPageItem : MonoBehaviour
 	/// </summary>
 	public void DisChargePopupDelete()
 	{
-		if(m_GachaType == (int)Constants.GachaType.Union)
+		if(m_GachaType == (int)Data_GachaList.eGachaType.UNION)
 		{
 			for (int i = 0; i < m_UnionDisChargePopups.Length; i++)
 			{

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common;
 using UnityEngine;
 
 /// <summary>
@@ -70,10 +69,10 @@ public class GachaResult : BaseMenu
 		// never run.
 		switch (m_GachaResultList.ResultType)
 		{
-			case (int)Constants.GachaResultType.Single:
+			case (int)Data_GachaResultList.eGachaResultType.Single:
 				ShowSingleStatus();
 				break;
-			case (int)Constants.GachaResultType.Multi:
+			case (int)Data_GachaResultList.eGachaResultType.Multi:
 				ShowMultiList();
 				break;
 		}
@@ -149,7 +148,7 @@ public class GachaResult : BaseMenu
 	#region INPUT_CLICK
 	public void OnGachaTop()
 	{
-		SoundManager.PlaySE(SoundCueName.SE_SYS_02);
+		SoundManager.PlaySE(2u);
 		ScreenManager.touchGuardEnable = true;
 
 		var sendKeyValuePairs = new Dictionary<string, object>();
@@ -168,7 +167,7 @@ public class GachaResult : BaseMenu
 
 	public void OnAgainSingleGachaClick()
 	{
-		SoundManager.PlaySE(SoundCueName.SE_SYS_02);
+		SoundManager.PlaySE(2u);
 		string gachaName = string.Empty;
 		if (m_UnionSelectIndex == UNION_SELECT_INIT_INDEX)
 		{
@@ -198,7 +197,7 @@ public class GachaResult : BaseMenu
 
 	public void OnAgainMultiGachaClick()
 	{
-		SoundManager.PlaySE(SoundCueName.SE_SYS_02);
+		SoundManager.PlaySE(2u);
 
 		ScreenManager.touchGuardEnable = true;
 		string gachaName = string.Empty;
@@ -230,7 +229,7 @@ public class GachaResult : BaseMenu
 
 	public void CloseStatus()
 	{
-		SoundManager.PlaySE(SoundCueName.SE_SYS_02);
+		SoundManager.PlaySE(2u);
 		//ステータスが開いている時に戻るボタンを押した時。
 		m_CardList.gameObject.SetActive(true);
 		m_GachaResultType = eGachaResultType.MultiResult;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MasterDataTable;
 using UnityEngine.UI;
 using System;
 using UniRx;
-using ShrineConnect;
 
 /// <summary>
 /// ガチャ結果演出用クラス.
@@ -738,7 +736,7 @@ public class GachaResultAnimation : BaseMenu
 	private void SetCharaMessage(MasterCardData _mstCardData)
 	{
 		// ウルトラレアの時ボイスを再生する.
-		MasterCharaMessageData charaMasterData = Global.GetMasterCharaMessageData((uint)_mstCardData.CharaId, MasterCharaMessageData.Kind.PAGE);
+		MasterCharaMessageData charaMasterData = Global.GetMasterCharaMessageData((uint)_mstCardData.CharaId, (int)MasterCharaMessageData.eMessageType.GACHA);
 		if (charaMasterData != null) {
 			if (charaMasterData != null) {
 				string str = charaMasterData.Message;

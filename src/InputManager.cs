@@ -280,7 +280,7 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
         Instance.touchInputs[nIdx].m_fDoubleTapTime = fTime;
     }
 
-    public static Vector2   GetTouchPos(int nIdx)
+    public static Vector2   GetTouchPos(int nIdx = 0)
     {
         if (nIdx < 0 || nIdx >= TOUCH_INPUT_NUM)
         {
@@ -324,7 +324,7 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
         return GetTouchPos( nIdx ) + pivotPos;
     }
 
-    public static bool  IsFlick(int nIdx)
+    public static bool  IsFlick(int nIdx = 0)
     {
         if (nIdx < 0 || nIdx >= TOUCH_INPUT_NUM)
         {
@@ -334,7 +334,7 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
         return Instance.touchInputs[nIdx].IsFlick();
     }
 
-    public static TouchInput.eFlickDir    GetFlickDir(int nIdx)
+    public static TouchInput.eFlickDir    GetFlickDir(int nIdx = 0)
     {
         if (nIdx < 0 || nIdx >= TOUCH_INPUT_NUM)
         {

@@ -1,6 +1,3 @@
-using FTLib;
-using ModelCore;
-using RestSampleNamespace;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using FTLib;
-using ModelCore;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

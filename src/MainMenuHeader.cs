@@ -1,5 +1,3 @@
-using FTLib;
-using ModelCore;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

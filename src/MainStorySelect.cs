@@ -1,4 +1,3 @@
-using SWS;
 using UnityEngine;
 
 #pragma warning disable 649
@@ -72,7 +71,7 @@ public class MainStorySelect : BaseMenu
 
 	private void OnClickStory(StorySelectItem storyItem)
 	{
-		SoundManager.PlaySE(eSoundSE.SE108);
+		SoundManager.PlaySE(2u);
 
 		//解鎖済み
 		if (storyItem.isUnlocked)
@@ -190,7 +189,7 @@ public class MainStorySelect : BaseMenu
 			}
 			else
 			{
-				UnitySceneManager.LoadScene(eScene.Story, hash, forceLoad: true);
+				UnitySceneManager.LoadScene(eScene.Story, hash, destroyAllMenu: true);
 			}
 		});
 	}
@@ -212,7 +211,7 @@ public class MainStorySelect : BaseMenu
 			return;
 		}
 
-		SoundManager.PlaySE(eSoundSE.SE002);
+		SoundManager.PlaySE(1u);
 
 		MovePage(index);
 	}
@@ -240,7 +239,7 @@ public class MainStorySelect : BaseMenu
 		// page stays silent.
 		if (m_PrevPageIndex != m_ArmyPage.pageIndex)
 		{
-			SoundManager.PlaySE(eSoundSE.SE003);
+			SoundManager.PlaySE(4u);
 		}
 
 		OnArmyShift();
@@ -281,8 +280,8 @@ public class MainStorySelect : BaseMenu
 			m_ArmyIconGroup.GetContent(i).button.enabled = (i != m_ArmyPage.pageIndex);
 		}
 
-		// The content at index eConst.IconsCount is always hidden here.
-		m_ArmyIconGroup.GetContent((int)eConst.IconsCount).gameObject.SetActive(false);
+		// The content at index 6, after the six army icons, is always hidden here.
+		m_ArmyIconGroup.GetContent(6).gameObject.SetActive(false);
 	}
 
 	#endregion
@@ -380,9 +379,9 @@ public class MainStorySelect : BaseMenu
 
 	private void PlayArmyBGM(int index)
 	{
-		// Each army's BGM follows BGM005 in enum order: page 0 plays BGM005, page 2 plays BGM005 +
+		// Each army's BGM follows BGM 5 in enum order: page 0 plays BGM 5, page 2 plays BGM 5 +
 		// 2.
-		SoundManager.PlayBGM((Configuration.eBGMNo)(eBGM.BGM005 + index));
+		SoundManager.PlayBGM((Configuration.eBGMNo)(5 + index));
 	}
 
 	#endregion

@@ -116,9 +116,9 @@ public class MarvelousConnect : MonoBehaviour{
 			PlayerConfigData data =  Global.GetPlayerConfigData ();
 			// Existing tokens are sent only when both are present, so a half-saved pair is never
 			// passed on.
-			if (!string.IsNullOrEmpty (data.marvelousAccessToken) && !string.IsNullOrEmpty (data.marvelousIdToken)) {
-				queryHash ["access_token"] = data.marvelousAccessToken;
-				queryHash ["id_token"] = data.marvelousIdToken;
+			if (!string.IsNullOrEmpty (data.ixnetecAccessToken) && !string.IsNullOrEmpty (data.ixnetecIdToken)) {
+				queryHash ["access_token"] = data.ixnetecAccessToken;
+				queryHash ["id_token"] = data.ixnetecIdToken;
 			}
 
 		}
@@ -147,7 +147,7 @@ public class MarvelousConnect : MonoBehaviour{
 		// armed, but nothing shows it.
 		if (!s_isSafariOpen) {
 			
-			App.OpenURL(loadUrl);
+			Application.OpenURL(loadUrl);
 		}
 	}
 	
@@ -203,7 +203,7 @@ public class MarvelousConnect : MonoBehaviour{
 						{"userID", Global.UserId},
 						{"accessToken", accessToken},
 						{"IDToken", IDToken},
-						{"password", Global.GetPlayerConfigData().marvelousPassword},
+						{"password", Global.GetPlayerConfigData().ixnetecPassword},
 						{"nonce", s_Nonce},
 					});
 
@@ -265,7 +265,7 @@ public class MarvelousConnect : MonoBehaviour{
 			{"userID", Global.UserId},
 			{"accessToken", Global.GenerateStrings(4)},
 			{"IDToken", Global.GenerateStrings (4)},
-			{"password", Global.GetPlayerConfigData().marvelousPassword},
+			{"password", Global.GetPlayerConfigData().ixnetecPassword},
 			{"nonce", Global.GenerateStrings(NONCE_LENGTH)},
 		};
 		
@@ -277,9 +277,9 @@ public class MarvelousConnect : MonoBehaviour{
 				if(returnData != null){
 
 					PlayerConfigData data = Global.GetPlayerConfigData();
-					data.marvelousPassword = returnData.getValue<string>("password");
-					data.marvelousAccessToken = returnData.getValue<string>("accessToken");
-					data.marvelousIdToken = returnData.getValue<string>("IDToken");
+					data.ixnetecPassword = returnData.getValue<string>("password");
+					data.ixnetecAccessToken = returnData.getValue<string>("accessToken");
+					data.ixnetecIdToken = returnData.getValue<string>("IDToken");
 					
 					if(s_SaveEndCallback != null){
 
@@ -308,9 +308,9 @@ public class MarvelousConnect : MonoBehaviour{
 				if(returnData != null){
 					
 					PlayerConfigData data = Global.GetPlayerConfigData();
-					data.marvelousPassword = returnData.getValue<string>("password");
-					data.marvelousAccessToken = returnData.getValue<string>("accessToken");
-					data.marvelousIdToken = returnData.getValue<string>("IDToken");
+					data.ixnetecPassword = returnData.getValue<string>("password");
+					data.ixnetecAccessToken = returnData.getValue<string>("accessToken");
+					data.ixnetecIdToken = returnData.getValue<string>("IDToken");
 					
 					if(s_SaveEndCallback != null){
 						
@@ -363,11 +363,11 @@ public class MarvelousConnect : MonoBehaviour{
 					data.userName = returnData.getValue<string>("userName");
 					data.nickName = returnData.getValue<string>("userNickname");
 					data.loginHash = returnData.getValue<string>("loginHash");
-					data.marvelousPassword = returnData.getValue<string>("password");
+					data.ixnetecPassword = returnData.getValue<string>("password");
 					data.downloadVersion = returnData.getValue<int>("downloadVersion");
 					
-					data.marvelousAccessToken = returnData.getValue<string>("accessToken");
-					data.marvelousIdToken = returnData.getValue<string>("IDToken");
+					data.ixnetecAccessToken = returnData.getValue<string>("accessToken");
+					data.ixnetecIdToken = returnData.getValue<string>("IDToken");
 
 
 					//Fireabase ユーザー情報を変更
@@ -426,11 +426,11 @@ public class MarvelousConnect : MonoBehaviour{
 					data.userName = returnData.getValue<string>("userName");
 					data.nickName = returnData.getValue<string>("userNickname");
 					data.loginHash = returnData.getValue<string>("loginHash");
-					data.marvelousPassword = returnData.getValue<string>("password");
+					data.ixnetecPassword = returnData.getValue<string>("password");
 					data.downloadVersion = returnData.getValue<int>("downloadVersion");
 					
-					data.marvelousAccessToken = returnData.getValue<string>("accessToken");
-					data.marvelousIdToken = returnData.getValue<string>("IDToken");
+					data.ixnetecAccessToken = returnData.getValue<string>("accessToken");
+					data.ixnetecIdToken = returnData.getValue<string>("IDToken");
 					
 					
 					//Fireabase ユーザー情報を変更

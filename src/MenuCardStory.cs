@@ -191,7 +191,7 @@ public class MenuCardStory : BaseMenu
 	/// </summary>
 	private void OnClickStory( int _num )
 	{
-		SoundManager.PlaySE( eSoundSE.SE108 );
+		SoundManager.PlaySE( 2u );
 
 		System.Collections.Hashtable postData = new System.Collections.Hashtable();
 		//ポストデータ作成
@@ -238,7 +238,7 @@ public class MenuCardStory : BaseMenu
 						}
 						else
 						{
-							UnitySceneManager.LoadScene(eScene.Story, dic, forceLoad: true);
+							UnitySceneManager.LoadScene(eScene.Story, dic, destroyAllMenu: true);
 						}
 					});
 				});
@@ -247,7 +247,7 @@ public class MenuCardStory : BaseMenu
 
 	public void OnClickSkinship()
 	{
-		SoundManager.PlaySE( eSoundSE.SE108 );
+		SoundManager.PlaySE( 2u );
 
 		Dictionary<string, object> hash = new Dictionary<string, object>();
 		hash.Add( "userCardParamData", m_CardParam ); 

@@ -174,7 +174,7 @@ public class MenuCoopRaid : BaseMenu
 		yield return StartCoroutine(LoadResource());
 		int pageIndex = PlayerPrefsManager.GetInt(ePlayerPrefsKey.SelectingDeckIndex, 0);
 		DeckInit(pageIndex);
-		m_Deck.MovePage(pageIndex, focusSwing: false);
+		m_Deck.MovePage(pageIndex, isPlayse: false);
 		m_PagePointerSwitch.Init();
 		CommonInit();
 		UIInit();
@@ -248,7 +248,7 @@ public class MenuCoopRaid : BaseMenu
 		}, delegate(uint mstCardId, uint cardUid)
 		{
 			Global.OnLongThumnailClick(mstCardId, cardUid, eMenu.MenuCoopRaid);
-		}, useButton: false);
+		});
 	}
 
 	private void Update()

@@ -56,7 +56,7 @@ public class MenuCoopRaidHelpItem : MonoBehaviour
 	public void Init(Data_BattleHelpUser _data, Sprite _card, int num, System.Action<int> onClickCallback, System.Action onLongPressCallback)
 	{
 		// The lead card of the helper's deck is the one shown.
-		CardThum.Init(_card, isSupporter: false, Global.GetCardType(_data.deckData.masterCardIDs[0]), _data.deckData.masterCardIDs[0], _data.userID, 0, delegate(uint mstCardId, uint cardUserId)
+		CardThum.Init(_card, isEnemy: false, Global.GetCardType(_data.deckData.masterCardIDs[0]), _data.deckData.masterCardIDs[0], _data.userID, 0, delegate(uint mstCardId, uint cardUserId)
 		{
 			Global.OnLongThumnailClick(mstCardId, cardUserId, eMenu.MenuCoopRaid);
 			onLongPressCallback();

@@ -302,7 +302,7 @@ public class MenuCoopReward : BaseMenu {
 		{
 			// Only the first event story reward counts; any other story rewards in the same claim
 			// are not offered.
-			if( _data[ i ].present_type == (int)Configuration.eRewardType.EVENT_STORY )
+			if( _data[ i ].present_type == (int)Configuration.eRewardType.EventStory )
 			{
 				isContinue = true;
 				storydata = _data[ i ];
@@ -450,7 +450,7 @@ public class MenuCoopReward : BaseMenu {
 	private IEnumerator SetLoadItemData( Data_RewardData _data, MenuRewardListItem.eAchiveType _type, System.Action endCall = null) 
 	{
 		//カードのアイコンを複数取得しない対応
-		if (_data.present_type == (int)Configuration.eRewardType.CARD)
+		if (_data.present_type == (int)Configuration.eRewardType.Card)
 		{
 			// A card that was already fetched reuses its cached icon and name, so the same card
 			// across several rewards is requested once.
@@ -467,7 +467,7 @@ public class MenuCoopReward : BaseMenu {
 
 		yield return Global.GetRewardData( (Configuration.eRewardType)_data.present_type , _data.present_value , (_name , _ukey , _sp) =>
 		{
-			if (_data.present_type == (int)Configuration.eRewardType.CARD)
+			if (_data.present_type == (int)Configuration.eRewardType.Card)
 			{
 				MasterCardData _cardData = MasterBase<MasterCardData>.Get( _data.present_value.ToString() );
 
@@ -566,7 +566,7 @@ public class MenuCoopReward : BaseMenu {
 					if (yes)
 					{
 						var parameter = new Dictionary<string, object>();
-						parameter["event_type"] = (uint)MenuEventStorySelect.eEventType.COOP;
+						parameter["event_type"] = (uint)Configuration.eEventType.Coop;
 						parameter["mst_event_id"] = m_EventID;
 						parameter["back_eventpage"] = true;
 

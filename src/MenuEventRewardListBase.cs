@@ -143,7 +143,7 @@ public abstract class MenuEventRewardListBase : BaseMenu
 
 		for (int i = 0; i < _data.Length; i++)
 		{
-			if (_data[i].present_type == (int)Configuration.eRewardType.EVENT_STORY)
+			if (_data[i].present_type == (int)Configuration.eRewardType.EventStory)
 			{
 				isContinue = true;
 				storydata = _data[i];

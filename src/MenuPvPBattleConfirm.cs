@@ -182,10 +182,10 @@ public class MenuPvPBattleConfirm : BaseMenu
                 // generator call; it stays blocked into the scene change.
                 ScreenManager.touchGuardEnable = true;
                 StartCoroutine(GoBattle());
-                SoundManager.PlaySE(SoundManager.eSE.Decide);
+                SoundManager.PlaySE(2u);
                 break;
             case 1:// トップ画面へ
-                SoundManager.PlaySE(SoundManager.eSE.Cancel);
+                SoundManager.PlaySE(3u);
                 ScreenManager.touchGuardEnable = true;
                 ScreenManager.FadeOut(() =>
                 {

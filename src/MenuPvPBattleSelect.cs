@@ -191,7 +191,7 @@ public class MenuPvPBattleSelect : BaseMenu
     #region OnClink Event
     public void OnEditButton()
     {
-        SoundManager.PlaySE(SoundManager.eSE.Decide);
+        SoundManager.PlaySE(2u);
         ScreenManager.touchGuardEnable = true;
 
         Dictionary<string, object> hash = new Dictionary<string, object>();
@@ -201,7 +201,7 @@ public class MenuPvPBattleSelect : BaseMenu
 
     private void OnEnemyButton(int id)
     {
-        SoundManager.PlaySE(SoundManager.eSE.Decide);
+        SoundManager.PlaySE(2u);
         ScreenManager.touchGuardEnable = true;
 
         PvP_UserData myPlayerData = new PvP_UserData();

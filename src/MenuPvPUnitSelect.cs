@@ -644,7 +644,7 @@ public class PvPConfirmContent : MonoBehaviour
 
 		// Own deck parameters are built from the deck list, while an opponent's come from its user
 		// card list.
-		List<Data_CardParam> cards = (userType == MenuPvPBattleConfirm.eUserType.MyData) ? Global.DeckToCardParams(m_pvpUserData.deckDataList) : m_pvpUserData.deckDataList.userCardList;
+		List<Data_CardParam> cards = (userType == MenuPvPBattleConfirm.eUserType.Player) ? Global.DeckToCardParams(m_pvpUserData.deckDataList) : m_pvpUserData.deckDataList.userCardList;
 
         for (int i = 0; i < CardNum; i++)
         {
@@ -845,7 +845,7 @@ public class PvPInfoWindow : MonoBehaviour
     public void Init(PvP_UserData data, MenuPvPBattleConfirm.eUserType playerEnemye)
     {
         // playerの枠のみ色違いにする
-        if (playerEnemye == MenuPvPBattleConfirm.eUserType.MyData)
+        if (playerEnemye == MenuPvPBattleConfirm.eUserType.Player)
         {
             // 枠色変更
             m_Frame.sprite = m_Atlas.GetSprite(FrameName);

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using UniRx;
-using UniRx.Operators;
 using Adjust = com.adjust.sdk.Adjust;
 using AdjustEvent = com.adjust.sdk.AdjustEvent;
 using Firebase.Analytics;
@@ -52,7 +51,7 @@ public class MenuStageBattleSelect : BaseMenu
     PopupHelpSelect m_heloPop;
 
     private Configuration.eBattleType m_eBattleType = Configuration.eBattleType.Normal; 
-    private Configuration.eEventType m_MstEventType = Configuration.eEventType.None;
+    private Configuration.eEventType m_MstEventType = 0;
 
     /// <summary>
     /// How many times the resume prompt may be shown for one battle request.

@@ -1,4 +1,3 @@
-using gluonkit;
 using System;
 using System.Collections;
 using System.Linq;
@@ -260,7 +259,7 @@ public class MenuStillStory : BaseMenu {
 			},()=>{ return null; });
 
 		}else{
-			dic.Add("type",(data.still_type == Data_StillStory.eStoryType.Awakeing) ? StoryScene.eStory_Type.AWAKE : StoryScene.eStory_Type.EVOLUTION);
+			dic.Add("type",(data.still_type == Data_StillStory.eStoryType.Awakeing) ? StoryScene.eStory_Type.AWAKENING : StoryScene.eStory_Type.SKINSHIP);
 			ScreenManager.FadeOut(()=>{
 				SoundManager.StopBGM(false);
 				UnitySceneManager.LoadScene(eScene.Story,dic);

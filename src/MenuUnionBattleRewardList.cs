@@ -183,7 +183,7 @@ public class MenuUnionBattleRewardList : MenuEventRewardListBase
 			{
 				obj.GetComponent<MenuRewardListItem>().Init(eventId, list[index], MenuRewardListItem.eAchiveType.Point, ReceiveCall, allRecieveButtonClickedCallback, MenuRewardListItem.eRewardType.UnionBattle);
 			}
-			, null, updateSeChangePage: true
+			, null
 		);
 
 		// Scrolls to the first reward not yet claimed or not yet reached; a fully claimed list
@@ -461,7 +461,7 @@ public class MenuUnionBattleRewardList : MenuEventRewardListBase
 									Dictionary<string, object> hash = new Dictionary<string, object>();
 									// Opening the story takes the player to the chapter screen for
 									// this event id; back_eventpage marks where to return.
-									hash["event_type"] = (uint)Configuration.eEventType.ChapterConfine;
+									hash["event_type"] = (uint)Configuration.eEventType.UnionBattle;
 									hash["mst_event_id"] = eventId;
 									hash["back_eventpage"] = true;
 

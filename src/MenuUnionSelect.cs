@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
-using Network;
 
 //軍勢選択ページ
 public class MenuUnionSelect : BaseMenu {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Network;
 
 //内部ページ項目
 public class MenuUnionSelectItem : MonoBehaviour {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Configuration;
+using static Configuration;
 
 /// <summary>
 /// One beginner mission row. The claim button shows only while the mission is cleared and its

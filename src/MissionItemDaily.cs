@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Configuration;
+using static Configuration;
 
 public class MissionItemDaily : MonoBehaviour {
     [Header("--任務內容")]

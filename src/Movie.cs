@@ -20,7 +20,7 @@ public static class Movie
 	public static int CreateMovieInstance(string movieCpkName, string movieUsmName, GameObject parentObj, Transform tra = null, System.Action callBack = null)
 	{
 		/// プロ以外はムービー処理スキップ
-		if (!App.HasProLicense())
+		if (!Application.HasProLicense())
 		{
 			if (callBack != null)
 			{
@@ -125,7 +125,7 @@ public static class Movie
 	public static void MovieStart(int ID, bool loop = false)
 	{
 		/// プロ以外はムービー処理スキップ
-		if (!App.HasProLicense())
+		if (!Application.HasProLicense())
 		{
 			return;
 		}
@@ -147,7 +147,7 @@ public static class Movie
 	public static void MovieStop(int ID)
 	{
 		/// プロ以外はムービー処理スキップ
-		if (!App.HasProLicense())
+		if (!Application.HasProLicense())
 		{
 			return;
 		}
@@ -168,7 +168,7 @@ public static class Movie
 	public static void MoviePause(int ID)
 	{
 		/// プロ以外はムービー処理スキップ
-		if (!App.HasProLicense())
+		if (!Application.HasProLicense())
 		{
 			return;
 		}
@@ -190,7 +190,7 @@ public static class Movie
 	public static void MovieRelease(int ID)
 	{
 		/// プロ以外はムービー処理スキップ
-		if (!App.HasProLicense())
+		if (!Application.HasProLicense())
 		{
 			return;
 		}

@@ -203,7 +203,7 @@ public class OptionCredit : BaseMenu
         ScreenManager.FadeOut(() =>
         {
             //フェード完了コールバックから　メインメニューへ戻る
-            UnitySceneManager.LoadMenu(SceneDefine.eMenu.MainMenu, null, true);
+            UnitySceneManager.LoadMenu(eMenu.MainMenu, null, true);
         });
     }
 }

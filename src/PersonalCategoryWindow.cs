@@ -70,7 +70,7 @@ public class PersonalCategoryWindow : MonoBehaviour
     public void WindowClose(bool isSe = true)
     {
         if (isSe){
-            SoundManager.PlaySE(CueSe.SE_Back_1);
+            SoundManager.PlaySE(3u);
         }
         gameObject.SetActive(false);
 

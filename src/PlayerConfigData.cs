@@ -1,5 +1,4 @@
 using System;
-using FileIO;
 
 /// <summary>
 /// プレイヤーの設定情報

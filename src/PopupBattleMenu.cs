@@ -20,7 +20,7 @@ public class PopupBattleMenu : PopupBase
     {
         CloseCallback = _onCloseCallback;
         speedUpBackKeyCallback = _speedUpBackKeyCallback;
-        if (battleType == BattleManager.eBattleType.STORY)
+        if (battleType == BattleManager.eBattleType.StageBattle)
         {
             m_RetireButtonObj.SetActive(true);
         }

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TouchInput;
+using static TouchInput;
 
 /// <summary>
 /// Rules viewer showing one loaded image per page; the pages change by flicking and the arrows show
@@ -170,7 +170,7 @@ public class PopupEventRule : PopupBase
 			return;
 		}
 
-		SoundManager.PlaySE( SoundSEList.Manual.CURSOR );
+		SoundManager.PlaySE( 4u );
 
 		m_NowPageIndex = nextPageIndex;
 		m_PagingGrid.ShiftPage( shift );

@@ -36,14 +36,14 @@ public class PopupEvolutionConfirmation : PopupBase
 
     public void OnEnter()
     {
-        SoundManager.PlaySE(SoundSEList.Menu.AGREE);
+        SoundManager.PlaySE(2u);
         m_CloseType = eCloseType.Enter;
         this.Close();
     }
 
     public void ClosePopup()
     {
-        SoundManager.PlaySE(SoundSEList.Menu.CANCEL);
+        SoundManager.PlaySE(3u);
         m_CloseType = eCloseType.Close;
         this.Close();
     }

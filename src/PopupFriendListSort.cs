@@ -77,14 +77,14 @@ public class PopupFriendListSort : PopupBase
         m_NowType = type;
         ButtonsChange();
 
-        SoundManager.PlaySE(SoundSEList.Menu.AGREE);
+        SoundManager.PlaySE(2u);
         m_CloseType = eCloseType.Enter;
         this.Close();
     }
 
     public void ClosePopup()
     {
-        SoundManager.PlaySE(SoundSEList.Menu.COMMON_CLOSE);
+        SoundManager.PlaySE(6u);
         m_CloseType = eCloseType.Close;
         this.Close();
     }

@@ -53,7 +53,7 @@ public class PopupFriendSearchResult : PopupBase
         m_OnCloseCallback = onCloseCallback;
 
         // フレンドタイプが無い場合は表示しない
-        if(dataFriendSearch.FriendType == (int)Friend.FRIEND_TYPE.NONE)
+        if(dataFriendSearch.FriendType == (int)Configuration.eFriendType.NotFollowAndFollower)
         {
             this.m_FriendTypeImg.transform.gameObject.SetActive(false);
         }
@@ -62,10 +62,10 @@ public class PopupFriendSearchResult : PopupBase
             string typeName = SenkokuUtil.GetFollowTypeImgName(dataFriendSearch.FriendType);
             m_FriendTypeImg.GetComponent<Image>().SetSprite(m_CommonUIAtlas, typeName, false);
         }
-        // Invitation pending or already applied: show the followed state and switch on the back
+        // Already following (one-way or mutual): show the followed state and switch on the back
         // guard, which keeps the follow button from being pressed again. Any other type shows the
         // follow option.
-        if (dataFriendSearch.FriendType != (int)Friend.FRIEND_TYPE.INVITING && dataFriendSearch.FriendType != (int)Friend.FRIEND_TYPE.APPLING)
+        if (dataFriendSearch.FriendType != (int)Configuration.eFriendType.MutalFollow && dataFriendSearch.FriendType != (int)Configuration.eFriendType.Follow)
         {
             m_NotFollowObj.SetActive(true);
             m_FollowedObj.SetActive(false);
@@ -90,21 +90,21 @@ public class PopupFriendSearchResult : PopupBase
 
     public void OnFollow()
     {
-        SoundManager.PlaySE(SoundSEList.Menu.AGREE);
+        SoundManager.PlaySE(2u);
         m_CloseType = eCloseType.Enter;
         this.Close();
     }
 
     public void OnClickNo()
     {
-        SoundManager.PlaySE(SoundSEList.Menu.CANCEL);
+        SoundManager.PlaySE(3u);
         m_CloseType = eCloseType.Close;
         this.Close();
     }
 
     public void ClosePopup()
     {
-        SoundManager.PlaySE(SoundSEList.Menu.COMMON_CLOSE);
+        SoundManager.PlaySE(6u);
         m_CloseType = eCloseType.Close;
         this.Close();
     }

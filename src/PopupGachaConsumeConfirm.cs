@@ -109,7 +109,7 @@ public class PopupGachaConsumeConfirm : PopupBase
 		// アイテムの単位文字列
 		string countHelpName = Global.GetItemUnitWord((Data_GachaList.eGachaType)gachaType);
 		// パーツ交換所ガチャは単位がカードの方(実際に引く予定)になる為
-		if (gachaType == (int)Data_GachaList.eGachaType.PART_EXCHANGE)
+		if (gachaType == (int)Data_GachaList.eGachaType.SCOUT)
 		{
 			// スカウトポイントの場合の単位(カード)
 			if( gachaScoutParam == null )
@@ -135,7 +135,7 @@ public class PopupGachaConsumeConfirm : PopupBase
 		MasterItemData mstItemData = MasterBase<MasterItemData>.Get(itemId.ToString());
 		string itemName = string.Empty;
 
-		// EVENT and SPECIAL use the special text only for the item id 1; PAY always uses the paid
+		// EVENT and NORMAL use the special text only for the item id 1; PAY always uses the paid
 		// text; a part exchange without scout data also uses the paid text.
 		switch (gachaType)
 		{
@@ -150,7 +150,7 @@ public class PopupGachaConsumeConfirm : PopupBase
 				itemName = mstItemData.ItemName;
 			}
 			break;
-		case (int)Data_GachaList.eGachaType.SPECIAL:
+		case (int)Data_GachaList.eGachaType.NORMAL:
 			// 戦国石の場合は専用文字列を取る
 			if (itemId == CONST_ITEMID_TYPE_CHECK_SENGOKUISHI)
 			{
@@ -164,7 +164,7 @@ public class PopupGachaConsumeConfirm : PopupBase
 		case (int)Data_GachaList.eGachaType.PAY:
 			itemName = GlobalText.GetText(GlobalTextID.COMMON_PAY_SENGOKUISHI);
 			break;
-		case (int)Data_GachaList.eGachaType.PART_EXCHANGE:
+		case (int)Data_GachaList.eGachaType.SCOUT:
 			// スカウトポイントの場合は専用文字列を取る.石を使用する
 			if( gachaScoutParam == null )
 			{
@@ -238,7 +238,7 @@ public class PopupGachaConsumeConfirm : PopupBase
 		if (_mstItemDadta != null)
 		{
 			// スカウトポイントの場合(出現するカードランクを返してもらって表示文言を変更する)
-			if( _gachaType == (int)Data_GachaList.eGachaType.PART_EXCHANGE && _gachaScoutParam != null)
+			if( _gachaType == (int)Data_GachaList.eGachaType.SCOUT && _gachaScoutParam != null)
 			{
 				// For a scout exchange, the text names the rarity and the full name of the card
 				// the RewardTypeValue points to.
@@ -357,14 +357,14 @@ public class PopupGachaConsumeConfirm : PopupBase
 
 	public void OnClickYes()
 	{
-		SoundManager.PlaySE( SoundSEList.Menu.AGREE );
+		SoundManager.PlaySE( 2u );
 		m_CloseType = eCloseType.Enter;
 		this.Close();
 	}
 	
 	public void ClosePopup()
 	{
-		SoundManager.PlaySE( SoundSEList.Menu.COMMON_CLOSE );
+		SoundManager.PlaySE( 6u );
 		m_CloseType = eCloseType.Close;
 		this.Close();
 	}

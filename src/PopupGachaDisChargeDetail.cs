@@ -60,7 +60,7 @@ public class PopupGachaDisChargeDetail : PopupBase
 		CardInfo cardInfoObj = Object.Instantiate(m_CardInfoPrefabObj);
 		// The card is positioned and parented only after its init coroutine finishes, so the popup
 		// never shows a half-initialised card.
-		yield return cardInfoObj.InitSetCoroutine(mstCardId);
+		yield return cardInfoObj.InitSetCoroutine(mstCardId, 0);
 		cardInfoObj.transform.localPosition = Vector3.zero;
 		// Passing false keeps the local values set above instead of recomputing them to preserve
 		// world position.
@@ -103,7 +103,7 @@ public class PopupGachaDisChargeDetail : PopupBase
 	public void ClosePopup()
 	{
 		ScreenManager.touchGuardEnable = false;
-		SoundManager.PlaySE(CueSheet.SE.GACHA_10);
+		SoundManager.PlaySE(6u);
 		Close();
 	}
 }

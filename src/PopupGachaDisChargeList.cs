@@ -519,7 +519,7 @@ public class PopupGachaDisChargeList : PopupBase
 	{
 		m_ScrollRectSe.ActiveSe = false;
 		ScreenManager.touchGuardEnable = false;
-		SoundManager.PlaySE(CueSheet.SE.GACHA_10);
+		SoundManager.PlaySE(6u);
 		yield return null;
 		if (m_NormalResourceLoadCoroutine != null)
 		{

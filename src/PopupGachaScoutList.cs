@@ -178,7 +178,7 @@ public class PopupGachaScoutList : PopupBase
 	private IEnumerator CloseCoroutine()
 	{
 		m_ScrollRectSe.ActiveSe = false;
-		SoundManager.PlaySE(CueSheet.SE.GACHA_10);
+		SoundManager.PlaySE(6u);
 		yield return null;
 		if (m_ResourceLoadCoroutine != null)
 		{

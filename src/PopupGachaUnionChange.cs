@@ -46,7 +46,7 @@ public class PopupGachaUnionChange : PopupBase
 	protected override void OnClickButton(int num)
 	{
 		base.OnClickButton(num);
-		SoundManager.PlaySE(CueSheet.SE.COMMON_UI_OK);
+		SoundManager.PlaySE(2u);
 		// Close is called directly instead of ClosePopup, so the OK sound plays and the close
 		// sound does not.
 		Close();
@@ -55,7 +55,7 @@ public class PopupGachaUnionChange : PopupBase
 	public void ClosePopup()
 	{
 		ScreenManager.touchGuardEnable = false;
-		SoundManager.PlaySE(CueSheet.SE.GACHA_10);
+		SoundManager.PlaySE(6u);
 		Close();
 	}
 }

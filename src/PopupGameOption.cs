@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using System;
 using System.Collections.Generic;
 
-using Message;
 
 /// <summary>
 /// ゲームオプションポップアップ

@@ -1,4 +1,3 @@
-using ZennolorFrame.Manager.Sound.SubClass;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -424,7 +423,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 			text,
 			(end) =>
 			{
-				SoundManager.PlaySE(SEID.SE_COM_BTN_2);
+				SoundManager.PlaySE(2u);
 				// The close only starts when end is invoked. That in turn fires onStartCloseEvent
 				// and the callback.
 				end();
@@ -653,7 +652,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 		Action callback,
 		string gachaName = null,
 		int gachaCount = 0,
-		int priceType = (int)eCardGachaPriceType.DEFAULT,
+		int priceType = 0,
 		Data_GachaScoutListParam gachaScoutParam = null)
 	{
 		PopupGachaConsumeConfirm popup = null;
@@ -879,7 +878,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 	/// <param name="type">ポイントの種類</param>
 	/// <param name="callback">OKを押したときのアクション</param>
 	/// <returns>生成したポップアップ</returns>
-	public static PopupRecovery ShowPopupRecovery(Configuration.ePointType type, Action<int> callback)
+	public static PopupRecovery ShowPopupRecovery(Configuration.ePointType type, Action<int> callback = null)
 	{
 		PopupRecovery popup = null;
 
@@ -904,7 +903,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 	/// <param name="type">ポイントの種類</param>
 	/// <param name="callback">OKを押したときのアクション</param>
 	/// <returns>生成したポップアップ</returns>
-	public static PopupRecovery ShowPopupLackStamina(Configuration.ePointType type, Action<int> callback)
+	public static PopupRecovery ShowPopupLackStamina(Configuration.ePointType type, Action<int> callback = null)
 	{
 		PopupRecovery popup = null;
 
@@ -1192,9 +1191,9 @@ public class PopupManager : CommonBehaviour<PopupManager>
 		{
 			popup = InstantiatePopup<PopupCommonConfirmMessage>("PopupCommonConfirmMessage", ins);
 
-			// Both button types are forced to STANDARD, and message2 and the yes callback are left
-			// null.
-			popup.Open(title, message, null, (int)PopupCommonConfirmMessage.BUTTON_TYPE.STANDARD, onCloseCallback, null, (int)PopupCommonConfirmMessage.BUTTON_TYPE.STANDARD);
+			// Both button types are Open's defaults (NONE and RED), and message2 and the yes callback
+			// are left null.
+			popup.Open(title, message, null, (int)PopupCommonConfirmMessage.eButtonType.NONE, onCloseCallback, null, (int)PopupCommonConfirmMessage.eYesBtnType.RED);
 
 			s_ShowList.Add(popup);
 
@@ -1529,7 +1528,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 		return popup;
 	}
 
-	public static PopupDataConfirm ShowPopupData(string title, string message, int btnType, int yesBtnType, Action yesCallback, Action noCallback)
+	public static PopupDataConfirm ShowPopupData(string title, string message, int btnType, int yesBtnType, Action yesCallback, Action noCallback = null)
 	{
 		PopupDataConfirm popup = null;
 
@@ -1743,7 +1742,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 	/// <param name="consumeCallback"></param>
 	/// <param name="closeCallback"></param>
 	/// <returns></returns>
-	public static PopupCommonConsumeConfirm ShowPopupCommonConsumeConfirm(string title, string content, uint itemId, int consumeCount, Action consumeCallback, Action closeCallback)
+	public static PopupCommonConsumeConfirm ShowPopupCommonConsumeConfirm(string title, string content, uint itemId, int consumeCount, Action consumeCallback, Action closeCallback = null)
 	{
 		PopupCommonConsumeConfirm popup = null;
 

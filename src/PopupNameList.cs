@@ -81,11 +81,11 @@ public class PopupNameList : PopupBase
 		m_SelectNum = num;
 		if (m_SelectNum == 1)
 		{
-			SoundManager.PlaySE( SEID.SE_DECIDE );
+			SoundManager.PlaySE( 2u );
 		}
 		else
 		{
-			SoundManager.PlaySE( SEID.SE_CANCEL );
+			SoundManager.PlaySE( 3u );
 		}
 
 		//呼び出し順序を入れ替える。リストの状態を更新してから通知する

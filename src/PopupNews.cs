@@ -101,7 +101,7 @@ public class PopupNews : PopupBase {
 	/// <param name="index">押されたボタンのindex</param>
 	void OnClickItem(int index)
 	{
-		SoundManager.PlaySE( SEID.SE_DECIDE );
+		SoundManager.PlaySE( 2u );
 
 		//戻りボタンをモードチェンジ
 		m_CloseBtImg.ImageSet(true);
@@ -149,7 +149,7 @@ public class PopupNews : PopupBase {
 	/// </summary>
 	public void OnClose()
 	{
-		SoundManager.PlaySE( SEID.SE_CANCEL );
+		SoundManager.PlaySE( 3u );
 		// While a page is open, the close button returns to the list instead of closing the popup.
 		if (m_WebviewFlag)
 		{
@@ -183,7 +183,7 @@ public class PopupNews : PopupBase {
 	/// </summary>
 	public void OnAllNewsCategory()
 	{
-		SoundManager.PlaySE(SEID.SE_MENU);
+		SoundManager.PlaySE(1u);
 		CloseWebview();
 		m_NewsPageType = eNewsPageType.All;
 		// Relies on m_CategoryBtImg being ordered like eNewsPageType: All, Event, Bug.
@@ -196,7 +196,7 @@ public class PopupNews : PopupBase {
 	/// </summary>
 	public void OnEventNewsCategory()
 	{
-		SoundManager.PlaySE(SEID.SE_MENU);
+		SoundManager.PlaySE(1u);
 		CloseWebview();
 		m_NewsPageType = eNewsPageType.Event;
 		ChangeCategoryButtonImg((int)m_NewsPageType);
@@ -208,7 +208,7 @@ public class PopupNews : PopupBase {
 	/// </summary>
 	public void OnBugNewsCategory()
 	{
-		SoundManager.PlaySE(SEID.SE_MENU);
+		SoundManager.PlaySE(1u);
 		CloseWebview();
 		m_NewsPageType = eNewsPageType.Bug;
 		ChangeCategoryButtonImg((int)m_NewsPageType);

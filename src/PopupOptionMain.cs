@@ -199,9 +199,9 @@ public class PopupOptionMain : PopupBase
 		// popup.
 		eBUTTONID eId = (eBUTTONID)num;
 		if ( eId == eBUTTONID.eClose ) {
-			SoundManager.PlaySE( (uint)SoundManager.SE.Cancel );
+			SoundManager.PlaySE( 3u );
 		} else {
-			SoundManager.PlaySE( (uint)SoundManager.SE.OK );
+			SoundManager.PlaySE( 2u );
 		}
 
 		switch ( eId ) {

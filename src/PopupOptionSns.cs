@@ -131,7 +131,7 @@ public class PopupOptionSns : PopupBase
 		m_dicActions[eButton.Twitter]		= OnClickTwitter;
 		m_dicActions[eButton.Line]			= OnClickLine;
 		//SNS報酬ポップアップを開いたらまず該当する内容を表示する
-		if( m_DataSns.recieve_type == Data_SnsCoop.eRecieveType.UnExist ) {//SNS報酬を受け取れない場合
+		if( m_DataSns.recieve_type == Data_SnsCoop.eRecieveType.None ) {//SNS報酬を受け取れない場合
 			//内容を生成してポップアップに追加
 			GameObject sns = Instantiate<GameObject>( m_ContentsNoReward );
 			// Exactly one of the two content prefabs is attached under the popup root.
@@ -163,7 +163,7 @@ public class PopupOptionSns : PopupBase
 	/// <param name="num">Number.</param>
 	protected override void OnClickButton( int num )
 	{
-		SoundManager.PlaySE( (uint)SoundManager.SE.OK );
+		SoundManager.PlaySE( 2u );
 
 		// Each press looks up the action map, which is filled only after sns/top succeeds.
 		m_dicActions[ (eButton)num ].Invoke();

@@ -39,7 +39,7 @@ public class PopupOptionSnsRecieved : PopupBase
     /// </summary>
     protected override void OnClickButton(int num)
     {
-        SoundManager.PlaySE(CueSe.SE_Cancel_4);
+        SoundManager.PlaySE(3u);
         Close();
     }
 }

@@ -86,11 +86,11 @@ public class PopupPresentFilter : FilterPopupBase
 
 		if (num == 0)
 		{
-			SoundManager.PlaySE( SEID.SE_CANCEL );
+			SoundManager.PlaySE( 3u );
 		}
 		else if (num == 1)
 		{
-			SoundManager.PlaySE( SEID.SE_DECIDE );
+			SoundManager.PlaySE( 2u );
 			// Saving and calling back are deferred to the start of the close, so a cancel never
 			// changes the filter.
 			onStartCloseEvent += (obj) =>
@@ -106,7 +106,7 @@ public class PopupPresentFilter : FilterPopupBase
 
 	void OnClickType(int num)
 	{
-		SoundManager.PlaySE( SEID.SE_CHECK );
+		SoundManager.PlaySE( 1u );
 		OnSwitchButtons(m_SwtObjs, num);
 	}
 

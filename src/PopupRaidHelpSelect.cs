@@ -98,7 +98,7 @@ public class PopupRaidHelpSelect : PopupBase
 	{
 		
 		m_ScrollRectSe.ActiveSe = false;
-		SoundManager.PlaySE(SEID.SE_DECIDE);
+		SoundManager.PlaySE(2u);
 		if (m_ItemCallback != null)
 		{
 			m_ItemCallback(index);
@@ -112,7 +112,7 @@ public class PopupRaidHelpSelect : PopupBase
     public void OnEnter()
     {
 		m_ScrollRectSe.ActiveSe = false;
-        SoundManager.PlaySE( SEID.SE_DECIDE );
+        SoundManager.PlaySE( 2u );
 
         Close();
     }

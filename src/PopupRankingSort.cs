@@ -56,7 +56,7 @@ public class PopupRankingSort : PopupBase
         // 各ボタンに対応付け
         buttonGroup.onClickEvent += ( index ) =>
         {
-            SoundManager.PlaySE( SEID.SE_DECIDE );
+            SoundManager.PlaySE( 2u );
             // index is the button's place in the group; with the first item hidden, it may not
             // match the sortList index.
             m_Callback(index);
@@ -73,7 +73,7 @@ public class PopupRankingSort : PopupBase
     /// </summary>
     public void OnEnter()
     {
-        SoundManager.PlaySE( SEID.SE_CANCEL );
+        SoundManager.PlaySE( 3u );
         OnClose();
     }
 

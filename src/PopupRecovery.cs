@@ -97,12 +97,12 @@ public class PopupRecovery : PopupBase
         int search1 = 0;
         if (type == Configuration.ePointType.BP)
         {
-            search0 = (int)MasterItemData.ITEM_TYPE.RECOVERY_BP_FIRST;
-            search1 = (int)MasterItemData.ITEM_TYPE.RECOVERY_BP_SECOND;
+            search0 = (int)MasterItemData.eItemType.BP;
+            search1 = (int)MasterItemData.eItemType.GOLD_BP_RECOVERY;
         }else if (type == Configuration.ePointType.SP)
         {
-            search0 = (int)MasterItemData.ITEM_TYPE.RECOVERY_SP_FIRST;
-            search1 = (int)MasterItemData.ITEM_TYPE.RECOVERY_SP_SECOND;
+            search0 = (int)MasterItemData.eItemType.SP;
+            search1 = (int)MasterItemData.eItemType.GOLD_SP_RECOVERY;
         }
         for (int count = 0; count < Global.userItemDataList.Count; count++)
         {
@@ -206,8 +206,8 @@ public class PopupRecovery : PopupBase
     private void BillingItemCheck(System.Action endCallback)
     {
         Billing.eUseType useType = m_RecoveryType == Configuration.ePointType.BP
-            ? Billing.eUseType.REDUCE_BP
-            : Billing.eUseType.REDUCE_SP;
+            ? Billing.eUseType.HealBP
+            : Billing.eUseType.HealSP;
 
         Billing.UseBillingItem(1, useType, endCallback, null);  //回復キューブ
 

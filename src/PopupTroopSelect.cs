@@ -262,7 +262,7 @@ public class PopupTroopSelect : MonoBehaviour
 
     public void OnGoBattle()
     {
-        SoundManager.PlaySE(SoundManager.eSE.Decide);
+        SoundManager.PlaySE(2u);
 
         // The first check compares the area cost against the maximum BP, so an area the player can
         // never afford shows an alert instead of the stamina recovery popup.
@@ -321,14 +321,14 @@ public class PopupTroopSelect : MonoBehaviour
 
     public void OnClickMission()
     {
-        SoundManager.PlaySE(SoundManager.eSE.Cancel);
+        SoundManager.PlaySE(3u);
 
         PopupManager.ShowPopupMissionDic(GlobalText.GetText(TEXT_ID_MISSION_DETAILS), m_AreaData);
     }
 
     public void OnClickUnit()
     {
-        SoundManager.PlaySE(SoundManager.eSE.Select);
+        SoundManager.PlaySE(1u);
     }
     #endregion
 }

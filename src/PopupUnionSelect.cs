@@ -39,13 +39,13 @@ public class PopupUnionSelect : PopupBase
 		base.OnClickButton (num);
 		if (num == 1) 
 		{
-			SoundManager.PlaySE (E_SE.SE_0002);
+			SoundManager.PlaySE (2u);
 			// The OK callback is attached to the start-of-close event instead of being called
 			// here, so it runs only once the close begins.
 			this.onStartCloseEvent += this.m_OkCallback;
 		} else 
 		{
-			SoundManager.PlaySE (E_SE.SE_0003);
+			SoundManager.PlaySE (3u);
 		}
 		this.Close ();
 	}

@@ -37,7 +37,7 @@ public class PopupUnlockStory : PopupBase
 	protected override void OnClickButton( int num )
 	{
 		base.OnClickButton( num );
-		SoundManager.PlaySE( E_SE.SE_0002 );
+		SoundManager.PlaySE( 2u );
 
 
 		// Button 0 is the stone (premium currency) choice and button 1 the key choice. A missing

@@ -80,7 +80,7 @@ public class PopupUserRegist : PopupBase
 	/// </summary>
 	public void ClosePopup()
 	{
-		SoundManager.PlaySE( E_SE.SE_0003 );
+		SoundManager.PlaySE( 3u );
 		m_CloseType = eCloseType.Close;
 		Close();
 	}
@@ -177,7 +177,7 @@ public class PopupUserRegist : PopupBase
 		// The event is logged on every press, even when the birthday check fails and the popup
 		// stays open.
 		FirebaseAnalytics.LogEvent("user_regist");
-		SoundManager.PlaySE( E_SE.SE_0002 );
+		SoundManager.PlaySE( 2u );
 
 		m_UserNameInputField.text = m_UserNameInputField.text.Trim();
 		m_NickNameInputField.text = m_NickNameInputField.text.Trim();

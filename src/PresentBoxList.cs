@@ -323,7 +323,7 @@ public class PresentBoxList : MonoBehaviour
 	/// </summary>
 	private void OnSortListNewOld()
 	{
-		SoundManager.PlaySE( E_SE.SE_0001 );
+		SoundManager.PlaySE( 1u );
 		//切り替え
 		if ( m_eSort == E_SORT.eNewSort )
 		{
@@ -343,7 +343,7 @@ public class PresentBoxList : MonoBehaviour
 	/// </summary>
 	private void OnFilterListType()
 	{
-		SoundManager.PlaySE( E_SE.SE_0001 );
+		SoundManager.PlaySE( 1u );
 
 		PopupManager.ShowPopupPresentFilter( ( list ) => 
 		{
@@ -359,7 +359,7 @@ public class PresentBoxList : MonoBehaviour
 	/// <param name="ID">ID</param>
 	private void ApiReceive( int receiveType  , uint ID)
 	{
-		SoundManager.PlaySE( E_SE.SE_0002 );
+		SoundManager.PlaySE( 2u );
 		//受取り処理中フラグたてる
 		ScreenManager.touchGuardEnable = true;
 
@@ -388,7 +388,7 @@ public class PresentBoxList : MonoBehaviour
 	/// </summary>
 	private void ClosePopUp()
 	{
-		SoundManager.PlaySE( E_SE.SE_0001 );
+		SoundManager.PlaySE( 1u );
 		// The list is rebuilt after a claim so received items leave the unclaimed list.
 		CreatePresentBoxList();
 		ScreenManager.touchGuardEnable = false;
@@ -467,7 +467,7 @@ public class PresentBoxList : MonoBehaviour
 		int i = (int)m_eListMode;
 		m_TxtTitle.text = GlobalText.GetText( TXT_ID_LISTMODE[i] );
 		m_TxtSubTitle.text = GlobalText.GetText( TXT_ID_SUBTITLE[i] );
-		SoundManager.PlaySE( E_SE.SE_0001 );
+		SoundManager.PlaySE( 1u );
 		CreatePresentBoxList();
 	}
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using SenkuServerProto;
 
 /// <summary>
 /// Profile screen for either another player (Friend) or the local player (User). It shows the deck
@@ -246,7 +245,7 @@ public class ProfilePageMenu : BaseMenu
 		// m_FollowBtnType unchanged.
 		switch ( type )
 		{
-			case ( int ) eFriendType.FOLLOW :
+			case ( int ) Configuration.eFriendType.Follow :
 			{
 
 				// The local player already follows the target, so the only action is a red
@@ -265,7 +264,7 @@ public class ProfilePageMenu : BaseMenu
 				this.m_FriendProfileUI.m_Labels [ ( int ) eUIArrayType.Center ].text = GlobalText.GetText ( GlobalTextID.FRIEND_FOLLOW_RELEASE , string.Empty );
 				break;
 			}
-			case ( int ) eFriendType.FOLLOWER :
+			case ( int ) Configuration.eFriendType.Follower :
 			{
 				// The target follows the local player: a green follow on the left and a red
 				// remove-follower on the right.
@@ -282,7 +281,7 @@ public class ProfilePageMenu : BaseMenu
 				this.m_FriendProfileUI.m_Labels [ ( int ) eUIArrayType.Right ].text = GlobalText.GetText ( GlobalTextID.FRIEND_FOLLOWER_RELEASE , string.Empty );
 				break;
 			}
-			case ( int ) eFriendType.FRIEND :
+			case ( int ) Configuration.eFriendType.MutalFollow :
 			{
 
 				// Mutual follow: both buttons are red, one to unfollow and one to remove the
@@ -300,7 +299,7 @@ public class ProfilePageMenu : BaseMenu
 				this.m_FriendProfileUI.m_Labels [ ( int ) eUIArrayType.Right ].text = GlobalText.GetText ( GlobalTextID.FRIEND_FOLLOWER_RELEASE , string.Empty );
 				break;
 			}
-			case (int ) eFriendType.NONE :
+			case (int ) Configuration.eFriendType.NotFollowAndFollower :
 			{
 
 				this.m_FollowBtnType = eFollowBtnType.Follow;
@@ -701,7 +700,7 @@ public class ProfilePageMenu : BaseMenu
 									// A long press opens card detail and passes this menu as the
 									// return target.
 									Global.OnLongThumnailClick ( mstCardId , cardUid , eMenu.ProfilePageMenu , null , null );
-			               }  , 1 , ( int ) eUnitsIconStatus.NONE );
+			               }  , 1 , 0 );
 			
 			
 		}
@@ -719,12 +718,12 @@ public class ProfilePageMenu : BaseMenu
 			{
 				// The button type set by FollowBtnChange decides between follow and unfollow.
 				// FollowCallback then redraws from the server's new friend type.
-				Global.FriendFollow ( m_TargetUserId , m_TargetUserName , ( int )eFollowMode.FOLLOW , ( data) => { FollowCallback (data ); });
+				Global.FriendFollow ( m_TargetUserId , m_TargetUserName , ( int )Configuration.eFollowType.Follow , ( data) => { FollowCallback (data ); });
 				break;
 			}
 			case eFollowBtnType.FollowRelease :
 			{
-				Global.FriendFollow ( m_TargetUserId , m_TargetUserName , ( int )eFollowMode.RELEASE , ( data )=> { FollowCallback (data ); } );
+				Global.FriendFollow ( m_TargetUserId , m_TargetUserName , ( int )Configuration.eFollowType.FollowRelase , ( data )=> { FollowCallback (data ); } );
 				break;
 			}
 			default:
@@ -744,11 +743,11 @@ public class ProfilePageMenu : BaseMenu
 		// The dialog defaults to No. The follower release is sent only from the Yes callback.
 		PopupManager.ShowPopupCommonCustomeMessage ( GlobalText.GetText ( GlobalTextID.FRIEND_FOLLOWER_RELEASE , string.Empty ) , 
 		                                            string.Format ( GlobalTextID.NEW_LINE_FORMAT + GlobalText.GetText ( GlobalTextID.FRIEND_FOLLOWER_RELEASE_CONFIRM_CONTENT , string.Empty ) , this.m_TargetUserName  ) , 
-		                                            null , ( int )CommonDialog.eYesNo.No , null , () => 
+		                                            null , ( int )PopupCommonConfirmMessage.eButtonType.BOTH , null , () => 
 		                                            {
 			//フォロー解除
-			Global.FriendFollow ( m_TargetUserId , m_TargetUserName , ( int )eFollowMode.FOLLOWER_RELEASE , ( data )=> { FollowCallback (data ); } );
-		}  ,( int ) eDialogType.YESNO  );
+			Global.FriendFollow ( m_TargetUserId , m_TargetUserName , ( int )Configuration.eFollowType.FollowerRelease , ( data )=> { FollowCallback (data ); } );
+		}  ,( int ) PopupCommonConfirmMessage.eYesBtnType.RED  );
 	}
 
 	/// <summary>
@@ -762,7 +761,7 @@ public class ProfilePageMenu : BaseMenu
 		this.m_FriendProfileUI.m_FriendTypeImg.gameObject.SetActive ( true );
 
 		//フレンドタイプ取得
-		if ( friendType == ( int ) eFriendType.NONE )
+		if ( friendType == ( int ) Configuration.eFriendType.NotFollowAndFollower )
 		{
 			this.m_FriendProfileUI.m_FriendTypeImg.gameObject.SetActive ( false );
 			return;

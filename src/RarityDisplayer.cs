@@ -17,6 +17,15 @@ public class RarityDisplayer : MonoBehaviour {
         Pink
     }
 
+    /// <summary>
+    /// Lowest rarity (star count) of each star colour: below GOLD the stars are silver, as in
+    /// ConvertToRarityColorWithSilverFromCardRareColor.
+    /// </summary>
+    public enum Rarity {
+        SILVER = 1,
+        GOLD = 4
+    }
+
 
     /// <summary>
     /// Rarityと色をもとに表示する。

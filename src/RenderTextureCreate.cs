@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// Clones a UI object under its own canvas and points a camera at it, so the object can be drawn

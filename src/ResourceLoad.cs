@@ -1363,16 +1363,16 @@ public static class ResourceLoad
 				    switch( ResourceManager.loadType )
 				    {
 					case ResourceManager.LoadType.Resources:			// ・Resourceフォルダから読み込めたばあい
-						action(uKey, ResObj.GetRes(0));
+						action(uKey, ResObj.GetRes(0) as UnityEngine.Object);
 						break;
 					case ResourceManager.LoadType.AllInternalData:    // ・all_internalから読み込み
-						action(uKey, ResObj.GetRes(0));
+						action(uKey, ResObj.GetRes(0) as UnityEngine.Object);
 						break;
 					case ResourceManager.LoadType.ScenarioInternalData: // ・シナリオのみ個別dlの
 						// シナリオ以外はall_internalから読み込む
 						if (Global.IsScenarioData(name, uKey))
 						{
-							action(uKey, ResObj.GetRes(0));
+							action(uKey, ResObj.GetRes(0) as UnityEngine.Object);
 						}
 						else
 						{
@@ -1489,7 +1489,7 @@ public static class ResourceLoad
 		{
 			if (action != null)
 			{
-				action(uKey, ResObj.GetRes(0));
+				action(uKey, ResObj.GetRes(0) as UnityEngine.Object);
 			}
 		}));
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SmartLocalization;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -232,7 +232,7 @@ public class SenkokuUtil
     ///<param name="success">復帰成功</param>
     ///<param name="failed">復帰失敗</param>
     public static void ConfBattleRestart(uint battleComeBackID, Action<uint, object> success
-                                          , Func<IEnumerator> failed)
+                                          , Func<IEnumerator> failed = null)
     {
         PopupManager.ShowMessage(
              GlobalText.GetText(eTextFileId.Menu, GlobalTextID.BATTLE_RETRY_TITLE, "-繼續戰鬥")

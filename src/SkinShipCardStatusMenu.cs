@@ -217,7 +217,7 @@ public class SkinShipCardStatusMenu : BaseMenu
                 m_CardStandTextureResourceKey = key;
             }));
 
-            if (mstCard.CardRare == (int)eCardRare.SR)
+            if (mstCard.CardRare == (int)Configuration.eCardRare.SR)
             {
                 m_CardStandImg.transform.localPosition = CARD_STAND_S_SCALE;
             }
@@ -365,7 +365,7 @@ public class SkinShipCardStatusMenu : BaseMenu
     {
         // Only the EVOLVABLE state shows the button and starts its looping sound; any other state
         // hides it and stops the loop.
-        if (cardParam.EvolutionState == (int)SkinShipBase.eEvolutionState.EVOLVABLE)
+        if (cardParam.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLUTION_POSSIBLE)
         {
             m_EvolutionBtn.SetActive(true);
             m_EvolutionBtnSoundRoop.Init(ROOP_SOUND_START_TIME, ROOP_SOUND_INTERVAL_TIME, true);
@@ -674,7 +674,7 @@ public class SkinShipCardStatusMenu : BaseMenu
         else
         {
             // 覚醒状態がかわる事はないのだが一応分岐（既に覚醒可能状態なら覚醒状態の変更はしない）
-            if (isDisp && m_UserCardParamData.EvolutionState == (int)SkinShipBase.eEvolutionState.EVOLVABLE)
+            if (isDisp && m_UserCardParamData.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLUTION_POSSIBLE)
             {
                 m_EvolutionBtn.SetActive(true);
                 m_EvolutionBtnSoundRoop.Init(ROOP_SOUND_START_TIME, ROOP_SOUND_INTERVAL_TIME, true);
@@ -798,7 +798,7 @@ public class SkinShipCardStatusMenu : BaseMenu
         // there.
         if (m_isTransitionCardList)
         {
-            hash.Add("skinshipStatus", (int)CardSelectBase.eSkinship.CardList);
+            hash.Add("skinshipStatus", (int)eMenu.CardSelectBase);
         }
         hash.Add("type", CardSelectBase.eType.SkinShip);
 

@@ -114,17 +114,17 @@ public class SkinShipEvolutionResult :  BaseMenu
             CardInfo beforeCardInfoObj = Instantiate(m_CardInfoPrefabObj);
             // Each card is fully built before it is parented, using the before and after display
             // states.
-            yield return beforeCardInfoObj.InitSetCoroutine(beforeEvolvedCardId, (int)CardInfo.eState.DEFAULT);
+            yield return beforeCardInfoObj.InitSetCoroutine(beforeEvolvedCardId, (int)Configuration.eCardEvolutionState.NORMAL);
             beforeCardInfoObj.transform.SetParent(m_BeforeCardInfoRoot, false);
 
             // 進化後のカードの表示情報を取得
             CardInfo afterCardInfoObj = Instantiate(m_CardInfoPrefabObj);
-            yield return afterCardInfoObj.InitSetCoroutine(m_UserCardParamData.MstCardId, (int)CardInfo.eState.GALLERY);
+            yield return afterCardInfoObj.InitSetCoroutine(m_UserCardParamData.MstCardId, (int)Configuration.eCardEvolutionState.EVOLVED);
             afterCardInfoObj.transform.SetParent(m_AfterCardInfoRoot, false);
 
             // スタンド用のカードのマスタデータを取得
             MasterCardData mstData = MasterCardData.Get(m_UserCardParamData.MstCardId.ToString());
-            MasterCharaMessageData mstCharaMessageData = Global.GetMasterCharaMessageData(mstData.CharaId, (int)Data_CardParam.eCharaMessgeType.EVOLUTION_MESSAGE);
+            MasterCharaMessageData mstCharaMessageData = Global.GetMasterCharaMessageData(mstData.CharaId, (int)MasterCharaMessageData.eMessageType.EVOLUTION);
             if (mstCharaMessageData != null)
             {
                 m_VoiceFileName = mstCharaMessageData.VoiceId;
@@ -142,7 +142,7 @@ public class SkinShipEvolutionResult :  BaseMenu
             // Fades in from white, matching the fade-out that led here.
             ScreenManager.FadeIn(FADE_OUT_TIME, Color.white ,() =>
             {
-                SoundManager.PlayJingle(SoundDefine.ID_SE_GETAWAKEN);
+                SoundManager.PlayJingle(4u);
 
                 ScreenManager.touchGuardEnable = false;
                 StartCoroutine(AnimPlay());
@@ -185,7 +185,7 @@ public class SkinShipEvolutionResult :  BaseMenu
         // スタンドキャラを生成
         StoryChara.Create(STAND_CHARA_CREATE_ROOT_NAME, charaId, root, (obj) =>
         {
-            obj.Show(0, Vector3.zero, (int)StoryChara.eLeftRight.LEFT);
+            obj.Show(0, Vector3.zero, 1);
 
             obj.transform.localScale = STAND_CHARA_TARGET_SCALE;
 

@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.IO;
 
-//音の種類。
-public enum eSoundKind
-{
-	SE = 0,			//効果音
-	BGM,			//BGM
-};
-
 /// <summary>
 /// サウンドマネージャー
 /// </summary>
@@ -154,7 +147,7 @@ public class SoundManager : SingletonMonoBehaviour< SoundManager >
 	/// <summary>
 	/// 固定名腑ェイルセット
 	/// </summary>
-	static public void InstallVoice( eVoiceFile _type, System.Action _callback )
+	static public void InstallVoice( eVoiceFile _type, System.Action _callback = null )
 	{
 		InstallStoryVoice( _type.ToString(), _callback );
 	}
@@ -162,7 +155,7 @@ public class SoundManager : SingletonMonoBehaviour< SoundManager >
 	/// <summary>
 	/// サウンドのダウンロード、読み込み、リスト追加など戦闘ボイスやストーリー再生前に必要なものはここ。
 	/// </summary>
-	static public void InstallStoryVoice( string _fileName, System.Action _callback )
+	static public void InstallStoryVoice( string _fileName, System.Action _callback = null )
 	{
 		if( null == storyVoice )
 		{

@@ -107,7 +107,7 @@ public class Startup : MonoBehaviour
 	public void OnBoot()
 	{
 		// Every successful path ends here, once server_cd holds its final value.
-		App.LoadLevel( "Boot" );
+		Application.LoadLevel( "Boot" );
 	}
 	#endregion
 }

@@ -159,7 +159,7 @@ public class Startup_Launcher : MonoBehaviour
 	/// </summary>
 	public void OnBoot()
 	{
-		App.LoadLevel( LOADLEVEL_BOOT );
+		Application.LoadLevel( LOADLEVEL_BOOT );
 	}
 	#endregion
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using RestAPI;
 using UnityEngine.UI;
 
 /// <summary>
@@ -71,7 +70,7 @@ public class StoryLog : MonoBehaviour
     public void OnTouchVoice()
     {
         // The touch sound plays before the callback, which may stop another row's voice.
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10109);
+        SoundManager.PlaySE(1u);
 
         //コールバックがある場合はそちらを呼び出す
         if( null != m_TouchVoice)

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using global::RestAPI;
-using global::Protocol;
 
 /// <summary>
 /// 本編の管理

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.Events;
-using global::ConfigData;
 using System;
-using global::SoundData;
 
 /// <summary>
 /// メニュー画面
@@ -127,7 +125,7 @@ public class StoryMenu : MonoBehaviour
         //メニューのタッチで呼び出すイベントを呼ぶ
         m_MenuTouchCall.Invoke();
         //SE再生
-        SoundManager.PlaySE((uint)(m_isOpen ? SoundManager.eSE.SE_10115 : SoundManager.eSE.SE_10116));
+        SoundManager.PlaySE(m_isOpen ? 5u : 6u);
         //開いた場合に倍速、自動の再生をOFF
         if( m_isOpen )
         {
@@ -142,7 +140,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnTouchSpeedUp()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10112);
+        SoundManager.PlaySE(2u);
         // Fast-forward always turns auto on as well, so a second touch turns off only the speed-up
         // and auto stays on.
         IsSpeedUp = !m_isSpeed;
@@ -162,7 +160,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnTouchAut()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10112);
+        SoundManager.PlaySE(2u);
         IsAut = !m_isAut;
         m_StopObj.SetActive(true);
         //スリープさせない
@@ -177,7 +175,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnTouchMessageHide()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10112);
+        SoundManager.PlaySE(2u);
         MessageHide();
     }
 
@@ -208,7 +206,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnTouchSkip()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10112);
+        SoundManager.PlaySE(2u);
         // The menu folds away first, and the confirm popup opens only after that motion ends.
         MenuActive(false, () =>
         {
@@ -231,7 +229,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnTouchLog()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10112);
+        SoundManager.PlaySE(2u);
         MenuActive(false, ()=> 
         {
             m_MenuButton.SetActive(false);
@@ -246,7 +244,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnTouchLogClose()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10113);
+        SoundManager.PlaySE(3u);
         CloseMenu( false );
         m_MenuButton.SetActive(true);
         m_LogCloseCall.Invoke();
@@ -257,7 +255,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnTouchOption()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10112);
+        SoundManager.PlaySE(2u);
         MenuActive(false, () =>
         {
             PopupManager.ShowPopupGameOption(() =>
@@ -321,7 +319,7 @@ public class StoryMenu : MonoBehaviour
     /// </summary>
     public void OnStopTouch()
     {
-        SoundManager.PlaySE((uint)SoundManager.eSE.SE_10112);
+        SoundManager.PlaySE(2u);
         OnTouchTextEnd();
     }
 
@@ -357,7 +355,7 @@ public class StoryMenu : MonoBehaviour
         //全文非表示状態のみ解除
         if ( m_isFull )
         {
-            SoundManager.PlaySE((uint)SoundManager.eSE.SE_10109);
+            SoundManager.PlaySE(1u);
             // The hidden mode is left with the same steps as MessageHide, but without animation.
             m_isFull = !m_isFull;
             //メニューを閉じる
@@ -408,7 +406,7 @@ public class StoryMenu : MonoBehaviour
         //タッチ不可
         ScreenManager.touchGuardEnable = true;
         yield return StartCoroutine(Easing.RateTimeEasing(WINDOW_MOTION_TIME,
-                                                         _isOpen ? Easing.Type.Out : Easing.Type.In,
+                                                         _isOpen ? Easing.Type.OutQuad : Easing.Type.InQuad,
                                                          (r) => { m_MenuTransform.localScale = new Vector3(1, _isOpen ? r : 1.0f - r, m_MenuTransform.localScale.z); }));
         m_MenuObj.SetActive(_isOpen);
         //タッチ可能

@@ -1,5 +1,3 @@
-using ElementCommon;
-using UISound;
 using UnityEngine;
 
 public class TabGroup : MonoBehaviour {

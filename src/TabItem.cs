@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ElementCommon;
 
 public class TabItem : BaseTabItem {
     [SerializeField]

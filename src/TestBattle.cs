@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TownDefense;
 using UnityEngine;
 
 /// <summary>
@@ -27,7 +26,7 @@ public class TestBattle : SingletonMonoBehaviour<TestBattle>
 		// then delayed 0.1 s by the coroutine.
 		ScreenManager.FadeOut(delegate
 		{
-			App.LoadLevelAdditive("Battle");
+			Application.LoadLevelAdditive("Battle");
 			MasterLoadManager.DataAllLoad();
 			StartCoroutine(TestAPIBattleStart());
 		});

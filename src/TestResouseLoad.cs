@@ -54,7 +54,7 @@ public class TestResouseLoad : MonoBehaviour
 		}
 		if (GUI.Button(new Rect(0f, 250f, 150f, 100f), "Log Register"))
 		{
-			App.RegisterLogCallback(HandleLog);
+			Application.RegisterLogCallback(HandleLog);
 		}
 		if (GUI.Button(new Rect(150f, 250f, 150f, 100f), "LoG"))
 		{
@@ -62,7 +62,7 @@ public class TestResouseLoad : MonoBehaviour
 		}
 		if (GUI.Button(new Rect(300f, 250f, 150f, 100f), "Log Delete"))
 		{
-			App.DeleteLogCallback(HandleLog);
+			Application.DeleteLogCallback(HandleLog);
 		}
 		GUI.TextField(new Rect(0f, 350f, 450f, 500f), output + "  " + stack);
 	}

@@ -74,7 +74,7 @@ public class TitleMenu : BaseMenu
         m_ContactBtn.SetActive(Global.server_cd != Elnotec.ServerCd.InReview);
 
         m_AppVersionLbl.text = string.Format(GlobalTextID.TITLE_APP_VERSION_FORMAT, Configuration.GetAppVersion());
-        if (Global.server_cd == Elnotec.ServerCd.Local)
+        if (Global.server_cd == Elnotec.ServerCd.Develop)
         {
             // Color takes components from 0 to 1, so 255 is clamped and this gives plain red; the
             // in-review branch below gives plain green the same way.
@@ -181,7 +181,7 @@ public class TitleMenu : BaseMenu
                 }
                 else
                 {
-                    SoundManager.PlaySE(m_VoiceFileName);
+                    SoundManager.PlaySE(m_VoiceFileName, null);
                 }
                 m_IsTouchOKFlag = true;
             }));

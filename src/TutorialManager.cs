@@ -1227,7 +1227,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
         System.Action action = () => {
             Dictionary<string, object> dicData = new Dictionary<string, object>();
             dicData["open_menu"] = eMenu.MenuUnionSelect;
-            dicData["type"] = (int)CommonUnionSelect.eUnionSelectType.UnionSelect;
+            dicData["type"] = (int)MenuUnionSelect.eSelectType.FirstSelect;
             dicData["bgm_play"] = false;
             UnitySceneManager.LoadScene(eScene.MainMenu, dicData, true);
         };

@@ -133,7 +133,7 @@ public class UnitEdit : BaseMenu
 
     IEnumerator ShiftPageCoroutine(int direction)
     {
-        SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP02);
+        SoundManager.PlaySE(4u);
 
         ScreenManager.touchGuardEnable = true;
         m_UnitPage.ShiftPage(direction, ()=>{

@@ -81,13 +81,13 @@ public class UnitEditGroup : MonoBehaviour
 
     public void OnAutoUnitEdit()
     {
-        SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP01);
+        SoundManager.PlaySE(2u);
         PopupManager.ShowPopupAutoUnitEdit(OnAutoEdit);
     }
 
     public void OnClickSave()
     {
-        SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP01);
+        SoundManager.PlaySE(2u);
 
         // Saving happens only when something changed and deck 0 would not be left with every slot
         // empty.
@@ -410,7 +410,7 @@ public class UnitEditGroup : MonoBehaviour
             (yes, close)=>{
                 if(yes)
                 {
-                    SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP01);
+                    SoundManager.PlaySE(2u);
 
                     if(CheckUnitEmpty())
                     {
@@ -424,7 +424,7 @@ public class UnitEditGroup : MonoBehaviour
                 }
                 else
                 {
-                    SoundManager.PlaySE((int)CommonConstant.SE_ID.COMMON_TAP03);
+                    SoundManager.PlaySE(3u);
 
                     CancelUnitChange();
                     close();

@@ -72,7 +72,7 @@ public class UnitySceneManager : CommonBehaviour<UnitySceneManager>
 		s_MenuPrefabNames[(int)eMenu.MenuStageBattleSelect]		     = "MenuStageBattleSelect";
 		// An empty name gives the path "MenuPrefabs/", so loading this menu type through LoadMenu
 		// finds no prefab and CreateMenu returns null.
-		s_MenuPrefabNames[(int)eMenu.MenuStageBattleCloseAnim]		 = string.Empty;
+		s_MenuPrefabNames[(int)eMenu.NotUse_MenuSpecialBattleSelect]	 = string.Empty;
 		s_MenuPrefabNames[(int)eMenu.MenuPvPBattleSelect]		     = "MenuPvPBattleSelect";
 		s_MenuPrefabNames[(int)eMenu.MenuPvPBattleConfirm]		     = "MenuPvPBattleConfirm";
         s_MenuPrefabNames[(int)eMenu.MenuEventBattleSelect]          = "MenuEventBattleSelect";
@@ -91,8 +91,8 @@ public class UnitySceneManager : CommonBehaviour<UnitySceneManager>
         s_MenuPrefabNames[(int)eMenu.UnitEdit]                       = "UnitEdit";                     //編成
         s_MenuPrefabNames[(int)eMenu.CardSelectBase]                 = "CardSelectBase";               //編成カード一覧
 		s_MenuPrefabNames[(int)eMenu.CardStatus]                     = "CardStatus";                   //カード個票
-        s_MenuPrefabNames[(int)eMenu.BeginnerMissionMenu]            = "BeginnerMissionMenu";          //ビギナーミッション一覧
-        s_MenuPrefabNames[(int)eMenu.DailyMissionMenu]               = "DailyMissionMenu";             //デイリーミッション一覧
+        s_MenuPrefabNames[(int)eMenu.MissionBeginner]                = "BeginnerMissionMenu";          //ビギナーミッション一覧
+        s_MenuPrefabNames[(int)eMenu.MissionDaily]                   = "DailyMissionMenu";             //デイリーミッション一覧
         s_MenuPrefabNames[(int)eMenu.FriendListMenu]	             = "FriendListMenu";               //フレンド一覧
 		s_MenuPrefabNames[(int)eMenu.FriendSearchMenu]		         = "FriendSearchMenu";             //フレンド検索
 		s_MenuPrefabNames[(int)eMenu.ProfilePageMenu]		         = "ProfilePageMenu";              //プロフィールページ
@@ -111,8 +111,8 @@ public class UnitySceneManager : CommonBehaviour<UnitySceneManager>
         s_MenuPrefabNames[(int)eMenu.MenuUnionSelect]                = "MenuUnionSelect";              //共闘のお知らせ
         s_MenuPrefabNames[(int)eMenu.MenuEventAnnounce]              = "MenuEventAnnounce";            //イベントのお知らせ
         s_MenuPrefabNames[(int)eMenu.UnionBattleMainMenu]            = "UnionBattleMainMenu";          //周年記念共闘バトル
-        s_MenuPrefabNames[(int)eMenu.MenuUnionBattleRewardList]      = "MenuUnionBattleRewardList";    //報酬一覧画面
-        s_MenuPrefabNames[(int)eMenu.UnionBattleUnionRewardMenu]     = "UnionBattleUnionRewardMenu";   //共闘報酬
+        s_MenuPrefabNames[(int)eMenu.UnionBattleRewardList]          = "MenuUnionBattleRewardList";    //報酬一覧画面
+        s_MenuPrefabNames[(int)eMenu.UnionBattleUnionRewardList]     = "UnionBattleUnionRewardMenu";   //共闘報酬
 
 		s_SceneNames[(int)eScene.Boot]							 = "Boot";
 		s_SceneNames[(int)eScene.Title]						     = "Title";
@@ -123,8 +123,8 @@ public class UnitySceneManager : CommonBehaviour<UnitySceneManager>
 
         // This name is compared in CreateMenu to choose m_Iphone5_Root as the parent, so it must
         // stay distinct from every other prefab name.
-        s_MenuPrefabNames[(int)eMenu.MainMenu_iphone5_tuujou]        = "MainMenu_iphone5_tuujou";
-		s_SceneNames[(int)eScene.MainMenu_iphone5]               = "MainMenu_iPhone5";
+        s_MenuPrefabNames[(int)eMenu.TestIphone5MainMenu]        = "MainMenu_iphone5_tuujou";
+		s_SceneNames[(int)eScene.TestIphone5MainMenu]            = "MainMenu_iPhone5";
 
 		s_NowSceneNo = eScene.None;
 	}
@@ -158,7 +158,7 @@ public class UnitySceneManager : CommonBehaviour<UnitySceneManager>
 
         // The parent is chosen by comparing names, not enum values, so any menu whose prefab name
         // matches this entry goes under the iPhone 5 root.
-        if (name == s_MenuPrefabNames[(int)eMenu.MainMenu_iphone5_tuujou])
+        if (name == s_MenuPrefabNames[(int)eMenu.TestIphone5MainMenu])
 		{
             // メニュー生成
             Access(ins =>

@@ -225,7 +225,7 @@ public class UserLogin
         playerConfigData.userName = data.UserName;
         playerConfigData.downloadVersion = data.DownloadVersion;
         playerConfigData.loginHash = data.LoginHash;
-        playerConfigData.marvelousPassword = data.MarvelousPassword;
+        playerConfigData.ixnetecPassword = data.IxnetecPassword;
         playerConfigData.playerId = data.PlayerId;
 
         // セッション中のユーザーIDを保持

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// UtilClass.SampleMethod()
 /// のような形でそのままアクセスが可能
 /// </summary>
-public class UtilBattle
+public static class UtilBattle
 {
 	/// <summary>
 	/// 現在の値を、動的に変更するのに使用する
@@ -178,7 +178,7 @@ public class UtilBattle
 	/// </summary>
 	/// <param name="target"></param>
 	/// <param name="parentTrans"></param>
-	public static void AttachObject(GameObject target, Transform parentTrans)
+	public static void AttachObject(this GameObject target, Transform parentTrans)
 	{
 		// Position and scale are reset after parenting so the child sits at the parent's origin at
 		// unit scale, whatever transform it had before.
@@ -188,7 +188,7 @@ public class UtilBattle
 		targeTrans.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 	}
 
-	public static void AttachStoryCharaObject(GameObject target, Transform parentTrans)
+	public static void AttachStoryCharaObject(this GameObject target, Transform parentTrans)
 	{
 		Transform targeTrans = target.transform;
 		targeTrans.SetParent(parentTrans);

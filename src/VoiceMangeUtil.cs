@@ -1,4 +1,3 @@
-using FileIO;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -126,7 +125,7 @@ public static class VoiceMangeUtil
 		hash.Add("downloadList", dlList);
 		hash.Add("nextScene", afterScene);
 		hash.Add("passHash", passHash);
-		hash.Add("dlType", DownloadScene.eDLType.Voice);
+		hash.Add("dlType", (int)DownloadManager.DLType.Voice);
 		UnitySceneManager.LoadScene(eScene.Download, hash, true);
 	}
 

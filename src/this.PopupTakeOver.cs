@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using net.marvelous.snbattle;
-using snbattle;
 using UnityEngine.UI;
 
 /// <summary>
@@ -68,7 +66,7 @@ public class PopupTakeOver : PopupBase
 	public void OnClickDataSet()
 	{
 		m_ScrollRectSe.ActiveSe = false;
-		SoundManager.PlaySE(Constant.System.SE_SNB_DECISION);
+		SoundManager.PlaySE(2u);
 		m_ClickType = eClickType.DataSet;
 		Close();
 	}
@@ -82,7 +80,7 @@ public class PopupTakeOver : PopupBase
 	public void OnClickDataConnect()
 	{
 		m_ScrollRectSe.ActiveSe = false;
-		SoundManager.PlaySE(Constant.System.SE_SNB_DECISION);
+		SoundManager.PlaySE(2u);
 		m_ClickType = eClickType.DataConnect;
 		Close();
 	}
@@ -96,7 +94,7 @@ public class PopupTakeOver : PopupBase
 	public void OnClosePopup()
 	{
 		m_ScrollRectSe.ActiveSe = false;
-		SoundManager.PlaySE(Constant.System.SE_SNB_CANCEL);
+		SoundManager.PlaySE(3u);
 		m_ClickType = eClickType.Close;
 		Close();
 	}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using net.marvelous.snbattle;
-using snbattle;
 using UnityEngine.UI;
 
 /// <summary>
@@ -96,7 +94,7 @@ public class PopupTakeOverDatalink : PopupBase
 	 */
 	public void OnClickDatalink()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_DECISION);
+		SoundManager.PlaySE(2u);
 		m_ClickType = eClickType.Datalink;
 		Close();
 	}
@@ -105,7 +103,7 @@ public class PopupTakeOverDatalink : PopupBase
 	 */
 	public void OnClosePopup()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_CANCEL);
+		SoundManager.PlaySE(3u);
 		m_ClickType = eClickType.Close;
 		Close();
 	}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using net.marvelous.snbattle;
-using snbattle;
 using UnityEngine.UI;
 
 public class PopupTakeOverUserlink : PopupBase
@@ -27,7 +25,7 @@ public class PopupTakeOverUserlink : PopupBase
 		m_PlayerIDInputField.enabled = false;
 
 		// Input is switched off, but the text stays selectable for copying.
-		m_MigrationCodeInputField.text = Global.GetPlayerConfigData().marvelousAccessToken;
+		m_MigrationCodeInputField.text = Global.GetPlayerConfigData().ixnetecAccessToken;
 		m_MigrationCodeInputField.enabled = false;
 
 		//onCloseCallback
@@ -43,7 +41,7 @@ public class PopupTakeOverUserlink : PopupBase
 	 */
 	public void OnClosePopup()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_CANCEL);
+		SoundManager.PlaySE(3u);
 		m_ClickType = eClickType.Close;
 		Close();
 	}

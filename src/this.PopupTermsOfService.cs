@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using net.marvelous.snbattle;
-using snbattle;
 
 /// <summary>
 /// ゲーム内のWebviewを表示するポップアップ
@@ -72,7 +70,7 @@ public class PopupTermsOfService : PopupBase
 	/// </summary>
 	public void OnClosePopup()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_CANCEL);
+		SoundManager.PlaySE(3u);
 		m_CloseType = eCloseType.Close;
 		// The native web view sits outside the UI hierarchy and must be deleted on every close
 		// path, or it stays on screen.
@@ -85,7 +83,7 @@ public class PopupTermsOfService : PopupBase
 	/// </summary>
 	public void OnYesClick()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_DECISION);
+		SoundManager.PlaySE(2u);
 		m_CloseType = eCloseType.Enter;
 		WebviewManager.Instance.Delete();
 		Close();
@@ -96,7 +94,7 @@ public class PopupTermsOfService : PopupBase
 	/// </summary>
 	public void OnCheckBoxClick()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_CHAIN);
+		SoundManager.PlaySE(1u);
 		// Both switches flip together so Yes is enabled exactly when the box is ticked, given they
 		// both start off in Open.
 		m_CheckBox.isOn = !m_CheckBox.isOn;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System;
-using UTAGE;
 
 public class PopupTransferPerfumeSlider : PopupBase
 {
@@ -79,23 +78,23 @@ public class PopupTransferPerfumeSlider : PopupBase
 		m_DigitSprites = digitSprits;
 
 		string itemImgName = string.Empty;
-		// Images and labels are paired by case: the BLUE category shows the yellow item and YELLOW
-		// shows blue. An unknown category leaves the name empty and looks up an empty sprite name.
-		switch ((Constant.eSkinShipPresentCategory)categoryNum)
+		// Categories 1 to 4 are red, yellow, blue and green, in the order of the transfer menu. An
+		// unknown category leaves the name empty and looks up an empty sprite name.
+		switch (categoryNum)
 		{
-			case Constant.eSkinShipPresentCategory.WISH_FRAGMENTS_RED:
+			case 1:
 				itemImgName = string.Format(ITEM_IMG_BASE_NAME, QUARTZ_RED_NAME);
 				m_PerfumeNameLbl.text = GlobalText.GetText(GlobalTextID.SKINSHIP_MAGIC_QUARTZ_RED);
 				break;
-			case Constant.eSkinShipPresentCategory.WISH_FRAGMENTS_BLUE:
+			case 2:
 				itemImgName = string.Format(ITEM_IMG_BASE_NAME, QUARTZ_YELLOW_NAME);
 				m_PerfumeNameLbl.text = GlobalText.GetText(GlobalTextID.SKINSHIP_MAGIC_QUARTZ_YELLOW);
 				break;
-			case Constant.eSkinShipPresentCategory.WISH_FRAGMENTS_YELLOW:
+			case 3:
 				itemImgName = string.Format(ITEM_IMG_BASE_NAME, QUARTZ_BLUE_NAME);
 				m_PerfumeNameLbl.text = GlobalText.GetText(GlobalTextID.SKINSHIP_MAGIC_QUARTZ_BLUE);
 				break;
-			case Constant.eSkinShipPresentCategory.WISH_FRAGMENTS_GREEN:
+			case 4:
 				itemImgName = string.Format(ITEM_IMG_BASE_NAME, QUARTZ_GREEN_NAME);
 				m_PerfumeNameLbl.text = GlobalText.GetText(GlobalTextID.SKINSHIP_MAGIC_QUARTZ_GREEN);
 				break;
@@ -201,7 +200,7 @@ public class PopupTransferPerfumeSlider : PopupBase
 		// Marks the next slider change as coming from a button, so OnValueChanged skips the scroll
 		// sound once.
 		m_IsCountBtn = true;
-		SoundManager.PlaySE(Constant.System.SE_SNB_CHAIN);
+		SoundManager.PlaySE(1u);
 		m_PerfumeTotalCount += 1;
 		UpDownCheck();
 		SliderUpdate(m_PerfumeTotalCount);
@@ -214,7 +213,7 @@ public class PopupTransferPerfumeSlider : PopupBase
 	public void OnCountDown()
 	{
 		m_IsCountBtn = true;
-		SoundManager.PlaySE(Constant.System.SE_SNB_CHAIN);
+		SoundManager.PlaySE(1u);
 		m_PerfumeTotalCount -= 1;
 		UpDownCheck();
 		SliderUpdate(m_PerfumeTotalCount);
@@ -230,7 +229,7 @@ public class PopupTransferPerfumeSlider : PopupBase
 	/// </summary>
 	public void OnEnter()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_DECISION);
+		SoundManager.PlaySE(2u);
 		this.onEndCloseEvent += (obj) =>
 		{
 			// Hands over the value held when closing ends, not the value when Enter was pressed.
@@ -297,7 +296,7 @@ public class PopupTransferPerfumeSlider : PopupBase
 	/// </summary>
 	public void ClosePopup()
 	{
-		SoundManager.PlaySE(Constant.System.SE_SNB_CANCEL);
+		SoundManager.PlaySE(3u);
 		Close();
 	}
 
@@ -308,7 +307,7 @@ public class PopupTransferPerfumeSlider : PopupBase
 	private IEnumerator ScrollSe()
 	{
 		m_ScrollSeWaitFlg = false;
-		SoundManager.PlaySE(Constant.System.SE_SNB_PAGEFLIP);
+		SoundManager.PlaySE(7u);
 		yield return new WaitForSeconds(SCROLL_SE_INTERVAL);
 		m_ScrollSeWaitFlg = true;
 		m_ScrollSeCoroutine = null;

@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine (UnityEngine.AndroidJavaObject, UnityEngine.AndroidJavaClass): plain headless version for this project.
+// There is no Java side: calls do nothing and return default values, except a few plain device answers
+// (free storage: a million 4 KiB blocks).
+using System;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        protected readonly string className;
+
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            this.className = className ?? "";
+        }
+
+        public void Call(string methodName, params object[] args)
+        {
+        }
+
+        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName);
+
+        public void CallStatic(string methodName, params object[] args)
+        {
+        }
+
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName);
+
+        public T Get<T>(string fieldName) => default(T);
+
+        public T GetStatic<T>(string fieldName) => default(T);
+
+        public void Dispose()
+        {
+        }
+
+        private T Answer<T>(string methodName)
+        {
+            if (className == "android.os.StatFs")
+            {
+                if (methodName == "getAvailableBlocks" && typeof(T) == typeof(int))
+                {
+                    return (T)(object)1000000;
+                }
+                if (methodName == "getBlockSize" && typeof(T) == typeof(int))
+                {
+                    return (T)(object)4096;
+                }
+            }
+            return default(T);
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine (UnityEngine.DeviceOrientation, UnityEngine.AccelerationEvent): plain headless version for this project.
+namespace UnityEngine
+{
+    public enum DeviceOrientation
+    {
+        Unknown = 0,
+        Portrait = 1,
+        PortraitUpsideDown = 2,
+        LandscapeLeft = 3,
+        LandscapeRight = 4,
+        FaceUp = 5,
+        FaceDown = 6,
+    }
+
+    public struct AccelerationEvent
+    {
+        public Vector3 acceleration;
+        public float deltaTime;
+    }
+}

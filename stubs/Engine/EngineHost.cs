@@ -1,0 +1,378 @@
+// Stand-in for the Unity engine (the player: scene table, frame loop and input): plain headless version for this
+// project. start/ registers the scenes and prefabs, then Run loads the first scene and plays frames while it reads
+// commands, one a line: wait S | tap Type.Method [args] | tap Name | type Name text | back | screen | quit.
+// Each command ends with a line "> done" or "! <error>".
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        public static event Action OnFrame;
+
+        // Text added by the `screen` command (start/ prints the open menu and popups).
+        public static Func<string> ScreenExtra;
+
+        public static void RegisterScene(string sceneName, params Type[] rootComponents)
+        {
+            SceneManager.scenes.RemoveAll(s => s.Key == sceneName);
+            SceneManager.scenes.Add(new KeyValuePair<string, Type[]>(sceneName, rootComponents));
+        }
+
+        public static void SetSerialized(Type componentType, string fieldName, object value)
+        {
+            if (!Serialization.overrides.TryGetValue(componentType, out Dictionary<string, object> fields))
+            {
+                fields = new Dictionary<string, object>();
+                Serialization.overrides[componentType] = fields;
+            }
+            fields[fieldName] = value;
+        }
+
+        public static void RegisterPrefab(string resourcesPath, Type rootComponent) =>
+            Resources.registeredPrefabs[resourcesPath] = rootComponent;
+
+        internal static void RaiseFrame() => OnFrame?.Invoke();
+
+        public static int Run(string firstScene, TextReader input, TextWriter output)
+        {
+            Application.urlWriter = output;
+            SceneManager.LoadNow(firstScene, LoadSceneMode.Single);
+            RunFrames(1);
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                int space = line.IndexOf(' ');
+                string command = space < 0 ? line : line.Substring(0, space);
+                string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+                string error;
+                try
+                {
+                    error = Execute(command, rest, output);
+                }
+                catch (Exception e)
+                {
+                    error = e.Message;
+                }
+                output.WriteLine(error == null ? "> done" : "! " + error);
+                output.Flush();
+                if (command == "quit")
+                {
+                    break;
+                }
+            }
+            return 0;
+        }
+
+        // Returns null when the command worked, else the error text.
+        private static string Execute(string command, string rest, TextWriter output)
+        {
+            switch (command)
+            {
+                case "wait":
+                    RunFrames((int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Time.FrameSeconds));
+                    return null;
+                case "tap":
+                    return Tap(rest);
+                case "type":
+                    return TypeText(rest);
+                case "back":
+                    Input.escapeFrame = Time.frameCount + 1;
+                    RunFrames(1);
+                    return null;
+                case "screen":
+                    PrintScreen(output);
+                    return null;
+                case "quit":
+                    return null;
+                default:
+                    return "unknown command: " + command;
+            }
+        }
+
+        private static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                try
+                {
+                    Engine.Frame();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        // ---- tap ----
+
+        private static string Tap(string rest)
+        {
+            List<string> words = Split(rest);
+            if (words.Count == 0)
+            {
+                return "tap what?";
+            }
+            int dot = words[0].LastIndexOf('.');
+            Type type = dot > 0 ? Resources.FindComponentType(words[0].Substring(0, dot)) : null;
+            if (type == null)
+            {
+                return TapButton(rest);
+            }
+            string methodName = words[0].Substring(dot + 1);
+            Component target = FindLive(type);
+            if (target == null)
+            {
+                return "no active " + type.Name;
+            }
+            string[] args = words.GetRange(1, words.Count - 1).ToArray();
+            MethodInfo method = FindMethod(type, methodName, args.Length);
+            if (method == null)
+            {
+                return type.Name + " has no method " + methodName + " taking " + args.Length + " argument(s)";
+            }
+            ParameterInfo[] ps = method.GetParameters();
+            var values = new object[ps.Length];
+            for (int i = 0; i < ps.Length; i++)
+            {
+                values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
+            }
+            object result;
+            try
+            {
+                result = method.Invoke(method.IsStatic ? null : target, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e);
+                RunFrames(1);
+                return "exception in " + type.Name + "." + methodName + ": " + (e.InnerException ?? e).Message;
+            }
+            if (result is IEnumerator routine && target is MonoBehaviour mb)
+            {
+                mb.StartCoroutine(routine);
+            }
+            RunFrames(1);
+            return null;
+        }
+
+        // The live component of that type on an active object, the latest made first.
+        private static Component FindLive(Type type)
+        {
+            for (int i = Engine.objects.Count - 1; i >= 0; i--)
+            {
+                GameObject go = Engine.objects[i];
+                if (!go.destroyed && go.activeInHierarchy && go.GetComponent(type) is Component c)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        private static MethodInfo FindMethod(Type type, string name, int argCount)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            MethodInfo fallback = null;
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(flags | BindingFlags.DeclaredOnly))
+                {
+                    if (m.Name != name || m.ContainsGenericParameters)
+                    {
+                        continue;
+                    }
+                    ParameterInfo[] ps = m.GetParameters();
+                    int required = Array.FindAll(ps, p => !p.HasDefaultValue).Length;
+                    if (ps.Length == argCount)
+                    {
+                        return m;
+                    }
+                    if (fallback == null && argCount >= required && argCount <= ps.Length)
+                    {
+                        fallback = m;
+                    }
+                }
+            }
+            return fallback;
+        }
+
+        private static object Convert(string text, Type type)
+        {
+            Type t = Nullable.GetUnderlyingType(type) ?? type;
+            if (t == typeof(string) || t == typeof(object))
+            {
+                return text;
+            }
+            if (t.IsEnum)
+            {
+                return Enum.Parse(t, text, true);
+            }
+            if (t == typeof(bool))
+            {
+                return text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase);
+            }
+            return System.Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
+        }
+
+        // Words split at spaces; "double quotes" keep spaces.
+        private static List<string> Split(string text)
+        {
+            var words = new List<string>();
+            var word = new StringBuilder();
+            bool quoted = false;
+            bool any = false;
+            foreach (char ch in text)
+            {
+                if (ch == '"')
+                {
+                    quoted = !quoted;
+                    any = true;
+                }
+                else if (ch == ' ' && !quoted)
+                {
+                    if (any)
+                    {
+                        words.Add(word.ToString());
+                    }
+                    word.Clear();
+                    any = false;
+                }
+                else
+                {
+                    word.Append(ch);
+                    any = true;
+                }
+            }
+            if (any)
+            {
+                words.Add(word.ToString());
+            }
+            return words;
+        }
+
+        // Active objects of that name (or path ending), the latest made first.
+        private static List<GameObject> FindObjects(string name)
+        {
+            var found = new List<GameObject>();
+            for (int i = Engine.objects.Count - 1; i >= 0; i--)
+            {
+                GameObject go = Engine.objects[i];
+                if (!go.destroyed && go.activeInHierarchy && go.transform.Matches(name))
+                {
+                    found.Add(go);
+                }
+            }
+            return found;
+        }
+
+        private static string TapButton(string name)
+        {
+            List<GameObject> found = FindObjects(name);
+            if (found.Count == 0)
+            {
+                return "no active object " + name;
+            }
+            List<Button> buttons = found.ConvertAll(go => go.GetComponent<Button>()).FindAll(b => b != null && b.isActiveAndEnabled);
+            if (buttons.Count == 0)
+            {
+                return "no Button on " + name;
+            }
+            Button button = buttons.Find(b => b.IsInteractable());
+            if (button == null)
+            {
+                return name + " is not interactable";
+            }
+            try
+            {
+                button.onClick.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                RunFrames(1);
+                return "exception in " + name + " onClick: " + e.Message;
+            }
+            RunFrames(1);
+            return null;
+        }
+
+        // ---- type ----
+
+        private static string TypeText(string rest)
+        {
+            int space = rest.IndexOf(' ');
+            string name = space < 0 ? rest : rest.Substring(0, space);
+            string text = space < 0 ? "" : rest.Substring(space + 1);
+            InputField field = FindObjects(name).ConvertAll(go => go.GetComponent<InputField>()).Find(f => f != null);
+            if (field == null)
+            {
+                return "no InputField on " + name;
+            }
+            try
+            {
+                field.text = text;
+                field.onEndEdit.Invoke(field.text);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                RunFrames(1);
+                return "exception in " + name + " events: " + e.Message;
+            }
+            RunFrames(1);
+            return null;
+        }
+
+        // ---- screen ----
+
+        private static void PrintScreen(TextWriter output)
+        {
+            foreach (GameObject go in Engine.objects.ToArray())
+            {
+                if (!go.destroyed && !go.stored && go.transform.parent == null)
+                {
+                    PrintTexts(go, output);
+                }
+            }
+            string extra = ScreenExtra?.Invoke();
+            if (!string.IsNullOrEmpty(extra))
+            {
+                output.WriteLine(extra.TrimEnd());
+            }
+        }
+
+        private static void PrintTexts(GameObject go, TextWriter output)
+        {
+            if (!go.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Text t in go.GetComponents<Text>())
+            {
+                if (t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text))
+                {
+                    output.WriteLine(go.transform.Path + ": " + t.text.Replace("\r\n", "\\n").Replace("\n", "\\n"));
+                }
+            }
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                PrintTexts(child.gameObject, output);
+            }
+        }
+    }
+}
