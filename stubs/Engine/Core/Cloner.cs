@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (Object.Instantiate): plain headless version for this project.
-// Copies the GameObject tree with its components' fields; references into the copied tree point at the copies,
-// others are kept. Game classes copy their serialized fields; the stand-in's own classes copy all fields.
+// Copies the GameObject tree with its components' serialized fields (Unity's rule, for the game's classes and the
+// stand-in's alike); references into the copied tree point at the copies, others are kept. Events start empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -112,7 +112,7 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Serialization.AllFields(from.GetType()))
             {
-                if (Serialization.IsEngineType(f.DeclaringType) || Serialization.IsSerialized(f))
+                if (Serialization.IsSerialized(f))
                 {
                     f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
                 }

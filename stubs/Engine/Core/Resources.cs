@@ -42,18 +42,18 @@ namespace UnityEngine
 
         private static Object Load(string path, Type type)
         {
-            if (type == typeof(TextAsset))
+            if (type == typeof(TextAsset) || type == typeof(Object))
             {
-                return ReadTextAsset(path);
+                TextAsset text = ReadTextAsset(path);
+                if (text != null || type == typeof(TextAsset))
+                {
+                    return text;
+                }
             }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject template = Template(path);
-                if (template == null)
-                {
-                    return type == typeof(Object) ? ReadTextAsset(path) : null;
-                }
-                return typeof(Component).IsAssignableFrom(type) ? template.GetComponent(type) : template;
+                return typeof(Component).IsAssignableFrom(type) ? template?.GetComponent(type) : template;
             }
             if (type.IsAbstract)
             {
@@ -109,7 +109,7 @@ namespace UnityEngine
                 return template;
             }
             string name = LastPart(path);
-            if (!registeredPrefabs.TryGetValue(path, out Type rootType))
+            if (!registeredPrefabs.TryGetValue(path, out Type rootType) && !registeredPrefabs.TryGetValue(name, out rootType))
             {
                 rootType = FindComponentType(name);
             }
