@@ -54,13 +54,11 @@ public class Boot : MonoBehaviour
 		//通知を止める。
 		LocalPushManager.DeleteLocalNotification();
 
-		// Runs after the branches above, so on the Release path and the stored-status path OnTitle
-		// is called a second time.
+		// Release and InReview have opened the title above (or wait for the review reply), so only
+		// Staging opens it here; OnTitle runs once on each path.
 		switch( Global.server_cd )
 		{
 		case Elnotec.ServerCd.Staging:				//機能デバッグ用
-		case Elnotec.ServerCd.Release:				//本番用
-		case Elnotec.ServerCd.InReview:				//審査用
 			OnTitle();
 			break;
 		default:
@@ -76,8 +74,8 @@ public class Boot : MonoBehaviour
 		//強制のリリースバージョン
 		Global.server_cd = Elnotec.ServerCd.Release;
 		
-		// When RequestCheckInReview was called, server_cd is already Release here, so the switch
-		// above opens the title before this reply arrives.
+		// server_cd is Release while the check is sent; the title opens only when the reply arrives
+		// (SuccessCheckInReview).
 		Hashtable parameters = new Hashtable();
 		parameters["userID"] = Global.UserId;
 		parameters["appVersion"] = Configuration.GetAppVersion();
