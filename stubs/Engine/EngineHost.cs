@@ -37,6 +37,14 @@ namespace UnityEngine
             fields[fieldName] = value;
         }
 
+        // A scene or prefab holds these components too on the object made for that serialized field.
+        public static void AddComponents(Type componentType, string fieldName, params Type[] components) =>
+            Serialization.extraComponents.Add(new KeyValuePair<Type, KeyValuePair<string, Type[]>>(componentType, new KeyValuePair<string, Type[]>(fieldName, components)));
+
+        // A scene or prefab holds this many elements in that serialized array or list of components (else empty).
+        public static void SetElementCount(Type componentType, string fieldName, int count) =>
+            Serialization.elementCounts.Add(new KeyValuePair<Type, KeyValuePair<string, int>>(componentType, new KeyValuePair<string, int>(fieldName, count)));
+
         public static void RegisterPrefab(string resourcesPath, Type rootComponent) =>
             Resources.registeredPrefabs[resourcesPath] = rootComponent;
 

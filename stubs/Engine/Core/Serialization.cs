@@ -16,6 +16,10 @@ namespace UnityEngine
 
         private static readonly Dictionary<Type, List<FieldInfo>> s_Fields = new Dictionary<Type, List<FieldInfo>>();
         internal static readonly Dictionary<Type, Dictionary<string, object>> overrides = new Dictionary<Type, Dictionary<string, object>>();
+        // What start/ says a scene or prefab holds beyond the wiring: more components on a field's object, and the
+        // number of elements of an array or list of components (EngineHost.AddComponents, SetElementCount).
+        internal static readonly List<KeyValuePair<Type, KeyValuePair<string, Type[]>>> extraComponents = new List<KeyValuePair<Type, KeyValuePair<string, Type[]>>>();
+        internal static readonly List<KeyValuePair<Type, KeyValuePair<string, int>>> elementCounts = new List<KeyValuePair<Type, KeyValuePair<string, int>>>();
 
         internal static bool IsEngineType(Type t) => t.Assembly == typeof(Object).Assembly;
 
@@ -170,6 +174,11 @@ namespace UnityEngine
             foreach (FieldInfo f in AllFields(c.GetType()))
             {
                 Type ft = f.FieldType;
+                if (IsSerialized(f) && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+                {
+                    WireElements(c, f, depth);
+                    continue;
+                }
                 if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c)))
                 {
                     continue;
@@ -182,6 +191,16 @@ namespace UnityEngine
                     }
                     var child = new GameObject(f.Name);
                     child.transform.AttachTo(c.transform);
+                    foreach (KeyValuePair<Type, KeyValuePair<string, Type[]>> extra in extraComponents)
+                    {
+                        if (extra.Key.IsInstanceOfType(c) && extra.Value.Key == f.Name)
+                        {
+                            foreach (Type t in extra.Value.Value)
+                            {
+                                child.AddComponentQuietly(t);
+                            }
+                        }
+                    }
                     if (ft == typeof(GameObject))
                     {
                         f.SetValue(c, child);
@@ -209,6 +228,35 @@ namespace UnityEngine
                     f.SetValue(c, Placeholder(ft, f.Name));
                 }
             }
+        }
+
+        // An array or list of components that start/ gave a count: that many wired children, named field0, field1...
+        private static void WireElements(Component c, FieldInfo f, int depth)
+        {
+            Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+            int count = elementCounts.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value;
+            if (count == 0 || !(et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) || et.IsAbstract)
+            {
+                return;
+            }
+            var items = Array.CreateInstance(et, count);
+            for (int i = 0; i < count; i++)
+            {
+                var child = new GameObject(f.Name + i);
+                child.transform.AttachTo(c.transform);
+                if (et == typeof(GameObject))
+                {
+                    items.SetValue(child, i);
+                    continue;
+                }
+                Component made = typeof(Transform).IsAssignableFrom(et) ? child.transform : child.AddComponentQuietly(et);
+                items.SetValue(made, i);
+                if (depth + 1 < WireDepth)
+                {
+                    WireObject(child, depth + 1);
+                }
+            }
+            f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
         }
 
         // A blank asset (Sprite, Texture2D, Material, Font, AudioClip, TextAsset, ...).
