@@ -237,6 +237,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     // Update is called once per frame
     void Update()
     {
+        if (Time.frameCount % 30 == 0) Debug.Log("BTLDBG update " + m_BattleMode + " " + gameObject.activeInHierarchy);
         BattleUpdate();
     }
 
@@ -605,6 +606,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                                 });
                 do
                 {
+                    Debug.Log("BTLDBG wait chara " + loadcnt);
                     yield return null;
                 } while (loadcnt > 0);
 				
@@ -625,7 +627,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                     });
                 do
                 {
-                    yield return null;
+                    Debug.Log("BTLDBG wait1 " + loadcnt); yield return null;
                 } while (loadcnt > 0);
 
 				//カードデータによる立ち絵
@@ -637,7 +639,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 					});
 				do
 				{
-					yield return null;
+					Debug.Log("BTLDBG wait2 " + loadcnt); yield return null;
 				} while (loadcnt > 0);
 
 
@@ -666,7 +668,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                     });
                 do
                 {
-                    yield return null;
+                    Debug.Log("BTLDBG wait3 " + loadcnt); yield return null;
                 } while (loadcnt > 0);
             }
         }
@@ -682,7 +684,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 			});
 			do
 			{
-				yield return null;
+				Debug.Log("BTLDBG wait4 " + loadcnt); yield return null;
 			} while (loadcnt > 0);
 
             // 最大3ウェーブしかないが、まずはこの形式で取得
@@ -734,7 +736,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                     // zero.
                     do
                     {
-                        yield return null;
+                        Debug.Log("BTLDBG wait5 " + loadcnt); yield return null;
                     } while (loadcnt > 0);
 				}
 
@@ -822,7 +824,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 						    });
 					    do
 					    {
-						    yield return null;
+						    Debug.Log("BTLDBG wait6 " + loadcnt); yield return null;
 					    } while (loadcnt > 0);
 
 				    }
@@ -878,7 +880,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
         // enemy loads.
         do
         {
-            yield return null;
+            Debug.Log("BTLDBG wait7 " + loadcnt); yield return null;
         } while (loadcnt > 0);
 
         m_Coroutine = null;
@@ -1671,6 +1673,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     void Battle()
     {
         Data_BattleDetail btLog = m_Battle_log[m_NowBattleLogCount];
+        Debug.Log("BTLDBG log " + m_NowWaveNum + "/" + m_NowBattleLogCount + " turn " + btLog.battleTurn + " act " + btLog.actionType + " team " + btLog.playerTeam + " p " + btLog.playerID);
 
         switch ((BattleConfig.eActionType)btLog.actionType)
         {
@@ -3352,6 +3355,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     void ChangeBattleMode(BattleManager.eMode battleMode)
     {
         //スペルミス罠
+        Debug.Log("BTLDBG mode " + battleMode);
         m_BattleMode = battleMode;
     }
 

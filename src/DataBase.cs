@@ -67,7 +67,9 @@ public class DataBase
 
 	/// <summary>
 	/// Builds one T per element of the JSON array under key; a missing or empty key gives an empty
-	/// list, never null. The second argument is not used (callers pass null).
+	/// list, never null. A JSON null element stays null (the battle's slot lists mark empty slots so,
+	/// and BattleManager and BattleEnemyManager check for them). The second argument is not used
+	/// (callers pass null).
 	/// </summary>
 	public List<T> CreateList<T>( string key, object arg = null ) where T : DataBase, new()
 	{
@@ -80,6 +82,11 @@ public class DataBase
 
 		foreach( object value in values )
 		{
+			if( value == null )
+			{
+				list.Add( null );
+				continue;
+			}
 			T item = new T();
 			item.Init( value );
 			list.Add( item );

@@ -2599,9 +2599,9 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
      */
     public static bool IsFirstTutorial
     {
-        // True from the first step until End is stored. It is also true when no manager exists,
-        // because IsFirstProgress then returns false.
-        get { return IsFirstProgress(eFirstProgress.End) == false; }
+        // True from the first step until End is stored. False when no manager exists: Init leaves
+        // it out only when the first tutorial has ended and every later hint is seen.
+        get { return isInstance && IsFirstProgress(eFirstProgress.End) == false; }
     }
 
     /*

@@ -380,7 +380,8 @@ public class UnitEditGroup : MonoBehaviour
         m_ReplaceIndex = item.index;
 
         var hash = new Dictionary<string, object>();
-        hash.Add("type", eMenu.UnitEdit);
+        // Mended: CardSelectBase reads "type" as its eType; eMenu.UnitEdit (27) named no mode, so a picked card replaced nothing.
+        hash.Add("type", CardSelectBase.eType.UnitEdit);
         hash.Add("replace_card_id", m_EditingCards[m_ReplaceIndex].MstCardId);
         // 編集中のカードリストを渡します.
         hash.Add("editing_card_List", m_EditingCards);

@@ -21,7 +21,7 @@ namespace Start
 			typeof(SoundManager), typeof(CommonObjectSingleton), typeof(CriObjectSingleton),
 		};
 
-		public static int Main()
+		public static int Main(string[] args)
 		{
 			EngineHost.RegisterScene("Startup", typeof(Startup));
 			EngineHost.RegisterScene("Boot", Common.Prepend(typeof(Boot)).ToArray());
@@ -32,8 +32,12 @@ namespace Start
 			EngineHost.RegisterScene("Story", typeof(StoryScene));
 			EngineHost.RegisterScene("Battle", typeof(BattleScene), typeof(BattleManager), typeof(BattleDataFactory), typeof(BattleCutInManager));
 			EngineHost.RegisterScene("Download", typeof(DownloadScene));
-			EngineHost.SetSerialized(typeof(Startup), "serverCd", Elnotec.ServerCd.Release);
-			EngineHost.SetSerialized(typeof(Boot), "serverCd", Elnotec.ServerCd.Release);
+			// The server code the boot scenes hold: Release, or the one given as `--server-cd <name>` (e.g. InReview, whose
+			// start asks common/checkInReview which server to use).
+			int cdArg = Array.IndexOf(args, "--server-cd");
+			var serverCd = cdArg >= 0 && cdArg + 1 < args.Length ? Enum.Parse<Elnotec.ServerCd>(args[cdArg + 1], true) : Elnotec.ServerCd.Release;
+			EngineHost.SetSerialized(typeof(Startup), "serverCd", serverCd);
+			EngineHost.SetSerialized(typeof(Boot), "serverCd", serverCd);
 			SceneManager.sceneLoaded += (scene, mode) =>
 			{
 				foreach (Type type in Common)
@@ -68,19 +72,307 @@ namespace Start
 			EngineHost.RegisterPrefab("PopupPrefabs/PopupAppExit", typeof(PopupCommonConfirmMessage));
 			EngineHost.RegisterPrefab("PopupPrefabs/PopupUnionBattleUnionSelect", typeof(PopupUnionSelect));
 
+			// Registration, login and main menu (issue 7): prefab contents the code relies on.
+			// The BP count labels carry an outline effect whose colour SetBpText changes.
+			EngineHost.AddComponents(typeof(CommonUI), "m_BPNumText2", typeof(CircleOutline));
+			EngineHost.AddComponents(typeof(MainMenuHeader), "m_Bplbl2", typeof(CircleOutline));
+			// The header's buttons, one per CommonUI.eButton, numbered in order as MenuButtonGroup reads them.
+			EngineHost.AddChildren(typeof(CommonUI), "m_ButtonGroup", typeof(MenuButtonContents), (int)CommonUI.eButton.Length,
+				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+
+			// The home screen's button groups: Story, Gacha, SkinShip, Battle; Edit, Option, Present, Mission, News, Correlation, Serial.
+			EngineHost.AddChildren(typeof(MainMenu), "m_MainMenuGroup", typeof(MenuButtonContents), 4, (c, i) => ((MenuButtonContents)c).buttonNum = i);
+			EngineHost.AddChildren(typeof(MainMenu), "m_InfoButtonGroup", typeof(MenuButtonContents), 7, (c, i) => ((MenuButtonContents)c).buttonNum = i);
+
+			// The home screen's character stand (a downloaded bundle's prefab) with one form, whose object shows the stand image.
+			EngineHost.RegisterPrefab("st_00101", typeof(StoryChara));
+			EngineHost.SetElementCount(typeof(StoryChara), "m_FormList", 1);
+			EngineHost.AddComponents(typeof(StoryChara), "m_FormList", typeof(UnityEngine.UI.Image));
+			// A banner list's parent of the banners is its button group and its paging grid.
+			EngineHost.ShareObject(typeof(MenuBannerList), "m_ButtonParent", "m_ButtonGroup");
+			EngineHost.ShareObject(typeof(MenuBannerList), "m_PageGridLayout", "m_ButtonGroup");
+			// Paging grids hold the editor's defaults (PagingGrid.Reset): 0.2 s centring, a page every 4 s when scrolling by itself.
+			EngineHost.SetSerialized(typeof(PagingGrid), "m_CenteringTime", 0.2f);
+			EngineHost.SetSerialized(typeof(PagingGrid), "m_AutoScrollPace", 4.0f);
+			// The home screen's BP+ opens the recovery popup: its entries' button images (page move, recover).
+			EngineHost.SetElementCount(typeof(PopupRecoveryItem), "m_ButtonSprites", 2);
+			// The title's contact button (hidden for the in-review server).
+			EngineHost.AddComponents(typeof(TitleMenu), "m_ContactBtn", typeof(UnityEngine.UI.Button));
+			// The news popup (opened once a session by the home screen): its item template is a news item.
+			EngineHost.AddComponents(typeof(PopupNews), "m_NewsItem", typeof(PopupNewsItem));
+
+			// Home extras, present box and missions (issues 9, 20). The event announcement's character animator goes from
+			// the opening through the text to the member cut-in and its two loops, each state after the other.
+			EngineHost.SetAnimatorStates(typeof(EventAnnounce), "m_CharaAnimator", "Start", "Text", "Bushou", "Bushou_Roop_A", "Bushou_Roop_B");
+			// Its rarity icon template is a star image.
+			EngineHost.AddComponents(typeof(EventAnnounce), "m_RareIcon", typeof(UnityEngine.UI.Image));
+			// The beginner mission menu's rows are children of its item root (one per mission of the set).
+			EngineHost.AddChildren(typeof(MissionMenuBeginner), "m_ItemRoot", typeof(MissionItemBeginner), 5);
+			// The present filter popup: its first button (All) is the template of the others and sits in their button group;
+			// a filter button is a text and a button with a switch, on at first (every kind shown, as RunFilter starts).
+			EngineHost.ShareObject(typeof(PopupPresentFilter), "m_TypeButtonParent", "m_TypeButtonGroup");
+			EngineHost.SetElementCount(typeof(FilterButtonItem), "m_Text", 1);
+			EngineHost.SetElementCount(typeof(FilterButtonItem), "m_Button", 1);
+			EngineHost.AddComponents(typeof(FilterButtonItem), "m_Button", typeof(SwitchObject));
+			EngineHost.FillObject(typeof(PopupPresentFilter), "m_TypeButton", go =>
+			{
+				go.transform.SetParent(go.transform.parent.Find("m_TypeButtonGroup"), false);
+				foreach (SwitchObject item in go.GetComponentsInChildren<SwitchObject>(true))
+				{
+					item.isOn = true;
+				}
+			});
+
+			// Card list, card detail, deck edit (issue 17): a card list's cell template is a card grid item.
+			EngineHost.AddComponents(typeof(CardList), "m_CardGridItemRect", typeof(CardGridItem));
+			// A card cell's mask for the card being replaced in a unit starts hidden (only unit edit shows it).
+			EngineHost.FillObject(typeof(CardGridItem), "m_RemoveMaskObj", go => go.SetActive(false));
+			// A list's scroll view also carries the extended scroll rect that GetScrollRectEx finds.
+			EngineHost.AddComponents(typeof(ItemListCreator), "m_ScrollRect", typeof(UtilScrollRectEx));
+			// The card picture (CardInfo) of the card detail and the awakening result is a button with a long press.
+			EngineHost.AddComponents(typeof(CardStatus), "m_PrefabCardInfo", typeof(CardInfo), typeof(UnityEngine.UI.Button), typeof(UtilLongPress));
+			// The card detail's zoom tap guard is a button.
+			EngineHost.AddComponents(typeof(CardStatus), "m_PrefabCardZoomTapGuard", typeof(UnityEngine.UI.Button));
+			EngineHost.AddComponents(typeof(SkinShipEvolutionResult), "m_CardInfoPrefabObj", typeof(UnityEngine.UI.Button), typeof(UtilLongPress));
+			// The deck edit pages one unit a page (three units), each with the root its unit group moves to.
+			EngineHost.AddChildren(typeof(UnitEdit), "m_UnitPage", typeof(UnityEngine.UI.Image), 3,
+				(c, i) => new GameObject("GroupRoot").transform.SetParent(c.transform, false));
+			// The card filter popup: its union switches (the template, the "all" entry, first under the union button group, a
+			// copy per union after it) and its element switches ("all" and the three elements), all on as the popup starts.
+			EngineHost.AddComponents(typeof(PopupCardFilter), "m_UnionButton", typeof(SwitchObject));
+			EngineHost.FillObject(typeof(PopupCardFilter), "m_UnionButton", go =>
+			{
+				go.transform.SetParent(go.transform.parent.Find("m_ArmyButtonGroup"), false);
+				go.GetComponent<SwitchObject>().isOn = true;
+			});
+			EngineHost.ShareObject(typeof(PopupCardFilter), "m_UnionButtonParent", "m_ArmyButtonGroup");
+			EngineHost.AddChildren(typeof(PopupCardFilter), "m_ElementButtonGroup", typeof(SwitchObject), 4, (c, i) => ((SwitchObject)c).isOn = true);
+			// The card detail's personal map labels, one per personal axis of a card (five).
+			EngineHost.SetElementCount(typeof(CardStatus), "m_PersonalmapNameLbls", 5);
+
+			// Skinship (issue 18): the personal map has five categories (labels, buttons and their images, the roots of
+			// their bonus marks); the perfume screen has one item per magic crystal (four).
+			EngineHost.SetElementCount(typeof(PersonalMapMenu), "m_TextLbls", 5);
+			EngineHost.SetElementCount(typeof(PersonalMapMenu), "m_CategoryBtnImgs", 5);
+			EngineHost.SetElementCount(typeof(PersonalMapMenu), "m_CategoryButtons", 5);
+			EngineHost.SetElementCount(typeof(PersonalParameterCategory), "m_CategoryRoots", 5);
+			// Item i is crystal category i + 1 (red, yellow, blue, green).
+			FieldInfo perfumeCategory = typeof(SkinShipTransferPerfumeItem).GetField("m_CategoryNum", BindingFlags.NonPublic | BindingFlags.Instance);
+			EngineHost.SetElementCount(typeof(SkinShipTransferPerfumeMenu), "m_TransferPefumeItems", 4, (c, i) => perfumeCategory.SetValue(c, i + 1));
+
+			// Gacha (issue 16): a page tab is a group button, the draw buttons are buttons; the result animator's ten-draw
+			// transitions: "multi" and "multi_next" lead to the transition state, "multi_start" to the next card's result.
+			EngineHost.AddComponents(typeof(GachaMenu), "m_ButtonContent", typeof(GachaGroupBtn));
+			EngineHost.AddComponents(typeof(GachaPageItem), "m_SingleGachaBtnItem", typeof(UnityEngine.UI.Button));
+			EngineHost.AddComponents(typeof(GachaPageItem), "m_MultiGachaBtnItem", typeof(UnityEngine.UI.Button));
+			EngineHost.AddComponents(typeof(GachaPageItem), "m_ScoutGachaBtnItem", typeof(UnityEngine.UI.Button));
+			EngineHost.SetAnimatorTransitions(typeof(GachaResultAnimation), "m_GachaResultAnimator",
+				"multi", "10Ren_Trantision", "multi_next", "10Ren_Trantision", "multi_start", "10Ren_Result");
+			// The price popup's frame tiles a raw image; a result's card and the rates' card detail are buttons.
+			EngineHost.AddComponents(typeof(PopupGachaConsumeConfirm), "m_FlameImagePattern", typeof(UnityEngine.UI.RawImage));
+			EngineHost.AddComponents(typeof(GachaResultStatus), "m_CardInfo", typeof(UnityEngine.UI.Button));
+			EngineHost.AddComponents(typeof(PopupGachaDisChargeDetail), "m_CardInfoPrefabObj", typeof(UnityEngine.UI.Button));
+			// A yes/no question (PopupManager.ShowTwoSelect: the scout of a member held already, a recovery) has a no and a
+			// yes button.
+			EngineHost.AddComponents(typeof(PopupMultiSelect), "m_NoButton", typeof(MenuButtonContents));
+			EngineHost.AddComponents(typeof(PopupMultiSelect), "m_YesButton", typeof(MenuButtonContents));
+			// The rates popup: a rate label (and a name and stars) for each of the five rarities.
+			EngineHost.SetElementCount(typeof(GachaDisChargeRareTypeListItem), "m_RareRateLbl", 5);
+			EngineHost.SetElementCount(typeof(GachaDisChargeRareTypeLbl), "m_RareNameLbls", 5);
+			EngineHost.SetElementCount(typeof(GachaDisChargeRareTypeLbl), "m_RareValueLbls", 5);
+			EngineHost.SetElementCount(typeof(GachaDisChargeRareItem), "m_RareObjs", 5);
+			// The result's card list blinks the limit-break marks of its cards through their canvas groups.
+			EngineHost.AddComponents(typeof(CardGridItem), "m_LimitBreakObj", typeof(CanvasGroup));
+			EngineHost.AddComponents(typeof(CardGridItem), "m_MaxLimitBreakPerfumeItem", typeof(CanvasGroup));
+
+			// Stone shop, item packs, BP/SP recovery (issue 19): a recovery choice's button has its two looks (stone, item).
+			EngineHost.SetElementCount(typeof(PopupRecoveryItem), "m_ButtonSprites", 2);
+
+			// First tutorial (issue 8), and the story player it plays story 0-1 on: the two background images move
+			// by their UtilObjectMove.
+			EngineHost.AddComponents(typeof(StoryComBack), "m_Image1", typeof(UtilObjectMove));
+			EngineHost.AddComponents(typeof(StoryComBack), "m_Image2", typeof(UtilObjectMove));
+			// The first-read reward popup after a story: its item template is a reward item.
+			EngineHost.AddComponents(typeof(PopupADVReward), "m_Item", typeof(RewardItem));
+			// The crystal slider's cancel button is a button (the tutorial turns it off while it explains).
+			EngineHost.AddComponents(typeof(PopupTransferPerfumeSlider), "m_CancelButton", typeof(UnityEngine.UI.Button));
+			// The story menu's four buttons (Main, Card, Event, Still), numbered as its eStoryMenu.
+			EngineHost.AddChildren(typeof(StoryMenuSelect), "m_StoryMenuGroup", typeof(MenuButtonContents), 4,
+				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			// The main story's union buttons, one per union in union order.
+			EngineHost.AddChildren(typeof(ArmySelect), "m_ArmyGroup", typeof(MenuButtonContents), 5,
+				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+
+			// Options (issue 21): the option popup's 16 button labels and its 17 buttons, numbered as PopupOptionMain.eBUTTONID.
+			EngineHost.SetElementCount(typeof(PopupOptionMain), "m_Texts", 16);
+			EngineHost.AddChildren(typeof(PopupOptionMain), "m_ButtonGroup", typeof(MenuButtonContents), 17,
+				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			// The game options' layout anchors (three a group, after the group's own), the volume sliders' 0-100 range and a
+			// slider's handle image (UtilSlider swaps its sprite).
+			EngineHost.AddChildren(typeof(OptionGameOption), "m_TrnsPrmParts", typeof(RectTransform), 3);
+			EngineHost.AddChildren(typeof(OptionGameOption), "m_TrnsOnOffParts", typeof(RectTransform), 3);
+			EngineHost.FillObject(typeof(GameOptionParameterSlider), "m_Slider", go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100);
+			EngineHost.AddComponents(typeof(UnityEngine.UI.Slider), "m_HandleRect", typeof(UnityEngine.UI.Image));
+			// Another player's profile page: its follow buttons and their labels, left, centre and right.
+			EngineHost.SetElementCount(typeof(FriendProfilePageUI), "m_BtnImgs", 3);
+			EngineHost.SetElementCount(typeof(FriendProfilePageUI), "m_Labels", 3);
+			// The friend list's row template is a friend list item.
+			EngineHost.AddComponents(typeof(FriendListMenu), "m_FriendListRectItem", typeof(FriendListItem));
+			// The album's character roll: five places and five portraits going round them; the card pages: eight cards a page,
+			// on two grids (the page shown and the next).
+			EngineHost.SetElementCount(typeof(UIPositionRoll), "m_PositionObjects", 5);
+			EngineHost.SetElementCount(typeof(UIPositionRoll), "m_MoveObjects", 5);
+			EngineHost.AddComponents(typeof(UIPositionRoll), "m_MoveObjects", typeof(AlbumCharaItem));
+			EngineHost.SetSerialized(typeof(CharaCardList), "m_PageItemNum", 8);
+			EngineHost.SetElementCount(typeof(CharaCardList), "m_Grids", 2);
+			EngineHost.AddComponents(typeof(CharaCardList), "m_Prefab", typeof(UnityEngine.UI.Button));
+			// The share popup's two button labels, its contents' two messages and the no-reward contents' message.
+			EngineHost.SetElementCount(typeof(PopupOptionSns), "m_Texts", 2);
+			EngineHost.SetElementCount(typeof(OptionSnsContents), "m_Texts", 2);
+			EngineHost.AddComponents(typeof(PopupOptionSns), "m_ContentsNoReward", typeof(UnityEngine.UI.Text));
+
+			// Stage battle and PvP (issues 12, 13): a stage of the quest list is a laid-out item; the quest panel has a
+			// button for each of the three areas a quest may have, each with its three mission stars, as has the troop
+			// select's mission row.
+			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_StageSelectPref", typeof(UnityEngine.UI.LayoutElement));
+			EngineHost.SetElementCount(typeof(QuestSelectGroup), "m_Button", 3);
+			EngineHost.AddChildren(typeof(QuestSelectGroup), "m_ButtonGroup", typeof(MenuButtonContents), 3,
+				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			EngineHost.SetElementCount(typeof(QuestSelectButton), "m_IconImage", 3);
+			EngineHost.SetElementCount(typeof(PopupTroopSelect), "m_MissionImage", 3);
+			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_QuestGroup", typeof(UnityEngine.UI.HorizontalLayoutGroup));
+			// The helper list's item template is a helper item.
+			EngineHost.AddComponents(typeof(PopupHelpSelect), "m_HelperPref", typeof(HelpSelectItem));
+			// The troop select's reward template is a reward item. A unit list's units are the pages of its paging grid;
+			// the troop select reads the page (the unit chosen) from that grid, which has a page for each of the three units.
+			EngineHost.AddComponents(typeof(PopupTroopSelect), "m_RewardItem", typeof(RewardItem));
+			EngineHost.ShareObject(typeof(BattleDeck), "m_DeckParent", "m_Page");
+			EngineHost.AddChildren(typeof(PopupTroopSelect), "m_Page", typeof(RectTransform), 3);
+			// The Battle scene: the win and lose cut-ins are their own kinds; each cut-in's effect template carries the
+			// cut-in child it drives (the VS and raid ones with their animator). The factory's templates are a player, an
+			// enemy, a PvP opponent and an HP gauge; the player and enemy panels fade by a canvas group. The result pages
+			// are their own kinds, with their labels (and three mission rows).
+			EngineHost.AddComponents(typeof(BattleCutInManager), "m_CutInWin", typeof(BattleCutInWin));
+			EngineHost.AddComponents(typeof(BattleCutInManager), "m_CutInLose", typeof(BattleCutInLose));
+			EngineHost.AddComponents(typeof(BattleCutInBossStart), "m_CutInBossPref", typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInAllWin), "m_CutInWinPref", typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInEnemyAppear), "m_CutInEnemyApperPref", typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInHeal), "m_CutInEnemyApperPref", typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInLose), "m_CutInLosePref", typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInWin), "m_CutInWinPref", typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInPvPVS), "m_CutInRaidApperPref", typeof(Animator), typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInRaidAppear), "m_CutInRaidApperPref", typeof(Animator), typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInEvoRaidAppear), "m_CutInRaidApperPref", typeof(Animator), typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInUnitSkill), "m_CutInSkillNameEff", typeof(CutInChild));
+			// A cut-in child's wave number sprite, and its two character places (the VS cut-in's two sides).
+			EngineHost.SetElementCount(typeof(CutInChild), "m_SpriteRenderers", 1);
+			EngineHost.SetElementCount(typeof(CutInChild), "m_CharaParents", 2);
+			EngineHost.SetElementCount(typeof(CutInChild), "m_CharaImgs", 2);
+			EngineHost.AddComponents(typeof(BattleDataFactory), "playerCharaPref", typeof(BattlePlayer));
+			EngineHost.AddComponents(typeof(BattleDataFactory), "enemyCharaPref", typeof(BattleEnemy));
+			EngineHost.AddComponents(typeof(BattleDataFactory), "pvpEnemyCharaPref", typeof(BattlePvPEnemy));
+			EngineHost.AddComponents(typeof(BattleDataFactory), "hpGaugePref", typeof(BattleHPGauge));
+			EngineHost.AddComponents(typeof(BattleUI), "m_PlayerUI", typeof(CanvasGroup));
+			EngineHost.AddComponents(typeof(BattleUI), "m_EnemyUI", typeof(CanvasGroup));
+			EngineHost.AddComponents(typeof(BattleResultManager), "m_RewardPref", typeof(BattleResultReward));
+			EngineHost.AddComponents(typeof(BattleResultManager), "m_MilitaryCommanderPref", typeof(BattleResultMilitarycommander));
+			EngineHost.AddComponents(typeof(BattleResultManager), "m_MissonPref", typeof(BattleResultMission));
+			EngineHost.AddComponents(typeof(BattleResultManager), "m_FriendPref", typeof(BattleResultFriend));
+			EngineHost.AddComponents(typeof(BattleResultManager), "m_EventPref", typeof(BattleResultEvent));
+			// The wave-end, area-reward and retreat popups' reward templates are reward items; a mission row's clear
+			// effect plays by its animator.
+			EngineHost.AddComponents(typeof(BattleResultWaveEnd), "m_Item", typeof(RewardItem));
+			EngineHost.AddComponents(typeof(BattleResultAreaRewardPopup), "m_Item", typeof(RewardItem));
+			EngineHost.AddComponents(typeof(PopupBattleRetireConf), "m_Item", typeof(RewardItem));
+			EngineHost.AddComponents(typeof(BattleResultMissionItem), "m_MissonEff", typeof(Animator));
+			EngineHost.SetElementCount(typeof(BattleResultReward), "m_Texts", 4);
+			EngineHost.SetElementCount(typeof(BattleResultMission), "m_Texts", 3);
+			EngineHost.SetElementCount(typeof(BattleResultFriend), "m_Texts", 6);
+			EngineHost.SetElementCount(typeof(BattleResultBushoItem), "m_Texts", 2);
+
+			// Story menu, main story, story player (issue 10). The alliance select's chapter and progress labels, one
+			// per union; the main story select's pages (children of its paging grid, which is also the page root) and
+			// its union icon buttons (GetContent(6) is the one after the unions).
+			EngineHost.SetElementCount(typeof(ArmySelect), "m_ChapterNums", 5);
+			EngineHost.SetElementCount(typeof(ArmySelect), "m_ProgressNums", 5);
+			EngineHost.AddChildren(typeof(MainStorySelect), "m_ArmyPage", typeof(RectTransform), 5);
+			EngineHost.ShareObject(typeof(MainStorySelect), "m_ArmyPageGridRoot", "m_ArmyPage");
+			EngineHost.AddChildren(typeof(MainStorySelect), "m_ArmyIconGroup", typeof(MenuButtonContents), 7,
+				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			// A chapter banner's height is its layout element's.
+			EngineHost.AddComponents(typeof(ChapterSelectGroup), "m_ChapterItemPrefab", typeof(UnityEngine.UI.LayoutElement));
+			// A chapter's episode list holds five episode items; an episode's lock switch shows one of three objects,
+			// one per Data_MainStory.eLockType from Open, each a button.
+			EngineHost.AddChildren(typeof(ChapterSelectGroup), "m_StoryGroup", typeof(StorySelectItem), 5);
+			EngineHost.SetElementCount(typeof(SwitchMultiObject), "m_SwitchObjects", 3);
+			EngineHost.AddComponents(typeof(SwitchMultiObject), "m_SwitchObjects", typeof(UnityEngine.UI.Button));
+			// A story effect (a downloaded adv_effect/<name> bundle's prefab): the effect with its animator, which stays
+			// until the story hides it (m_EnactiveEffect): Hide sets the bool "next", whose transition plays the end
+			// animation the effect waits for.
+			EngineHost.RegisterPrefab("ef_adv_smoke", typeof(StoryEffect));
+			EngineHost.AddComponents(typeof(StoryEffect), null, typeof(Animator));
+			EngineHost.SetSerialized(typeof(StoryEffect), "m_EnactiveEffect", true);
+			EngineHost.SetSerialized(typeof(StoryEffect), "m_EnactiveAnimHash", "out");
+			EngineHost.SetAnimatorTransitions(typeof(StoryEffect), null, "next", "out");
+
+			// Card stories, event stories, stills, correlations (issue 11): the list row templates of the card story and
+			// event story menus are their rows.
+			EngineHost.AddComponents(typeof(MenuCardStory), "m_ListItem", typeof(MenuCardStoryItem));
+			EngineHost.AddComponents(typeof(MenuEventStory), "m_ListItem", typeof(MenuEventStoryItem));
+			// The event select's labels (filter, slash, none), and its banner list: six banners a page on two page grids
+			// (the paging grid's two pages).
+			EngineHost.SetElementCount(typeof(MenuEventSelect), "m_Texts", 3);
+			EngineHost.SetSerialized(typeof(EventStoryBannerList), "m_PageItemNum", 6);
+			EngineHost.SetElementCount(typeof(EventStoryBannerList), "m_Grids", 2);
+			EngineHost.AddChildren(typeof(EventStoryBannerList), "m_PagingGrid", typeof(RectTransform), 2);
+			// The still filter popup, as the other filter popups: its union buttons (the template, the "all" entry, first
+			// under the union button group, a copy per union after it) and its kind switches ("all", story, awakening),
+			// all on as the popup starts; its kind labels (two a kind) and its two button labels.
+			EngineHost.FillObject(typeof(PopupStillFilter), "m_UnionButton", go =>
+			{
+				go.transform.SetParent(go.transform.parent.Find("m_ArmyButtonGroup"), false);
+				foreach (SwitchObject item in go.GetComponentsInChildren<SwitchObject>(true))
+				{
+					item.isOn = true;
+				}
+			});
+			EngineHost.ShareObject(typeof(PopupStillFilter), "m_UnionButtonParent", "m_ArmyButtonGroup");
+			EngineHost.AddChildren(typeof(PopupStillFilter), "m_TypeButtonGroup", typeof(SwitchObject), 3, (c, i) => ((SwitchObject)c).isOn = true);
+			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsKind", 6);
+			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsPopupButton", 2);
+
 			// The open menu (UnitySceneManager's active one, else a scene's own, such as TitleMenu) and the open popups.
 			FieldInfo popups = typeof(PopupManager).GetField("s_ShowList", BindingFlags.NonPublic | BindingFlags.Static);
 			EngineHost.ScreenExtra = () =>
 				"menu: " + ((UnitySceneManager.GetMenuList().FirstOrDefault(m => m != null && m.gameObject.activeInHierarchy) ??
 					UnityEngine.Object.FindObjectOfType<BaseMenu>())?.GetType().Name ?? "-") +
-				"\npopups: " + string.Join(", ", ((IList)popups.GetValue(null)).Cast<PopupBase>().Select(p => p.GetType().Name));
+				"\npopups: " + string.Join(", ", ((IList)popups.GetValue(null)).Cast<PopupBase>().Select(p => p.GetType().Name)) +
+				(WebviewManager.isInstance && WebviewManager.Instance.Url.Length > 0 ? "\nwebview: " + WebviewManager.Instance.Url : "");
+
+			// Debug entry points (issue 22). `--launcher` begins with the debug launcher's scene (a button per server code)
+			// instead of the released Startup, and its boot scene is a development one: Boot's own code is Develop, so it
+			// waits on its debug buttons, with the server code dropdown (its DebugBoot is the label) and the debug managers
+			// beside it. Boot's debug button OnMoveBattle loads "MenuBattle", the scene of TestBattle.
+			bool launcher = args.Contains("--launcher");
+			if (launcher)
+			{
+				Elnotec.ServerCd[] codes = { Elnotec.ServerCd.Release, Elnotec.ServerCd.Staging, Elnotec.ServerCd.InReview, Elnotec.ServerCd.Develop, Elnotec.ServerCd.Gl001 };
+				EngineHost.RegisterScene("Launcher", typeof(Startup_Launcher));
+				EngineHost.SetSerialized(typeof(Startup_Launcher), "serverCdArray", codes);
+				EngineHost.AddComponents(typeof(Startup_Launcher), "buttonOrg", typeof(UnityEngine.UI.Text));
+				EngineHost.RegisterScene("Boot", Common.Prepend(typeof(Boot)).Concat(new[] { typeof(DebugServerCdSelection),
+					typeof(ElnotecDebugManager), typeof(DebugCheckFPS), typeof(DebugBuildTime), typeof(DebugDownloadModifiedData) }).ToArray());
+				EngineHost.SetSerialized(typeof(Boot), "serverCd", Elnotec.ServerCd.Develop);
+				EngineHost.SetSerialized(typeof(DebugServerCdSelection), "m_serverCds", codes.Skip(3).ToArray());
+				EngineHost.RegisterScene("MenuBattle", typeof(TestBattle));
+			}
 
 			int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out int port);
 			using (var server = new GameServer.StandInServer(Application.persistentDataPath, port))
 			{
 				server.Start();
 				Environment.SetEnvironmentVariable("UNITY_URL_BASE", server.BaseUrl);
-				return EngineHost.Run("Startup", Console.In, Console.Out);
+				return EngineHost.Run(launcher ? "Launcher" : "Startup", Console.In, Console.Out);
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 // Test harness: runs the start program (Start.dll, built next to this test assembly) as a child process with its
 // own fresh save folder, feeds it commands on standard input and returns what it printed on standard output.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -11,9 +12,55 @@ namespace Tests
 		// Kept across runs of one GameProcess, so a test can start the game again on the same save data.
 		public string SaveDir { get; } = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+		// The save data folder of the game and of the server stand-in (server_state.json).
+		public string PersistentDir => Path.Combine(SaveDir, "persistent");
+
+		// What the last Run wrote on standard error: the game's Debug.Log lines and exceptions.
+		public string ErrorOutput { get; private set; } = "";
+
+		// Command-line arguments of the start (e.g. "--server-cd", "InReview").
+		public List<string> Arguments { get; } = new List<string>();
+
 		public GameProcess()
 		{
 			Directory.CreateDirectory(SaveDir);
+		}
+
+		// Registration of a new player through the title screen: wait for the title, tap start, tick and accept the
+		// terms of service, type a user name and a nickname (the popup's OK stays off until both are given), enter,
+		// and accept the short download's start popup; the download runs and the first tutorial begins.
+		public static string RegisterCommands(string userName, string nickName) =>
+			"wait 5\ntap TitleMenu.OnClickGameStart\nwait 1\n" +
+			"tap PopupTermsOfService.OnCheckBoxClick\ntap PopupTermsOfService.OnYesClick\nwait 1\n" +
+			"type m_UserNameInputField " + userName + "\ntype m_NickNameInputField " + nickName + "\n" +
+			"tap PopupUserRegist.OnValueChanged\ntap PopupUserRegist.OnEnter\nwait 3\n" +
+			"tap PopupMultiSelect.OnClickButton 0\nwait 10\n";
+
+		// Login of a registered player: wait for the title, tap start. A finished player is on the main menu after
+		// `wait 5`, with the news popup (opened once a session) on top; `tap PopupNews.OnClose` closes it and the
+		// commander speaks a line with the player's nickname.
+		public const string LoginCommands = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 5\n";
+
+		// A game whose save data holds a registered player who has finished the first tutorial (nickname "Annie",
+		// user name "Ann"): the server stand-in's state file is seeded with "newUsersFinishTutorial": true, then the
+		// player registers through the UI (RegisterCommands). The next Run logs in and lands on the main menu:
+		//   using (var game = GameProcess.WithFinishedPlayer())
+		//   {
+		//       string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\nscreen\nquit\n");
+		//       // output: "menu: MainMenu", ".../m_CommanderSet/m_CommanderSeriflbl: ... Annie ...", the header's counts
+		//   }
+		public static GameProcess WithFinishedPlayer()
+		{
+			var game = new GameProcess();
+			Directory.CreateDirectory(game.PersistentDir);
+			File.WriteAllText(Path.Combine(game.PersistentDir, "server_state.json"), "{ \"newUsersFinishTutorial\": true }");
+			string output = game.Run(RegisterCommands("Ann", "Annie") + "quit\n");
+			if (output.Contains("\n! "))
+			{
+				game.Dispose();
+				throw new InvalidOperationException("registration did not go through:\n" + output);
+			}
+			return game;
 		}
 
 		// Runs the game once with these commands (one a line) and returns its standard output.
@@ -28,7 +75,11 @@ namespace Tests
 				UseShellExecute = false,
 			};
 			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
-			info.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(SaveDir, "persistent");
+			foreach (string argument in Arguments)
+			{
+				info.ArgumentList.Add(argument);
+			}
+			info.Environment["UNITY_PERSISTENT_DATA_PATH"] = PersistentDir;
 			info.Environment["UNITY_TEMP_CACHE_PATH"] = Path.Combine(SaveDir, "cache");
 			info.Environment.Remove("UNITY_URL_BASE");
 			info.Environment.Remove("GAME_SERVER_PORT");
@@ -46,6 +97,7 @@ namespace Tests
 					throw new TimeoutException("the game did not end within " + timeoutSeconds + " s\n" + stdout.Result + "\n" + Tail(stderr.Result));
 				}
 				process.WaitForExit();
+				ErrorOutput = stderr.Result;
 				if (process.ExitCode != 0)
 				{
 					throw new InvalidOperationException("the game exited with " + process.ExitCode + "\n" + stdout.Result + "\n" + Tail(stderr.Result));

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (the player: scene table, frame loop and input): plain headless version for this
 // project. start/ registers the scenes and prefabs, then Run loads the first scene and plays frames while it reads
 // commands, one a line: wait S | tap Type.Method [args] | tap Name | type Name text | back | screen | quit.
+// `tap Name` clicks the Button on that object, or presses the screen there when it has none. `tap Path/Type.Method`
+// calls the method on the component of the object at that path (a name or path end as for `tap Name`).
 // Each command ends with a line "> done" or "! <error>".
 using System;
 using System.Collections;
@@ -37,13 +39,47 @@ namespace UnityEngine
             fields[fieldName] = value;
         }
 
-        // A scene or prefab holds these components too on the object made for that serialized field.
+        // A scene or prefab holds these components too on the object made for that serialized field (for an array
+        // or list, on each element's object); with no field (null), on every object holding such a component.
         public static void AddComponents(Type componentType, string fieldName, params Type[] components) =>
             Serialization.extraComponents.Add(new KeyValuePair<Type, KeyValuePair<string, Type[]>>(componentType, new KeyValuePair<string, Type[]>(fieldName, components)));
 
-        // A scene or prefab holds this many elements in that serialized array or list of components (else empty).
+        // A scene or prefab holds this many elements in that serialized array or list of components or assets (else empty).
         public static void SetElementCount(Type componentType, string fieldName, int count) =>
             Serialization.elementCounts.Add(new KeyValuePair<Type, KeyValuePair<string, int>>(componentType, new KeyValuePair<string, int>(fieldName, count)));
+
+        // The same, and fill sets element i's own serialized values (e.g. its number).
+        public static void SetElementCount(Type componentType, string fieldName, int count, Action<Component, int> fill)
+        {
+            SetElementCount(componentType, fieldName, count);
+            Serialization.elementFills.Add(new KeyValuePair<Type, KeyValuePair<string, Action<Component, int>>>(componentType, new KeyValuePair<string, Action<Component, int>>(fieldName, fill)));
+        }
+
+        // A scene or prefab holds count children under the object made for that serialized field, each with a
+        // childType component; fill (if given) sets child i's own serialized values, e.g. its number.
+        public static void AddChildren(Type componentType, string fieldName, Type childType, int count, Action<Component, int> fill = null) =>
+            Serialization.childSets.Add(new Serialization.ChildSet { OwnerType = componentType, FieldName = fieldName, ChildType = childType, Count = count, Fill = fill });
+
+        // The Animator made for that serialized field has a controller with these states (short names, base layer),
+        // in the order its exit-time transitions go through them.
+        public static void SetAnimatorStates(Type componentType, string fieldName, params string[] stateNames) =>
+            Serialization.animatorStates.Add(new KeyValuePair<Type, KeyValuePair<string, string[]>>(componentType, new KeyValuePair<string, string[]>(fieldName, stateNames)));
+
+        // The Animator made for that serialized field has a controller whose transitions on these parameters (a trigger
+        // set, or a bool set true) lead to these states: parameter name and state short name (base layer), pairwise.
+        // With no field (null), and for SetAnimatorStates too: the Animator AddComponents put on the component's object.
+        public static void SetAnimatorTransitions(Type componentType, string fieldName, params string[] parametersAndStates) =>
+            Serialization.animatorTransitions.Add(new KeyValuePair<Type, KeyValuePair<string, string[]>>(componentType, new KeyValuePair<string, string[]>(fieldName, parametersAndStates)));
+
+        // In a scene or prefab that serialized field refers to the object of another field of the same component
+        // (e.g. a banner parent that is also the paging grid), with a component of the field's type on it.
+        public static void ShareObject(Type componentType, string fieldName, string withField) =>
+            Serialization.sharedObjects.Add(new KeyValuePair<Type, KeyValuePair<string, string>>(componentType, new KeyValuePair<string, string>(fieldName, withField)));
+
+        // The object made for that serialized field is given values by fill once it is built, before any Awake (values
+        // that only this scene or prefab holds there, such as a slider's range).
+        public static void FillObject(Type componentType, string fieldName, Action<GameObject> fill) =>
+            Serialization.objectFills.Add(new KeyValuePair<Type, KeyValuePair<string, Action<GameObject>>>(componentType, new KeyValuePair<string, Action<GameObject>>(fieldName, fill)));
 
         public static void RegisterPrefab(string resourcesPath, Type rootComponent) =>
             Resources.registeredPrefabs[resourcesPath] = rootComponent;
@@ -136,16 +172,18 @@ namespace UnityEngine
                 return "tap what?";
             }
             int dot = words[0].LastIndexOf('.');
-            Type type = dot > 0 ? Resources.FindComponentType(words[0].Substring(0, dot)) : null;
+            int slash = dot > 0 ? words[0].LastIndexOf('/', dot) : -1;
+            string path = slash > 0 ? words[0].Substring(0, slash) : null;
+            Type type = dot > 0 ? Resources.FindComponentType(words[0].Substring(slash + 1, dot - slash - 1)) : null;
             if (type == null)
             {
                 return TapButton(rest);
             }
             string methodName = words[0].Substring(dot + 1);
-            Component target = FindLive(type);
+            Component target = FindLive(type, path);
             if (target == null)
             {
-                return "no active " + type.Name;
+                return "no active " + type.Name + (path == null ? "" : " on " + path);
             }
             string[] args = words.GetRange(1, words.Count - 1).ToArray();
             MethodInfo method = FindMethod(type, methodName, args.Length);
@@ -178,13 +216,13 @@ namespace UnityEngine
             return null;
         }
 
-        // The live component of that type on an active object, the latest made first.
-        private static Component FindLive(Type type)
+        // The live component of that type on an active object (at that path, if given), the latest made first.
+        private static Component FindLive(Type type, string path = null)
         {
             for (int i = Engine.objects.Count - 1; i >= 0; i--)
             {
                 GameObject go = Engine.objects[i];
-                if (!go.destroyed && go.activeInHierarchy && go.GetComponent(type) is Component c)
+                if (!go.destroyed && go.activeInHierarchy && (path == null || go.transform.Matches(path)) && go.GetComponent(type) is Component c)
                 {
                     return c;
                 }
@@ -295,10 +333,19 @@ namespace UnityEngine
             {
                 return "no active object " + name;
             }
-            List<Button> buttons = found.ConvertAll(go => go.GetComponent<Button>()).FindAll(b => b != null && b.isActiveAndEnabled);
+            List<Button> all = found.ConvertAll(go => go.GetComponent<Button>()).FindAll(b => b != null);
+            List<Button> buttons = all.FindAll(b => b.isActiveAndEnabled);
+            if (buttons.Count == 0 && all.Count > 0)
+            {
+                // A switched-off Button takes no click.
+                return name + " is not interactable";
+            }
             if (buttons.Count == 0)
             {
-                return "no Button on " + name;
+                // No button there: a bare press on the screen (Input.GetMouseButtonDown(0) in the next frame).
+                Input.mouseDownFrame = Time.frameCount + 1;
+                RunFrames(1);
+                return null;
             }
             Button button = buttons.Find(b => b.IsInteractable());
             if (button == null)

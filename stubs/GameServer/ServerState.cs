@@ -65,6 +65,16 @@ namespace GameServer
 
 		public int FreeStone = 0;
 		public int PayStone = 0;
+		/// <summary>Draws of each gacha, for its limits (Endpoints/GachaEndpoints.cs).</summary>
+		public List<GachaDrawState> GachaDraws = new List<GachaDrawState>();
+		/// <summary>Shop (Endpoints/ShopEndpoints.cs): the age group last chosen (1 under 16, 2 16-19, 3 20 or
+		/// older; 0 none), the open settlements and the next settlement number, the finished purchases (the
+		/// month's spending), and the item packs bought.</summary>
+		public int ShopAgeType = 0;
+		public List<SettlementState> Settlements = new List<SettlementState>();
+		public uint NextSettlementNo = 1;
+		public List<PurchaseState> Purchases = new List<PurchaseState>();
+		public List<ItemPackBuyState> ItemPackBuys = new List<ItemPackBuyState>();
 
 		/// <summary>First tutorial step (TutorialManager.eFirstProgress); 999999 = finished.</summary>
 		public int TutorialProgress = 102001;
@@ -72,8 +82,16 @@ namespace GameServer
 		public List<bool> DialogProgress = new List<bool>();
 		/// <summary>Set by tutorial/dialogProgress 99 (the beginner-mission explanation).</summary>
 		public bool BeginnerMissionExplained = false;
+		/// <summary>The tutorial battle's experience and rewards were given (tutorial/battleResult gives them once).</summary>
+		public bool TutorialBattleWon = false;
 		/// <summary>0 none, 1 normal battle, 2 PvP, 3 coop: a battle left unfinished.</summary>
 		public uint BattleComeBackId = 0;
+		/// <summary>That unfinished battle (BattleLog.cs), kept until its result or retreat; null when none.</summary>
+		public BattleRecord Battle = null;
+		/// <summary>Stage areas cleared, with their three area missions (Endpoints/BattleEndpoints.cs).</summary>
+		public List<AreaRecord> Areas = new List<AreaRecord>();
+		/// <summary>PvP round and the opponents fought in it (Endpoints/PvpEndpoints.cs).</summary>
+		public PvpRecord Pvp = new PvpRecord();
 
 		/// <summary>Download version last reported by download/userUpdate (0 = never downloaded).</summary>
 		public int DownloadVersion = 0;
@@ -100,11 +118,38 @@ namespace GameServer
 		/// <summary>mst_main_story_id of the main stories opened and read.</summary>
 		public List<uint> OpenedStories = new List<uint>();
 		public List<uint> ReadStories = new List<uint>();
+		/// <summary>mst_card_story_id and mst_event_story_id of the card and event stories read.</summary>
+		public List<uint> ReadCardStories = new List<uint>();
+		public List<uint> ReadEventStories = new List<uint>();
+		/// <summary>mst_correlation_id of the correlation entries read (correlation/readCorrelation).</summary>
+		public List<uint> ReadCorrelations = new List<uint>();
 		/// <summary>mst_info_id of the news read.</summary>
 		public List<uint> ReadInfos = new List<uint>();
 		public List<uint> Honors = new List<uint>();
 		/// <summary>user ids this player follows.</summary>
 		public List<uint> Follows = new List<uint>();
+		/// <summary>Day ("yyyy-MM-dd") the login bonus was last counted ("" = not yet; Endpoints/HomeEndpoints.cs).</summary>
+		public string LoginBonusDay = "";
+		/// <summary>Day reached in each login bonus, and the bonuses counted today and not shown yet.</summary>
+		public List<LoginBonusState> LoginBonuses = new List<LoginBonusState>();
+		public List<uint> LoginBonusPending = new List<uint>();
+		/// <summary>mstEventNoticeID of the event announcements seen (event/viewedMovie).</summary>
+		public List<uint> ViewedEventNotices = new List<uint>();
+		/// <summary>Bite-mark scenarios played (bitemark/userUpdate).</summary>
+		public List<string> ReadBiteMarks = new List<string>();
+		/// <summary>What the player did, by counter name, for the missions (Endpoints/MissionEndpoints.cs): lifetime
+		/// totals, and the totals of the day DailyCounterDay.</summary>
+		public Dictionary<string, int> Counters = new Dictionary<string, int>();
+		public Dictionary<string, int> DailyCounters = new Dictionary<string, int>();
+		public string DailyCounterDay = "";
+		/// <summary>Option setting: 1 = the operator's notices are wanted (option/updateOptionSetting).</summary>
+		public uint ReceiveFlg = 1;
+		/// <summary>The SNS share reward has been received (sns/receiveReward).</summary>
+		public bool SnsRewardReceived = false;
+		/// <summary>Take-over code given by migration/userLink ("" = none); used up by migration/dataLink.</summary>
+		public string TakeOverCode = "";
+		/// <summary>Cards registered to the album (album/addAlbum): out of the card list until album/releaseAlbum.</summary>
+		public List<CardState> AlbumCards = new List<CardState>();
 	}
 
 	internal sealed class CardState
@@ -121,6 +166,10 @@ namespace GameServer
 		public string GetTime = "";
 		/// <summary>Intimacy on the card's four personal axes (mst_personal rows of the card).</summary>
 		public List<int> PersonalValues = new List<int>();
+		/// <summary>mst_personal_bonus_id of the bonuses the personal values reached (skinship/process).</summary>
+		public List<uint> PersonalBonusIds = new List<uint>();
+		/// <summary>When the card was severed (BreakawayState 1); it may be released some hours later.</summary>
+		public string BreakawayTime = "";
 	}
 
 	internal sealed class DeckState
@@ -149,6 +198,14 @@ namespace GameServer
 		public string Date = "";
 		public bool Received = false;
 		public string ReceivedDate = "";
+	}
+
+	internal sealed class LoginBonusState
+	{
+		/// <summary>id in data/server/login_bonus.json.</summary>
+		public uint Id;
+		/// <summary>Day reached (1 = the first day stamped).</summary>
+		public int Count;
 	}
 
 	internal sealed class MissionState

@@ -52,6 +52,21 @@ namespace GameServer
 			DownloadEndpoints.Register(table);
 			MainEndpoints.Register(table);
 			TutorialEndpoints.Register(table);
+			HomeEndpoints.Register(table);
+			PresentEndpoints.Register(table);
+			MissionEndpoints.Register(table);
+			CardEndpoints.Register(table);
+			SkinshipEndpoints.Register(table);
+			OptionEndpoints.Register(table);
+			FriendEndpoints.Register(table);
+			MigrationEndpoints.Register(table);
+			StoryEndpoints.Register(table);
+			CorrelationEndpoints.Register(table);
+			GachaEndpoints.Register(table);
+			ShopEndpoints.Register(table);
+			RecoveryEndpoints.Register(table);
+			BattleEndpoints.Register(table);
+			PvpEndpoints.Register(table);
 		}
 
 		public void Start()
@@ -248,6 +263,12 @@ namespace GameServer
 
 		private void ServeFile(HttpListenerContext context, string path)
 		{
+			byte[] image = WebImages.Find(path);
+			if (image != null)
+			{
+				Reply(context, 200, "image/png", image);
+				return;
+			}
 			string prefix = DownloadCatalog.URL_PATH + "/";
 			byte[] bytes = path.StartsWith(prefix, StringComparison.Ordinal) ? m_Files.GetEncrypted(path.Substring(prefix.Length)) : null;
 			if (bytes == null)
@@ -340,7 +361,10 @@ namespace GameServer
 			}
 			// Endpoints open to anyone still see the player when the request proves who it is.
 			ctx.User = hashMatches ? user : null;
-			return endpoint.Handler(ctx) ?? new Dictionary<string, object>();
+			object result = endpoint.Handler(ctx) ?? new Dictionary<string, object>();
+			// What the player did counts for the missions (battles won, gacha drawn, stories read...).
+			MissionEndpoints.CountAction(ctx, result);
+			return result;
 		}
 	}
 }

@@ -127,11 +127,6 @@ namespace GameServer
 				return null;
 			}
 			int rare = Json.GetInt(master, "card_rare");
-			int total = 0;
-			foreach (int value in card.PersonalValues)
-			{
-				total += value;
-			}
 			List<object> personalValues = new List<object>();
 			foreach (int value in card.PersonalValues)
 			{
@@ -145,10 +140,10 @@ namespace GameServer
 			d["mst_card_id"] = card.MstCardId;
 			d["card_no"] = Json.GetUInt(master, "card_no");
 			d["level"] = card.Level;
-			d["hp"] = CardStat(data, master, "hp", card.Level);
-			d["atk"] = CardStat(data, master, "atk", card.Level);
-			d["def"] = CardStat(data, master, "def", card.Level);
-			d["spd"] = CardStat(data, master, "spd", card.Level);
+			d["hp"] = CardStat(data, master, "hp", card.Level) + SkinshipEndpoints.BonusStat(data, card, 1);
+			d["atk"] = CardStat(data, master, "atk", card.Level) + SkinshipEndpoints.BonusStat(data, card, 2);
+			d["def"] = CardStat(data, master, "def", card.Level) + SkinshipEndpoints.BonusStat(data, card, 3);
+			d["spd"] = CardStat(data, master, "spd", card.Level) + SkinshipEndpoints.BonusStat(data, card, 4);
 			d["exp"] = card.Exp;
 			d["evolution_state"] = card.EvolutionState;
 			d["limit_break_num"] = card.LimitBreakNum;
@@ -158,8 +153,8 @@ namespace GameServer
 			d["lock_flg"] = card.LockFlg ? 1 : 0;
 			d["open_story_count"] = card.OpenStoryCount;
 			d["max_story_count"] = data.Setting("cardStoryCount", 3);
-			d["personal_value_total"] = (double)total;
-			d["personal_bonus_ids"] = new List<object>();
+			d["personal_value_total"] = SkinshipEndpoints.PersonalTotal(data, card);
+			d["personal_bonus_ids"] = card.PersonalBonusIds.ConvertAll(id => (object)id);
 			d["personal_value_list"] = personalValues;
 			d["skill"] = skillId;
 			d["skill_info"] = Json.GetString(data.Skill(skillId), "skill_info");

@@ -38,6 +38,13 @@ namespace UnityEngine
                     Serialization.ApplyDefaults(pair.Value);
                 }
             }
+            foreach (KeyValuePair<Object, Object> pair in map)
+            {
+                if (pair.Key is Component from && !(from is Transform))
+                {
+                    Serialization.WireCopy(from, (Component)pair.Value);
+                }
+            }
             Transform t = copy.transform;
             if (parent != null)
             {

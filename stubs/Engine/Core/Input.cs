@@ -37,7 +37,10 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && Time.frameCount == escapeFrame;
 
-        public static bool GetMouseButtonDown(int button) => false;
+        // The frame in which the screen is pressed (the host's `tap Name` on an object without a Button).
+        internal static int mouseDownFrame = -1;
+
+        public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == mouseDownFrame;
 
         public static Touch GetTouch(int index) => new Touch();
 

@@ -2,6 +2,7 @@
 // Serialized fields (public or [SerializeField]) get Unity's defaults; the builder makes the objects a scene or
 // prefab would hold: null references of engine-object types get a child object or a blank placeholder asset.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -15,11 +16,35 @@ namespace UnityEngine
         private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         private static readonly Dictionary<Type, List<FieldInfo>> s_Fields = new Dictionary<Type, List<FieldInfo>>();
+        // Components a scene or prefab holds past the wiring depth (or added by start/ to a plain object), their own
+        // references not made yet. In Unity a prefab is whole: a copy of one (Instantiate) is wired then.
+        private static readonly ConditionalWeakTable<Component, object> s_Unwired = new ConditionalWeakTable<Component, object>();
         internal static readonly Dictionary<Type, Dictionary<string, object>> overrides = new Dictionary<Type, Dictionary<string, object>>();
         // What start/ says a scene or prefab holds beyond the wiring: more components on a field's object, and the
         // number of elements of an array or list of components (EngineHost.AddComponents, SetElementCount).
         internal static readonly List<KeyValuePair<Type, KeyValuePair<string, Type[]>>> extraComponents = new List<KeyValuePair<Type, KeyValuePair<string, Type[]>>>();
         internal static readonly List<KeyValuePair<Type, KeyValuePair<string, int>>> elementCounts = new List<KeyValuePair<Type, KeyValuePair<string, int>>>();
+        // The serialized values of each element's component, set by start/ (EngineHost.SetElementCount with a fill).
+        internal static readonly List<KeyValuePair<Type, KeyValuePair<string, Action<Component, int>>>> elementFills = new List<KeyValuePair<Type, KeyValuePair<string, Action<Component, int>>>>();
+        // The controller states of the Animator made for a field (EngineHost.SetAnimatorStates).
+        internal static readonly List<KeyValuePair<Type, KeyValuePair<string, string[]>>> animatorStates = new List<KeyValuePair<Type, KeyValuePair<string, string[]>>>();
+        // The controller transitions on parameters of the Animator made for a field (EngineHost.SetAnimatorTransitions).
+        internal static readonly List<KeyValuePair<Type, KeyValuePair<string, string[]>>> animatorTransitions = new List<KeyValuePair<Type, KeyValuePair<string, string[]>>>();
+        // Fields that refer to another field's object (EngineHost.ShareObject): owner type, field, the other field.
+        internal static readonly List<KeyValuePair<Type, KeyValuePair<string, string>>> sharedObjects = new List<KeyValuePair<Type, KeyValuePair<string, string>>>();
+        // Children that start/ says the object made for a field holds (EngineHost.AddChildren).
+        internal static readonly List<ChildSet> childSets = new List<ChildSet>();
+        // Values that start/ gives the object made for a field once it is built (EngineHost.FillObject).
+        internal static readonly List<KeyValuePair<Type, KeyValuePair<string, Action<GameObject>>>> objectFills = new List<KeyValuePair<Type, KeyValuePair<string, Action<GameObject>>>>();
+
+        internal sealed class ChildSet
+        {
+            public Type OwnerType;
+            public string FieldName;
+            public Type ChildType;
+            public int Count;
+            public Action<Component, int> Fill;
+        }
 
         internal static bool IsEngineType(Type t) => t.Assembly == typeof(Object).Assembly;
 
@@ -99,6 +124,20 @@ namespace UnityEngine
                     {
                         ApplyDefaults(value, depth + 1);
                     }
+                    else if (depth < MaxDepth && value is IList list)
+                    {
+                        // A serialized array or list never holds null for a [Serializable] class (new Status[2]).
+                        Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            if (list[i] == null && IsCustomSerializable(et) && !et.IsAbstract)
+                            {
+                                object made = New(et);
+                                ApplyDefaults(made, depth + 1);
+                                list[i] = made;
+                            }
+                        }
+                    }
                     continue;
                 }
                 if (ft == typeof(string))
@@ -146,6 +185,15 @@ namespace UnityEngine
             }
         }
 
+        // A copy (Instantiate) of a component a scene or prefab holds unwired gets its references made now.
+        internal static void WireCopy(Component original, Component copy)
+        {
+            if (s_Unwired.TryGetValue(original, out _))
+            {
+                Wire(copy, 0);
+            }
+        }
+
         // A stored (not live) root object holding rootType, wired as a scene or prefab would be.
         internal static GameObject BuildStored(string name, Type rootType)
         {
@@ -161,22 +209,35 @@ namespace UnityEngine
         {
             foreach (Component c in go.components.ToArray())
             {
+                AddOwnComponents(c, go);
+            }
+            foreach (Component c in go.components.ToArray())
+            {
                 if (!(c is Transform))
                 {
                     ApplyOverrides(c);
                     Wire(c, depth);
+                    s_Unwired.Remove(c);
                 }
             }
         }
 
         private static void Wire(Component c, int depth)
         {
+            var shared = new List<KeyValuePair<FieldInfo, string>>();
             foreach (FieldInfo f in AllFields(c.GetType()))
             {
                 Type ft = f.FieldType;
                 if (IsSerialized(f) && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
                 {
                     WireElements(c, f, depth);
+                    continue;
+                }
+                if (IsSerialized(f) && IsCustomSerializable(ft) && !ft.IsValueType && f.GetValue(c) != null)
+                {
+                    var group = new GameObject(f.Name);
+                    group.transform.AttachTo(c.transform);
+                    WireNested(group, f.GetValue(c), depth);
                     continue;
                 }
                 if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(ft) || !Object.IsNull((Object)f.GetValue(c)))
@@ -189,29 +250,36 @@ namespace UnityEngine
                     {
                         continue;
                     }
+                    string with = sharedObjects.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value;
+                    if (with != null)
+                    {
+                        shared.Add(new KeyValuePair<FieldInfo, string>(f, with));
+                        continue;
+                    }
                     var child = new GameObject(f.Name);
                     child.transform.AttachTo(c.transform);
-                    foreach (KeyValuePair<Type, KeyValuePair<string, Type[]>> extra in extraComponents)
+                    AddExtraComponents(c, f.Name, child);
+                    foreach (ChildSet set in childSets)
                     {
-                        if (extra.Key.IsInstanceOfType(c) && extra.Value.Key == f.Name)
+                        if (set.OwnerType.IsInstanceOfType(c) && set.FieldName == f.Name)
                         {
-                            foreach (Type t in extra.Value.Value)
-                            {
-                                child.AddComponentQuietly(t);
-                            }
+                            AddChildren(child, set, depth + 1);
                         }
                     }
-                    if (ft == typeof(GameObject))
+                    if (ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft))
                     {
-                        f.SetValue(c, child);
-                    }
-                    else if (typeof(Transform).IsAssignableFrom(ft))
-                    {
-                        f.SetValue(c, child.transform);
+                        f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.transform);
+                        // Components start/ added to this object are wired as well.
+                        if (child.components.Count > 1 && depth + 1 < WireDepth)
+                        {
+                            WireObject(child, depth + 1);
+                        }
                     }
                     else
                     {
-                        Component made = child.AddComponentQuietly(ft);
+                        // A component start/ added there that is of the field's type (such as the subclass a prefab
+                        // holds in a field typed by its base class) is the one the field refers to.
+                        Component made = child.GetComponent(ft) ?? child.AddComponentQuietly(ft);
                         f.SetValue(c, made);
                         if (depth + 1 < WireDepth)
                         {
@@ -220,6 +288,19 @@ namespace UnityEngine
                         else
                         {
                             ApplyOverrides(made);
+                            s_Unwired.AddOrUpdate(made, null);
+                        }
+                        if (made is Animator animator)
+                        {
+                            animator.stateChain = animatorStates.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value ?? animator.stateChain;
+                            animator.parameterStates = animatorTransitions.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value ?? animator.parameterStates;
+                        }
+                    }
+                    foreach (KeyValuePair<Type, KeyValuePair<string, Action<GameObject>>> fill in objectFills)
+                    {
+                        if (fill.Key.IsInstanceOfType(c) && fill.Value.Key == f.Name)
+                        {
+                            fill.Value.Value(child);
                         }
                     }
                 }
@@ -228,6 +309,58 @@ namespace UnityEngine
                     f.SetValue(c, Placeholder(ft, f.Name));
                 }
             }
+            foreach (KeyValuePair<FieldInfo, string> pair in shared)
+            {
+                WireShared(c, pair.Key, pair.Value, depth);
+            }
+        }
+
+        // A [Serializable] class the component holds (a group of references, such as a page's labels and buttons): its
+        // references get objects as the component's own do, named after its fields (an array or list: the count start/
+        // gave, field0, field1...) under an object named after the class's field. start/ names its fields under that
+        // class's type.
+        private static void WireNested(GameObject parent, object nested, int depth)
+        {
+            foreach (FieldInfo f in AllFields(nested.GetType()))
+            {
+                Type ft = f.FieldType;
+                bool isList = ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+                Type et = !isList ? ft : ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(et) || (et.IsAbstract && et != typeof(Transform)) ||
+                    (!isList && !Object.IsNull((Object)f.GetValue(nested))))
+                {
+                    continue;
+                }
+                int count = !isList ? 1 : elementCounts.FindLast(e => e.Key.IsInstanceOfType(nested) && e.Value.Key == f.Name).Value.Value;
+                if (count == 0)
+                {
+                    continue;
+                }
+                var items = Array.CreateInstance(et, count);
+                for (int i = 0; i < count; i++)
+                {
+                    string name = isList ? f.Name + i : f.Name;
+                    if (!(et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)))
+                    {
+                        items.SetValue(Placeholder(et, name), i);
+                        continue;
+                    }
+                    var child = new GameObject(name);
+                    child.transform.AttachTo(parent.transform);
+                    AddExtraComponents(nested, f.Name, child);
+                    Component made = et == typeof(GameObject) ? null : typeof(Transform).IsAssignableFrom(et) ? child.transform : child.AddComponentQuietly(et);
+                    items.SetValue(et == typeof(GameObject) ? (object)child : made, i);
+                    if (depth + 1 < WireDepth)
+                    {
+                        WireObject(child, depth + 1);
+                    }
+                    else if (made != null && !(made is Transform))
+                    {
+                        s_Unwired.AddOrUpdate(made, null);
+                    }
+                }
+                f.SetValue(nested, !isList ? items.GetValue(0) : ft.IsArray ? items : Activator.CreateInstance(ft, items));
+            }
         }
 
         // An array or list of components that start/ gave a count: that many wired children, named field0, field1...
@@ -235,15 +368,22 @@ namespace UnityEngine
         {
             Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
             int count = elementCounts.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value;
-            if (count == 0 || !(et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) || et.IsAbstract)
+            if (count == 0 || !typeof(Object).IsAssignableFrom(et) || et.IsAbstract)
             {
                 return;
             }
             var items = Array.CreateInstance(et, count);
             for (int i = 0; i < count; i++)
             {
+                // An array of assets (Sprite[]...) gets blank placeholders.
+                if (!(et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)))
+                {
+                    items.SetValue(Placeholder(et, f.Name + i), i);
+                    continue;
+                }
                 var child = new GameObject(f.Name + i);
                 child.transform.AttachTo(c.transform);
+                AddExtraComponents(c, f.Name, child);
                 if (et == typeof(GameObject))
                 {
                     items.SetValue(child, i);
@@ -255,8 +395,113 @@ namespace UnityEngine
                 {
                     WireObject(child, depth + 1);
                 }
+                else if (!(made is Transform))
+                {
+                    s_Unwired.AddOrUpdate(made, null);
+                }
+                elementFills.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value?.Invoke(made, i);
             }
             f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+        }
+
+        // A field that start/ says refers to the object of another field of the same component (EngineHost.ShareObject):
+        // that object, with a component of the field's type added if it has none.
+        private static void WireShared(Component c, FieldInfo f, string withField, int depth)
+        {
+            FieldInfo other = AllFields(c.GetType()).Find(x => x.Name == withField);
+            object value = other?.GetValue(c);
+            GameObject go = value as GameObject ?? (value is Component oc && !Object.IsNull(oc) ? oc.gameObject : null);
+            if (go == null)
+            {
+                Debug.LogError("ShareObject: " + c.GetType().Name + "." + withField + " holds no object for " + f.Name);
+                return;
+            }
+            Type ft = f.FieldType;
+            if (ft == typeof(GameObject))
+            {
+                f.SetValue(c, go);
+                return;
+            }
+            if (typeof(Transform).IsAssignableFrom(ft))
+            {
+                f.SetValue(c, go.transform);
+                return;
+            }
+            Component made = go.GetComponent(ft);
+            if (made == null)
+            {
+                made = go.AddComponentQuietly(ft);
+                ApplyOverrides(made);
+                if (depth + 1 < WireDepth)
+                {
+                    Wire(made, depth + 1);
+                }
+                else
+                {
+                    s_Unwired.AddOrUpdate(made, null);
+                }
+            }
+            f.SetValue(c, made);
+        }
+
+        // The components start/ added to the object (or each element's object) made for that field.
+        // The components start/ said an object holding that component holds too (EngineHost.AddComponents without a
+        // field); an Animator among them gets the controller given for the component's own object.
+        private static void AddOwnComponents(Component c, GameObject go)
+        {
+            foreach (KeyValuePair<Type, KeyValuePair<string, Type[]>> extra in extraComponents)
+            {
+                if (extra.Value.Key != null || !extra.Key.IsInstanceOfType(c))
+                {
+                    continue;
+                }
+                foreach (Type t in extra.Value.Value)
+                {
+                    if (go.GetComponent(t) == null && go.AddComponentQuietly(t) is Animator animator)
+                    {
+                        animator.stateChain = animatorStates.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == null).Value.Value ?? animator.stateChain;
+                        animator.parameterStates = animatorTransitions.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == null).Value.Value ?? animator.parameterStates;
+                    }
+                }
+            }
+        }
+
+        private static void AddExtraComponents(object c, string fieldName, GameObject child)
+        {
+            foreach (KeyValuePair<Type, KeyValuePair<string, Type[]>> extra in extraComponents)
+            {
+                if (extra.Key.IsInstanceOfType(c) && extra.Value.Key == fieldName)
+                {
+                    foreach (Type t in extra.Value.Value)
+                    {
+                        Component added = child.AddComponentQuietly(t);
+                        if (added != null)
+                        {
+                            s_Unwired.AddOrUpdate(added, null);
+                        }
+                    }
+                }
+            }
+        }
+
+        // The children named field0, field1... under a field's object, each with its component, wired.
+        private static void AddChildren(GameObject parent, ChildSet set, int depth)
+        {
+            for (int i = 0; i < set.Count; i++)
+            {
+                var child = new GameObject(parent.name + i);
+                child.transform.AttachTo(parent.transform);
+                Component made = child.AddComponentQuietly(set.ChildType);
+                if (depth + 1 < WireDepth)
+                {
+                    WireObject(child, depth + 1);
+                }
+                else
+                {
+                    s_Unwired.AddOrUpdate(made, null);
+                }
+                set.Fill?.Invoke(made, i);
+            }
         }
 
         // A blank asset (Sprite, Texture2D, Material, Font, AudioClip, TextAsset, ...).
@@ -269,6 +514,11 @@ namespace UnityEngine
             }
             asset.name = name;
             ApplyDefaults(asset);
+            // A material asset of a scene or prefab holds its texture (what UV scrolls and tiling read).
+            if (asset is Material material)
+            {
+                material.mainTexture = (Texture)Placeholder(typeof(Texture2D), name);
+            }
             return asset;
         }
     }

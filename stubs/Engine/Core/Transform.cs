@@ -165,14 +165,48 @@ namespace UnityEngine
         // The object's path from its root, e.g. "Canvas/Panel/Label".
         internal string Path => parentValue == null ? gameObject.name : parentValue.Path + "/" + gameObject.name;
 
+        // A name, or the end of a path ("Panel/Label"). A part may end in [i] to mean the i-th (from 0) of the
+        // siblings of that name, as a list's copies all have one name: "Item(Clone)[1]/Label".
         internal bool Matches(string nameOrPath)
         {
-            if (!nameOrPath.Contains("/"))
+            string[] parts = nameOrPath.TrimStart('/').Split('/');
+            Transform t = this;
+            for (int i = parts.Length - 1; i >= 0; i--)
             {
-                return gameObject.name == nameOrPath;
+                if (t == null || !t.MatchesPart(parts[i]))
+                {
+                    return false;
+                }
+                t = t.parentValue;
             }
-            string path = Path;
-            return path == nameOrPath || path.EndsWith("/" + nameOrPath.TrimStart('/'));
+            return true;
+        }
+
+        private bool MatchesPart(string part)
+        {
+            int open = part.LastIndexOf('[');
+            if (open <= 0 || !part.EndsWith("]") || !int.TryParse(part.Substring(open + 1, part.Length - open - 2), out int index))
+            {
+                return gameObject.name == part;
+            }
+            string name = part.Substring(0, open);
+            if (gameObject.name != name)
+            {
+                return false;
+            }
+            int same = 0;
+            foreach (Transform sibling in parentValue != null ? parentValue.children : new List<Transform> { this })
+            {
+                if (sibling == this)
+                {
+                    return same == index;
+                }
+                if (sibling.gameObject.name == name)
+                {
+                    same++;
+                }
+            }
+            return false;
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Networking: UnityWebRequest, DownloadHandler): plain headless version
 // for this project. Send() does the GET at once (same rules as WWW: UNITY_URL_BASE for http(s), file:// reads a
-// local file) and returns a finished AsyncOperation.
+// local file; done from the next frame on) and returns a finished AsyncOperation.
 using System;
 
 namespace UnityEngine.Networking
@@ -16,6 +16,7 @@ namespace UnityEngine.Networking
     {
         private readonly string m_Url;
         private HttpResult m_Result;
+        private int m_Frame;
 
         private UnityWebRequest(string url)
         {
@@ -24,7 +25,7 @@ namespace UnityEngine.Networking
 
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
-        public bool isDone => m_Result != null;
+        public bool isDone => m_Result != null && Time.frameCount > m_Frame;
 
         public string error => m_Result?.error;
 
@@ -38,6 +39,7 @@ namespace UnityEngine.Networking
         {
             if (m_Result == null)
             {
+                m_Frame = Time.frameCount;
                 m_Result = HttpResult.Send(m_Url, null);
                 downloadHandler.bytes = m_Result.data ?? new byte[0];
             }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.WWW, UnityEngine.WWWForm): plain headless version for this project.
-// Requests are real HTTP, done at once in the constructor (virtual time does not move meanwhile); every http(s)
-// address goes to UNITY_URL_BASE (path and query kept); file:// reads a local file.
+// Requests are real HTTP, done at once in the constructor (virtual time does not move meanwhile) and, as in the
+// engine, reported done from the next frame on; every http(s) address goes to UNITY_URL_BASE (path and query
+// kept); file:// reads a local file.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -28,6 +29,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly HttpResult m_Result;
+        private readonly int m_Frame = Time.frameCount;
 
         public WWW(string url)
         {
@@ -39,13 +41,13 @@ namespace UnityEngine
             m_Result = HttpResult.Send(url, form.data);
         }
 
-        public override bool keepWaiting => false;
+        public override bool keepWaiting => !isDone;
 
-        public bool isDone => true;
+        public bool isDone => Time.frameCount > m_Frame;
 
-        public float progress => 1f;
+        public float progress => isDone ? 1f : 0f;
 
-        public float uploadProgress => 1f;
+        public float uploadProgress => isDone ? 1f : 0f;
 
         public string error => m_Result.error;
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.AndroidJavaObject, UnityEngine.AndroidJavaClass): plain headless version for this project.
-// There is no Java side: calls do nothing and return default values, except a few plain device answers
-// (free storage: a million 4 KiB blocks).
+// There is no Java side: calls do nothing and return default values (text results are empty text, a plain
+// value), except a few plain device answers (free storage: a million 4 KiB blocks).
 using System;
 
 namespace UnityEngine
@@ -26,9 +26,9 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName);
 
-        public T Get<T>(string fieldName) => default(T);
+        public T Get<T>(string fieldName) => Answer<T>(fieldName);
 
-        public T GetStatic<T>(string fieldName) => default(T);
+        public T GetStatic<T>(string fieldName) => Answer<T>(fieldName);
 
         public void Dispose()
         {
@@ -46,6 +46,10 @@ namespace UnityEngine
                 {
                     return (T)(object)4096;
                 }
+            }
+            if (typeof(T) == typeof(string))
+            {
+                return (T)(object)"";
             }
             return default(T);
         }

@@ -1,7 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine.Animator, UnityEngine.AnimatorStateInfo): plain headless version for this project.
 // Nothing animates: the last state played is reported as current and already finished (normalizedTime 1).
 // Before any Play, and after a trigger or bool parameter is set (a transition to a state not known headless),
-// the current state has hash 0 and is finished too.
+// the current state has hash 0 and is finished too. An Animator whose controller states the scene table gave
+// (EngineHost.SetAnimatorStates: the controller's exit-time transitions, in order) goes on by itself from the
+// state played to the next one each frame, up to the last; parameters then leave it on that path. A trigger set, or a
+// bool set true, whose transition the scene table gave (EngineHost.SetAnimatorTransitions) plays the state it leads to.
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -41,6 +45,15 @@ namespace UnityEngine
         private int currentFullPath;
         private int currentName;
 
+        // The controller's states in transition order (short names of the base layer), the one current (-1: none
+        // of them) and the frame it was entered.
+        [SerializeField] internal string[] stateChain = new string[0];
+        private int chainIndex = -1;
+        private int chainFrame;
+
+        // The controller's transitions on parameters: parameter name, then the short name of the state it leads to.
+        [SerializeField] internal string[] parameterStates = new string[0];
+
         public float speed = 1f;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -51,6 +64,7 @@ namespace UnityEngine
             string fullPath = dot >= 0 ? stateName : BaseLayer + stateName;
             currentFullPath = StringToHash(fullPath);
             currentName = StringToHash(shortName);
+            EnterChain(Array.IndexOf(stateChain, shortName));
         }
 
         // A hash may be of the full path or of the short name; it is reported back as both.
@@ -58,23 +72,81 @@ namespace UnityEngine
         {
             currentFullPath = stateNameHash;
             currentName = stateNameHash;
+            EnterChain(Array.FindIndex(stateChain, s => StringToHash(BaseLayer + s) == stateNameHash || StringToHash(s) == stateNameHash));
+        }
+
+        private void EnterChain(int index)
+        {
+            chainIndex = index;
+            chainFrame = Time.frameCount;
+            if (index >= 0)
+            {
+                currentFullPath = StringToHash(BaseLayer + stateChain[index]);
+                currentName = StringToHash(stateChain[index]);
+            }
+        }
+
+        // One state further along the chain for each frame since the current one was entered.
+        private void FollowChain()
+        {
+            if (chainIndex < 0)
+            {
+                return;
+            }
+            int index = Math.Min(stateChain.Length - 1, chainIndex + (Time.frameCount - chainFrame));
+            if (index != chainIndex)
+            {
+                int entered = chainFrame + (index - chainIndex);
+                EnterChain(index);
+                chainFrame = entered;
+            }
         }
 
         private void EnterUnknownState()
         {
+            if (chainIndex >= 0)
+            {
+                return;
+            }
             currentFullPath = 0;
             currentName = 0;
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo(currentFullPath, currentName, 1f);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            FollowChain();
+            return new AnimatorStateInfo(currentFullPath, currentName, 1f);
+        }
 
-        public void SetTrigger(string name) => EnterUnknownState();
+        public void SetTrigger(string name)
+        {
+            if (!EnterParameterState(name))
+            {
+                EnterUnknownState();
+            }
+        }
 
         public void SetBool(string name, bool value)
         {
             bools[name ?? ""] = value;
-            EnterUnknownState();
+            if (!value || !EnterParameterState(name))
+            {
+                EnterUnknownState();
+            }
+        }
+
+        // Plays the state a transition on that parameter leads to; false when the controller has none.
+        private bool EnterParameterState(string name)
+        {
+            for (int i = 0; i + 1 < parameterStates.Length; i += 2)
+            {
+                if (parameterStates[i] == name)
+                {
+                    Play(parameterStates[i + 1]);
+                    return true;
+                }
+            }
+            return false;
         }
 
         public bool GetBool(string name) => bools.TryGetValue(name ?? "", out bool value) && value;

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.ParticleSystem, ParticleSystem.MainModule): plain headless version for this project.
-// No particles are made: a system is never alive, so it has finished as soon as it is played.
+// No particles are made: a system is never alive, so it has finished as soon as it is played. Like Unity's, it comes
+// with its renderer.
 namespace UnityEngine
 {
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         private float m_SimulationSpeed = 1f;

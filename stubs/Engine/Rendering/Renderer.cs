@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Renderer, MeshRenderer, SpriteRenderer): plain headless version for this project.
+// Stand-in for the Unity engine (UnityEngine.Renderer, MeshRenderer, SpriteRenderer, ParticleSystemRenderer): plain headless
+// version for this project.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -31,5 +32,10 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
+    }
+
+    // The renderer every particle system has beside it.
+    public sealed class ParticleSystemRenderer : Renderer
+    {
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.UI.ScrollRect): plain headless version for this project.
-// Nothing moves: the normalized positions are kept as set, and setting one raises onValueChanged.
+// Nothing moves: the normalized positions are kept as set, and setting one raises onValueChanged. A scroll view
+// always has its content in a scene or prefab; one made deeper than the builder wires gets a "Content" child.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -34,7 +35,16 @@ namespace UnityEngine.UI
 
         public RectTransform content
         {
-            get => m_Content;
+            get
+            {
+                if (Object.IsNull(m_Content) && !Object.IsNull(this))
+                {
+                    var child = new GameObject("Content");
+                    child.transform.AttachTo(transform);
+                    m_Content = (RectTransform)child.transform;
+                }
+                return m_Content;
+            }
             set => m_Content = value;
         }
 

@@ -14,6 +14,8 @@ namespace GameServer
 
 		/// <summary>Configuration.eLoginBonusFlg.NONE: go straight to the main menu.</summary>
 		private const int LOGIN_BONUS_NONE = (int)Configuration.eLoginBonusFlg.NONE;
+		/// <summary>Configuration.eLoginBonusFlg.EXIST: show the login bonus first (HomeEndpoints counts the day).</summary>
+		private const int LOGIN_BONUS_EXIST = (int)Configuration.eLoginBonusFlg.EXIST;
 
 		/// <summary>The name limits the registration popup also applies (Configuration.*_INVALID_MAX_NAME_LENGTH).</summary>
 		private const int USERNAME_MAX = 10;
@@ -167,7 +169,7 @@ namespace GameServer
 			}
 
 			Dictionary<string, object> result = new Dictionary<string, object>();
-			result["isLoginBonusFlg"] = LOGIN_BONUS_NONE;
+			result["isLoginBonusFlg"] = HomeEndpoints.CountLoginDay(ctx, user) ? LOGIN_BONUS_EXIST : LOGIN_BONUS_NONE;
 			result["battleComeBackID"] = user.BattleComeBackId;
 			result["tutorialProgress"] = user.TutorialProgress;
 			result["dialogTurtorialProgress"] = string.Join(",", flags);

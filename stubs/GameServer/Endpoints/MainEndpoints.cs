@@ -1,6 +1,6 @@
 // Stand-in for the game server (not the real server): main/alwaysProcess (and tutorial/main, the same during
 // the first tutorial) — what the home screen shows: the favourite character's lines, banners, mission,
-// present and news badges, login bonus and bite-mark flags.
+// present and news badges, login bonus and bite-mark flags, event announcement (HomeEndpoints).
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +21,7 @@ namespace GameServer
 		private static object AlwaysProcess(ApiContext ctx)
 		{
 			UserState user = ctx.User;
+			MissionEndpoints.Refresh(ctx, user);
 			int missionType = Rules.CurrentMissionType(user);
 
 			Dictionary<string, object> missions = new Dictionary<string, object>();
@@ -31,13 +32,18 @@ namespace GameServer
 			result["charaMessageList"] = HomeMessages(ctx.Data, user.FavoriteCharaId);
 			result["bannerDataList"] = Banners(ctx);
 			result["missionDataList"] = missions;
-			result["isLoginBonusFlg"] = false;
+			result["isLoginBonusFlg"] = HomeEndpoints.CountLoginDay(ctx, user);
 			result["isInfoFlg"] = CommonEndpoints.HasUnreadNews(ctx, user);
 			result["isPresentFlg"] = Rules.HasUnreceivedPresent(user);
 			result["isBathTime"] = false;
 			result["favorite_chara_id"] = user.FavoriteCharaId;
 			result["bgName"] = ctx.Data.Settings.ContainsKey("homeBackground") ? Json.GetString(ctx.Data.Settings, "homeBackground") : "mainbg_01";
-			result["biteMarkScript"] = user.BiteMarkScript;
+			result["biteMarkScript"] = HomeEndpoints.CurrentBiteMark(ctx, user);
+			Dictionary<string, object> notice = HomeEndpoints.CurrentEventNotice(ctx, user);
+			if (notice != null)
+			{
+				result["eventMovieData"] = notice;
+			}
 			return result;
 		}
 
