@@ -237,7 +237,6 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     // Update is called once per frame
     void Update()
     {
-        if (Time.frameCount % 30 == 0) Debug.Log("BTLDBG update " + m_BattleMode + " " + gameObject.activeInHierarchy);
         BattleUpdate();
     }
 
@@ -606,7 +605,6 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                                 });
                 do
                 {
-                    Debug.Log("BTLDBG wait chara " + loadcnt);
                     yield return null;
                 } while (loadcnt > 0);
 				
@@ -627,7 +625,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                     });
                 do
                 {
-                    Debug.Log("BTLDBG wait1 " + loadcnt); yield return null;
+                    yield return null;
                 } while (loadcnt > 0);
 
 				//カードデータによる立ち絵
@@ -639,7 +637,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 					});
 				do
 				{
-					Debug.Log("BTLDBG wait2 " + loadcnt); yield return null;
+					yield return null;
 				} while (loadcnt > 0);
 
 
@@ -668,7 +666,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                     });
                 do
                 {
-                    Debug.Log("BTLDBG wait3 " + loadcnt); yield return null;
+                    yield return null;
                 } while (loadcnt > 0);
             }
         }
@@ -684,7 +682,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 			});
 			do
 			{
-				Debug.Log("BTLDBG wait4 " + loadcnt); yield return null;
+				yield return null;
 			} while (loadcnt > 0);
 
             // 最大3ウェーブしかないが、まずはこの形式で取得
@@ -736,7 +734,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                     // zero.
                     do
                     {
-                        Debug.Log("BTLDBG wait5 " + loadcnt); yield return null;
+                        yield return null;
                     } while (loadcnt > 0);
 				}
 
@@ -824,7 +822,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 						    });
 					    do
 					    {
-						    Debug.Log("BTLDBG wait6 " + loadcnt); yield return null;
+						    yield return null;
 					    } while (loadcnt > 0);
 
 				    }
@@ -880,7 +878,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
         // enemy loads.
         do
         {
-            Debug.Log("BTLDBG wait7 " + loadcnt); yield return null;
+            yield return null;
         } while (loadcnt > 0);
 
         m_Coroutine = null;
@@ -1673,7 +1671,6 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     void Battle()
     {
         Data_BattleDetail btLog = m_Battle_log[m_NowBattleLogCount];
-        Debug.Log("BTLDBG log " + m_NowWaveNum + "/" + m_NowBattleLogCount + " turn " + btLog.battleTurn + " act " + btLog.actionType + " team " + btLog.playerTeam + " p " + btLog.playerID);
 
         switch ((BattleConfig.eActionType)btLog.actionType)
         {
@@ -3355,7 +3352,6 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     void ChangeBattleMode(BattleManager.eMode battleMode)
     {
         //スペルミス罠
-        Debug.Log("BTLDBG mode " + battleMode);
         m_BattleMode = battleMode;
     }
 

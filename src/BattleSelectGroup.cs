@@ -60,6 +60,11 @@ public class BattleSelectGroup : MonoBehaviour
     public void Init(Action<int, int> onSelectquest, List<Data_BattleQuest> questList, Action<int, int> onSelectAreaDetail) {
 		m_OnSelectQuest = onSelectquest;
 		m_OnSelectAreaDetail = onSelectAreaDetail;
+		// The menu is kept and opened again for another quest type, so the stages of the list shown before
+		// go first (as the timed refresh does); else they stay in the scroll view above the new ones.
+		if (m_Items != null) {
+			DestroyItems();
+		}
 		m_Items = new List<StageSelectItem>();
 
         for (int i = 0; i < questList.Count; i++) {

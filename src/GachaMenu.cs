@@ -67,7 +67,6 @@ public class GachaMenu : BaseMenu
 	public override void Init(Dictionary<string, object> hash)
 	{
 		base.Init(hash);
-		Debug.Log("DEBUG GachaMenu.Init");
 		SoundManager.PlayBGM(Configuration.eBGMNo.MainMenu);
 		if (hash.ContainsKey("gachaDisplayId"))
 		{
@@ -79,7 +78,6 @@ public class GachaMenu : BaseMenu
 		}
 		Hashtable hashtable = new Hashtable();
 		hashtable["userID"] = Global.UserId;
-		Debug.Log("DEBUG GachaMenu.request");
 		Api.Request("gacha/gachaList", hashtable, delegate(object result)
 		{
 			GetGachaListSuccess(result);

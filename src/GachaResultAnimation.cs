@@ -280,7 +280,6 @@ public class GachaResultAnimation : BaseMenu
 	/// </summary>
 	private void CheckGachaType()
 	{
-		Debug.Log("DEBUG CheckGachaType " + m_MstCardIdList.Count);
 		// More than one card means the ten-draw flow. One card, or none, goes to the single flow,
 		// which exits at once when the list is empty.
 		if (1 < m_MstCardIdList.Count) {
@@ -391,7 +390,6 @@ public class GachaResultAnimation : BaseMenu
 	/// </summary>
 	public void OnAnimationSkip()
 	{
-		Debug.Log("DEBUG skip type=" + m_GachaType + " state=" + m_AnimState + " count=" + m_MultiNowCount + " touch=" + m_IsTouchStart + " hash=" + m_GachaResultAnimator.GetCurrentAnimatorStateInfo(0).fullPathHash);
 		// シングルガチャ.
 		if (m_GachaType == eGachaType.Single) {
 			// The first touch on either flow starts the reveal; every later touch goes to the skip

@@ -21,7 +21,8 @@ public class MenuCoopMain : BaseMenu
         PersonReward,   // 個人報酬。
         PersonRanking,  // ランキング。
         Home,           // Home.
-        Banner          // バナー
+        Banner,         // バナー
+        AllReward       // All-player rewards (MenuCoopAllReward, a menu nothing else opens; it reads this menu's data).
     }
 
     [Header("--活動主要圖像")]
@@ -600,6 +601,16 @@ public class MenuCoopMain : BaseMenu
                 ScreenManager.FadeOut
                 ( 
                     () => { UnitySceneManager.LoadMenu( eMenu.GachaMenu, hash, true ); }
+                );
+                break;
+
+            // 全体報酬.
+            case eButton.AllReward:
+                hash["data"] = m_Data;
+                ScreenManager.touchGuardEnable = true;
+                ScreenManager.FadeOut
+                ( 
+                    () => { UnitySceneManager.LoadMenu( eMenu.MenuCoopAllReward, hash, true ); }
                 );
                 break;
 

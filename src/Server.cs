@@ -135,7 +135,7 @@ public class Server : MonoBehaviour
 						Debug.Log( "Api Request : " + DirectParameterAdd( sreq.url, sreq.hash ) );
 					}
 
-					Debug.Log("DEBUGREQ " + sreq.url); www = new WWW( sreq.url, form );
+					www = new WWW( sreq.url, form );
 				}
 				else
 				{

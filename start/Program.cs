@@ -131,9 +131,9 @@ namespace Start
 			EngineHost.AddComponents(typeof(ItemListCreator), "m_ScrollRect", typeof(UtilScrollRectEx));
 			// The card picture (CardInfo) of the card detail and the awakening result is a button with a long press.
 			EngineHost.AddComponents(typeof(CardStatus), "m_PrefabCardInfo", typeof(CardInfo), typeof(UnityEngine.UI.Button), typeof(UtilLongPress));
+			EngineHost.AddComponents(typeof(SkinShipEvolutionResult), "m_CardInfoPrefabObj", typeof(UnityEngine.UI.Button), typeof(UtilLongPress));
 			// The card detail's zoom tap guard is a button.
 			EngineHost.AddComponents(typeof(CardStatus), "m_PrefabCardZoomTapGuard", typeof(UnityEngine.UI.Button));
-			EngineHost.AddComponents(typeof(SkinShipEvolutionResult), "m_CardInfoPrefabObj", typeof(UnityEngine.UI.Button), typeof(UtilLongPress));
 			// The deck edit pages one unit a page (three units), each with the root its unit group moves to.
 			EngineHost.AddChildren(typeof(UnitEdit), "m_UnitPage", typeof(UnityEngine.UI.Image), 3,
 				(c, i) => new GameObject("GroupRoot").transform.SetParent(c.transform, false));
@@ -213,6 +213,11 @@ namespace Start
 			EngineHost.AddChildren(typeof(OptionGameOption), "m_TrnsOnOffParts", typeof(RectTransform), 3);
 			EngineHost.FillObject(typeof(GameOptionParameterSlider), "m_Slider", go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100);
 			EngineHost.AddComponents(typeof(UnityEngine.UI.Slider), "m_HandleRect", typeof(UnityEngine.UI.Image));
+			// The text speed buttons, one per PlayerConfigData.eTextSpeed (fastest to slow), of the game options and of the
+			// game option popup in story and battle (with its three volume sliders).
+			EngineHost.AddChildren(typeof(OptionGameOption), "m_ToggleGroupContents", typeof(ToggleContents), 4, (c, i) => ((ToggleContents)c).Id = i);
+			EngineHost.AddChildren(typeof(PopupGameOption), "m_TextSpeedToggle", typeof(ToggleContents), 4, (c, i) => ((ToggleContents)c).Id = i);
+			EngineHost.SetElementCount(typeof(PopupGameOption), "m_SoundSliders", 3);
 			// Another player's profile page: its follow buttons and their labels, left, centre and right.
 			EngineHost.SetElementCount(typeof(FriendProfilePageUI), "m_BtnImgs", 3);
 			EngineHost.SetElementCount(typeof(FriendProfilePageUI), "m_Labels", 3);
@@ -231,16 +236,24 @@ namespace Start
 			EngineHost.SetElementCount(typeof(OptionSnsContents), "m_Texts", 2);
 			EngineHost.AddComponents(typeof(PopupOptionSns), "m_ContentsNoReward", typeof(UnityEngine.UI.Text));
 
-			// Stage battle and PvP (issues 12, 13): a stage of the quest list is a laid-out item; the quest panel has a
-			// button for each of the three areas a quest may have, each with its three mission stars, as has the troop
-			// select's mission row.
+			// Stage battle and PvP (issues 12, 13): a stage of the quest list is a laid-out item; the quest panel lays out
+			// in a row a button for each of the three areas a quest may have, each with its three mission stars, as has
+			// the troop select's mission row.
 			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_StageSelectPref", typeof(UnityEngine.UI.LayoutElement));
+			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_QuestGroup", typeof(UnityEngine.UI.HorizontalLayoutGroup));
 			EngineHost.SetElementCount(typeof(QuestSelectGroup), "m_Button", 3);
 			EngineHost.AddChildren(typeof(QuestSelectGroup), "m_ButtonGroup", typeof(MenuButtonContents), 3,
 				(c, i) => ((MenuButtonContents)c).buttonNum = i);
 			EngineHost.SetElementCount(typeof(QuestSelectButton), "m_IconImage", 3);
 			EngineHost.SetElementCount(typeof(PopupTroopSelect), "m_MissionImage", 3);
-			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_QuestGroup", typeof(UnityEngine.UI.HorizontalLayoutGroup));
+			// The area detail and mission popups: a text and a mark per area mission, the detail's three subtitles, and
+			// its reward template, a reward item.
+			EngineHost.SetElementCount(typeof(PopupAreaDetail), "m_MissionText", 3);
+			EngineHost.SetElementCount(typeof(PopupAreaDetail), "m_MissionImage", 3);
+			EngineHost.SetElementCount(typeof(PopupAreaDetail), "m_SubTitleText", 3);
+			EngineHost.AddComponents(typeof(PopupAreaDetail), "m_Item", typeof(RewardItem));
+			EngineHost.SetElementCount(typeof(PopupBattleMissionDic), "m_MissionText", 3);
+			EngineHost.SetElementCount(typeof(PopupBattleMissionDic), "m_MissionImage", 3);
 			// The helper list's item template is a helper item.
 			EngineHost.AddComponents(typeof(PopupHelpSelect), "m_HelperPref", typeof(HelpSelectItem));
 			// The troop select's reward template is a reward item. A unit list's units are the pages of its paging grid;
@@ -248,6 +261,12 @@ namespace Start
 			EngineHost.AddComponents(typeof(PopupTroopSelect), "m_RewardItem", typeof(RewardItem));
 			EngineHost.ShareObject(typeof(BattleDeck), "m_DeckParent", "m_Page");
 			EngineHost.AddChildren(typeof(PopupTroopSelect), "m_Page", typeof(RectTransform), 3);
+			// A PvP opponent of the list is a button (turned off once fought); the confirm's card template is a button with
+			// a long press; the confirm's effects of each side: its circle and its card group.
+			EngineHost.AddComponents(typeof(MenuPvPBattleSelect), "m_EnemyItem", typeof(UnityEngine.UI.Button));
+			EngineHost.AddComponents(typeof(PvPConfirmContent), "m_CardOrigin", typeof(UnityEngine.UI.Button), typeof(UtilLongPress));
+			EngineHost.SetElementCount(typeof(MenuPvPBattleConfirm), "m_EfectP", 2);
+			EngineHost.SetElementCount(typeof(MenuPvPBattleConfirm), "m_EfectE", 2);
 			// The Battle scene: the win and lose cut-ins are their own kinds; each cut-in's effect template carries the
 			// cut-in child it drives (the VS and raid ones with their animator). The factory's templates are a player, an
 			// enemy, a PvP opponent and an HP gauge; the player and enemy panels fade by a canvas group. The result pages
@@ -263,7 +282,7 @@ namespace Start
 			EngineHost.AddComponents(typeof(BattleCutInPvPVS), "m_CutInRaidApperPref", typeof(Animator), typeof(CutInChild));
 			EngineHost.AddComponents(typeof(BattleCutInRaidAppear), "m_CutInRaidApperPref", typeof(Animator), typeof(CutInChild));
 			EngineHost.AddComponents(typeof(BattleCutInEvoRaidAppear), "m_CutInRaidApperPref", typeof(Animator), typeof(CutInChild));
-			EngineHost.AddComponents(typeof(BattleCutInUnitSkill), "m_CutInSkillNameEff", typeof(CutInChild));
+			EngineHost.AddComponents(typeof(BattleCutInUnitSkill), "m_CutInSkillNamePref", typeof(CutInChild));
 			// A cut-in child's wave number sprite, and its two character places (the VS cut-in's two sides).
 			EngineHost.SetElementCount(typeof(CutInChild), "m_SpriteRenderers", 1);
 			EngineHost.SetElementCount(typeof(CutInChild), "m_CharaParents", 2);
@@ -284,7 +303,10 @@ namespace Start
 			EngineHost.AddComponents(typeof(BattleResultWaveEnd), "m_Item", typeof(RewardItem));
 			EngineHost.AddComponents(typeof(BattleResultAreaRewardPopup), "m_Item", typeof(RewardItem));
 			EngineHost.AddComponents(typeof(PopupBattleRetireConf), "m_Item", typeof(RewardItem));
-			EngineHost.AddComponents(typeof(BattleResultMissionItem), "m_MissonEff", typeof(Animator));
+			EngineHost.AddComponents(typeof(BattleDataFactory), "m_MissonClearEffPref", typeof(Animator));
+			// The result page templates sit inactive in the scene (the manager shows one copy at a time).
+			EngineHost.FillObject(typeof(BattleResultManager), "m_RewardPref", go => go.SetActive(false));
+			EngineHost.FillObject(typeof(BattleResultManager), "m_MissonPref", go => go.SetActive(false));
 			EngineHost.SetElementCount(typeof(BattleResultReward), "m_Texts", 4);
 			EngineHost.SetElementCount(typeof(BattleResultMission), "m_Texts", 3);
 			EngineHost.SetElementCount(typeof(BattleResultFriend), "m_Texts", 6);
@@ -314,6 +336,20 @@ namespace Start
 			EngineHost.SetSerialized(typeof(StoryEffect), "m_EnactiveEffect", true);
 			EngineHost.SetSerialized(typeof(StoryEffect), "m_EnactiveAnimHash", "out");
 			EngineHost.SetAnimatorTransitions(typeof(StoryEffect), null, "next", "out");
+			// The story player's menu calls the scenario through its events (menu, speed-up, text hide, skip, log).
+			EngineHost.FillObject(typeof(StoryScene), "m_Scenario", go =>
+			{
+				StoryScenario scenario = go.GetComponent<StoryScenario>();
+				object menu = typeof(StoryScenario).GetField("m_Menu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scenario);
+				UnityEngine.Events.UnityEvent Event(string name) =>
+					(UnityEngine.Events.UnityEvent)typeof(StoryMenu).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+				Event("m_MenuTouchCall").AddListener(scenario.TouchMenu);
+				Event("m_SpeedUpCall").AddListener(scenario.TouchSpeedUp);
+				Event("m_MessageHideCall").AddListener(scenario.TouchFull);
+				Event("m_SkipCall").AddListener(scenario.ToucnSkip);
+				Event("m_LogCall").AddListener(scenario.TouchLogShow);
+				Event("m_LogCloseCall").AddListener(scenario.TouchLogHide);
+			});
 
 			// Card stories, event stories, stills, correlations (issue 11): the list row templates of the card story and
 			// event story menus are their rows.
@@ -325,6 +361,13 @@ namespace Start
 			EngineHost.SetSerialized(typeof(EventStoryBannerList), "m_PageItemNum", 6);
 			EngineHost.SetElementCount(typeof(EventStoryBannerList), "m_Grids", 2);
 			EngineHost.AddChildren(typeof(EventStoryBannerList), "m_PagingGrid", typeof(RectTransform), 2);
+			// Its period filter popup: the "all" switch and the period item (the template of the others: a switch, its
+			// label, its button), on as the popup starts; its "all" label and its two button labels.
+			EngineHost.AddComponents(typeof(PopupSelectPeriod), "m_Item", typeof(SwitchObject), typeof(UnityEngine.UI.Text), typeof(MenuButtonContents));
+			EngineHost.FillObject(typeof(PopupSelectPeriod), "m_Item", go => go.GetComponent<SwitchObject>().isOn = true);
+			EngineHost.FillObject(typeof(PopupSelectPeriod), "m_AllButton", go => go.GetComponent<SwitchObject>().isOn = true);
+			EngineHost.SetElementCount(typeof(PopupSelectPeriod), "m_BtnAllTexts", 1);
+			EngineHost.SetElementCount(typeof(PopupSelectPeriod), "m_BtnTexts", 2);
 			// The still filter popup, as the other filter popups: its union buttons (the template, the "all" entry, first
 			// under the union button group, a copy per union after it) and its kind switches ("all", story, awakening),
 			// all on as the popup starts; its kind labels (two a kind) and its two button labels.
@@ -340,8 +383,36 @@ namespace Start
 			EngineHost.AddChildren(typeof(PopupStillFilter), "m_TypeButtonGroup", typeof(SwitchObject), 3, (c, i) => ((SwitchObject)c).isOn = true);
 			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsKind", 6);
 			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsPopupButton", 2);
+			// The correlation diagram's two page items are the pages of its paging grid.
+			EngineHost.ShareObject(typeof(MenuStoryCorrelation), "m_ItemPare", "m_ArmyPage");
 
-			// The open menu (UnitySceneManager's active one, else a scene's own, such as TitleMenu) and the open popups.
+			// Raid and union battle events (issues 14, 15): the raid page's quest and story buttons show their image, with
+			// its two looks (open, closed).
+			EngineHost.AddComponents(typeof(MenuCoopMain), "m_QuestButton", typeof(UnityEngine.UI.Image));
+			EngineHost.AddComponents(typeof(MenuCoopMain), "m_StoryButton", typeof(UnityEngine.UI.Image));
+			EngineHost.SetElementCount(typeof(MenuCoopMain), "m_QuestButtonSprites", 2);
+			EngineHost.SetElementCount(typeof(MenuCoopMain), "m_StoryButtonSprites", 2);
+			// The raid screen: the boss picture, an effect per boss type (normal, special) and an icon per element.
+			EngineHost.SetElementCount(typeof(MenuCoopRaid), "m_BossImage", 1);
+			EngineHost.SetElementCount(typeof(MenuCoopRaid), "m_BossEffect", 2);
+			EngineHost.SetElementCount(typeof(MenuCoopRaid), "m_BossElementImages", 3);
+			// The reward lists' row templates (a point reward row, a rank reward row with its reward item template) and a
+			// row's button looks, one per receive state (not reached, receive, received); the ranking's row template.
+			EngineHost.AddComponents(typeof(MenuCoopReward), "m_PointListItem", typeof(MenuRewardListItem));
+			EngineHost.AddComponents(typeof(MenuCoopReward), "m_RankingListItem", typeof(MenuRewardRankingListItem));
+			EngineHost.AddComponents(typeof(MenuCoopOverallReward), "m_ListItem", typeof(MenuRewardListItem));
+			EngineHost.AddComponents(typeof(MenuRewardRankingListItem), "m_RewardItem", typeof(RewardItem));
+			EngineHost.SetElementCount(typeof(MenuRewardListItem), "m_ButtonSprites", 3);
+			EngineHost.SetElementCount(typeof(MenuRewardRankingListItem), "m_ButtonSprites", 3);
+			EngineHost.AddComponents(typeof(MenuRanking), "m_ListItem", typeof(MenuRankingItem));
+			// The raid reward menu's two tabs (rank rewards, point rewards); its point list shows four rows at once (the
+			// list makes that many rows, and its receive-all goes through every row made).
+			EngineHost.AddChildren(typeof(MenuCoopReward), "m_Toggle", typeof(ToggleContents), 2, (c, i) => ((ToggleContents)c).Id = i);
+			FieldInfo shownRows = typeof(ItemListCreator).GetField("m_MaxDispCount", BindingFlags.NonPublic | BindingFlags.Instance);
+			EngineHost.FillObject(typeof(MenuCoopReward), "m_PointList", go => shownRows.SetValue(go.GetComponent<ItemListCreator>(), 4));
+
+			// The open menu (UnitySceneManager's active one, else a scene's own, such as TitleMenu), the open popups, and the
+			// address the web view shows while it is open.
 			FieldInfo popups = typeof(PopupManager).GetField("s_ShowList", BindingFlags.NonPublic | BindingFlags.Static);
 			EngineHost.ScreenExtra = () =>
 				"menu: " + ((UnitySceneManager.GetMenuList().FirstOrDefault(m => m != null && m.gameObject.activeInHierarchy) ??

@@ -53,11 +53,11 @@ namespace Tests
 				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 				// Registered: the short download's start popup.
 				Assert.Contains("popups: PopupMultiSelect", screens[0]);
-				// The three save files, then after the download the first tutorial's union choice.
+				// The three save files, then after the download the first tutorial: its opening movie, then the union choice.
 				Assert.True(File.Exists(Path.Combine(game.PersistentDir, "document", "senbura.sav")));
 				Assert.True(File.Exists(Path.Combine(game.PersistentDir, "document", "senbura_usr.sav")));
 				Assert.True(File.Exists(Path.Combine(game.PersistentDir, "backup", "senbura_backup_usr.sav")));
-				Assert.Contains("menu: MenuUnionSelect", screens[1]);
+				Assert.Matches("menu: (MenuMovie|MenuUnionSelect)", screens[1]);
 				JsonNode user = Player(game);
 				Assert.Equal("Ann", (string)user["userName"]);
 				Assert.Equal("Annie", (string)user["nickName"]);
@@ -119,11 +119,11 @@ namespace Tests
 				string commands = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n";
 				foreach (string button in popups)
 				{
-					commands += "tap " + button + "\nwait 2\nscreen\nback\nwait 1\n";
+					commands += "tap " + button + "\nwait 1\nscreen\nback\nwait 1\n";
 				}
 				foreach (string button in menus)
 				{
-					commands += "tap " + button + "\nwait 2\nscreen\ntap UnitySceneManager.LoadMenu MainMenu\nwait 2\n";
+					commands += "tap " + button + "\nwait 1\nscreen\ntap UnitySceneManager.LoadMenu MainMenu\nwait 1\n";
 				}
 				string[] screens = game.Run(commands + "quit\n").Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 
@@ -166,8 +166,9 @@ namespace Tests
 			using (var game = new GameProcess())
 			{
 				// A user name with a word the server refuses: code 100 and its popup.
-				string output = game.Run(GameProcess.RegisterCommands("admin", "Annie").Replace("tap PopupMultiSelect.OnClickButton 0\nwait 10\n", "screen\n") +
-					"tap PopupAlert.OnClickButton 0\nwait 1\nscreen\nquit\n");
+				string register = GameProcess.RegisterCommands("admin", "Annie");
+				string output = game.Run(register.Substring(0, register.IndexOf("tap PopupMultiSelect")) +
+					"screen\ntap PopupAlert.OnClickButton 0\nwait 1\nscreen\nquit\n");
 				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 				Assert.Contains("PopupAlert(Clone)/m_Title: Registration", screens[0]);
 				Assert.Contains("PopupAlert(Clone)/m_Text: This user name can't be used. Please choose another one.", screens[0]);

@@ -34,7 +34,7 @@ namespace Tests
 			"tap PopupTermsOfService.OnCheckBoxClick\ntap PopupTermsOfService.OnYesClick\nwait 1\n" +
 			"type m_UserNameInputField " + userName + "\ntype m_NickNameInputField " + nickName + "\n" +
 			"tap PopupUserRegist.OnValueChanged\ntap PopupUserRegist.OnEnter\nwait 3\n" +
-			"tap PopupMultiSelect.OnClickButton 0\nwait 10\n";
+			"tap PopupMultiSelect.OnClickButton 0\nwait 15\n";
 
 		// Login of a registered player: wait for the title, tap start. A finished player is on the main menu after
 		// `wait 5`, with the news popup (opened once a session) on top; `tap PopupNews.OnClose` closes it and the
@@ -55,7 +55,9 @@ namespace Tests
 			Directory.CreateDirectory(game.PersistentDir);
 			File.WriteAllText(Path.Combine(game.PersistentDir, "server_state.json"), "{ \"newUsersFinishTutorial\": true }");
 			string output = game.Run(RegisterCommands("Ann", "Annie") + "quit\n");
-			if (output.Contains("\n! "))
+			// Registered, and the short download finished (the game marks it in its PlayerPrefs).
+			string prefs = Path.Combine(game.PersistentDir, "PlayerPrefs.json");
+			if (output.Contains("\n! ") || !File.Exists(prefs) || !File.ReadAllText(prefs).Contains("\"ShortDownloading\":1"))
 			{
 				game.Dispose();
 				throw new InvalidOperationException("registration did not go through:\n" + output);

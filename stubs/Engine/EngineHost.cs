@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (the player: scene table, frame loop and input): plain headless version for this
 // project. start/ registers the scenes and prefabs, then Run loads the first scene and plays frames while it reads
 // commands, one a line: wait S | tap Type.Method [args] | tap Name | type Name text | back | screen | quit.
+// `type Name text` on a dropdown picks the entry with that text.
 // `tap Name` clicks the Button on that object, or presses the screen there when it has none. `tap Path/Type.Method`
 // calls the method on the component of the object at that path (a name or path end as for `tap Name`).
 // Each command ends with a line "> done" or "! <error>".
@@ -151,6 +152,10 @@ namespace UnityEngine
         {
             for (int i = 0; i < count; i++)
             {
+                // A frame of the engine lasts real time, in which the game's own worker threads (FileIO's asynchronous
+                // reads and writes of downloaded files) get on; each frame here leaves them a millisecond. Virtual time
+                // is not changed by it.
+                System.Threading.Thread.Sleep(1);
                 try
                 {
                     Engine.Frame();
@@ -376,7 +381,25 @@ namespace UnityEngine
             InputField field = FindObjects(name).ConvertAll(go => go.GetComponent<InputField>()).Find(f => f != null);
             if (field == null)
             {
-                return "no InputField on " + name;
+                // A dropdown there: pick the entry with that text (its events fire as the value changes).
+                Dropdown dropdown = FindObjects(name).ConvertAll(go => go.GetComponent<Dropdown>()).Find(d => d != null);
+                int index = dropdown == null ? -1 : dropdown.options.FindIndex(o => o.text == text);
+                if (index < 0)
+                {
+                    return dropdown == null ? "no InputField or Dropdown on " + name : "no entry " + text + " in " + name;
+                }
+                try
+                {
+                    dropdown.value = index;
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    RunFrames(1);
+                    return "exception in " + name + " events: " + e.Message;
+                }
+                RunFrames(1);
+                return null;
             }
             try
             {

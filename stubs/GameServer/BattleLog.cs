@@ -32,6 +32,8 @@ namespace GameServer
 		/// <summary>A raid boss (coop battles): sent as mst_raid_boss_id, raid_boss_name, raid_boss_image.</summary>
 		public uint RaidBossId;
 		public int MaxHp;
+		/// <summary>HP at the start of the battle (0 = MaxHp): a raid boss hurt in earlier fights.</summary>
+		public int StartHp;
 		public int Atk;
 		public int Def;
 		public int Spd;
@@ -183,7 +185,7 @@ namespace GameServer
 				int[] enemyHp = new int[SLOTS];
 				for (int s = 0; s < SLOTS; s++)
 				{
-					enemyHp[s] = Unit(enemies, s) == null ? 0 : Unit(enemies, s).MaxHp;
+					enemyHp[s] = Unit(enemies, s) == null ? 0 : (Unit(enemies, s).StartHp > 0 ? Unit(enemies, s).StartHp : Unit(enemies, s).MaxHp);
 				}
 
 				int turn = 1;
@@ -517,7 +519,7 @@ namespace GameServer
 				}
 				d["element_id"] = unit.ElementId;
 				d["weapon_id"] = unit.WeaponId;
-				d["hp"] = unit.MaxHp;
+				d["hp"] = unit.StartHp > 0 ? unit.StartHp : unit.MaxHp;
 				d["max_hp"] = unit.MaxHp;
 				list.Add(d);
 			}

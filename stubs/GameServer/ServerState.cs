@@ -92,6 +92,8 @@ namespace GameServer
 		public List<AreaRecord> Areas = new List<AreaRecord>();
 		/// <summary>PvP round and the opponents fought in it (Endpoints/PvpEndpoints.cs).</summary>
 		public PvpRecord Pvp = new PvpRecord();
+		/// <summary>The raid and union battle events: the event page last opened, points, bosses, rewards (Endpoints/EventEndpoints.cs).</summary>
+		public EventRecord Events = new EventRecord();
 
 		/// <summary>Download version last reported by download/userUpdate (0 = never downloaded).</summary>
 		public int DownloadVersion = 0;

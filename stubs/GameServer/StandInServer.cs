@@ -67,6 +67,8 @@ namespace GameServer
 			RecoveryEndpoints.Register(table);
 			BattleEndpoints.Register(table);
 			PvpEndpoints.Register(table);
+			RaidEndpoints.Register(table);
+			UnionBattleEndpoints.Register(table);
 		}
 
 		public void Start()

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.AndroidJavaObject, UnityEngine.AndroidJavaClass): plain headless version for this project.
 // There is no Java side: calls do nothing and return default values (text results are empty text, a plain
-// value), except a few plain device answers (free storage: a million 4 KiB blocks).
+// value), except a few plain device answers (free storage: a million 4 KiB blocks; the push service's registration
+// id: a fixed stand-in token). Calls that return nothing (a local notification sent or cancelled...) are logged.
 using System;
 
 namespace UnityEngine
@@ -8,21 +9,21 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         protected readonly string className;
+        private readonly object[] m_Args;
 
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className ?? "";
+            m_Args = args ?? new object[0];
         }
 
-        public void Call(string methodName, params object[] args)
-        {
-        }
+        public override string ToString() => className + "(" + string.Join(", ", m_Args) + ")";
+
+        public void Call(string methodName, params object[] args) => Log(methodName, args);
 
         public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName);
 
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
+        public void CallStatic(string methodName, params object[] args) => Log(methodName, args);
 
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName);
 
@@ -34,8 +35,18 @@ namespace UnityEngine
         {
         }
 
+        // The device token a push service would give this install once it has registered.
+        public const string PushRegistrationId = "stand-in-push-token";
+
+        private void Log(string methodName, object[] args) =>
+            Debug.Log("[Android] " + className + "." + methodName + "(" + string.Join(", ", args ?? new object[0]) + ")");
+
         private T Answer<T>(string methodName)
         {
+            if (methodName == "mRegisterationId" && typeof(T) == typeof(string))
+            {
+                return (T)(object)PushRegistrationId;
+            }
             if (className == "android.os.StatFs")
             {
                 if (methodName == "getAvailableBlocks" && typeof(T) == typeof(int))

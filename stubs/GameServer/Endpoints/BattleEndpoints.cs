@@ -146,6 +146,8 @@ namespace GameServer
 				}
 			}
 			quests.Sort((a, b) => Json.GetInt(a, "sort_no").CompareTo(Json.GetInt(b, "sort_no")));
+			// The raid and union event quests are shown for the event page the player is on (EventEndpoints).
+			EventEndpoints.KeepShownQuests(ctx, quests);
 			return quests;
 		}
 
@@ -202,8 +204,8 @@ namespace GameServer
 
 		/// <summary>
 		/// P questListType (Configuration.eBattleType). R questList [Data_BattleQuest {questID, listImage, areaList
-		/// [Data_BattleArea]}], appearBossFlg, questType. A running raid or union event would answer eventID and
-		/// eventType instead (the event jobs add that here).
+		/// [Data_BattleArea]}], appearBossFlg, questType. The raid and union events add their part (EventEndpoints.AddQuestList:
+		/// their quests, and eventID and eventType to send the client to the event's page).
 		/// </summary>
 		private static object QuestList(ApiContext ctx)
 		{
@@ -227,6 +229,7 @@ namespace GameServer
 			result["questList"] = quests;
 			result["appearBossFlg"] = false;
 			result["questType"] = questListType;
+			EventEndpoints.AddQuestList(ctx, questListType, result);
 			return result;
 		}
 
@@ -557,6 +560,7 @@ namespace GameServer
 			Dictionary<string, object> result = new Dictionary<string, object>();
 			result["questID"] = Json.GetUInt(area, "mst_quest_id");
 			result["areaID"] = record.AreaId;
+			EventEndpoints.AddBattleResult(ctx, user, record, win, result);
 			if (!win)
 			{
 				Views.AddUserGameData(result, ctx, user);
@@ -706,6 +710,8 @@ namespace GameServer
 				}
 				int rare = Json.GetInt(data.Card(card.MstCardId), "card_rare");
 				int maxLevel = data.CardMaxLevel(rare);
+				// A level written by hand without its exp starts at that level's exp (as Rules.Normalize does for the player).
+				card.Exp = Math.Max(card.Exp, CardLevelTotalExp(data, rare, card.Level));
 				int beforeLevel = card.Level;
 				int beforeExp = card.Exp;
 				if (card.Level < maxLevel)
@@ -724,6 +730,13 @@ namespace GameServer
 				list.Add(d);
 			}
 			return list;
+		}
+
+		/// <summary>Total exp at which a card level of the rarity starts (mst_card_level; 0 for a level it lacks).</summary>
+		private static int CardLevelTotalExp(GameData data, int rare, int level)
+		{
+			Dictionary<string, object> row = data.Rows("card/mst_card_level").Find(r => Json.GetInt(r, "card_rare") == rare && Json.GetInt(r, "card_lv") == level);
+			return Json.GetInt(row, "total_exp");
 		}
 
 		/// <summary>

@@ -198,7 +198,6 @@ namespace GameServer
 		/// </summary>
 		private static object GachaList(ApiContext ctx)
 		{
-			Console.Error.WriteLine("DEBUG gachaList");
 			UserState user = ctx.User;
 			List<object> list = new List<object>();
 			foreach (Dictionary<string, object> page in OpenPages(ctx))

@@ -36,7 +36,8 @@ namespace GameServer
 		/// P userCardID, mstCardID, skinshipPoint1..4 (crystals of items 10-13). The crystals are spent;
 		/// personal axis k (1-4) rises by valuePerCrystal a crystal of kind k, a fifth axis by the total
 		/// gain shared by fifthAxisShare; values stop at personal_max_value. R skinshipResult {script,
-		/// userCardData, getPersonalBonusIDs (bonuses reached now), newStoryNames (card stories opened now),
+		/// userCardData, getPersonalBonusIDs (bonuses reached now), newStoryNames (card stories whose
+		/// necessary_personal the personal total passed now, stories.json cardStories),
 		/// evolutionFlg (1 = the card may awaken from now on), bottleType}, userCardDataList,
 		/// userItemDataList.
 		/// </summary>
@@ -77,6 +78,7 @@ namespace GameServer
 			int share = Math.Max(1, Json.GetInt(settings, "fifthAxisShare", 4));
 			List<Dictionary<string, object>> personals = ctx.Data.CardPersonals(card.MstCardId);
 			FitAxes(card, personals.Count);
+			double totalBefore = PersonalTotal(ctx.Data, card);
 			for (int k = 0; k < personals.Count; k++)
 			{
 				int gain = k < CRYSTAL_KINDS ? points[k] * perCrystal : sum * perCrystal / share;
@@ -95,12 +97,16 @@ namespace GameServer
 			}
 
 			List<object> newStories = new List<object>();
-			int opened = OpenedStoryCount(ctx.Data, card);
-			for (int n = card.OpenStoryCount + 1; n <= opened; n++)
+			double totalAfter = PersonalTotal(ctx.Data, card);
+			foreach (Dictionary<string, object> story in CardStories(ctx.Data, card.MstCardId))
 			{
-				newStories.Add(StoryName(ctx.Data, card.MstCardId, n));
+				double necessary = Json.GetDouble(story, "necessary_personal");
+				if (totalBefore < necessary && necessary <= totalAfter)
+				{
+					newStories.Add(Json.GetString(story, "card_story_name"));
+				}
 			}
-			card.OpenStoryCount = Math.Max(card.OpenStoryCount, opened);
+			card.OpenStoryCount = OpenedStoryCount(ctx.Data, card);
 
 			int evolutionFlg = 0;
 			if (card.EvolutionState == EVOLUTION_NONE && EvolutionCardId(ctx.Data, card.MstCardId) != 0 && AllAxesFull(personals, card))
@@ -331,27 +337,17 @@ namespace GameServer
 			return reached;
 		}
 
-		/// <summary>Card stories open: one for each storyThresholds entry the personal total has reached.</summary>
+		/// <summary>The card's stories (stories.json cardStories, as story/cardStoryList lists them).</summary>
+		private static List<Dictionary<string, object>> CardStories(GameData data, uint mstCardId)
+		{
+			return StoryEndpoints.Table(data, "cardStories").FindAll(r => Json.GetUInt(r, "mst_card_id") == mstCardId);
+		}
+
+		/// <summary>Card stories open: those whose necessary_personal the personal total has reached.</summary>
 		private static int OpenedStoryCount(GameData data, CardState card)
 		{
 			double total = PersonalTotal(data, card);
-			int max = data.Setting("cardStoryCount", 3);
-			int count = 0;
-			foreach (object threshold in Json.GetList(Settings(data), "storyThresholds"))
-			{
-				if (count < max && total >= Convert.ToDouble(threshold, CultureInfo.InvariantCulture))
-				{
-					count++;
-				}
-			}
-			return count;
-		}
-
-		private static string StoryName(GameData data, uint mstCardId, int number)
-		{
-			Dictionary<string, object> master = data.Card(mstCardId);
-			return string.Format(CultureInfo.InvariantCulture, "[{0}]{1} - Story {2}",
-				Json.GetString(master, "card_nickname"), Json.GetString(master, "card_name"), number);
+			return CardStories(data, card.MstCardId).FindAll(r => Json.GetDouble(r, "necessary_personal") <= total).Count;
 		}
 
 		private static uint EvolutionCardId(GameData data, uint mstCardId)

@@ -19,6 +19,7 @@ namespace GameServer
 		private const int LOCK_NEXT_OPEN = (int)Data_MainStory.eLockType.NextOpen;
 		private const int LOCK_NOT_OPEN = (int)Data_MainStory.eLockType.NotOpen;
 
+		/// <summary>A stage battle (eBattleReturnType), of a normal quest (eBattleType), and its win (eWinCd).</summary>
 		private const int STAGE = (int)Configuration.eBattleReturnType.Normal;
 		private const int NORMAL_QUEST = (int)Configuration.eBattleType.Normal;
 		private const int WIN = (int)BattleConfig.eWinCd.Win;
@@ -62,8 +63,8 @@ namespace GameServer
 
 		/// <summary>
 		/// P progress (TutorialManager.eFirstProgress; End = 999999). Progress only moves forward. On reaching
-		/// End the story the tutorial opened with a key (the first locked story of the player's union) is
-		/// opened for good, a tutorial battle left without its result is dropped, and a player without cards
+		/// End the story the tutorial opened with a key (the union's story that may be opened now) is opened
+		/// for good, a tutorial battle left without its result is dropped, and a player without cards
 		/// gets the cards of the tutorial's union.
 		/// </summary>
 		private static object Progress(ApiContext ctx)
@@ -367,9 +368,9 @@ namespace GameServer
 			d["userLevel"] = npc.Level;
 			d["deckData"] = deck;
 			d["totalPower"] = deck["totalPower"];
-			// What borrowing gives: gacha points (HelpSelectItem shows the item's name and icon).
+			// What borrowing gives (battle.json helpPointItem, as for the stage battles' helpers).
 			d["helpPoint"] = 5;
-			d["mstItemID"] = ITEM_GACHA_POINT;
+			d["mstItemID"] = Json.GetUInt(BattleEndpoints.BattleData(ctx.Data), "helpPointItem", ITEM_GACHA_POINT);
 			d["friendType"] = 0;
 			d["userEquippedHonorList"] = new List<object>();
 			d["iconType"] = Json.GetInt(ctx.Data.Card(card.MstCardId), "card_rare") >= 3 ? 9 : 0;
@@ -456,7 +457,7 @@ namespace GameServer
 			uint questId = Json.GetUInt(battle, "questId");
 			Dictionary<string, object> quest = new Dictionary<string, object>();
 			quest["questID"] = questId;
-			quest["listImage"] = Json.GetString(ctx.Data.Row("quest/mst_quest", questId), "list_image");
+			quest["listImage"] = Json.GetString(ctx.Data.Row("quest/mst_quest", questId), "list_image", Json.GetString(battle, "listImage"));
 			quest["areaList"] = new List<object> { area };
 
 			Dictionary<string, object> result = new Dictionary<string, object>();

@@ -1,0 +1,57 @@
+// Issue 13 (PvP battle): the job through the start: the opponents, one picked, the confirm, the battle to its result,
+// back to the opponents.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Tests
+{
+	public class PvpTests
+	{
+		[Fact]
+		public void OpponentIsFoughtToTheResultAndMarkedWonInTheList()
+		{
+			using (GameProcess game = GameProcess.WithFinishedPlayer())
+			{
+				// The player's members at level 10 (their exp with it), the later hint dialogs seen.
+				string path = Path.Combine(game.PersistentDir, "server_state.json");
+				JsonNode state = JsonNode.Parse(File.ReadAllText(path));
+				JsonObject player = state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
+				player["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
+				foreach (JsonNode card in player["cards"].AsArray())
+				{
+					card["level"] = 10;
+					card["exp"] = 900;
+				}
+				File.WriteAllText(path, state.ToJsonString());
+
+				// Lena (the fourth opponent); in the battle the menu has no retreat button; auto-play to the result.
+				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickBattle\nwait 3\n" +
+					"tap MenuBattleSelect.OnTouchMainBattle 2\nwait 5\nscreen\ntap MenuPvPBattleSelect.OnEnemyButton 3\nwait 5\nscreen\n" +
+					"tap MenuPvPBattleConfirm.OnClick 0\nwait 10\ntap BattleMenu.OnMenu\nwait 1\ntap m_RetireButtonObj\ntap PopupBattleMenu.OnScreen\nwait 1\n" +
+					"tap BattleManager.Skip\nwait 10\nscreen\ntap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\n" +
+					"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 5\nscreen\nquit\n");
+				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
+
+				Assert.Contains("menu: MenuPvPBattleSelect", screens[0]);
+				Assert.Contains("m_EnemyItem(Clone)/m_TxtUserName: Lena", screens[0]);
+				Assert.Contains("menu: MenuPvPBattleConfirm", screens[1]);
+				Assert.Contains("! no active object m_RetireButtonObj", output);
+				// The opponent's name over the battle, the result's experience.
+				Assert.Contains("m_BattleUIMgr/m_EnemyInfoText: Lena", screens[2]);
+				Assert.Contains("m_RewardPref(Clone)/m_GetExpText: +20", screens[2]);
+				// Back to the opponents, all four listed again.
+				Assert.Contains("menu: MenuPvPBattleSelect", screens[3]);
+				Assert.Equal(4, screens[3].Split('\n').Count(l => l.Contains("m_EnemyItem(Clone)/m_TxtUserName: ")));
+
+				JsonObject after = JsonNode.Parse(File.ReadAllText(path))["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
+				uint lena = JsonNode.Parse(File.ReadAllText(path))["users"].AsArray().First(u => u["userName"].GetValue<string>() == "Lena")["userId"].GetValue<uint>();
+				Assert.Equal(new[] { lena }, after["pvp"]["won"].AsArray().Select(id => id.GetValue<uint>()).ToArray());
+				Assert.Null(after["battle"]);
+				Assert.Equal(20, after["exp"].GetValue<int>());
+			}
+		}
+	}
+}

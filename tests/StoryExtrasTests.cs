@@ -1,0 +1,154 @@
+// Issue 11: card stories, event stories, the still gallery, movie playback and the correlation diagram, each from the
+// start, the Story scene playing their scripts. One test a job.
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Tests
+{
+	public class StoryExtrasTests
+	{
+		[Fact]
+		public void CardStoryOfAMemberIsPlayedToItsEnd()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				// Story menu, card stories, the second card of the list (Recruit Aria), its first episode.
+				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 1\nwait 3\n" +
+					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap MenuCardStory.OnClickStory 0\nwait 4\n" +
+					StoryPlayer.Taps(5) + "wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				// The member's stories: titles and the intimacy each needs (the first is open at 0 %).
+				Assert.Contains("MenuCardStorySelect(Clone)/m_CardName: Recruit Aria", screens[0]);
+				Assert.Contains("m_ListItem(Clone)/m_Title: First Watch", screens[0]);
+				Assert.Contains("m_ListItem(Clone)/m_ReleaseConf: Opens at 20% intimacy", screens[0]);
+				// The story, then its first-read reward, then the member's story list again.
+				Assert.Contains("m_LogObj(Clone)/m_Text: 「My first watch on the wall, and I fell asleep before midnight.」", screens[1]);
+				Assert.Contains("popups: PopupADVReward", screens[1]);
+				Assert.Contains("menu: MenuCardStory", screens[2]);
+				Assert.Contains(1010011u, StoryPlayer.Ids(PlayerState.Read(game), "readCardStories"));
+			}
+		}
+
+		[Fact]
+		public void EventStoryIsPlayedAndAnEventOutsideItsPeriodGoesBackToTheMainMenu()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				// Events by start time: the lantern festival first; the harvest festival (third) has no story open yet.
+				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 2\nwait 3\n" +
+					"tap EventStoryBannerList.OnClickBanner 0\nwait 3\nscreen\ntap MenuEventStory.OnClickStory 0\nwait 4\n" + StoryPlayer.Taps(6) +
+					"wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\n" +
+					"tap MenuEventStory.OnBack\nwait 3\ntap EventStoryBannerList.OnClickBanner 2\nwait 3\nscreen\n" +
+					"tap PopupMultiSelect.OnClickButton 0\nwait 3\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				Assert.Contains("m_ListItem(Clone)/m_Title: The Missing Lanterns", screens[0]);
+				Assert.Contains("m_ListItem(Clone)/m_Num: Part 2", screens[0]);
+				Assert.Contains("MenuEventStorySelect(Clone)/m_PeriodText: 2024/04/01 12:00 - 2024/04/14 23:59", screens[0]);
+				Assert.Contains("m_LogObj(Clone)/m_Text: 「Every lantern in town, gone in one night. Someone wanted this festival to fail.」", screens[1]);
+				Assert.Contains("popups: PopupADVReward", screens[1]);
+				Assert.Contains("menu: MenuEventStory", screens[2]);
+				// The event outside its story's period: the code's own message, then the main menu.
+				Assert.Contains("PopupMultiSelect(Clone)/m_Text: This event's story is outside its period.", screens[3]);
+				Assert.Contains("menu: MainMenu", screens[4]);
+				Assert.Contains(101u, StoryPlayer.Ids(PlayerState.Read(game), "readEventStories"));
+			}
+		}
+
+		[Fact]
+		public void EventSelectKeepsTheEventsOfTheChosenPeriod()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				// The period filter: "all" off, then only the second half of 2024 on.
+				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 2\nwait 3\n" +
+					"tap MenuEventSelect.OnClickFilter\nwait 1\nscreen\ntap PopupSelectPeriod.OnClickItem 0\ntap PopupSelectPeriod.OnClickItem 2\n" +
+					"tap PopupSelectPeriod.OnClickButton 1\nwait 2\ntap EventStoryBannerList.OnClickBanner 0\nwait 3\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				Assert.Contains("PopupSelectPeriod(Clone)/m_Item: 2024 first half", screens[0]);
+				Assert.Contains("PopupSelectPeriod(Clone)/m_Item(Clone): 2024 second half", screens[0]);
+				// The one event of that period is the first banner now.
+				Assert.Contains("m_ListItem(Clone)/m_Title: The Giant at the Gate", screens[1]);
+			}
+		}
+
+		[Fact]
+		public void StillGalleryFiltersByUnionAndKindAndReplaysAStill()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				// Two prologues read (Crimson Lancers, Azure Wardens) and Recruit Aria awakened: three stills.
+				PlayerState.Edit(game, u =>
+				{
+					u["readStories"] = new JsonArray(101, 201);
+					u["cards"].AsArray().First(c => c["mstCardId"].GetValue<uint>() == 101001)["evolutionState"] = 1;
+				});
+				// The filter: "all unions" off, Crimson Lancers on, awakening off.
+				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 3\nwait 3\nscreen\n" +
+					"tap MenuStillStory.OnClickFilter\nwait 1\ntap PopupStillFilter.OnClickArmy 0\ntap PopupStillFilter.OnClickArmy 1\n" +
+					"tap PopupStillFilter.OnClickType 2\ntap PopupStillFilter.OnClickButton 1\nwait 2\nscreen\n" +
+					"tap MenuStillStory.OnClickBook 0\nwait 5\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				Assert.Contains("m_Title: The Summons", screens[0]);
+				Assert.Contains("m_Title: Wardens at the Pass", screens[0]);
+				Assert.Contains("m_Title: Aria Awakens", screens[0]);
+				Assert.Contains("m_Title: The Summons", screens[1]);
+				Assert.DoesNotContain("m_Title: Wardens at the Pass", screens[1]);
+				Assert.DoesNotContain("m_Title: Aria Awakens", screens[1]);
+				// The still's story plays again (a main-story still asks story/selectMain for its voice data first).
+				Assert.Contains("StoryScene/m_Scenario/m_ComText/m_Label: The banner of the Crimson Lancers", screens[2]);
+			}
+		}
+
+		[Fact]
+		public void OpeningMovieFromTheOptionsPlaysThenOpensTheMainMenu()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				// The option popup's Opening button (PopupOptionMain.eBUTTONID.eOpening).
+				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickInfoButton 1\nwait 2\ntap PopupOptionMain.OnClickButton 16\nwait 1\nscreen\n" +
+					"wait 5\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				Assert.Contains("menu: MenuMovie", screens[0]);
+				Assert.Contains("menu: MainMenu", screens[1]);
+				Assert.Contains("popups:", screens[1]);
+				Assert.DoesNotContain("PopupOptionMain", screens[1]);
+			}
+		}
+
+		[Fact]
+		public void CorrelationEntryIsReadAndLeadsToItsMainStory()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				// The prologue read opens the bond of Aria and Bram; the diagram's hint dialog was seen.
+				PlayerState.Edit(game, u =>
+				{
+					u["readStories"] = new JsonArray(101);
+					u["dialogProgress"][5] = true;
+				});
+				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickInfoButton 5\nwait 3\nscreen\n" +
+					"tap m_Item(Clone)[0]/MenuStoryCorrelationItem.OnClickFavo\nwait 1\n" +
+					"tap m_Item(Clone)[0]/MenuStoryCorrelationItem.OnClickRelationChara 0\nwait 2\nscreen\n" +
+					"tap PopupCorrelationRead.OnClickButton 0\nwait 4\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				Assert.Contains("menu: MenuStoryCorrelation", screens[0]);
+				Assert.Contains("m_Item(Clone)/m_CharaName: Aria", screens[0]);
+				Assert.Contains("PopupCorrelationRead(Clone)/m_Title: Aria and Bram", screens[1]);
+				Assert.Contains("PopupCorrelationRead(Clone)/m_ButtonText: To the Crimson Lancers story", screens[1]);
+				Assert.Contains("menu: MainStorySelect", screens[2]);
+				Assert.Contains("m_PageItem/m_ArmyName: Crimson Lancers", screens[2]);
+
+				JsonObject user = PlayerState.Read(game);
+				Assert.Contains(1u, StoryPlayer.Ids(user, "readCorrelations"));
+				Assert.Equal(101u, user["favoriteCharaId"].GetValue<uint>());
+			}
+		}
+	}
+}
