@@ -1102,10 +1102,18 @@ public class PopupManager : CommonBehaviour<PopupManager>
 	/// <returns></returns>
 	public static PopupShopAgeCheck ShowPopupShopAgeCheck(string title, Action<int> onClickCallback, Action onCloseCallback = null)
 	{
-		// The callback runs at once with 3, and no popup is created. Callers always receive null
-		// and must not dereference it. A null onClickCallback throws here.
-		onClickCallback(3);
-		return null;
+		PopupShopAgeCheck popup = null;
+
+		Access(ins =>
+		{
+			popup = InstantiatePopup<PopupShopAgeCheck>("PopupShopAgeCheck", ins);
+
+			popup.Open(title, onClickCallback, onCloseCallback);
+
+			s_ShowList.Add(popup);
+		});
+
+		return popup;
 	}
 
 	/// <summary>

@@ -410,6 +410,29 @@ namespace Start
 			EngineHost.AddChildren(typeof(MenuCoopReward), "m_Toggle", typeof(ToggleContents), 2, (c, i) => ((ToggleContents)c).Id = i);
 			FieldInfo shownRows = typeof(ItemListCreator).GetField("m_MaxDispCount", BindingFlags.NonPublic | BindingFlags.Instance);
 			EngineHost.FillObject(typeof(MenuCoopReward), "m_PointList", go => shownRows.SetValue(go.GetComponent<ItemListCreator>(), 4));
+			// A raid boss's coming (after an event quest won) plays for three seconds: the cut-in starts the white fade-out to
+			// the raid screen two seconds in.
+			EngineHost.SetAnimatorSeconds(typeof(BattleCutInRaidAppear), "m_CutInRaidApperPref", 3f);
+			EngineHost.SetAnimatorSeconds(typeof(BattleCutInEvoRaidAppear), "m_CutInRaidApperPref", 3f);
+			// The union battle page's blinking battle button is an image.
+			EngineHost.AddComponents(typeof(UnionBattleMainMenu), "m_ImgBlink", typeof(UnityEngine.UI.Image));
+			// The union battle's reward list: three tabs with their labels and three lists (rank rewards, the first and second
+			// half's point rewards, which show four rows at once), each half's receive-all button with its image and label,
+			// and the row templates; the union reward menu's two tabs (winning union, other unions) and row templates.
+			EngineHost.AddChildren(typeof(MenuUnionBattleRewardList), "m_Toggle", typeof(ToggleContents), 3, (c, i) =>
+			{
+				((ToggleContents)c).Id = i;
+				new GameObject("m_Label").AddComponent<UnityEngine.UI.Text>().transform.SetParent(c.transform, false);
+			});
+			EngineHost.SetElementCount(typeof(MenuUnionBattleRewardList), "m_ItemListCreators", 3, (c, i) => shownRows.SetValue(c, i == 0 ? 16 : 4));
+			EngineHost.SetElementCount(typeof(MenuUnionBattleRewardList), "m_AllRecieveButton", 2);
+			EngineHost.SetElementCount(typeof(MenuUnionBattleRewardList), "m_ImgAllReceive", 2);
+			EngineHost.SetElementCount(typeof(MenuUnionBattleRewardList), "m_TxtAllReceive", 2);
+			EngineHost.AddComponents(typeof(MenuUnionBattleRewardList), "m_rctRewardItem", typeof(MenuRewardListItem));
+			EngineHost.AddComponents(typeof(MenuUnionBattleRewardList), "m_rctRewardRankingItem", typeof(MenuRewardRankingListItem));
+			EngineHost.AddChildren(typeof(UnionBattleUnionRewardMenu), "m_ToggleGroup", typeof(ToggleContents), 2, (c, i) => ((ToggleContents)c).Id = i);
+			EngineHost.AddComponents(typeof(UnionBattleUnionRewardMenu), "m_UnionWinRewardItem", typeof(MenuRewardRankingListItem));
+			EngineHost.AddComponents(typeof(UnionBattleUnionRewardMenu), "m_UnionLoseRewardItem", typeof(MenuRewardRankingListItem));
 
 			// The open menu (UnitySceneManager's active one, else a scene's own, such as TitleMenu), the open popups, and the
 			// address the web view shows while it is open.

@@ -47,7 +47,7 @@ namespace Tests
 					// Empty names: the popup keeps its OK button off.
 					"tap PopupUserRegist.OnValueChanged\ntap m_OkBtnComponent\n" +
 					"type m_UserNameInputField Ann\ntype m_NickNameInputField Annie\ntap PopupUserRegist.OnValueChanged\ntap PopupUserRegist.OnEnter\nwait 3\nscreen\n" +
-					"tap PopupMultiSelect.OnClickButton 0\nwait 10\nscreen\nquit\n");
+					"tap PopupMultiSelect.OnClickButton 0\nwait 15\nscreen\nquit\n");
 
 				Assert.Contains("! m_OkBtnComponent is not interactable", output);
 				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
@@ -82,7 +82,7 @@ namespace Tests
 				Assert.Equal(fetched, File.GetLastWriteTimeUtc(master));
 
 				// The title's repair button: confirm, and every file is fetched again before the login.
-				output = game.Run("wait 5\ntap TitleMenu.OnClickRepair\nwait 1\ntap PopupDataConfirm.OnClickYes\nwait 3\ntap PopupMultiSelect.OnClickButton 0\nwait 10\nscreen\nquit\n");
+				output = game.Run("wait 5\ntap TitleMenu.OnClickRepair\nwait 1\ntap PopupDataConfirm.OnClickYes\nwait 3\ntap PopupMultiSelect.OnClickButton 0\nwait 20\nscreen\nquit\n");
 				Assert.Contains("ローカルファイル差分チェック後のダウンロード実施数 : " + files, game.ErrorOutput);
 				Assert.NotEqual(fetched, File.GetLastWriteTimeUtc(master));
 				Assert.Contains("menu: MainMenu", output);

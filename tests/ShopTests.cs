@@ -1,9 +1,12 @@
 // Issue 19 (stone shop with the age check, item packs, BP and SP recovery): one test a job through the start, then the
 // rules they rest on: the age group, the monthly limit flag, and a paid purchase — which only the test's own call to
-// the store stand-in (Prime31.GoogleIAB.TestSucceedNextPurchase) can make, so that test runs the start in this process.
+// the store stand-in (Prime31.GoogleIAB.TestSucceedNextPurchase) can make, so that test runs the start in the test's
+// own process, with the game loaded into a load context of its own (InProcess).
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -141,11 +144,11 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				// The store stand-in pays the next purchase only when this process says so; no setting or start option
-				// can. So the start runs here (once per test process: the engine and the game keep static state).
-				Prime31.GoogleIAB.TestSucceedNextPurchase();
+				// The store stand-in pays the next purchase only when the game's own process says so; no setting or start
+				// option can. So the start runs in this process, after the test's call to the game's store stand-in.
 				string output = InProcess.Run(game, Home + OpenShop + BuyFirstProduct + "wait 2\nscreen\n" +
-					"tap PopupCommonConfirmMessage.OnClickOk\nwait 2\nscreen\nquit\n");
+					"tap PopupCommonConfirmMessage.OnClickOk\nwait 2\nscreen\nquit\n",
+					context => InProcess.Call(context, "Stubs", "Prime31.GoogleIAB", "TestSucceedNextPurchase"));
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupCommonConfirmMessage(Clone)/m_Title: Purchase complete", screens[0]);
@@ -165,50 +168,66 @@ namespace Tests
 	}
 
 	// The start run in the test's own process, on a GameProcess's save folder: its standard input and output are the
-	// commands and the returned text. The engine stand-in and the game keep static state, so a process runs it once.
+	// commands and the returned text. The game and its stand-ins (Start, Game, Stubs, GameServer) are loaded afresh into a
+	// load context of their own, so their static state is neither shared with other tests nor left behind; `before` runs
+	// in that context before the start, e.g. a test's own call to a stand-in. Runs one at a time (the console and the
+	// settings are the process's).
 	internal static class InProcess
 	{
 		private static readonly object s_Lock = new object();
-		private static bool s_Used;
 
-		public static string Run(GameProcess game, string commands)
+		private sealed class GameContext : AssemblyLoadContext
+		{
+			private static readonly string[] s_Own = { "Start", "Game", "Stubs", "GameServer" };
+
+			public GameContext() : base("game")
+			{
+			}
+
+			protected override Assembly Load(AssemblyName name) =>
+				s_Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+		}
+
+		// Calls a public static method of the game's copy of a type, e.g. ("Stubs", "Prime31.GoogleIAB", "TestSucceedNextPurchase").
+		public static void Call(AssemblyLoadContext context, string assembly, string type, string method) =>
+			context.LoadFromAssemblyName(new AssemblyName(assembly)).GetType(type, true).GetMethod(method).Invoke(null, null);
+
+		public static string Run(GameProcess game, string commands, Action<AssemblyLoadContext> before = null)
 		{
 			lock (s_Lock)
 			{
-				if (s_Used)
+				var context = new GameContext();
+				string[] settings = { "UNITY_PERSISTENT_DATA_PATH", "UNITY_TEMP_CACHE_PATH", "UNITY_URL_BASE", "GAME_SERVER_PORT" };
+				string[] saved = settings.Select(Environment.GetEnvironmentVariable).ToArray();
+				Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", game.PersistentDir);
+				Environment.SetEnvironmentVariable("UNITY_TEMP_CACHE_PATH", Path.Combine(game.SaveDir, "cache"));
+				Environment.SetEnvironmentVariable("UNITY_URL_BASE", null);
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
+				TextReader input = Console.In;
+				TextWriter output = Console.Out;
+				TextWriter error = Console.Error;
+				var text = new StringWriter();
+				try
 				{
-					throw new InvalidOperationException("the start runs once in a test process");
+					before?.Invoke(context);
+					Console.SetIn(new StringReader(commands));
+					Console.SetOut(text);
+					Console.SetError(TextWriter.Null);
+					MethodInfo main = context.LoadFromAssemblyName(new AssemblyName("Start")).GetType("Start.Program", true).GetMethod("Main");
+					main.Invoke(null, new object[] { new string[0] });
 				}
-				s_Used = true;
-			}
-			string[] settings = { "UNITY_PERSISTENT_DATA_PATH", "UNITY_TEMP_CACHE_PATH", "UNITY_URL_BASE", "GAME_SERVER_PORT" };
-			string[] before = settings.Select(Environment.GetEnvironmentVariable).ToArray();
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", game.PersistentDir);
-			Environment.SetEnvironmentVariable("UNITY_TEMP_CACHE_PATH", Path.Combine(game.SaveDir, "cache"));
-			Environment.SetEnvironmentVariable("UNITY_URL_BASE", null);
-			Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
-			TextReader input = Console.In;
-			TextWriter output = Console.Out;
-			TextWriter error = Console.Error;
-			var text = new StringWriter();
-			try
-			{
-				Console.SetIn(new StringReader(commands));
-				Console.SetOut(text);
-				Console.SetError(TextWriter.Null);
-				Start.Program.Main(new string[0]);
-			}
-			finally
-			{
-				Console.SetIn(input);
-				Console.SetOut(output);
-				Console.SetError(error);
-				for (int i = 0; i < settings.Length; i++)
+				finally
 				{
-					Environment.SetEnvironmentVariable(settings[i], before[i]);
+					Console.SetIn(input);
+					Console.SetOut(output);
+					Console.SetError(error);
+					for (int i = 0; i < settings.Length; i++)
+					{
+						Environment.SetEnvironmentVariable(settings[i], saved[i]);
+					}
 				}
+				return text.ToString();
 			}
-			return text.ToString();
 		}
 	}
 }

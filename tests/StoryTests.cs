@@ -74,7 +74,7 @@ namespace Tests
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory + "screen\n" +
 					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 1\nscreen\ntap PopupUnlockStory.OnClickButton 1\nwait 3\nscreen\n" +
 					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 5\nscreen\ntap StoryEffect.OnTouchTextEnd\n" +
-					StoryPlayer.Taps(11) + "tap StoryEffect.OnTouchTextEnd\n" + StoryPlayer.Taps(7) + "wait 3\nscreen\n" +
+					StoryPlayer.Taps(11) + "tap StoryEffect.OnTouchTextEnd\n" + StoryPlayer.Taps(7) + "wait 5\nscreen\n" +
 					"tap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -96,7 +96,7 @@ namespace Tests
 				// At the end: the first-read reward (5 stones, 1 key), then back to the main story with episode 2 next.
 				Assert.Contains("StoryScene/m_Scenario/m_EndText: Fin", screens[4]);
 				Assert.Contains("PopupADVReward(Clone)/m_Lebel: First-read reward", screens[4]);
-				Assert.Contains("PopupADVReward(Clone)/m_ItemParent/m_Item(Clone)/m_Num: 5", screens[4]);
+				Assert.Matches(@"PopupADVReward\(Clone\)/m_ItemParent/m_Item\(Clone\)/m_Num: \D*5\n", screens[4]);
 				Assert.Contains("menu: MainStorySelect", screens[5]);
 				Assert.Contains("m_StoryGroup1/m_StoryNum: Episode 2", screens[5]);
 

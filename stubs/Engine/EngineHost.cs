@@ -72,6 +72,18 @@ namespace UnityEngine
         public static void SetAnimatorTransitions(Type componentType, string fieldName, params string[] parametersAndStates) =>
             Serialization.animatorTransitions.Add(new KeyValuePair<Type, KeyValuePair<string, string[]>>(componentType, new KeyValuePair<string, string[]>(fieldName, parametersAndStates)));
 
+        // The Animator on the object made for that serialized field plays each state for that many seconds (its
+        // normalizedTime runs up to 1 over them) instead of finishing it at once: for code that waits on time in a state.
+        public static void SetAnimatorSeconds(Type componentType, string fieldName, float seconds) =>
+            FillObject(componentType, fieldName, go =>
+            {
+                Animator animator = go.GetComponent<Animator>();
+                if (animator != null)
+                {
+                    animator.stateSeconds = seconds;
+                }
+            });
+
         // In a scene or prefab that serialized field refers to the object of another field of the same component
         // (e.g. a banner parent that is also the paging grid), with a component of the field's type on it.
         public static void ShareObject(Type componentType, string fieldName, string withField) =>

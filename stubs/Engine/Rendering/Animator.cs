@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Animator, UnityEngine.AnimatorStateInfo): plain headless version for this project.
-// Nothing animates: the last state played is reported as current and already finished (normalizedTime 1).
+// Nothing animates: the last state played is reported as current and already finished (normalizedTime 1), unless the
+// scene table gave the Animator a time per state (EngineHost.SetAnimatorSeconds): then a state's normalizedTime runs from
+// 0 to 1 over that many seconds from when it is entered (the state it starts in: from the first look at it).
 // Before any Play, and after a trigger or bool parameter is set (a transition to a state not known headless),
 // the current state has hash 0 and is finished too. An Animator whose controller states the scene table gave
 // (EngineHost.SetAnimatorStates: the controller's exit-time transitions, in order) goes on by itself from the
@@ -56,6 +58,10 @@ namespace UnityEngine
 
         public float speed = 1f;
 
+        // Seconds a state plays (0: each state is finished at once), and when the current one began (-1: not yet looked at).
+        [SerializeField] internal float stateSeconds;
+        private float stateStart = -1f;
+
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             stateName = stateName ?? "";
@@ -79,6 +85,7 @@ namespace UnityEngine
         {
             chainIndex = index;
             chainFrame = Time.frameCount;
+            stateStart = Time.time;
             if (index >= 0)
             {
                 currentFullPath = StringToHash(BaseLayer + stateChain[index]);
@@ -115,7 +122,15 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             FollowChain();
-            return new AnimatorStateInfo(currentFullPath, currentName, 1f);
+            if (stateSeconds <= 0f)
+            {
+                return new AnimatorStateInfo(currentFullPath, currentName, 1f);
+            }
+            if (stateStart < 0f)
+            {
+                stateStart = Time.time;
+            }
+            return new AnimatorStateInfo(currentFullPath, currentName, Math.Min(1f, (Time.time - stateStart) / stateSeconds));
         }
 
         public void SetTrigger(string name)

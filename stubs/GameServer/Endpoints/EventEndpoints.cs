@@ -194,7 +194,7 @@ namespace GameServer
 			result["questType"] = raid ? (int)Configuration.eEventType.Coop : (int)Configuration.eEventType.UnionBattle;
 			if (raid)
 			{
-				result["appearBossFlg"] = RaidEndpoints.BossShown(ctx, RaidEndpoints.Record(ctx, user));
+				result["appearBossFlg"] = RaidEndpoints.Record(ctx, user).BossActive;
 			}
 			else
 			{

@@ -99,11 +99,6 @@ namespace GameServer
 			return record;
 		}
 
-		public static bool BossShown(ApiContext ctx, RaidRecord record)
-		{
-			return record.BossActive;
-		}
-
 		private static Dictionary<string, object> BossRow(GameData data, int index)
 		{
 			List<object> bosses = Json.GetList(Raid(data), "bosses");
@@ -228,7 +223,7 @@ namespace GameServer
 			Dictionary<string, object> result = new Dictionary<string, object>();
 			result["eventRaidData"] = RaidView(ctx, raid);
 			result["userPoint"] = point;
-			result["appearBossFlg"] = BossShown(ctx, record);
+			result["appearBossFlg"] = record.BossActive;
 			result["scriptName"] = "";
 			return result;
 		}

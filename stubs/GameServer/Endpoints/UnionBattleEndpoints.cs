@@ -91,7 +91,7 @@ namespace GameServer
 		public static int AttackSeconds(ApiContext ctx, UnionBattleRecord record)
 		{
 			DateTime until = Json.ParseTime(record.AttackUntil, DateTime.MinValue);
-			return until > ctx.Now ? (int)Math.Ceiling((until - ctx.Now).TotalSeconds) : 0;
+			return until > ctx.Now ? (int)Math.Min(int.MaxValue, Math.Ceiling((until - ctx.Now).TotalSeconds)) : 0;
 		}
 
 		private static int Edition(Dictionary<string, object> ev)
