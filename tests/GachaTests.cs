@@ -39,7 +39,7 @@ namespace Tests
 					"tap GachaResultAnimation.OnGachaSkip\nwait 4\nscreen\n" +
 					"tap GachaResult.OnAgainMultiGachaClick\nwait 2\nscreen\n" + Confirm + CloseBonus + tapThrough + "wait 3\nscreen\n" +
 					"tap GachaResult.OnGachaTop\nwait 5\n" + Draw(0, "m_SingleGachaBtnItem") + "screen\n" + Confirm + "wait 2\nscreen\n" +
-					"tap PopupShopList.ClosePopup\nwait 1\ntap GachaMenu.OnHome\nwait 5\ntap MainMenu.OnClickMainMenu 2\nwait 5\nscreen\nquit\n", 240);
+					"tap PopupShopAgeCheck.ClosePopup\nwait 1\ntap GachaMenu.OnHome\nwait 5\ntap MainMenu.OnClickMainMenu 2\nwait 5\nscreen\nquit\n", 240);
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("menu: GachaMenu", screens[0]);
@@ -56,10 +56,10 @@ namespace Tests
 				Assert.Contains("menu: GachaResult", screens[3]);
 				Assert.Equal(10, screens[3].Split('\n').Count(l => l.Contains("m_CardGridItemRect(Clone)/m_LevelLbl: ")));
 
-				// No stones left: the shortage popup, whose yes opens the stone shop.
+				// No stones left: the shortage popup, whose yes opens the stone shop (its age check first).
 				Assert.Contains("PopupGachaConsumeConfirm(Clone)/m_ContentLbl: Not enough Stones.\\nGo to the shop?", screens[4]);
 				Assert.Contains("m_BillingNotEnoughCountLbl: 5 pcs short", screens[4]);
-				Assert.Contains("popups: PopupShopList", screens[5]);
+				Assert.Contains("popups: PopupShopAgeCheck", screens[5]);
 
 				// The card list (the main menu's third button) holds the card of the first draw.
 				Assert.Contains("menu: CardSelectBase", screens[6]);

@@ -1,5 +1,5 @@
 // Issue 19 (stone shop with the age check, item packs, BP and SP recovery): one test a job through the start, then the
-// rules they rest on: the age group, the monthly limit flag, and a paid purchase — which only the test's own call to
+// rules they rest on: the age groups, the monthly limit flag, and a paid purchase — which only the test's own call to
 // the store stand-in (Prime31.GoogleIAB.TestSucceedNextPurchase) can make, so that test runs the start in the test's
 // own process, with the game loaded into a load context of its own (InProcess).
 using System;
@@ -16,8 +16,11 @@ namespace Tests
 	{
 		// Login of a finished player, the news popup closed: the main menu.
 		private const string Home = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\ntap PopupNews.OnClose\nwait 1\n";
-		// The header's stone "+": the shop (this build asks no age: the age popup answers "20 or older" by itself).
-		private const string OpenShop = "tap MainMenu.OnClickStonePlus\nwait 2\n";
+		// The header's stone "+": the age popup, whose buttons pass the age group (1 under 16, 2 16-19, 3 20 or older).
+		private const string AskAge = "tap MainMenu.OnClickStonePlus\nwait 2\n";
+		private static string ChooseAge(int ageType) => "tap PopupShopAgeCheck.AgeSelectBtn " + ageType + "\nwait 2\n";
+		// The shop of a player of 20 or older.
+		private static readonly string OpenShop = AskAge + ChooseAge(3);
 		private const string BuyFirstProduct = "tap m_ShopItem(Clone)[0]/ShopItem.OnBuyItem\nwait 3\n";
 
 		// A purchase of this month (spending counted towards the age group's monthly limit).
@@ -97,7 +100,8 @@ namespace Tests
 				Assert.Contains("PopupMultiSelect(Clone)/m_Text: BP recovered.", screens[1]);
 				Assert.Contains("CommonUI/m_BPNumText2: <color=#9C00B0>15</color>", screens[1]);
 				Assert.Contains("popups: PopupLackCube", screens[2]);
-				Assert.Contains("popups: PopupShopList", screens[3]);
+				// Its shop button: the shop's age check.
+				Assert.Contains("popups: PopupShopAgeCheck", screens[3]);
 
 				JsonObject player = PlayerState.Read(game);
 				Assert.Equal(0, player["items"].AsArray().Single(i => i["mstItemId"].GetValue<int>() == 5)["count"].GetValue<int>());
@@ -109,18 +113,33 @@ namespace Tests
 		// ---- rules ----
 
 		[Fact]
-		public void TheClientSendsTheAdultAgeGroupWhoseLimitApplies()
+		public void UnderSixteenNeedsParentalConsentAndEachAgeGroupHasItsOwnMonthlyLimit()
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				// 5000 NTD spent this month: past the limits of the under-16 (1500) and 16-19 (4500) groups, not of the
-				// 20-or-older group (30000).
-				PlayerState.Edit(game, u => u["purchases"] = new JsonArray(Purchase(5000)));
-				string output = game.Run(Home + OpenShop + "screen\nquit\n");
+				// 4000 NTD spent this month: past the under-16 group's limit (1500); the 16-19 group's (4500) leaves room
+				// for the 330 NTD product, not for the 990 NTD one.
+				PlayerState.Edit(game, u => u["purchases"] = new JsonArray(Purchase(4000)));
+				// Under 16: the parental popup; its left button ends there, its right one goes on to the shop. Then 16-19,
+				// and the 990 NTD product.
+				string output = game.Run(Home + AskAge + "screen\n" + ChooseAge(1) + "screen\ntap PopupCommonConfirmMessage.OnClickNo\nwait 2\nscreen\n" +
+					AskAge + ChooseAge(1) + "tap PopupCommonConfirmMessage.OnClickYes\nwait 2\nscreen\ntap PopupCommonConfirmMessage.ClosePopup\nwait 1\n" +
+					AskAge + ChooseAge(2) + "screen\ntap m_ShopItem(Clone)[3]/ShopItem.OnBuyItem\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
-				Assert.Contains("popups: PopupShopList", screens[0]);
-				Assert.Equal(3, PlayerState.Read(game)["shopAgeType"].GetValue<int>());
+				Assert.Contains("PopupShopAgeCheck(Clone)/m_Title: Age check", screens[0]);
+				Assert.Contains("PopupCommonCustomeMessage(Clone)/m_MessageLbl1: Players under 16 need a parent's or guardian's consent to buy stones.", screens[1]);
+				Assert.Contains("popups:\n", screens[2]);
+				// With consent: shop/top with the under-16 group, whose limit is reached (overFlg).
+				Assert.Contains("m_MessageLbl1: You have reached this month's spending limit for your age.", screens[3]);
+				Assert.DoesNotContain("PopupShopList", screens[3]);
+				// 16-19: the list, and the product past the limit (purchaseStatus 1) only warns.
+				Assert.Contains("popups: PopupShopList", screens[4]);
+				Assert.Contains("m_MessageLbl1: This purchase would pass this month's spending limit for your age.", screens[5]);
+
+				JsonObject player = PlayerState.Read(game);
+				Assert.Equal(2, player["shopAgeType"].GetValue<int>());
+				Assert.Empty(player["settlements"].AsArray());
 			}
 		}
 
