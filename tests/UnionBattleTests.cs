@@ -1,0 +1,121 @@
+// Issue 15 (the union battle event): one test of the job through the start, then the rule of the enemy union's attack
+// that a win starts and that stones extend.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Tests
+{
+	public class UnionBattleTests
+	{
+		// Login to the main menu (closing the news), then the battle select's event quests: a player who has opened the
+		// union battle's page before is sent to it.
+		private const string ToUnionPage = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickBattle\nwait 3\n" +
+			"tap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\n";
+
+		// The page's event battle: quest n of the list (the festival first), the first helper and unit, auto-play, and the
+		// result's pages tapped through.
+		private static string EventBattle(int quest) =>
+			"tap UnionBattleMainMenu.OnEventBattle\nwait 5\ntap MenuStageBattleSelect.OnSelectQuest " + quest + " 0\nwait 3\n" +
+			"tap PopupHelpSelect.OnClickButton 0\nwait 3\ntap PopupTroopSelect.OnGoBattle\nwait 8\ntap BattleManager.Skip\nwait 12\n" +
+			"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\nscreen\n" +
+			string.Concat(Enumerable.Repeat("tap BattleResultManager.OnTap\nwait 1\n", 6)) + "wait 1\nscreen\n";
+
+		// A finished player who has seen the hint dialogs and opened the union battle's page (id 1).
+		private static GameProcess UnionPlayer(Action<JsonObject> edit = null)
+		{
+			GameProcess game = GameProcess.WithFinishedPlayer();
+			PlayerState.Edit(game, u =>
+			{
+				u["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
+				u["events"] = new JsonObject { ["pageKind"] = "union", ["pageId"] = 1 };
+				edit?.Invoke(u);
+			});
+			return game;
+		}
+
+		// ---- job ----
+
+		[Fact]
+		public void UnionIsChosenAnEventBattleRaisesItsPointsAndTheRewardAndRankingFollow()
+		{
+			using (GameProcess game = UnionPlayer())
+			{
+				string output = game.Run(ToUnionPage + "tap PopupEventRule.Close\nwait 1\nscreen\n" +
+					"tap UnionBattleMainMenu.OnUnionSelect\nwait 5\ntap MenuUnionSelect.OnClickSelectButton\nwait 1\nscreen\n" +
+					"tap PopupUnionSelect.OnClickButton 1\nwait 5\nscreen\n" + EventBattle(1) +
+					"tap PopupMultiSelect.OnClickButton 0\nwait 6\nscreen\n" +
+					"tap MenuStageBattleSelect.OnBack\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\nscreen\n" +
+					"tap UnionBattleMainMenu.OnRewardList\nwait 4\ntap MenuUnionBattleRewardList.OnFormerAllReceiveButtonClicked\nwait 2\nscreen\n" +
+					"tap PopupMultiSelect.OnClickButton 0\nwait 1\ntap MenuUnionBattleRewardList.OnBack\nwait 5\n" +
+					"tap UnionBattleMainMenu.OnUserRanking\nwait 5\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				// The event quests led to the page: no union chosen yet.
+				Assert.Contains("menu: UnionBattleMainMenu", screens[0]);
+				Assert.DoesNotContain("m_UserUnionNameLbl", screens[0]);
+				// The union choice: the first union, confirmed.
+				Assert.Contains("PopupUnionBattleUnionSelect(Clone)/m_UnionText: Crimson Lancers", screens[1]);
+				Assert.Contains("UnionBattleMainMenu(Clone)/m_UserUnionNameLbl: Your points for Crimson Lancers: ", screens[2]);
+				Assert.Contains("UnionBattleMainMenu(Clone)/m_UserRaningGetPointLbl: 0 pt", screens[2]);
+				// A union quest won: its points, and an enemy union's attack, whose quest the list shows with its time.
+				Assert.Contains("m_EventPref(Clone)/m_PointText: Event points +100", screens[3]);
+				Assert.Contains("PopupMultiSelect(Clone)/m_Title: Enemy attack", screens[4]);
+				Assert.Contains("m_StageSelectPref(Clone)/m_TitleNum: Enemy Union Attack", screens[5]);
+				Assert.Contains("m_StageSelectPref(Clone)/m_LastTimeText: <size=28>30</size> min left", screens[5]);
+				// The page again: the player's points, and the union's (5,200 before) with them.
+				Assert.Contains("UnionBattleMainMenu(Clone)/m_UserRaningGetPointLbl: 100 pt", screens[6]);
+				Assert.Contains("m_UnionRankingItemPrefab(Clone)/m_UnionNameLbl: Crimson Lancers\n" +
+					"UnitySceneManager/m_Root/UnionBattleMainMenu(Clone)/m_UnionRankingItemRootTra/m_UnionRankingItemPrefab(Clone)/m_TotalPointLbl: 5300 pt", screens[6]);
+				// The point reward reached (100 pt) is received.
+				Assert.Contains("PopupMultiSelect(Clone)/m_Text: BP Potion ×1 received.", screens[7]);
+				// The ranking of the union's players.
+				Assert.Contains("menu: MenuRanking", screens[8]);
+				Assert.Contains("MenuRanking(Clone)/m_List/m_ContentRect/0/m_NameText: Ser Aldric", screens[8]);
+				Assert.Contains("MenuRanking(Clone)/m_List/m_ContentRect/1/m_NameText: Ann", screens[8]);
+				Assert.Contains("MenuRanking(Clone)/m_List/m_ContentRect/1/m_PointText: 100 pt", screens[8]);
+
+				JsonObject union = PlayerState.Read(game)["events"]["union"].AsObject();
+				Assert.Equal(1, union["unionId"].GetValue<int>());
+				Assert.Equal(100, union["point"].GetValue<int>());
+				Assert.Equal(new[] { 1 }, union["received"].AsArray().Select(r => r.GetValue<int>()).ToArray());
+			}
+		}
+
+		// ---- rules ----
+
+		[Fact]
+		public void WinInTheEnemyAttackDoublesThePointsAndStonesExtendTheAttack()
+		{
+			// The enemy union's attack has 20 minutes left and can be extended three times.
+			DateTime until = DateTime.Now.AddMinutes(20);
+			using (GameProcess game = UnionPlayer(u => u["events"]["union"] = new JsonObject
+			{
+				["eventId"] = 1, ["unionId"] = 1, ["attackUntil"] = until.ToString("yyyy-MM-dd HH:mm:ss"), ["extensionsLeft"] = 3,
+			}))
+			{
+				int stones = PlayerState.Read(game)["freeStone"].GetValue<int>();
+				string output = game.Run(ToUnionPage + EventBattle(2) +
+					"tap PopupUnionBattleTimeExtension.OnClickYesButton\nwait 1\ntap PopupMultiSelect.OnClickButton 1\nwait 3\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				// Twice the points of a union quest.
+				Assert.Contains("m_EventPref(Clone)/m_PointText: Event points +200\\n(100 × 2)", screens[0]);
+				// The extension offer: the extensions left and the stones it costs; after it, the time left.
+				Assert.Contains("m_MessageText: The enemy union's attack ends soon.\\nExtend it by <color=red>10 minutes</color>?\\n" +
+					"Extensions left: 3\\nStones used: 5", screens[1]);
+				Assert.Contains("PopupMultiSelect(Clone)/m_Title: Attack extended", screens[2]);
+				Assert.Contains("PopupMultiSelect(Clone)/m_Text: The enemy union's attack now lasts <color=red>30 minutes</color>.", screens[2]);
+
+				JsonObject player = PlayerState.Read(game);
+				JsonObject union = player["events"]["union"].AsObject();
+				Assert.Equal(200, union["point"].GetValue<int>());
+				Assert.Equal(2, union["extensionsLeft"].GetValue<int>());
+				Assert.Equal(until.AddMinutes(10).ToString("yyyy-MM-dd HH:mm:ss"), union["attackUntil"].GetValue<string>());
+				// The stones spent; the battle's clear rewards are items and its first-clear reward 5 stones.
+				Assert.Equal(stones + 5 - 5, player["freeStone"].GetValue<int>());
+			}
+		}
+	}
+}
