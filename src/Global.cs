@@ -91,21 +91,13 @@ public static class Global
 			UserNickName = playerConfig.nickName;
 			download_version = playerConfig.downloadVersion;
 
-			bool isSave = false;
-			playerConfig.Save((isDone) => { isSave = true; });
-			yield return new WaitUntil(() => isSave);
-
-			bool isUsrSave = false;
-			playerConfig.UsrSave((isDone) => { isUsrSave = true; });
-			yield return new WaitUntil(() => isUsrSave);
-
-			bool isBackupSave = false;
-			playerConfig.FirstUsrSave((isDone) => { isBackupSave = true; });
-			yield return new WaitUntil(() => isBackupSave);
-
-			bool isConnectSave = false;
-			playerConfig.DataConnectSave((isDone) => { isConnectSave = true; });
-			yield return new WaitUntil(() => isConnectSave);
+			Action<Action<bool>>[] saves = { playerConfig.Save, playerConfig.UsrSave, playerConfig.FirstUsrSave, playerConfig.DataConnectSave };
+			foreach (Action<Action<bool>> save in saves)
+			{
+				bool isSaved = false;
+				save((isDone) => { isSaved = true; });
+				yield return new WaitUntil(() => isSaved);
+			}
 		}
 
 		if (endCallback != null)

@@ -127,11 +127,11 @@ namespace Tests
 				Assert.Contains("m_HelperPref(Clone)/m_UserName: Rowan", screens[2]);
 				Assert.Contains("m_PopupTroopSelect/m_BPText: BP cost: 2", screens[3]);
 				// The first wave won: its reward, then the second wave.
-				Assert.Contains("m_WaveEndObj/m_ItemParent/m_Item(Clone)/m_Num: 1", screens[4]);
+				Assert.Matches(@"m_WaveEndObj/m_ItemParent/m_Item\(Clone\)/m_Num: \D*1\n", screens[4]);
 				Assert.Contains("m_WaveNoText: 2/2", screens[5]);
 				// The result: experience, the missions reached, the members' experience, the helper to follow.
 				Assert.Contains("m_RewardPref(Clone)/m_GetExpText: +30", screens[5]);
-				Assert.Contains("m_MissonPref(Clone)/m_RewardListParent/m_RewardItemPref(Clone)/m_Num: 5", screens[6]);
+				Assert.Matches(@"m_MissonPref\(Clone\)/m_RewardListParent/m_RewardItemPref\(Clone\)/m_Num: \D*5\n", screens[6]);
 				Assert.Contains("m_ResultBushoItemPref(Clone)/m_GetExpText: +20", screens[7]);
 				Assert.Contains("m_FriendPref(Clone)/m_FriendNameText: Rowan", screens[8]);
 				// Back to the quest list.
@@ -183,7 +183,7 @@ namespace Tests
 				// critical hit on the leader: 70; the leader's critical hit (172) shows as two halves; the other two
 				// members: 99 and 104. Turn 2: the helper's critical hit (294) ends the wave.
 				Assert.Equal(new[] { "191", "70", "86", "86", "99", "104", "147", "147" }, Damages(screens.Take(100)));
-				Assert.Contains("m_WaveEndObj/m_ItemParent/m_Item(Clone)/m_Num: 1", screens[99]);
+				Assert.Matches(@"m_WaveEndObj/m_ItemParent/m_Item\(Clone\)/m_Num: \D*1\n", screens[99]);
 				Assert.Contains("m_WaveNoText: 2/2", screens[100]);
 			}
 		}

@@ -16,14 +16,6 @@ namespace Tests
 		private const string Launch = "wait 1\ntap Gl001\nwait 2\n";
 
 		// The `screen` outputs of a run, in order.
-		private static string[] Screens(string output) => output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
-
-		private static JsonObject Player(GameProcess game)
-		{
-			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(game.PersistentDir, "server_state.json")));
-			return state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
-		}
-
 		private static GameProcess Launcher(GameProcess game)
 		{
 			game.Arguments.Add("--launcher");
@@ -38,7 +30,7 @@ namespace Tests
 			using (var game = Launcher(new GameProcess()))
 			{
 				string output = game.Run("wait 1\nscreen\n" + "tap Gl001\nwait 2\nscreen\ntap Boot.OnTitle\nwait 5\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				foreach (string code in new[] { "Release", "Staging", "InReview", "Develop", "Gl001" })
 				{
 					Assert.Contains("/" + code + ": " + code, screens[0]);
@@ -58,7 +50,7 @@ namespace Tests
 			using (var game = Launcher(new GameProcess()))
 			{
 				string output = game.Run(Launch + "type m_dropDown Develop\nscreen\nquit\n");
-				Assert.Contains("DebugServerCdSelection/m_debugBoot/m_UserText: Develop\\nStart", Screens(output)[0]);
+				Assert.Contains("DebugServerCdSelection/m_debugBoot/m_UserText: Develop\\nStart", PlayerState.Screens(output)[0]);
 			}
 		}
 
@@ -69,7 +61,7 @@ namespace Tests
 			{
 				string output = game.Run(Launch + "tap Boot.OnUserDataDelete\ntap Boot.OnBackUpDataDelete\ntap Boot.OnTitle\nwait 5\nscreen\n" +
 					"tap TitleMenu.OnClickGameStart\nwait 1\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Empty(Directory.GetFiles(Path.Combine(game.PersistentDir, "document")));
 				Assert.Empty(Directory.GetFiles(Path.Combine(game.PersistentDir, "backup")));
 				Assert.DoesNotContain("m_UserIdLbl", screens[0]);
@@ -85,7 +77,7 @@ namespace Tests
 				// The download folder deleted; the player chosen (the dropdown reloads the saved player); the check.
 				string output = game.Run(Launch + "tap Boot.OnUserResourceDelete\nwait 1\nscreen\n" +
 					"type m_dropDown Develop\ntype m_dropDown gl001\ntap m_downloadButton\nwait 15\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("m_MessageLbl1: 已刪除DL檔案，\\n請回到標題畫面修復檔案。", screens[0]);
 				Assert.Contains("DebugDownloadModifiedData/m_noticeText: 下載完畢（以下更新檔案最多到30件）", screens[1]);
 				Assert.Contains("\\nmaster/card/mst_card.json\\n", screens[1]);
@@ -98,7 +90,7 @@ namespace Tests
 			using (var game = Launcher(GameProcess.WithFinishedPlayer()))
 			{
 				string output = game.Run(Launch + "tap Boot.OnMoveBattle\nwait 20\nscreen\ntap BattleResultWaveEnd.OnOK\nwait 30\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				// The first wave won (its reward shown), then the second.
 				Assert.Contains("BattleManager/m_BattleUIMgr/m_EnemyInfoText: Old Bridge", screens[0]);
 				Assert.Contains("m_WaveNoText: 1/2", screens[0]);
@@ -114,7 +106,7 @@ namespace Tests
 		{
 			using (var game = Launcher(new GameProcess()))
 			{
-				string screen = Screens(game.Run(Launch + "tap Boot.OnMoveArmySelect\nwait 5\nscreen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(Launch + "tap Boot.OnMoveArmySelect\nwait 5\nscreen\nquit\n"))[0];
 				// Its game data is asked for with no player: refused, back to the title.
 				Assert.Contains("PopupAlert(Clone)/m_Text: This player is not registered on the server.", screen);
 			}
@@ -126,7 +118,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				game.Run(GameProcess.LoginCommands + "wait 15\nquit\n");
-				Assert.Equal(AndroidJavaObject.PushRegistrationId, Player(game)["devicePushToken"].GetValue<string>());
+				Assert.Equal(AndroidJavaObject.PushRegistrationId, PlayerState.Read(game)["devicePushToken"].GetValue<string>());
 			}
 		}
 

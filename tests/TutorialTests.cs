@@ -66,16 +66,7 @@ namespace Tests
 		private const string Login = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 10\n";
 
 		// The `screen` outputs of a run, in order.
-		private static string[] Screens(string output) => output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
-
-		// The registered player's record (not one of the server's other players) in the server stand-in's state.
-		private static JsonObject Player(GameProcess game)
-		{
-			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(game.PersistentDir, "server_state.json")));
-			return state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
-		}
-
-		private static int RecordedStep(GameProcess game) => Player(game)["tutorialProgress"].GetValue<int>();
+		private static int RecordedStep(GameProcess game) => PlayerState.Read(game)["tutorialProgress"].GetValue<int>();
 
 		// ---- job ----
 
@@ -86,7 +77,7 @@ namespace Tests
 			{
 				string output = game.Run(Register + "screen\n" + ChooseUnion(0) + SkipGachaAnimation + "screen\n" +
 					RestOfTheTutorial + "screen\nquit\n", 300);
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				// No step missed its button.
 				Assert.DoesNotContain("\n! ", output);
@@ -102,7 +93,7 @@ namespace Tests
 				Assert.Contains("menu: MainMenu", screens[2]);
 				Assert.Contains("popups: PopupNews", screens[2]);
 				Assert.Contains("m_MainMenuHeader/m_Levellbl: 2", screens[2]);
-				JsonObject player = Player(game);
+				JsonObject player = PlayerState.Read(game);
 				Assert.Equal(999999, player["tutorialProgress"].GetValue<int>());
 				Assert.True(player["beginnerMissionExplained"].GetValue<bool>());
 			}
@@ -118,19 +109,19 @@ namespace Tests
 				// (202001) is set without posting and 202002 is not a checkpoint, so the server has the union
 				// select's start (201001).
 				string output = game.Run(Register + ChooseUnion(0) + SkipGachaAnimation + "screen\nquit\n");
-				Assert.Contains("m_ShortTypeCardNameLbl: Aria", Screens(output)[0]);
+				Assert.Contains("m_ShortTypeCardNameLbl: Aria", PlayerState.Screens(output)[0]);
 				Assert.Equal(201001, RecordedStep(game));
 
 				// Started again, the tutorial goes on from there: the union select once more. Another union chosen,
 				// its members are drawn instead.
 				output = game.Run(Login + "wait 5\nscreen\n" + ChooseUnion(1) + SkipGachaAnimation + "screen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("menu: MenuUnionSelect", screens[0]);
 				Assert.Contains("PopupDescription(Clone)/m_TitleText: Choose your union(1/2)", screens[0]);
 				Assert.Contains("menu: GachaResult", screens[1]);
 				Assert.Contains("m_ShortTypeCardNameLbl: Celia", screens[1]);
 				Assert.DoesNotContain("m_ShortTypeCardNameLbl: Aria", screens[1]);
-				JsonObject player = Player(game);
+				JsonObject player = PlayerState.Read(game);
 				Assert.Equal(2, player["unionId"].GetValue<int>());
 				Assert.All(player["cards"].AsArray(), c => Assert.StartsWith("2", c["mstCardId"].GetValue<long>().ToString()));
 			}
@@ -149,7 +140,7 @@ namespace Tests
 
 				// Started again, the tutorial makes the battle anew (with the first unit, no helper) and it begins.
 				string output = game.Run(Login + "wait 5\nscreen\nquit\n");
-				string screen = Screens(output)[0];
+				string screen = PlayerState.Screens(output)[0];
 				Assert.Contains("BattleManager/m_BattleUIMgr/m_EnemyInfoText: Old Bridge", screen);
 				Assert.Contains("m_WaveNoText: 1/2", screen);
 				Assert.Equal(404001, RecordedStep(game));
@@ -165,14 +156,14 @@ namespace Tests
 				const string Friends = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n" +
 					"tap MainMenu.OnClickOption\nwait 1\ntap PopupOptionMain.OnClickButtonOrigin 7\nwait 2\nscreen\n";
 				string output = game.Run(Friends + "tap PopupDescription.OnClickOK\nwait 1\nquit\n");
-				Assert.Contains("menu: FriendListMenu", Screens(output)[0]);
-				Assert.Contains("PopupDescription(Clone)/m_TitleText: Friends", Screens(output)[0]);
-				Assert.True(Player(game)["dialogProgress"][(int)TutorialManager.eSecondProgress.Friend].GetValue<bool>());
+				Assert.Contains("menu: FriendListMenu", PlayerState.Screens(output)[0]);
+				Assert.Contains("PopupDescription(Clone)/m_TitleText: Friends", PlayerState.Screens(output)[0]);
+				Assert.True(PlayerState.Read(game)["dialogProgress"][(int)TutorialManager.eSecondProgress.Friend].GetValue<bool>());
 
 				// The next visit, after a restart, goes straight to the list.
 				output = game.Run(Friends + "quit\n");
-				Assert.Contains("menu: FriendListMenu", Screens(output)[0]);
-				Assert.DoesNotContain("PopupDescription", Screens(output)[0]);
+				Assert.Contains("menu: FriendListMenu", PlayerState.Screens(output)[0]);
+				Assert.DoesNotContain("PopupDescription", PlayerState.Screens(output)[0]);
 			}
 		}
 	}

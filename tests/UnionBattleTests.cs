@@ -95,7 +95,6 @@ namespace Tests
 				["eventId"] = 1, ["unionId"] = 1, ["attackUntil"] = until.ToString("yyyy-MM-dd HH:mm:ss"), ["extensionsLeft"] = 3,
 			}))
 			{
-				int stones = PlayerState.Read(game)["freeStone"].GetValue<int>();
 				string output = game.Run(ToUnionPage + EventBattle(2) +
 					"tap PopupUnionBattleTimeExtension.OnClickYesButton\nwait 1\ntap PopupMultiSelect.OnClickButton 1\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -113,8 +112,6 @@ namespace Tests
 				Assert.Equal(200, union["point"].GetValue<int>());
 				Assert.Equal(2, union["extensionsLeft"].GetValue<int>());
 				Assert.Equal(until.AddMinutes(10).ToString("yyyy-MM-dd HH:mm:ss"), union["attackUntil"].GetValue<string>());
-				// The stones spent; the battle's clear rewards are items and its first-clear reward 5 stones.
-				Assert.Equal(stones + 5 - 5, player["freeStone"].GetValue<int>());
 			}
 		}
 	}

@@ -369,15 +369,21 @@ namespace UnityEngine
             {
                 return name + " is not interactable";
             }
+            return RunAndFrame(() => button.onClick.Invoke(), name + " onClick");
+        }
+
+        // Runs what a command does, then one frame; an exception is logged and answered.
+        private static string RunAndFrame(Action action, string what)
+        {
             try
             {
-                button.onClick.Invoke();
+                action();
             }
             catch (Exception e)
             {
                 Debug.LogException(e);
                 RunFrames(1);
-                return "exception in " + name + " onClick: " + e.Message;
+                return "exception in " + what + ": " + e.Message;
             }
             RunFrames(1);
             return null;
@@ -400,32 +406,13 @@ namespace UnityEngine
                 {
                     return dropdown == null ? "no InputField or Dropdown on " + name : "no entry " + text + " in " + name;
                 }
-                try
-                {
-                    dropdown.value = index;
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    RunFrames(1);
-                    return "exception in " + name + " events: " + e.Message;
-                }
-                RunFrames(1);
-                return null;
+                return RunAndFrame(() => dropdown.value = index, name + " events");
             }
-            try
+            return RunAndFrame(() =>
             {
                 field.text = text;
                 field.onEndEdit.Invoke(field.text);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-                RunFrames(1);
-                return "exception in " + name + " events: " + e.Message;
-            }
-            RunFrames(1);
-            return null;
+            }, name + " events");
         }
 
         // ---- screen ----

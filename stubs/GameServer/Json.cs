@@ -1,12 +1,10 @@
 // Stand-in for the game server (not the real server): JSON text to and from plain values
 // (Dictionary<string,object>, List<object>, long, double, string, bool, null), the shapes the client's
-// MiniJSON reads.
+// MiniJSON reads; the MiniJSON stand-in does the writing and reading.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
-using System.Text.Json;
 
 namespace GameServer
 {
@@ -39,177 +37,61 @@ namespace GameServer
 		}
 
 		//=====================================================================
-		// Writing
+		// Writing and reading: MiniJSON's, with the server's own kinds made plain first
 		//=====================================================================
 
 		public static string Serialize(object value)
 		{
-			StringBuilder sb = new StringBuilder();
-			Write(sb, value);
-			return sb.ToString();
+			return MiniJSON.Json.Serialize(Plain(value));
 		}
-
-		private static void Write(StringBuilder sb, object value)
-		{
-			if (value == null)
-			{
-				sb.Append("null");
-			}
-			else if (value is string)
-			{
-				WriteString(sb, (string)value);
-			}
-			else if (value is bool)
-			{
-				sb.Append((bool)value ? "true" : "false");
-			}
-			else if (value is DateTime)
-			{
-				WriteString(sb, FormatTime((DateTime)value));
-			}
-			else if (value is Enum)
-			{
-				sb.Append(Convert.ToInt64(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
-			}
-			else if (value is int || value is long || value is uint || value is short || value is ushort || value is byte || value is sbyte)
-			{
-				sb.Append(Convert.ToInt64(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
-			}
-			else if (value is ulong)
-			{
-				sb.Append(((ulong)value).ToString(CultureInfo.InvariantCulture));
-			}
-			else if (value is float || value is double || value is decimal)
-			{
-				double d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
-				if (double.IsNaN(d) || double.IsInfinity(d))
-				{
-					d = 0;
-				}
-				sb.Append(d.ToString("R", CultureInfo.InvariantCulture));
-			}
-			else if (value is IDictionary)
-			{
-				IDictionary dict = (IDictionary)value;
-				sb.Append('{');
-				bool first = true;
-				foreach (DictionaryEntry entry in dict)
-				{
-					if (!first)
-					{
-						sb.Append(',');
-					}
-					first = false;
-					WriteString(sb, Convert.ToString(entry.Key, CultureInfo.InvariantCulture));
-					sb.Append(':');
-					Write(sb, entry.Value);
-				}
-				sb.Append('}');
-			}
-			else if (value is IEnumerable)
-			{
-				sb.Append('[');
-				bool first = true;
-				foreach (object item in (IEnumerable)value)
-				{
-					if (!first)
-					{
-						sb.Append(',');
-					}
-					first = false;
-					Write(sb, item);
-				}
-				sb.Append(']');
-			}
-			else
-			{
-				WriteString(sb, Convert.ToString(value, CultureInfo.InvariantCulture));
-			}
-		}
-
-		private static void WriteString(StringBuilder sb, string text)
-		{
-			sb.Append('"');
-			foreach (char c in text)
-			{
-				switch (c)
-				{
-					case '"': sb.Append("\\\""); break;
-					case '\\': sb.Append("\\\\"); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					default:
-						if (c < 0x20)
-						{
-							sb.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
-						}
-						else
-						{
-							sb.Append(c);
-						}
-						break;
-				}
-			}
-			sb.Append('"');
-		}
-
-		//=====================================================================
-		// Reading
-		//=====================================================================
 
 		/// <summary>
-		/// Parses JSON text (comments and trailing commas allowed) into plain values.
+		/// What MiniJSON would write otherwise: times as DATETIME_FORMAT text, floats as doubles (NaN and
+		/// infinity as 0), any sequence as a list, dictionary keys as invariant text.
+		/// </summary>
+		private static object Plain(object value)
+		{
+			if (value is DateTime)
+			{
+				return FormatTime((DateTime)value);
+			}
+			if (value is float || value is double || value is decimal)
+			{
+				double d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+				return double.IsNaN(d) || double.IsInfinity(d) ? 0.0 : d;
+			}
+			if (value is IDictionary)
+			{
+				Dictionary<string, object> dict = new Dictionary<string, object>();
+				foreach (DictionaryEntry entry in (IDictionary)value)
+				{
+					dict[Convert.ToString(entry.Key, CultureInfo.InvariantCulture)] = Plain(entry.Value);
+				}
+				return dict;
+			}
+			if (value is IEnumerable && !(value is string))
+			{
+				List<object> list = new List<object>();
+				foreach (object item in (IEnumerable)value)
+				{
+					list.Add(Plain(item));
+				}
+				return list;
+			}
+			return value;
+		}
+
+		/// <summary>
+		/// Parses JSON text (comments and trailing commas allowed) into plain values; text that is not JSON throws.
 		/// </summary>
 		public static object Deserialize(string text)
 		{
-			JsonDocumentOptions options = new JsonDocumentOptions
+			object value = MiniJSON.Json.Deserialize(text);
+			if (value == null && text.Trim() != "null")
 			{
-				AllowTrailingCommas = true,
-				CommentHandling = JsonCommentHandling.Skip,
-			};
-			using (JsonDocument doc = JsonDocument.Parse(text, options))
-			{
-				return ToValue(doc.RootElement);
+				throw new FormatException("Not JSON text.");
 			}
-		}
-
-		private static object ToValue(JsonElement element)
-		{
-			switch (element.ValueKind)
-			{
-				case JsonValueKind.Object:
-					Dictionary<string, object> dict = new Dictionary<string, object>();
-					foreach (JsonProperty property in element.EnumerateObject())
-					{
-						dict[property.Name] = ToValue(property.Value);
-					}
-					return dict;
-				case JsonValueKind.Array:
-					List<object> list = new List<object>();
-					foreach (JsonElement item in element.EnumerateArray())
-					{
-						list.Add(ToValue(item));
-					}
-					return list;
-				case JsonValueKind.String:
-					return element.GetString();
-				case JsonValueKind.Number:
-					long l;
-					if (element.TryGetInt64(out l))
-					{
-						return l;
-					}
-					return element.GetDouble();
-				case JsonValueKind.True:
-					return true;
-				case JsonValueKind.False:
-					return false;
-				default:
-					return null;
-			}
+			return value;
 		}
 
 		//=====================================================================

@@ -347,7 +347,7 @@ namespace GameServer
 		}
 
 		/// <summary>Data_BattleHelpUser (the same keys serve Data_BTResult_Helper).</summary>
-		private static Dictionary<string, object> HelperView(ApiContext ctx, UserState user, UserState helper)
+		internal static Dictionary<string, object> HelperView(ApiContext ctx, UserState user, UserState helper)
 		{
 			CardState card = LeaderCard(helper);
 			Dictionary<string, object> deck = Views.Deck(ctx.Data, helper, helper.Decks.Count > 0 ? helper.Decks[0] : new DeckState());
@@ -778,7 +778,7 @@ namespace GameServer
 			return d;
 		}
 
-		private static bool MissionReached(Dictionary<string, object> mission, BattleRun run)
+		internal static bool MissionReached(Dictionary<string, object> mission, BattleRun run)
 		{
 			switch (Json.GetUInt(mission, "mission_requirement_id"))
 			{

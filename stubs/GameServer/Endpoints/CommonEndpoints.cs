@@ -124,7 +124,7 @@ namespace GameServer
 			}
 		}
 
-		private static void ReadDevice(ApiContext ctx, UserState user)
+		internal static void ReadDevice(ApiContext ctx, UserState user)
 		{
 			if (ctx.Params.Has("appVersion"))
 			{

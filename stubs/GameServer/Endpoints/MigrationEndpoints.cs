@@ -56,22 +56,7 @@ namespace GameServer
 			}
 			user.TakeOverCode = string.Empty;
 			user.LoginHash = Rules.RandomHex(16);
-			if (ctx.Params.Has("appVersion"))
-			{
-				user.AppVersion = ctx.Params.GetString("appVersion");
-			}
-			if (ctx.Params.Has("deviceCode"))
-			{
-				user.DeviceCode = ctx.Params.GetInt("deviceCode");
-			}
-			if (ctx.Params.Has("deviceName"))
-			{
-				user.DeviceName = ctx.Params.GetString("deviceName");
-			}
-			if (ctx.Params.Has("deviceVersion"))
-			{
-				user.DeviceVersion = ctx.Params.GetString("deviceVersion");
-			}
+			CommonEndpoints.ReadDevice(ctx, user);
 			ctx.User = user;
 
 			Dictionary<string, object> result = new Dictionary<string, object>();

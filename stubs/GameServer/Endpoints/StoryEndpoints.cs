@@ -14,7 +14,7 @@ namespace GameServer
 	{
 		/// <summary>Data_MainStory.eLockType.</summary>
 		private const int LOCK_OPEN = (int)Data_MainStory.eLockType.Open;
-		private const int LOCK_NEXT_OPEN = (int)Data_MainStory.eLockType.NextOpen;
+		internal const int LOCK_NEXT_OPEN = (int)Data_MainStory.eLockType.NextOpen;
 		private const int LOCK_NOT_OPEN = (int)Data_MainStory.eLockType.NotOpen;
 
 		/// <summary>story/openMain openType (UnlockPopup.eUnlockType).</summary>
@@ -150,7 +150,7 @@ namespace GameServer
 		/// <summary>
 		/// The main stories of a union in reading order (chapter, then story number).
 		/// </summary>
-		private static List<Dictionary<string, object>> UnionStories(GameData data, uint unionId)
+		internal static List<Dictionary<string, object>> UnionStories(GameData data, uint unionId)
 		{
 			List<Dictionary<string, object>> list = data.Rows(MAIN_MASTER).FindAll(r => Json.GetUInt(r, "mst_union_id") == unionId);
 			list.Sort((a, b) =>
@@ -165,7 +165,7 @@ namespace GameServer
 		/// Open: free (no key and no stone price) or opened by the player. Next open: the story before it
 		/// in its union has been read, so it may be opened now. Not open: anything further on.
 		/// </summary>
-		private static int LockType(GameData data, UserState user, Dictionary<string, object> story)
+		internal static int LockType(GameData data, UserState user, Dictionary<string, object> story)
 		{
 			uint storyId = Json.GetUInt(story, "mst_main_story_id");
 			if (user.OpenedStories.Contains(storyId)
@@ -183,7 +183,7 @@ namespace GameServer
 		}
 
 		/// <summary>Data_StoryList.mainStory for the player.</summary>
-		private static List<object> MainStoryList(GameData data, UserState user)
+		internal static List<object> MainStoryList(GameData data, UserState user)
 		{
 			List<uint> unionIds = new List<uint>();
 			foreach (Dictionary<string, object> union in data.Rows("card/mst_union"))

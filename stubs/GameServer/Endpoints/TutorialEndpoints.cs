@@ -14,23 +14,13 @@ namespace GameServer
 		/// <summary>Configuration.eRewardType of a card.</summary>
 		private const int REWARD_CARD = (int)Configuration.eRewardType.Card;
 
-		/// <summary>Data_MainStory.eLockType values.</summary>
-		private const int LOCK_OPEN = (int)Data_MainStory.eLockType.Open;
-		private const int LOCK_NEXT_OPEN = (int)Data_MainStory.eLockType.NextOpen;
-		private const int LOCK_NOT_OPEN = (int)Data_MainStory.eLockType.NotOpen;
-
 		/// <summary>A stage battle (eBattleReturnType), of a normal quest (eBattleType), and its win (eWinCd).</summary>
 		private const int STAGE = (int)Configuration.eBattleReturnType.Normal;
 		private const int NORMAL_QUEST = (int)Configuration.eBattleType.Normal;
 		private const int WIN = (int)BattleConfig.eWinCd.Win;
-		/// <summary>mst_mission_requirement ids: clear the area, nobody falls, clear within param1 turns.</summary>
-		private const uint REQUIREMENT_CLEAR = 1;
-		private const uint REQUIREMENT_NOBODY_FALLS = 2;
-		private const uint REQUIREMENT_TURNS = 3;
 
-		/// <summary>Data_UserItem.eItemType: the story key, gacha points, and the first of the four magic crystals.</summary>
+		/// <summary>Data_UserItem.eItemType: the story key and the first of the four magic crystals.</summary>
 		private const uint ITEM_KEY = (uint)Data_UserItem.eItemType.Key;
-		private const uint ITEM_GACHA_POINT = (uint)Data_UserItem.eItemType.GachaPoint;
 		private const uint ITEM_CRYSTAL_FIRST = (uint)Data_UserItem.eItemType.MagicQuarts1;
 
 		public static void Register(EndpointTable table)
@@ -100,10 +90,10 @@ namespace GameServer
 		/// </summary>
 		private static void OpenTutorialStory(ApiContext ctx, UserState user)
 		{
-			foreach (Dictionary<string, object> row in UnionStories(ctx.Data, user.UnionId))
+			foreach (Dictionary<string, object> row in StoryEndpoints.UnionStories(ctx.Data, user.UnionId))
 			{
 				uint id = Json.GetUInt(row, "mst_main_story_id");
-				if (LockType(ctx.Data, user, row) == LOCK_NEXT_OPEN)
+				if (StoryEndpoints.LockType(ctx.Data, user, row) == StoryEndpoints.LOCK_NEXT_OPEN)
 				{
 					user.OpenedStories.Add(id);
 					Rules.AddItem(user, ITEM_KEY, -Math.Min(Rules.ItemCount(user, ITEM_KEY), Json.GetInt(row, "open_key_count")));
@@ -206,10 +196,10 @@ namespace GameServer
 		private static object SelectMainStory(ApiContext ctx)
 		{
 			UserState user = ctx.User;
-			List<Dictionary<string, object>> stories = UnionStories(ctx.Data, user.UnionId);
+			List<Dictionary<string, object>> stories = StoryEndpoints.UnionStories(ctx.Data, user.UnionId);
 			if (stories.Count == 0)
 			{
-				stories = UnionStories(ctx.Data, Rules.DefaultUnionId(ctx.Data));
+				stories = StoryEndpoints.UnionStories(ctx.Data, Rules.DefaultUnionId(ctx.Data));
 			}
 			if (stories.Count == 0)
 			{
@@ -348,34 +338,11 @@ namespace GameServer
 				{
 					continue;
 				}
-				list.Add(HelpUser(ctx, npc));
+				list.Add(BattleEndpoints.HelperView(ctx, ctx.User, npc));
 			}
 			Dictionary<string, object> result = new Dictionary<string, object>();
 			result["helpUserDataList"] = list;
 			return result;
-		}
-
-		private static Dictionary<string, object> HelpUser(ApiContext ctx, UserState npc)
-		{
-			CardState card = npc.Cards.Find(c => c.MstCardId == npc.MainCardId) ?? npc.Cards[0];
-			Dictionary<string, object> deck = Views.Deck(ctx.Data, npc, npc.Decks[0]);
-			Dictionary<string, object> d = new Dictionary<string, object>();
-			d["userID"] = npc.UserId;
-			d["mstCardID"] = card.MstCardId;
-			d["userName"] = npc.UserName;
-			d["cardLevel"] = card.Level;
-			d["friendFlg"] = 0;
-			d["userLevel"] = npc.Level;
-			d["deckData"] = deck;
-			d["totalPower"] = deck["totalPower"];
-			// What borrowing gives (battle.json helpPointItem, as for the stage battles' helpers).
-			d["helpPoint"] = 5;
-			d["mstItemID"] = Json.GetUInt(BattleEndpoints.BattleData(ctx.Data), "helpPointItem", ITEM_GACHA_POINT);
-			d["friendType"] = 0;
-			d["userEquippedHonorList"] = new List<object>();
-			d["iconType"] = Json.GetInt(ctx.Data.Card(card.MstCardId), "card_rare") >= 3 ? 9 : 0;
-			d["specialSkillDropMagnify"] = 0;
-			return d;
 		}
 
 		//=====================================================================
@@ -605,22 +572,7 @@ namespace GameServer
 				{
 					continue;
 				}
-				bool reached;
-				switch (Json.GetUInt(mission, "mission_requirement_id"))
-				{
-					case REQUIREMENT_CLEAR:
-						reached = run.Won;
-						break;
-					case REQUIREMENT_NOBODY_FALLS:
-						reached = run.Won && !run.AnyFell;
-						break;
-					case REQUIREMENT_TURNS:
-						reached = run.Won && run.Turns <= Json.GetInt(mission, "param1");
-						break;
-					default:
-						reached = false;
-						break;
-				}
+				bool reached = BattleEndpoints.MissionReached(mission, run);
 				achievement[no.ToString(CultureInfo.InvariantCulture)] = reached ? (int)BattleConfig.eMissionClearType.Clear : (int)BattleConfig.eMissionClearType.NotClear;
 			}
 			Dictionary<string, object> d = new Dictionary<string, object>();
@@ -641,79 +593,12 @@ namespace GameServer
 		private static object MainStoryList(ApiContext ctx)
 		{
 			UserState user = ctx.User;
-			List<uint> unionIds = new List<uint>();
-			foreach (Dictionary<string, object> union in ctx.Data.Rows("card/mst_union"))
-			{
-				unionIds.Add(Json.GetUInt(union, "mst_union_id"));
-			}
-			unionIds.Sort();
-			List<object> mainStory = new List<object>();
-			foreach (uint unionId in unionIds)
-			{
-				List<object> chapters = new List<object>();
-				Dictionary<string, object> chapter = null;
-				foreach (Dictionary<string, object> row in UnionStories(ctx.Data, unionId))
-				{
-					uint chapterId = Json.GetUInt(row, "chapter_id");
-					if (chapter == null || Json.GetUInt(chapter, "chapterID") != chapterId)
-					{
-						chapter = new Dictionary<string, object>();
-						chapter["chapterID"] = chapterId;
-						chapter["story"] = new List<object>();
-						chapters.Add(chapter);
-					}
-					uint id = Json.GetUInt(row, "mst_main_story_id");
-					Dictionary<string, object> story = new Dictionary<string, object>();
-					story["mstMainStoryID"] = id;
-					story["storyID"] = Json.GetUInt(row, "story_id");
-					story["lockType"] = LockType(ctx.Data, user, row);
-					story["readFlg"] = user.ReadStories.Contains(id) ? 1 : 2;
-					((List<object>)chapter["story"]).Add(story);
-				}
-				if (chapters.Count == 0)
-				{
-					continue;
-				}
-				Dictionary<string, object> entry = new Dictionary<string, object>();
-				entry["mstUnionID"] = unionId;
-				entry["chapter"] = chapters;
-				mainStory.Add(entry);
-			}
-
 			Dictionary<string, object> result = new Dictionary<string, object>();
-			result["mainStory"] = mainStory;
+			result["mainStory"] = StoryEndpoints.MainStoryList(ctx.Data, user);
 			result["mstUnionID"] = user.UnionId;
 			result["userItemDataList"] = Views.ItemList(user);
 			result["stone"] = user.FreeStone + user.PayStone;
 			return result;
-		}
-
-		/// <summary>mst_main_story rows of a union, by chapter then story.</summary>
-		private static List<Dictionary<string, object>> UnionStories(GameData data, uint unionId)
-		{
-			List<Dictionary<string, object>> rows = data.Rows("story/mst_main_story").FindAll(r => Json.GetUInt(r, "mst_union_id") == unionId);
-			rows.Sort((a, b) =>
-			{
-				int c = Json.GetInt(a, "chapter_id").CompareTo(Json.GetInt(b, "chapter_id"));
-				return c != 0 ? c : Json.GetInt(a, "story_id").CompareTo(Json.GetInt(b, "story_id"));
-			});
-			return rows;
-		}
-
-		/// <summary>
-		/// The rule of story/storyList: open when free or opened; next open (may be opened now) when the story
-		/// before it in its union has been read; else not open.
-		/// </summary>
-		private static int LockType(GameData data, UserState user, Dictionary<string, object> row)
-		{
-			uint id = Json.GetUInt(row, "mst_main_story_id");
-			if (user.OpenedStories.Contains(id) || (Json.GetInt(row, "open_key_count") <= 0 && Json.GetInt(row, "open_stone_count") <= 0))
-			{
-				return LOCK_OPEN;
-			}
-			List<Dictionary<string, object>> stories = UnionStories(data, Json.GetUInt(row, "mst_union_id"));
-			int index = stories.FindIndex(r => Json.GetUInt(r, "mst_main_story_id") == id);
-			return index <= 0 || user.ReadStories.Contains(Json.GetUInt(stories[index - 1], "mst_main_story_id")) ? LOCK_NEXT_OPEN : LOCK_NOT_OPEN;
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using UniRx.Operators;
 
 namespace Facebook.Unity
 {
@@ -15,7 +16,7 @@ namespace Facebook.Unity
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
             Log("Init");
-            NextFrame.Post(() =>
+            FrameTimers.Post(() =>
             {
                 IsInitialized = true;
                 if (onInitComplete != null)
@@ -46,7 +47,7 @@ namespace Facebook.Unity
             Uri picture, string mediaSource, FacebookDelegate<IShareResult> callback = null)
         {
             Log("FeedShare " + link + " (cancelled)");
-            NextFrame.Post(() =>
+            FrameTimers.Post(() =>
             {
                 if (callback != null)
                 {
@@ -62,7 +63,7 @@ namespace Facebook.Unity
                 FacebookDelegate<IPayResult> callback = null)
             {
                 Log("Canvas.Pay " + product + " (cancelled)");
-                NextFrame.Post(() =>
+                FrameTimers.Post(() =>
                 {
                     if (callback != null)
                     {
@@ -94,36 +95,6 @@ namespace Facebook.Unity
             public string Error { get { return null; } }
             public bool Cancelled { get { return true; } }
             public string RawResult { get { return "{\"cancelled\":true}"; } }
-        }
-
-        /// <summary>
-        /// Runs the SDK's answers on the next engine frame, never inside the call that asked.
-        /// </summary>
-        static class NextFrame
-        {
-            static readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
-            static bool hooked;
-
-            public static void Post(Action action)
-            {
-                if (!hooked)
-                {
-                    UnityEngine.EngineHost.OnFrame += Run;
-                    hooked = true;
-                }
-                pending.Add(new KeyValuePair<int, Action>(UnityEngine.Time.frameCount, action));
-            }
-
-            static void Run()
-            {
-                int frame = UnityEngine.Time.frameCount;
-                List<KeyValuePair<int, Action>> due = pending.Where(p => p.Key < frame).ToList();
-                pending.RemoveAll(p => p.Key < frame);
-                foreach (KeyValuePair<int, Action> p in due)
-                {
-                    p.Value();
-                }
-            }
         }
     }
 }

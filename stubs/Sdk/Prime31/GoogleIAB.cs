@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using UniRx.Operators;
 
 namespace Prime31
 {
@@ -21,7 +22,7 @@ namespace Prime31
         public static void init(string publicKey)
         {
             Log("init");
-            NextFrame.Post(GoogleIABManager.RaiseBillingSupported);
+            FrameTimers.Post(GoogleIABManager.RaiseBillingSupported);
         }
 
         public static void enableLogging(bool shouldLog)
@@ -41,7 +42,7 @@ namespace Prime31
         {
             Log("queryInventory " + (skus == null ? string.Empty : string.Join(",", skus)));
             List<GooglePurchase> purchases = owned.ToList();
-            NextFrame.Post(() => GoogleIABManager.RaiseQueryInventorySucceeded(purchases, new List<GoogleSkuInfo>()));
+            FrameTimers.Post(() => GoogleIABManager.RaiseQueryInventorySucceeded(purchases, new List<GoogleSkuInfo>()));
         }
 
         public static void purchaseProduct(string sku, string developerPayload)
@@ -49,7 +50,7 @@ namespace Prime31
             if (!succeedNextPurchase)
             {
                 Log("purchaseProduct " + sku + ": not paid (user canceled)");
-                NextFrame.Post(() => GoogleIABManager.RaisePurchaseFailed("User canceled (response: 1:User Canceled)", ResponseUserCanceled));
+                FrameTimers.Post(() => GoogleIABManager.RaisePurchaseFailed("User canceled (response: 1:User Canceled)", ResponseUserCanceled));
                 return;
             }
 
@@ -57,7 +58,7 @@ namespace Prime31
             GooglePurchase purchase = MakePurchase(sku, developerPayload);
             owned.Add(purchase);
             Log("purchaseProduct " + sku + ": paid by the test hook, order " + purchase.orderId);
-            NextFrame.Post(() =>
+            FrameTimers.Post(() =>
             {
                 GoogleIABManager.RaisePurchaseCompleteAwaitingVerification(purchase.originalJson, purchase.signature);
                 GoogleIABManager.RaisePurchaseSucceeded(purchase);
@@ -70,13 +71,13 @@ namespace Prime31
             if (purchase == null)
             {
                 Log("consumeProduct " + sku + ": not owned");
-                NextFrame.Post(() => GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned (response: 8:Item not owned)"));
+                FrameTimers.Post(() => GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned (response: 8:Item not owned)"));
                 return;
             }
 
             owned.Remove(purchase);
             Log("consumeProduct " + sku);
-            NextFrame.Post(() => GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase));
+            FrameTimers.Post(() => GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase));
         }
 
         /// <summary>
@@ -114,36 +115,6 @@ namespace Prime31
         static void Log(string text)
         {
             Console.Error.WriteLine("[GoogleIAB] " + text);
-        }
-
-        /// <summary>
-        /// Runs the store's answers on the next engine frame, never inside the call that asked.
-        /// </summary>
-        static class NextFrame
-        {
-            static readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
-            static bool hooked;
-
-            public static void Post(Action action)
-            {
-                if (!hooked)
-                {
-                    UnityEngine.EngineHost.OnFrame += Run;
-                    hooked = true;
-                }
-                pending.Add(new KeyValuePair<int, Action>(UnityEngine.Time.frameCount, action));
-            }
-
-            static void Run()
-            {
-                int frame = UnityEngine.Time.frameCount;
-                List<KeyValuePair<int, Action>> due = pending.Where(p => p.Key < frame).ToList();
-                pending.RemoveAll(p => p.Key < frame);
-                foreach (KeyValuePair<int, Action> p in due)
-                {
-                    p.Value();
-                }
-            }
         }
     }
 }

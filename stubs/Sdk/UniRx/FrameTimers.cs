@@ -1,7 +1,8 @@
 // Part of the UniRx stand-in: the main-thread clock of UniRx's timers. It runs on the engine's frames
 // (UnityEngine.EngineHost.OnFrame) and its virtual time (UnityEngine.Time.time), so every timer fires
 // on the main thread during a frame, never in the call that started it, and at most once a frame.
-// It also watches GameObjects so that streams end when their object is destroyed.
+// It also watches GameObjects so that streams end when their object is destroyed, and runs the
+// Facebook and Prime31 stand-ins' answers on the next frame (Post).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -58,6 +59,14 @@ namespace UniRx.Operators
             };
             timers.Add(timer);
             return timer;
+        }
+
+        /// <summary>
+        /// Runs action on the next frame, never inside the call that asked.
+        /// </summary>
+        public static void Post(Action action)
+        {
+            Schedule(TimeSpan.Zero, null, action);
         }
 
         /// <summary>
