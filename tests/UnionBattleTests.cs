@@ -9,10 +9,11 @@ namespace Tests
 {
 	public class UnionBattleTests
 	{
-		// Login to the main menu (closing the news), then the battle select's event quests: a player who has opened the
-		// union battle's page before is sent to it.
-		private const string ToUnionPage = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickBattle\nwait 3\n" +
-			"tap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\n";
+		// Login to the main menu (closing the news).
+		private const string Home = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n";
+
+		// The battle select's event quests: a player who has opened the union battle's page before is sent to it.
+		private const string EventQuests = "tap MainMenu.OnClickBattle\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\n";
 
 		// The page's event battle: quest n of the list (the festival first), the first helper and unit, auto-play, and the
 		// result's pages tapped through.
@@ -22,14 +23,13 @@ namespace Tests
 			"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\nscreen\n" +
 			string.Concat(Enumerable.Repeat("tap BattleResultManager.OnTap\nwait 1\n", 6)) + "wait 1\nscreen\n";
 
-		// A finished player who has seen the hint dialogs and opened the union battle's page (id 1).
+		// A finished player who has seen the hint dialogs.
 		private static GameProcess UnionPlayer(Action<JsonObject> edit = null)
 		{
 			GameProcess game = GameProcess.WithFinishedPlayer();
 			PlayerState.Edit(game, u =>
 			{
 				u["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
-				u["events"] = new JsonObject { ["pageKind"] = "union", ["pageId"] = 1 };
 				edit?.Invoke(u);
 			});
 			return game;
@@ -42,7 +42,8 @@ namespace Tests
 		{
 			using (GameProcess game = UnionPlayer())
 			{
-				string output = game.Run(ToUnionPage + "tap PopupEventRule.Close\nwait 1\nscreen\n" +
+				// The home screen's fifth banner links to the union battle (event 4).
+				string output = game.Run(Home + "tap Banner_4\nwait 6\ntap PopupEventRule.Close\nwait 1\nscreen\n" +
 					"tap UnionBattleMainMenu.OnUnionSelect\nwait 5\ntap MenuUnionSelect.OnClickSelectButton\nwait 1\nscreen\n" +
 					"tap PopupUnionSelect.OnClickButton 1\nwait 5\nscreen\n" + EventBattle(1) +
 					"tap PopupMultiSelect.OnClickButton 0\nwait 6\nscreen\n" +
@@ -52,7 +53,7 @@ namespace Tests
 					"tap UnionBattleMainMenu.OnUserRanking\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
-				// The event quests led to the page: no union chosen yet.
+				// The banner led to the page: no union chosen yet.
 				Assert.Contains("menu: UnionBattleMainMenu", screens[0]);
 				Assert.DoesNotContain("m_UserUnionNameLbl", screens[0]);
 				// The union choice: the first union, confirmed.
@@ -64,7 +65,8 @@ namespace Tests
 				Assert.Contains("PopupMultiSelect(Clone)/m_Title: Enemy attack", screens[4]);
 				Assert.Contains("m_StageSelectPref(Clone)/m_TitleNum: Enemy Union Attack", screens[5]);
 				Assert.Contains("m_StageSelectPref(Clone)/m_LastTimeText: <size=28>30</size> min left", screens[5]);
-				// The page again: the player's points, and the union's (5,200 before) with them.
+				// Back from the list, the battle select's event quests lead to the page again: the player's points, and the
+				// union's (5,200 before) with them.
 				Assert.Contains("UnionBattleMainMenu(Clone)/m_UserRaningGetPointLbl: 100 pt", screens[6]);
 				Assert.Contains("m_UnionRankingItemPrefab(Clone)/m_UnionNameLbl: Crimson Lancers\n" +
 					"UnitySceneManager/m_Root/UnionBattleMainMenu(Clone)/m_UnionRankingItemRootTra/m_UnionRankingItemPrefab(Clone)/m_TotalPointLbl: 5300 pt", screens[6]);
@@ -90,12 +92,15 @@ namespace Tests
 		{
 			// The enemy union's attack has 20 minutes left and can be extended three times.
 			DateTime until = DateTime.Now.AddMinutes(20);
-			using (GameProcess game = UnionPlayer(u => u["events"]["union"] = new JsonObject
+			using (GameProcess game = UnionPlayer(u => u["events"] = new JsonObject
 			{
-				["eventId"] = 1, ["unionId"] = 1, ["attackUntil"] = until.ToString("yyyy-MM-dd HH:mm:ss"), ["extensionsLeft"] = 3,
+				["pageKind"] = "union", ["pageId"] = 4, ["union"] = new JsonObject
+				{
+					["eventId"] = 4, ["unionId"] = 1, ["attackUntil"] = until.ToString("yyyy-MM-dd HH:mm:ss"), ["extensionsLeft"] = 3,
+				},
 			}))
 			{
-				string output = game.Run(ToUnionPage + EventBattle(2) +
+				string output = game.Run(Home + EventQuests + EventBattle(2) +
 					"tap PopupUnionBattleTimeExtension.OnClickYesButton\nwait 1\ntap PopupMultiSelect.OnClickButton 1\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

@@ -154,7 +154,7 @@ namespace GameServer
 		public static void KeepShownQuests(ApiContext ctx, List<Dictionary<string, object>> quests)
 		{
 			UserState user = ctx.User;
-			string page = PageEvent(ctx, user) == null ? "" : user.Events.PageKind;
+			string page = user == null || PageEvent(ctx, user) == null ? "" : user.Events.PageKind;
 			Dictionary<string, object> union = Json.GetObject(Events(ctx.Data), PAGE_UNION);
 			quests.RemoveAll(q =>
 			{
