@@ -238,9 +238,26 @@ namespace GameServer
 		{
 			uint areaId = Json.GetUInt(area, "mst_area_id");
 			AreaRecord record = FindArea(ctx.User, areaId);
+			BattleReward reward = ClearReward(ctx.Data, areaId, record == null || record.ClearCount == 0);
+			Dictionary<string, object> d = new Dictionary<string, object>();
+			d["areaID"] = areaId;
+			for (int i = 0; i < 3; i++)
+			{
+				d["mission" + (i + 1).ToString(CultureInfo.InvariantCulture) + "_complete_flg"] = record != null && record.Missions[i];
+			}
+			d["useBp"] = Json.GetInt(area, "use_ap");
+			d["possibleFlg"] = AreaOpen(ctx, area, questListType);
+			d["enemyDataList"] = EnemiesMet(AreaWaves(ctx.Data, area));
+			d["rewardDataList"] = BattleLog.RewardView(reward.Type, reward.Value, reward.Count);
+			return d;
+		}
+
+		/// <summary>Data_BattleArea enemyDataList: the enemies met in the waves, each once.</summary>
+		internal static List<object> EnemiesMet(List<BattleWave> waves)
+		{
 			List<object> enemies = new List<object>();
 			List<uint> seen = new List<uint>();
-			foreach (BattleWave wave in AreaWaves(ctx.Data, area))
+			foreach (BattleWave wave in waves)
 			{
 				foreach (BattleUnit enemy in wave.Enemies)
 				{
@@ -255,18 +272,7 @@ namespace GameServer
 					}
 				}
 			}
-			BattleReward reward = ClearReward(ctx.Data, areaId, record == null || record.ClearCount == 0);
-			Dictionary<string, object> d = new Dictionary<string, object>();
-			d["areaID"] = areaId;
-			for (int i = 0; i < 3; i++)
-			{
-				d["mission" + (i + 1).ToString(CultureInfo.InvariantCulture) + "_complete_flg"] = record != null && record.Missions[i];
-			}
-			d["useBp"] = Json.GetInt(area, "use_ap");
-			d["possibleFlg"] = AreaOpen(ctx, area, questListType);
-			d["enemyDataList"] = enemies;
-			d["rewardDataList"] = BattleLog.RewardView(reward.Type, reward.Value, reward.Count);
-			return d;
+			return enemies;
 		}
 
 		/// <summary>The area's reward for a clear: firstClearReward the first time, clearReward after.</summary>
@@ -527,6 +533,21 @@ namespace GameServer
 			user.BattleComeBackId = 0;
 		}
 
+		/// <summary>
+		/// P isWin (0 win, 1 loss): the end the client reports (a win the battle made must agree with); the battle is over.
+		/// R the win.
+		/// </summary>
+		internal static bool ReportedEnd(ApiContext ctx, UserState user, BattleRun run)
+		{
+			bool win = ctx.Params.GetInt("isWin", WIN) == WIN;
+			if (win && !run.Won)
+			{
+				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "This battle was not won.");
+			}
+			EndBattle(user);
+			return win;
+		}
+
 		/// <summary>R the unfinished stage battle from its start (Data_Battle).</summary>
 		private static object BattleComeback(ApiContext ctx)
 		{
@@ -550,12 +571,7 @@ namespace GameServer
 			GameData data = ctx.Data;
 			BattleRecord record = StageRecord(user);
 			BattleRun run = BattleLog.Run(record.Setup);
-			bool win = ctx.Params.GetInt("isWin", WIN) == WIN;
-			if (win && !run.Won)
-			{
-				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "This battle was not won.");
-			}
-			EndBattle(user);
+			bool win = ReportedEnd(ctx, user, run);
 			Dictionary<string, object> area = data.Row("quest/mst_area", record.AreaId);
 			Dictionary<string, object> result = new Dictionary<string, object>();
 			result["questID"] = Json.GetUInt(area, "mst_quest_id");

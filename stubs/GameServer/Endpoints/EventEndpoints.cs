@@ -417,6 +417,55 @@ namespace GameServer
 			return null;
 		}
 
+		/// <summary>userPoint / eventUserData: the next point reward (NextTier) and the points it needs (all 0 when none is left).</summary>
+		public static void AddNextReward(Dictionary<string, object> d, List<object> tiers, int point)
+		{
+			Dictionary<string, object> next = NextTier(tiers, point);
+			d["nextRewardNecessaryPoint"] = (next == null ? 0 : Json.GetInt(next, "point") - point).ToString(CultureInfo.InvariantCulture);
+			d["presentType"] = next == null ? 0 : Json.GetInt(next, "reward_type");
+			d["presentValue"] = next == null ? 0 : Json.GetUInt(next, "reward_type_value");
+			d["presentCount"] = next == null ? 0 : Json.GetInt(next, "reward_count");
+		}
+
+		/// <summary>receiveReward: gives the tier, which must be receivable (refused else). R rewardMessage and the player's game data.</summary>
+		public static Dictionary<string, object> ReceiveTier(ApiContext ctx, UserState user, Dictionary<string, object> tier, bool receivable, List<uint> received)
+		{
+			if (!receivable)
+			{
+				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "This reward can't be received.");
+			}
+			Dictionary<string, object> result = new Dictionary<string, object>();
+			result["rewardMessage"] = GiveTier(ctx, user, tier, received);
+			Views.AddUserGameData(result, ctx, user);
+			return result;
+		}
+
+		/// <summary>
+		/// receiveAllUserAchieveReward: gives every point reward reached and not received (refused when there is none). R
+		/// rewardMessage, isContainEventStory and the player's game data.
+		/// </summary>
+		public static Dictionary<string, object> ReceiveAllReached(ApiContext ctx, UserState user, List<object> tiers, int point, List<uint> received)
+		{
+			List<string> messages = new List<string>();
+			foreach (object item in tiers)
+			{
+				Dictionary<string, object> tier = item as Dictionary<string, object>;
+				if (PointRewardState(tier, point, received) == (int)Configuration.eReceiveButtonType.NotReceiveYet)
+				{
+					messages.Add(GiveTier(ctx, user, tier, received));
+				}
+			}
+			if (messages.Count == 0)
+			{
+				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "There is no reward to receive.");
+			}
+			Dictionary<string, object> result = new Dictionary<string, object>();
+			result["rewardMessage"] = string.Join("\n", messages);
+			result["isContainEventStory"] = false;
+			Views.AddUserGameData(result, ctx, user);
+			return result;
+		}
+
 		/// <summary>A reached point reward not received yet.</summary>
 		public static bool AnyReceivable(List<object> tiers, int point, List<uint> received)
 		{

@@ -16,7 +16,6 @@ namespace GameServer
 	internal static class PvpEndpoints
 	{
 		private const int PVP = (int)Configuration.eBattleReturnType.PvP;
-		private const int WIN = (int)BattleConfig.eWinCd.Win;
 		/// <summary>PvPListItem.E_BATTLE_STATE: not fought, won, lost.</summary>
 		private const int STATE_NONE = 0;
 		private const int STATE_WON = 1;
@@ -171,13 +170,7 @@ namespace GameServer
 		{
 			UserState user = ctx.User;
 			BattleRecord record = PvpRecordOf(user);
-			BattleRun run = BattleLog.Run(record.Setup);
-			bool win = ctx.Params.GetInt("isWin", WIN) == WIN;
-			if (win && !run.Won)
-			{
-				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "This battle was not won.");
-			}
-			BattleEndpoints.EndBattle(user);
+			bool win = BattleEndpoints.ReportedEnd(ctx, user, BattleLog.Run(record.Setup));
 			if (record.MstPvpId == user.Pvp.MstPvpId)
 			{
 				(win ? user.Pvp.Won : user.Pvp.Lost).Add(record.EnemyUserId);

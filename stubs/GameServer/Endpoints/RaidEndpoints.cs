@@ -37,7 +37,6 @@ namespace GameServer
 	internal static class RaidEndpoints
 	{
 		private const int COOP = (int)Configuration.eBattleReturnType.Coop;
-		private const int WIN = (int)BattleConfig.eWinCd.Win;
 		/// <summary>MenuRewardListItem.eAchiveType sent by receiveReward.</summary>
 		private const int ACHIEVE_ALL = (int)MenuRewardListItem.eAchiveType.All;
 		private const int ACHIEVE_POINT = (int)MenuRewardListItem.eAchiveType.Point;
@@ -203,17 +202,13 @@ namespace GameServer
 			RaidRecord record = Record(ctx, user);
 			EventEndpoints.OpenPage(user, EventEndpoints.PAGE_RAID, record.EventId);
 			List<object> tiers = Json.GetList(raid, "pointRewards");
-			Dictionary<string, object> next = EventEndpoints.NextTier(tiers, record.Point);
 			int rank = EventEndpoints.PlayerRank(Standings(ctx, record));
 			uint story = Json.GetUInt(raid, "openingStoryId");
 
 			Dictionary<string, object> point = new Dictionary<string, object>();
 			point["rank"] = rank;
 			point["point"] = record.Point.ToString(CultureInfo.InvariantCulture);
-			point["nextRewardNecessaryPoint"] = (next == null ? 0 : Json.GetInt(next, "point") - record.Point).ToString(CultureInfo.InvariantCulture);
-			point["presentType"] = next == null ? 0 : Json.GetInt(next, "reward_type");
-			point["presentValue"] = next == null ? 0 : Json.GetUInt(next, "reward_type_value");
-			point["presentCount"] = next == null ? 0 : Json.GetInt(next, "reward_count");
+			EventEndpoints.AddNextReward(point, tiers, record.Point);
 			point["receiveUserRewardFlg"] = EventEndpoints.AnyReceivable(tiers, record.Point, record.Received);
 			point["receiveRankingRewardFlg"] = RankingFinal(ctx)
 				&& Json.GetList(raid, "rankingRewards").Exists(t => EventEndpoints.RankingRewardState(t as Dictionary<string, object>, rank, true, record.Received) == (int)Configuration.eReceiveButtonType.NotReceiveYet);
@@ -371,12 +366,7 @@ namespace GameServer
 			UserState user = ctx.User;
 			BattleRecord battle = CoopRecord(user);
 			BattleRun run = BattleLog.Run(battle.Setup);
-			bool win = ctx.Params.GetInt("isWin", WIN) == WIN;
-			if (win && !run.Won)
-			{
-				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "This battle was not won.");
-			}
-			BattleEndpoints.EndBattle(user);
+			bool win = BattleEndpoints.ReportedEnd(ctx, user, run);
 			Dictionary<string, object> raid = Raid(ctx.Data);
 			RaidRecord record = Record(ctx, user);
 			BattleUnit boss = battle.Setup.Waves[0].Enemies[0];
@@ -501,14 +491,7 @@ namespace GameServer
 					receivable = false;
 					break;
 			}
-			if (!receivable)
-			{
-				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "This reward can't be received.");
-			}
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			result["rewardMessage"] = EventEndpoints.GiveTier(ctx, user, tier, record.Received);
-			Views.AddUserGameData(result, ctx, user);
-			return result;
+			return EventEndpoints.ReceiveTier(ctx, user, tier, receivable, record.Received);
 		}
 
 		/// <summary>P mstEventRaidID. Receives every point reward reached. R rewardMessage, isContainEventStory, game data.</summary>
@@ -517,24 +500,7 @@ namespace GameServer
 			UserState user = ctx.User;
 			Dictionary<string, object> raid = HeldRaid(ctx);
 			RaidRecord record = Record(ctx, user);
-			List<string> messages = new List<string>();
-			foreach (object item in Json.GetList(raid, "pointRewards"))
-			{
-				Dictionary<string, object> tier = item as Dictionary<string, object>;
-				if (EventEndpoints.PointRewardState(tier, record.Point, record.Received) == (int)Configuration.eReceiveButtonType.NotReceiveYet)
-				{
-					messages.Add(EventEndpoints.GiveTier(ctx, user, tier, record.Received));
-				}
-			}
-			if (messages.Count == 0)
-			{
-				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "There is no reward to receive.");
-			}
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			result["rewardMessage"] = string.Join("\n", messages);
-			result["isContainEventStory"] = false;
-			Views.AddUserGameData(result, ctx, user);
-			return result;
+			return EventEndpoints.ReceiveAllReached(ctx, user, Json.GetList(raid, "pointRewards"), record.Point, record.Received);
 		}
 
 		/// <summary>P mstEventRaidID. R rewardList [Data_EventReward] of the all-player rewards (by everyone's points), point_receive_time.</summary>

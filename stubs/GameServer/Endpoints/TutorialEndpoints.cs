@@ -393,23 +393,6 @@ namespace GameServer
 		private static object QuestList(ApiContext ctx)
 		{
 			Dictionary<string, object> battle = BattleSettings(ctx);
-			List<object> enemies = new List<object>();
-			List<uint> seen = new List<uint>();
-			foreach (BattleWave wave in Waves(ctx))
-			{
-				foreach (BattleUnit enemy in wave.Enemies)
-				{
-					if (!seen.Contains(enemy.EnemyId))
-					{
-						seen.Add(enemy.EnemyId);
-						Dictionary<string, object> e = new Dictionary<string, object>();
-						e["mst_enemy_id"] = enemy.EnemyId;
-						e["enemy_name"] = enemy.Name;
-						e["element_id"] = enemy.ElementId;
-						enemies.Add(e);
-					}
-				}
-			}
 			BattleReward reward = BattleEndpoints.Reward(Json.GetObject(battle, "clearReward"));
 			Dictionary<string, object> area = new Dictionary<string, object>();
 			area["areaID"] = Json.GetUInt(battle, "areaId");
@@ -418,7 +401,7 @@ namespace GameServer
 			area["mission3_complete_flg"] = false;
 			area["useBp"] = 0;
 			area["possibleFlg"] = true;
-			area["enemyDataList"] = enemies;
+			area["enemyDataList"] = BattleEndpoints.EnemiesMet(Waves(ctx));
 			area["rewardDataList"] = BattleLog.RewardView(reward.Type, reward.Value, reward.Count);
 
 			uint questId = Json.GetUInt(battle, "questId");

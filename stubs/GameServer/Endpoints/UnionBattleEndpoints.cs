@@ -163,7 +163,6 @@ namespace GameServer
 			EventEndpoints.OpenPage(user, EventEndpoints.PAGE_UNION, record.EventId);
 			List<object> tiers = HalfTiers(ev);
 			int point = HalfPoint(ev, record);
-			Dictionary<string, object> next = EventEndpoints.NextTier(tiers, point);
 			int rank = EventEndpoints.PlayerRank(Standings(ctx, ev, record));
 
 			Dictionary<string, object> info = new Dictionary<string, object>();
@@ -177,11 +176,8 @@ namespace GameServer
 			Dictionary<string, object> own = new Dictionary<string, object>();
 			own["rank"] = rank == 0 ? "-" : rank.ToString(CultureInfo.InvariantCulture);
 			own["point"] = point.ToString(CultureInfo.InvariantCulture);
-			own["nextRewardNecessaryPoint"] = (next == null ? 0 : Json.GetInt(next, "point") - point).ToString(CultureInfo.InvariantCulture);
+			EventEndpoints.AddNextReward(own, tiers, point);
 			own["editionType"] = Edition(ev);
-			own["presentType"] = next == null ? 0 : Json.GetInt(next, "reward_type");
-			own["presentValue"] = next == null ? 0 : Json.GetUInt(next, "reward_type_value");
-			own["presentCount"] = next == null ? 0 : Json.GetInt(next, "reward_count");
 			own["userRewardBadge"] = EventEndpoints.AnyReceivable(tiers, point, record.Received);
 			own["eventBattleFlg"] = AttackSeconds(ctx, record) > 0;
 
@@ -452,14 +448,7 @@ namespace GameServer
 						== (int)Configuration.eReceiveButtonType.NotReceiveYet;
 					break;
 			}
-			if (!receivable)
-			{
-				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "This reward can't be received.");
-			}
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			result["rewardMessage"] = EventEndpoints.GiveTier(ctx, user, tier, record.Received);
-			Views.AddUserGameData(result, ctx, user);
-			return result;
+			return EventEndpoints.ReceiveTier(ctx, user, tier, receivable, record.Received);
 		}
 
 		/// <summary>
@@ -472,25 +461,7 @@ namespace GameServer
 			Dictionary<string, object> ev = HeldEvent(ctx);
 			UnionBattleRecord record = Record(ctx, user);
 			bool second = ctx.Params.GetInt("editionFlg") == 1;
-			int point = second ? record.Point2 : record.Point;
-			List<string> messages = new List<string>();
-			foreach (object item in Json.GetList(ev, second ? "pointRewards2" : "pointRewards1"))
-			{
-				Dictionary<string, object> tier = item as Dictionary<string, object>;
-				if (EventEndpoints.PointRewardState(tier, point, record.Received) == (int)Configuration.eReceiveButtonType.NotReceiveYet)
-				{
-					messages.Add(EventEndpoints.GiveTier(ctx, user, tier, record.Received));
-				}
-			}
-			if (messages.Count == 0)
-			{
-				throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "There is no reward to receive.");
-			}
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			result["rewardMessage"] = string.Join("\n", messages);
-			result["isContainEventStory"] = false;
-			Views.AddUserGameData(result, ctx, user);
-			return result;
+			return EventEndpoints.ReceiveAllReached(ctx, user, Json.GetList(ev, second ? "pointRewards2" : "pointRewards1"), second ? record.Point2 : record.Point, record.Received);
 		}
 
 		/// <summary>P mstEventSupporterID, rank. R Data_Ranking of the players of the chosen union by points.</summary>
