@@ -11,7 +11,7 @@
 //   loss marker. The battle is made again from the start with all the choices so far, so what was replayed already
 //   stays the same, and the client splices in the log from the first entry of that turn (BattleManager
 //   .ReloadBattleData).
-// Used by the stage and PvP battles , the tutorial battle and the raid boss (union battles are stage battles): build a BattleSetup,
+// Used by the stage and PvP battles, the tutorial battle and the raid boss (union battles are stage battles): build a BattleSetup,
 // BattleLog.Run it, and turn the run into the answer with StageBattle / PvpBattle.
 using System;
 using System.Collections.Generic;
