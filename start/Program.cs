@@ -160,14 +160,16 @@ namespace Start
 			FieldInfo perfumeCategory = typeof(SkinShipTransferPerfumeItem).GetField("m_CategoryNum", BindingFlags.NonPublic | BindingFlags.Instance);
 			EngineHost.SetElementCount(typeof(SkinShipTransferPerfumeMenu), "m_TransferPefumeItems", 4, (c, i) => perfumeCategory.SetValue(c, i + 1));
 
-			// Gacha (issue 16): a page tab is a group button, the draw buttons are buttons; the result animator's ten-draw
-			// transitions: "multi" and "multi_next" lead to the transition state, "multi_start" to the next card's result.
+			// Gacha (issue 16): a page tab is a group button, the draw buttons are buttons; the result animator's transitions:
+			// the first tap's "start" leads to "Result" (a single draw waits for it while it plays), the ten-draw's "multi"
+			// and "multi_next" to the transition state, "multi_start" to the next card's result; a state plays half a second.
 			EngineHost.AddComponents(typeof(GachaMenu), "m_ButtonContent", typeof(GachaGroupBtn));
 			EngineHost.AddComponents(typeof(GachaPageItem), "m_SingleGachaBtnItem", typeof(UnityEngine.UI.Button));
 			EngineHost.AddComponents(typeof(GachaPageItem), "m_MultiGachaBtnItem", typeof(UnityEngine.UI.Button));
 			EngineHost.AddComponents(typeof(GachaPageItem), "m_ScoutGachaBtnItem", typeof(UnityEngine.UI.Button));
 			EngineHost.SetAnimatorTransitions(typeof(GachaResultAnimation), "m_GachaResultAnimator",
-				"multi", "10Ren_Trantision", "multi_next", "10Ren_Trantision", "multi_start", "10Ren_Result");
+				"start", "Result", "multi", "10Ren_Trantision", "multi_next", "10Ren_Trantision", "multi_start", "10Ren_Result");
+			EngineHost.SetAnimatorSeconds(typeof(GachaResultAnimation), "m_GachaResultAnimator", 0.5f);
 			// The price popup's frame tiles a raw image; a result's card and the rates' card detail are buttons.
 			EngineHost.AddComponents(typeof(PopupGachaConsumeConfirm), "m_FlameImagePattern", typeof(UnityEngine.UI.RawImage));
 			EngineHost.AddComponents(typeof(GachaResultStatus), "m_CardInfo", typeof(UnityEngine.UI.Button));

@@ -31,12 +31,13 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				PlayerState.Edit(game, u => u["freeStone"] = 55);
-				// One draw (its animation skipped with the skip button), ten more from the result's "again" (each card's
-				// animation tapped through: the ten-draw's transition state comes from the animator's transitions), back
+				// One draw (its animation tapped through: the first tap starts it, the next ends it), ten more from the
+				// result's "again" (each card's animation tapped through: the ten-draw's transition state comes from the
+				// animator's transitions), back
 				// to the gacha menu, one more draw and its shortage popup's yes, then home and the card list.
 				string tapThrough = string.Concat(Enumerable.Repeat("tap GachaResultAnimation.OnAnimationSkip\nwait 1\n", 12));
 				string output = game.Run(OpenGacha + Draw(0, "m_SingleGachaBtnItem") + "screen\n" + Confirm + CloseBonus +
-					"tap GachaResultAnimation.OnGachaSkip\nwait 4\nscreen\n" +
+					"tap GachaResultAnimation.OnAnimationSkip\nwait 1\ntap GachaResultAnimation.OnAnimationSkip\nwait 4\nscreen\n" +
 					"tap GachaResult.OnAgainMultiGachaClick\nwait 2\nscreen\n" + Confirm + CloseBonus + tapThrough + "wait 3\nscreen\n" +
 					"tap GachaResult.OnGachaTop\nwait 5\n" + Draw(0, "m_SingleGachaBtnItem") + "screen\n" + Confirm + "wait 2\nscreen\n" +
 					"tap PopupShopAgeCheck.ClosePopup\nwait 1\ntap GachaMenu.OnHome\nwait 5\ntap MainMenu.OnClickMainMenu 2\nwait 5\nscreen\nquit\n", 240);
