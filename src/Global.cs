@@ -398,11 +398,8 @@ public static class Global
 	public static int GetUserItemCount(uint itemId)
 	{
 		int count;
-		if (s_ItemCounts.TryGetValue(itemId, out count))
-		{
-			return count;
-		}
-		return 0;
+		s_ItemCounts.TryGetValue(itemId, out count);	// 0 when the item is not owned
+		return count;
 	}
 
 	/// <summary>Magic quartz 1 to 4, in that order.</summary>
@@ -1108,14 +1105,9 @@ public static class Global
 			int index = pair.IndexOf('=');
 			string key = index < 0 ? pair : pair.Substring(0, index);
 			string value = index < 0 ? string.Empty : pair.Substring(index + 1);
-			result[Unescape(key)] = Unescape(value);
+			result[Uri.UnescapeDataString(key)] = Uri.UnescapeDataString(value);
 		}
 		return result;
-	}
-
-	private static string Unescape(string text)
-	{
-		return Uri.UnescapeDataString(text);
 	}
 
 	/// <summary>Unix seconds (UTC) to local time.</summary>

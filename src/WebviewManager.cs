@@ -4,9 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The game's web view: one page at a time, either built into a popup of the game (CreateBuiltIn,
-/// closed by that popup with Delete) or in a popup frame of its own (CreatePopup, whose close
-/// button calls onClose). Headless: the page is not drawn; its address and title are kept and each
-/// load is logged.
+/// closed by that popup with Delete) or in a popup frame of its own (CreatePopup). Headless: the
+/// page is not drawn and has no close button of its own, so onClose is never called; its address
+/// and title are kept and each load is logged.
 /// </summary>
 public class WebviewManager : SingletonMonoBehaviour<WebviewManager>
 {
@@ -22,11 +22,6 @@ public class WebviewManager : SingletonMonoBehaviour<WebviewManager>
 	private bool m_IsOpen = false;
 	private string m_Title = string.Empty;
 	private string m_Url = string.Empty;
-	private string m_FramePath = null;		// ポップアップ枠のプレハブ（内蔵時はnull）
-	private Action m_OnClose = null;
-
-	/// <summary>Title shown over the page.</summary>
-	public string Title { get { return m_Title; } }
 	/// <summary>Address of the page shown, empty while closed.</summary>
 	public string Url { get { return m_Url; } }
 
@@ -42,21 +37,19 @@ public class WebviewManager : SingletonMonoBehaviour<WebviewManager>
 
 	/// <summary>
 	/// Opens the view inside a popup of the game, between two corners given as local UI positions
-	/// (origin at the screen centre; a headless view has no size). param is not used. onClose runs
-	/// when OnClickClose closes the view.
+	/// (origin at the screen centre; a headless view has no size). param and onClose are not used.
 	/// </summary>
 	public void CreateBuiltIn( Vector3 topLeft, Vector3 bottomRight, string title, object param = null, Action onClose = null )
 	{
-		Create( title, null, onClose );
+		Create( title, null );
 	}
 
 	/// <summary>
-	/// Opens the view in a popup frame (prefab path) with a title and a close button; onClose runs
-	/// when that button closes it. param is not used.
+	/// Opens the view in a popup frame (prefab path) with a title; param and onClose are not used.
 	/// </summary>
 	public void CreatePopup( Vector3 topLeft, Vector3 bottomRight, string title, string path, object param, Action onClose )
 	{
-		Create( title, path, onClose );
+		Create( title, path );
 	}
 
 	/// <summary>
@@ -64,7 +57,7 @@ public class WebviewManager : SingletonMonoBehaviour<WebviewManager>
 	/// </summary>
 	public void CreatePopup( string title, string path, object param, Action onClose )
 	{
-		Create( title, path, onClose );
+		Create( title, path );
 	}
 
 	/// <summary>
@@ -93,7 +86,7 @@ public class WebviewManager : SingletonMonoBehaviour<WebviewManager>
 	}
 
 	/// <summary>
-	/// Closes the view. onClose is not called here: it is for a close from inside the frame.
+	/// Closes the view.
 	/// </summary>
 	public void Delete()
 	{
@@ -107,8 +100,6 @@ public class WebviewManager : SingletonMonoBehaviour<WebviewManager>
 		m_IsOpen = false;
 		m_Title = string.Empty;
 		m_Url = string.Empty;
-		m_FramePath = null;
-		m_OnClose = null;
 	}
 
 	public void UpdateTitle( string title )
@@ -117,29 +108,14 @@ public class WebviewManager : SingletonMonoBehaviour<WebviewManager>
 		Debug.Log( "Webview: title " + m_Title );
 	}
 
-	/// <summary>
-	/// 閉じるボタン: the frame's close button closes the view and calls onClose.
-	/// </summary>
-	public void OnClickClose()
+	private void Create( string title, string framePath )
 	{
-		Action onClose = m_OnClose;
-		Delete();
-		if( onClose != null )
-		{
-			onClose();
-		}
-	}
-
-	private void Create( string title, string framePath, Action onClose )
-	{
-		// A view still open is replaced without its onClose.
+		// A view still open is replaced.
 		Delete();
 
 		m_IsOpen = true;
 		m_Title = title ?? string.Empty;
 		m_Url = string.Empty;
-		m_FramePath = framePath;
-		m_OnClose = onClose;
 		Debug.Log( "Webview: open " + m_Title + ( framePath != null ? " (" + framePath + ")" : string.Empty ) );
 	}
 

@@ -23,6 +23,11 @@ namespace Start
 
 		public static int Main(string[] args)
 		{
+			// A group of buttons numbered in order (MenuButtonContents.buttonNum) and a group of toggles numbered in order (ToggleContents.Id).
+			void Buttons(Type owner, string field, int count) =>
+				EngineHost.AddChildren(owner, field, typeof(MenuButtonContents), count, (c, i) => ((MenuButtonContents)c).buttonNum = i);
+			void Toggles(Type owner, string field, int count) =>
+				EngineHost.AddChildren(owner, field, typeof(ToggleContents), count, (c, i) => ((ToggleContents)c).Id = i);
 			EngineHost.RegisterScene("Startup", typeof(Startup));
 			EngineHost.RegisterScene("Boot", Common.Prepend(typeof(Boot)).ToArray());
 			EngineHost.RegisterScene("Splash", typeof(Splash));
@@ -77,12 +82,11 @@ namespace Start
 			EngineHost.AddComponents(typeof(CommonUI), "m_BPNumText2", typeof(CircleOutline));
 			EngineHost.AddComponents(typeof(MainMenuHeader), "m_Bplbl2", typeof(CircleOutline));
 			// The header's buttons, one per CommonUI.eButton, numbered in order as MenuButtonGroup reads them.
-			EngineHost.AddChildren(typeof(CommonUI), "m_ButtonGroup", typeof(MenuButtonContents), (int)CommonUI.eButton.Length,
-				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			Buttons(typeof(CommonUI), "m_ButtonGroup", (int)CommonUI.eButton.Length);
 
 			// The home screen's button groups: Story, Gacha, SkinShip, Battle; Edit, Option, Present, Mission, News, Correlation, Serial.
-			EngineHost.AddChildren(typeof(MainMenu), "m_MainMenuGroup", typeof(MenuButtonContents), 4, (c, i) => ((MenuButtonContents)c).buttonNum = i);
-			EngineHost.AddChildren(typeof(MainMenu), "m_InfoButtonGroup", typeof(MenuButtonContents), 7, (c, i) => ((MenuButtonContents)c).buttonNum = i);
+			Buttons(typeof(MainMenu), "m_MainMenuGroup", 4);
+			Buttons(typeof(MainMenu), "m_InfoButtonGroup", 7);
 
 			// The home screen's character stand (a downloaded bundle's prefab) with one form, whose object shows the stand image.
 			EngineHost.RegisterPrefab("st_00101", typeof(StoryChara));
@@ -199,16 +203,13 @@ namespace Start
 			// The crystal slider's cancel button is a button (the tutorial turns it off while it explains).
 			EngineHost.AddComponents(typeof(PopupTransferPerfumeSlider), "m_CancelButton", typeof(UnityEngine.UI.Button));
 			// The story menu's four buttons (Main, Card, Event, Still), numbered as its eStoryMenu.
-			EngineHost.AddChildren(typeof(StoryMenuSelect), "m_StoryMenuGroup", typeof(MenuButtonContents), 4,
-				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			Buttons(typeof(StoryMenuSelect), "m_StoryMenuGroup", 4);
 			// The main story's union buttons, one per union in union order.
-			EngineHost.AddChildren(typeof(ArmySelect), "m_ArmyGroup", typeof(MenuButtonContents), 5,
-				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			Buttons(typeof(ArmySelect), "m_ArmyGroup", 5);
 
 			// Options (issue 21): the option popup's 16 button labels and its 17 buttons, numbered as PopupOptionMain.eBUTTONID.
 			EngineHost.SetElementCount(typeof(PopupOptionMain), "m_Texts", 16);
-			EngineHost.AddChildren(typeof(PopupOptionMain), "m_ButtonGroup", typeof(MenuButtonContents), 17,
-				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			Buttons(typeof(PopupOptionMain), "m_ButtonGroup", 17);
 			// The game options' layout anchors (three a group, after the group's own), the volume sliders' 0-100 range and a
 			// slider's handle image (UtilSlider swaps its sprite).
 			EngineHost.AddChildren(typeof(OptionGameOption), "m_TrnsPrmParts", typeof(RectTransform), 3);
@@ -217,8 +218,8 @@ namespace Start
 			EngineHost.AddComponents(typeof(UnityEngine.UI.Slider), "m_HandleRect", typeof(UnityEngine.UI.Image));
 			// The text speed buttons, one per PlayerConfigData.eTextSpeed (fastest to slow), of the game options and of the
 			// game option popup in story and battle (with its three volume sliders).
-			EngineHost.AddChildren(typeof(OptionGameOption), "m_ToggleGroupContents", typeof(ToggleContents), 4, (c, i) => ((ToggleContents)c).Id = i);
-			EngineHost.AddChildren(typeof(PopupGameOption), "m_TextSpeedToggle", typeof(ToggleContents), 4, (c, i) => ((ToggleContents)c).Id = i);
+			Toggles(typeof(OptionGameOption), "m_ToggleGroupContents", 4);
+			Toggles(typeof(PopupGameOption), "m_TextSpeedToggle", 4);
 			EngineHost.SetElementCount(typeof(PopupGameOption), "m_SoundSliders", 3);
 			// Another player's profile page: its follow buttons and their labels, left, centre and right.
 			EngineHost.SetElementCount(typeof(FriendProfilePageUI), "m_BtnImgs", 3);
@@ -244,8 +245,7 @@ namespace Start
 			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_StageSelectPref", typeof(UnityEngine.UI.LayoutElement));
 			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_QuestGroup", typeof(UnityEngine.UI.HorizontalLayoutGroup));
 			EngineHost.SetElementCount(typeof(QuestSelectGroup), "m_Button", 3);
-			EngineHost.AddChildren(typeof(QuestSelectGroup), "m_ButtonGroup", typeof(MenuButtonContents), 3,
-				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			Buttons(typeof(QuestSelectGroup), "m_ButtonGroup", 3);
 			EngineHost.SetElementCount(typeof(QuestSelectButton), "m_IconImage", 3);
 			EngineHost.SetElementCount(typeof(PopupTroopSelect), "m_MissionImage", 3);
 			// The area detail and mission popups: a text and a mark per area mission, the detail's three subtitles, and
@@ -321,8 +321,7 @@ namespace Start
 			EngineHost.SetElementCount(typeof(ArmySelect), "m_ProgressNums", 5);
 			EngineHost.AddChildren(typeof(MainStorySelect), "m_ArmyPage", typeof(RectTransform), 5);
 			EngineHost.ShareObject(typeof(MainStorySelect), "m_ArmyPageGridRoot", "m_ArmyPage");
-			EngineHost.AddChildren(typeof(MainStorySelect), "m_ArmyIconGroup", typeof(MenuButtonContents), 7,
-				(c, i) => ((MenuButtonContents)c).buttonNum = i);
+			Buttons(typeof(MainStorySelect), "m_ArmyIconGroup", 7);
 			// A chapter banner's height is its layout element's.
 			EngineHost.AddComponents(typeof(ChapterSelectGroup), "m_ChapterItemPrefab", typeof(UnityEngine.UI.LayoutElement));
 			// A chapter's episode list holds five episode items; an episode's lock switch shows one of three objects,
@@ -409,7 +408,7 @@ namespace Start
 			EngineHost.AddComponents(typeof(MenuRanking), "m_ListItem", typeof(MenuRankingItem));
 			// The raid reward menu's two tabs (rank rewards, point rewards); its point list shows four rows at once (the
 			// list makes that many rows, and its receive-all goes through every row made).
-			EngineHost.AddChildren(typeof(MenuCoopReward), "m_Toggle", typeof(ToggleContents), 2, (c, i) => ((ToggleContents)c).Id = i);
+			Toggles(typeof(MenuCoopReward), "m_Toggle", 2);
 			FieldInfo shownRows = typeof(ItemListCreator).GetField("m_MaxDispCount", BindingFlags.NonPublic | BindingFlags.Instance);
 			EngineHost.FillObject(typeof(MenuCoopReward), "m_PointList", go => shownRows.SetValue(go.GetComponent<ItemListCreator>(), 4));
 			// A raid boss's coming (after an event quest won) plays for three seconds: the cut-in starts the white fade-out to
@@ -432,7 +431,7 @@ namespace Start
 			EngineHost.SetElementCount(typeof(MenuUnionBattleRewardList), "m_TxtAllReceive", 2);
 			EngineHost.AddComponents(typeof(MenuUnionBattleRewardList), "m_rctRewardItem", typeof(MenuRewardListItem));
 			EngineHost.AddComponents(typeof(MenuUnionBattleRewardList), "m_rctRewardRankingItem", typeof(MenuRewardRankingListItem));
-			EngineHost.AddChildren(typeof(UnionBattleUnionRewardMenu), "m_ToggleGroup", typeof(ToggleContents), 2, (c, i) => ((ToggleContents)c).Id = i);
+			Toggles(typeof(UnionBattleUnionRewardMenu), "m_ToggleGroup", 2);
 			EngineHost.AddComponents(typeof(UnionBattleUnionRewardMenu), "m_UnionWinRewardItem", typeof(MenuRewardRankingListItem));
 			EngineHost.AddComponents(typeof(UnionBattleUnionRewardMenu), "m_UnionLoseRewardItem", typeof(MenuRewardRankingListItem));
 

@@ -3,7 +3,6 @@
 // win and loss), the heal and the continue that change the log, the retreat, and the result's level-up and rewards.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -27,26 +26,12 @@ namespace Tests
 		private static GameProcess NewPlayer(Action<JsonObject> edit = null)
 		{
 			GameProcess game = GameProcess.WithFinishedPlayer();
-			EditPlayer(game, u =>
+			PlayerState.Edit(game, u =>
 			{
-				u["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
+				PlayerState.SeeAllHints(u);
 				edit?.Invoke(u);
 			});
 			return game;
-		}
-
-		private static JsonObject Player(GameProcess game)
-		{
-			JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(game.PersistentDir, "server_state.json")));
-			return state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
-		}
-
-		private static void EditPlayer(GameProcess game, Action<JsonObject> edit)
-		{
-			string path = Path.Combine(game.PersistentDir, "server_state.json");
-			JsonNode state = JsonNode.Parse(File.ReadAllText(path));
-			edit(state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true));
-			File.WriteAllText(path, state.ToJsonString());
 		}
 
 		private static JsonArray Cleared(uint areaId) =>
@@ -54,8 +39,6 @@ namespace Tests
 
 		private static int ItemCount(JsonObject player, uint itemId) =>
 			player["items"].AsArray().Where(i => i["mstItemId"].GetValue<uint>() == itemId).Select(i => i["count"].GetValue<int>()).FirstOrDefault();
-
-		private static string[] Screens(string output) => output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 
 		// The numbers the damage popups show, in order, a number once for each hit (a critical hit shows as two halves).
 		private static List<string> Damages(IEnumerable<string> screens)
@@ -86,7 +69,7 @@ namespace Tests
 			{
 				string output = game.Run(ToBattleSelect + "screen\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 5\nscreen\nback\nwait 3\n" +
 					"tap MenuBattleSelect.OnTouchMainBattle 1\nwait 5\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("menu: MenuBattleSelect", screens[0]);
 				Assert.Contains("/m_MainText: Main Quests", screens[0]);
@@ -114,7 +97,7 @@ namespace Tests
 					"tap BattleResultWaveEnd.OnOK\nwait 50\nscreen\n" +
 					"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\nscreen\ntap BattleResultManager.OnTap\nwait 1\nscreen\n" +
 					"tap BattleResultManager.OnTap\nwait 1\nscreen\ntap BattleResultManager.OnTap\nwait 5\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				// The quest list: the chapter's three areas with their BP.
 				Assert.Contains("m_StageSelectPref(Clone)/m_TitleNum: Border Patrol", screens[0]);
@@ -137,7 +120,7 @@ namespace Tests
 				// Back to the quest list.
 				Assert.Contains("menu: MenuStageBattleSelect", screens[9]);
 
-				JsonObject player = Player(game);
+				JsonObject player = PlayerState.Read(game);
 				Assert.Null(player["battle"]);
 				Assert.Equal(0, player["battleComeBackId"].GetValue<int>());
 				JsonObject area = player["areas"].AsArray().Single().AsObject();
@@ -153,18 +136,18 @@ namespace Tests
 			using (GameProcess game = NewPlayer())
 			{
 				game.Run(ToQuests(0) + StartArea(0, 0) + "wait 8\nquit\n");
-				Assert.Equal(1, Player(game)["battleComeBackId"].GetValue<int>());
+				Assert.Equal(1, PlayerState.Read(game)["battleComeBackId"].GetValue<int>());
 
 				string output = game.Run(GameProcess.LoginCommands + "screen\ntap PopupMultiSelect.OnClickButton 0\nwait 15\nscreen\n" +
 					"tap BattleManager.Skip\nwait 10\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupMultiSelect(Clone)/m_Title: Resume battle", screens[0]);
 				Assert.Contains("m_BattleUIMgr/m_EnemyInfoText: Old Bridge", screens[1]);
 				Assert.Contains("m_BattleUIMgr/m_WaveNoText: 1/2", screens[1]);
 				// The resumed battle plays to its result.
 				Assert.Contains("m_RewardPref(Clone)/m_GetExpText: +30", screens[2]);
-				Assert.Null(Player(game)["battle"]);
+				Assert.Null(PlayerState.Read(game)["battle"]);
 			}
 		}
 
@@ -177,7 +160,7 @@ namespace Tests
 			{
 				string sampling = string.Concat(Enumerable.Repeat("wait 0.25\nscreen\n", 100));
 				string output = game.Run(ToQuests(0) + StartArea(0, 0) + sampling + "tap BattleResultWaveEnd.OnOK\nwait 8\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				// Turn 1 of Old Bridge, fastest first: the helper (atk 206) hits a raider (def 30): 191; the archer's
 				// critical hit on the leader: 70; the leader's critical hit (172) shows as two halves; the other two
@@ -196,7 +179,7 @@ namespace Tests
 			{
 				string output = game.Run(ToQuests(1) + StartArea(0, 1) + "wait 40\nscreen\ntap PopupBattleContinue.OnYes\nwait 40\nscreen\n" +
 					"tap PopupBattleContinue.OnNo\nwait 5\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("popups: PopupBattleContinue", screens[0]);
 				Assert.Contains("PopupBattleContinue(Clone)/m_Message2: Use a stone to continue?\\nStones: 50 → <color=#ff3c3c>49</color>", screens[0]);
@@ -204,7 +187,7 @@ namespace Tests
 				Assert.Contains("Stones: 49 → <color=#ff3c3c>48</color>", screens[1]);
 				Assert.Contains("menu: MenuStageBattleSelect", screens[2]);
 
-				JsonObject player = Player(game);
+				JsonObject player = PlayerState.Read(game);
 				Assert.Equal(49, player["freeStone"].GetValue<int>());
 				Assert.Null(player["battle"]);
 				Assert.DoesNotContain(player["areas"].AsArray(), a => a["areaId"].GetValue<int>() == 202);
@@ -220,14 +203,14 @@ namespace Tests
 			{
 				string output = game.Run(ToQuests(0) + StartArea(0, 1) + "wait 30\ntap BattleResultWaveEnd.OnOK\nwait 30\nscreen\n" +
 					"tap BattleCutInHeal.OnTap\nwait 2\ntap BattleCutInHeal.LongPress\nwait 3\nscreen\ntap BattleCutInHeal.OnTap\nwait 30\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("m_CutInHeal/m_TextName: Aria", screens[0]);
 				Assert.Contains("m_HealGauge/m_HealPointText: 3/3", screens[0]);
 				Assert.Contains("m_HealGauge/m_HealPointText: 2/3", screens[1]);
 				// The healed leader's wave is won: the result.
 				Assert.Contains("m_RewardPref(Clone)/m_GetExpText: +40", screens[2]);
-				Assert.Contains(Player(game)["areas"].AsArray(), a => a["areaId"].GetValue<int>() == 102);
+				Assert.Contains(PlayerState.Read(game)["areas"].AsArray(), a => a["areaId"].GetValue<int>() == 102);
 			}
 		}
 
@@ -238,11 +221,11 @@ namespace Tests
 			{
 				string output = game.Run(ToQuests(0) + StartArea(0, 0) + "wait 8\ntap BattleMenu.OnMenu\nwait 1\ntap PopupBattleMenu.OnRetire\nwait 1\n" +
 					"screen\ntap PopupBattleRetireConf.OnYes\nwait 5\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupBattleRetireConf(Clone)/m_Message: Retreat from this battle?", screens[0]);
 				Assert.Contains("menu: MenuStageBattleSelect", screens[1]);
-				JsonObject player = Player(game);
+				JsonObject player = PlayerState.Read(game);
 				Assert.Null(player["battle"]);
 				Assert.Empty(player["areas"].AsArray());
 				// The BP stays spent.
@@ -257,7 +240,7 @@ namespace Tests
 			using (GameProcess game = NewPlayer(u => u["exp"] = 40))
 			{
 				string output = game.Run(ToQuests(0) + StartArea(0, 0) + "wait 8\ntap BattleManager.Skip\nwait 10\nscreen\nquit\n");
-				string result = Screens(output)[0];
+				string result = PlayerState.Screens(output)[0];
 
 				Assert.Contains("m_ResultLvUp/m_Title: Level up!", result);
 				Assert.Contains("m_ResultLvUp/m_UserLvText: 2", result);
@@ -265,7 +248,7 @@ namespace Tests
 				Assert.Contains("m_ResultLvUp/m_AfterBPText: 11", result);
 				Assert.Contains("m_ResultLvUp/m_RewardMsgText: × 5", result);
 
-				JsonObject player = Player(game);
+				JsonObject player = PlayerState.Read(game);
 				Assert.Equal(2, player["level"].GetValue<int>());
 				Assert.Equal(70, player["exp"].GetValue<int>());
 				// 50 stones + 5 for the level + 10 for the first clear + 5 for each of the three area missions.

@@ -50,6 +50,13 @@ namespace Tests
 
 	public class CardTests
 	{
+		// The card list's mode button (CardSelectBase.OnClickLeave or OnClickAlbum), the member at that place picked, run
+		// (a screen), then the confirm popup's OK (a screen).
+		private static string PickAndRun(string mode, int place) =>
+			CardPlayer.Login + CardPlayer.OpenSkinshipList +
+			"tap CardSelectBase." + mode + "\ntap m_CardGridItemRect(Clone)[" + place + "]/CardGridItem.OnItemTap\ntap CardSelectBase.OnClickRun\nwait 1\nscreen\n" +
+			"tap PopupNameList.OnClickButton 1\nwait 2\nscreen\nquit\n";
+
 		// ---- jobs ----
 
 		[Fact]
@@ -74,9 +81,7 @@ namespace Tests
 			using (GameProcess game = CardPlayer.Start())
 			{
 				// Leave mode, pick Celia (fifth), run, confirm.
-				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList +
-					"tap CardSelectBase.OnClickLeave\ntap m_CardGridItemRect(Clone)[4]/CardGridItem.OnItemTap\ntap CardSelectBase.OnClickRun\nwait 1\nscreen\n" +
-					"tap PopupNameList.OnClickButton 1\nwait 2\nscreen\nquit\n");
+				string output = game.Run(PickAndRun("OnClickLeave", 4));
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupNameList(Clone)/m_CharasText: [Recruit]Celia", screens[0]);
@@ -96,9 +101,7 @@ namespace Tests
 		{
 			using (GameProcess game = CardPlayer.Start())
 			{
-				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList +
-					"tap CardSelectBase.OnClickAlbum\ntap m_CardGridItemRect(Clone)[5]/CardGridItem.OnItemTap\ntap CardSelectBase.OnClickRun\nwait 1\nscreen\n" +
-					"tap PopupNameList.OnClickButton 1\nwait 2\nscreen\nquit\n");
+				string output = game.Run(PickAndRun("OnClickAlbum", 5));
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupNameList(Clone)/m_CharasText: [Recruit]Elin", screens[0]);

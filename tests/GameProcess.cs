@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 
 namespace Tests
 {
@@ -120,5 +122,31 @@ namespace Tests
 			{
 			}
 		}
+	}
+
+	// The player's record in the server stand-in's state file (server_state.json), read and changed between runs.
+	internal static class PlayerState
+	{
+		private static string FilePath(GameProcess game) => Path.Combine(game.PersistentDir, "server_state.json");
+
+		public static JsonObject Read(GameProcess game)
+		{
+			JsonNode state = JsonNode.Parse(File.ReadAllText(FilePath(game)));
+			return state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
+		}
+
+		public static void Edit(GameProcess game, Action<JsonObject> edit)
+		{
+			JsonNode state = JsonNode.Parse(File.ReadAllText(FilePath(game)));
+			edit(state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true));
+			File.WriteAllText(FilePath(game), state.ToJsonString());
+		}
+
+		// The later hint dialogs (dialogProgress, twelve of them) marked seen, so none stands in front of a job's popups.
+		public static void SeeAllHints(JsonObject player) =>
+			player["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
+
+		// The `screen` outputs of a run, in order.
+		public static string[] Screens(string output) => output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 	}
 }

@@ -8,28 +8,6 @@ using Xunit;
 
 namespace Tests
 {
-	// The player's record in the server stand-in's state file (server_state.json), read and changed between runs.
-	internal static class PlayerState
-	{
-		private static string FilePath(GameProcess game) => Path.Combine(game.PersistentDir, "server_state.json");
-
-		public static JsonObject Read(GameProcess game)
-		{
-			JsonNode state = JsonNode.Parse(File.ReadAllText(FilePath(game)));
-			return state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
-		}
-
-		public static void Edit(GameProcess game, Action<JsonObject> edit)
-		{
-			JsonNode state = JsonNode.Parse(File.ReadAllText(FilePath(game)));
-			edit(state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true));
-			File.WriteAllText(FilePath(game), state.ToJsonString());
-		}
-
-		// The `screen` outputs of a run, in order.
-		public static string[] Screens(string output) => output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
-	}
-
 	public class HomeTests
 	{
 		private const string Login = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\n";

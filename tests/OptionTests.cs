@@ -21,9 +21,6 @@ namespace Tests
 		private const int GameOption = 1, Profile = 2, ItemList = 4, Album = 5, Friend = 7, Credit = 8, Help = 10,
 			DataTakeOver = 13, VoiceControl = 14, Sns = 15;
 
-		// The `screen` outputs of a run, in order.
-		private static string[] Screens(string output) => output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
-
 		// The registered player's record (not one of the server's other players) in the server stand-in's state.
 		private static JsonObject Player(GameProcess game, string playerId = null)
 		{
@@ -43,13 +40,13 @@ namespace Tests
 				string output = game.Run(Login + Option(GameOption) + "screen\n" +
 					"tap OptionGameOption.SliderValuChangeBGM 40\ntap OptionGameOption.SliderValuChangePushNoticeAdmin 0\n" +
 					"tap OptionGameOption.onDecisionClick\nwait 1\nquit\n");
-				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextTitle: Music", Screens(output)[0]);
-				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 100%", Screens(output)[0]);
+				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextTitle: Music", PlayerState.Screens(output)[0]);
+				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 100%", PlayerState.Screens(output)[0]);
 				Assert.Equal(0, Player(game)["receiveFlg"].GetValue<int>());
 
 				// After a restart the music slider starts at 40.
 				output = game.Run(Login + Option(GameOption) + "screen\nquit\n");
-				string screen = Screens(output)[0];
+				string screen = PlayerState.Screens(output)[0];
 				Assert.Contains("menu: OptionGameOption", screen);
 				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 40%", screen);
 			}
@@ -65,7 +62,7 @@ namespace Tests
 					"tap ArmySelect.OnClickArmy 0\nwait 3\ntap m_StoryGroup0/StorySelectItem.OnClick\nwait 4\n" +
 					"tap StoryScenario.OnTouchTextEria\nwait 1\ntap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchOption\nwait 1\nscreen\n" +
 					"tap PopupGameOption.SliderValuChange 0 30\ntap PopupGameOption.OnClickButton 1\nwait 2\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("popups: PopupGameOption", screens[0]);
 				Assert.Contains("PopupGameOption(Clone)/m_SoundSliders0/m_TextTitle: Music", screens[0]);
 				Assert.Contains("PopupGameOption(Clone)/m_EffectSlider/m_TextTitle: Battle effects", screens[0]);
@@ -73,7 +70,7 @@ namespace Tests
 
 				// The game options after a restart: music at 30.
 				output = game.Run(Login + Option(GameOption) + "screen\nquit\n");
-				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 30%", Screens(output)[0]);
+				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 30%", PlayerState.Screens(output)[0]);
 			}
 		}
 
@@ -84,7 +81,7 @@ namespace Tests
 			{
 				string output = game.Run(Login + Option(Profile) + "screen\n" +
 					"type m_UserNameInput Bella\ntap ProfilePageMenu.OnUserNameValueCheck\ntap ProfilePageMenu.OnUserNameChangeBtn\nwait 1\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("menu: ProfilePageMenu", screens[0]);
 				Assert.Contains("m_UserProfileUI/m_UserNameInput/m_TextComponent: Ann", screens[0]);
 				Assert.Contains("m_UserProfileUI/m_UserNickNameInput/m_TextComponent: Annie", screens[0]);
@@ -99,7 +96,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string screen = Screens(game.Run(Login + Option(ItemList) + "screen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(Login + Option(ItemList) + "screen\nquit\n"))[0];
 				Assert.Contains("menu: OptionItemList", screen);
 				Assert.Contains("m_txtItemName: Stone ×50", screen);
 				Assert.Contains("m_txtItemName: Story Key ×3", screen);
@@ -115,7 +112,7 @@ namespace Tests
 				// The roll of the union's characters; the next one (Bram, one card) and its card.
 				string output = game.Run(Login + Option(Album) + "screen\ntap AlbumCharaRoll.Roll 1\nwait 1\n" +
 					"tap AlbumCharaSelect.OnClickChara\nwait 3\nscreen\ntap CardInfo.OnClick\nwait 3\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("menu: AlbumCharaSelect", screens[0]);
 				Assert.Contains("m_MoveObjects0/m_CharaName: Aria", screens[0]);
 				Assert.Contains("m_MoveObjects1/m_CharaName: Bram", screens[0]);
@@ -138,7 +135,7 @@ namespace Tests
 					"type m_TextInputField 300001001\ntap FriendSearchMenu.OnSearch\nwait 1\nscreen\n" +
 					"tap PopupFriendSearchResult.OnFollow\nwait 1\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\ntap FriendSearchMenu.OnBack\nwait 2\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("menu: FriendListMenu", screens[0]);
 				Assert.Contains("m_FriendListEmptyLbl: You don't follow anyone yet.", screens[0]);
 				// An id nobody has.
@@ -158,7 +155,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string screen = Screens(game.Run(Login + Option(Credit) + "screen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(Login + Option(Credit) + "screen\nquit\n"))[0];
 				Assert.Contains("menu: OptionCredit", screen);
 				Assert.Contains("m_ItemOrigin(Clone)/m_txtCenter: Game", screen);
 				Assert.Contains("m_ItemOrigin(Clone)/m_txtLeft: Planning and programming\\nArt and sound\\n", screen);
@@ -177,7 +174,7 @@ namespace Tests
 				File.WriteAllText(voice, "voice");
 				string output = game.Run(Login + Option(VoiceControl) + "tap VoiceMangeMenu.OnClickMainStory\nwait 2\n" +
 					"tap MainStoryVoiceMenu.OnAllDelete\nwait 1\nscreen\ntap PopupMultiSelect.OnClickButton 1\nwait 2\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("PopupMultiSelect(Clone)/m_Text: Delete all main story voices?", screens[0]);
 				Assert.Contains("m_MessageLbl1: Deleted all main story voices.", screens[1]);
 				Assert.False(File.Exists(voice));
@@ -189,7 +186,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string screen = Screens(game.Run(Login + Option(Help) + "screen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(Login + Option(Help) + "screen\nquit\n"))[0];
 				Assert.Contains("PopupOptionHelp(Clone)/m_Title: Help", screen);
 				Assert.Matches(@"webview: \S+/webview/help/", screen);
 			}
@@ -202,7 +199,7 @@ namespace Tests
 			{
 				string output = game.Run(Login + Option(Sns) + "screen\ntap PopupOptionSns.OnClickButton 2\nwait 2\nscreen\n" +
 					"tap PopupOptionSnsRecieved.OnClickButton 0\nwait 1\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("PopupOptionSns(Clone)/m_Texts1: Send on LINE", screens[0]);
 				Assert.Contains("m_Contents(Clone)/m_Texts1: The first share brings you stones.", screens[0]);
 				// The share goes through the device's app; then the reward is on its way.
@@ -236,7 +233,7 @@ namespace Tests
 					"type m_MigrationCodeInputField " + code.ToLowerInvariant() + "\ntap PopupTakeOverDatalink.OnValueChanged\n" +
 					"tap PopupTakeOverDatalink.OnClickDatalink\nwait 2\nscreen\ntap PopupCommonConfirmMessage.OnClickOk\nwait 3\nscreen\n" +
 					"tap TitleMenu.OnClickGameStart\nwait 20\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				Assert.DoesNotContain("m_UserIdLbl", screens[0]);
 				Assert.Contains("m_Title: 繼承資料完畢", screens[1]);
 				Assert.Contains("TitleMenu/m_UserIdLbl: UseID=" + playerId, screens[2]);
@@ -256,7 +253,7 @@ namespace Tests
 					"type m_UserNickNameInput\ntap ProfilePageMenu.OnUserNickNameChangeBtn\nwait 1\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\n" +
 					"type m_UserNickNameInput admin\ntap ProfilePageMenu.OnUserNickNameChangeBtn\nwait 1\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				// The empty nickname never reaches the server.
 				Assert.Contains("m_MessageLbl1: Please enter 1 to 6 characters.", screens[0]);
 				// The NG word is refused by the server, with its popup.
@@ -281,7 +278,7 @@ namespace Tests
 					"tap ProfilePageMenu.OnFollowAndRelease\nwait 1\ntap PopupCommonConfirmMessage.OnClickOk\nwait 1\nscreen\n" +
 					"tap ProfilePageMenu.OnFollowerRelease\nwait 1\nscreen\ntap PopupCommonConfirmMessage.OnClickYes\nwait 1\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\nscreen\nquit\n");
-				string[] screens = Screens(output);
+				string[] screens = PlayerState.Screens(output);
 				// Mutual: unfollow and remove follower.
 				Assert.Contains("m_FriendProfileUI/m_UserNameLbl: Rowan", screens[0]);
 				Assert.Contains("m_FriendProfileUI/m_Labels0: Unfollow", screens[0]);
@@ -325,11 +322,11 @@ namespace Tests
 					File.WriteAllBytes(oldSave[i], oldBytes[i]);
 				}
 				string output = game.Run(GameProcess.LoginCommands + "wait 10\nscreen\nquit\n");
-				Assert.Contains("The login data does not match.", Screens(output)[0]);
+				Assert.Contains("The login data does not match.", PlayerState.Screens(output)[0]);
 
 				// The same code a second time is refused.
 				output = game.Run(load);
-				Assert.Contains("The player ID or the take-over code is wrong.", Screens(output)[0]);
+				Assert.Contains("The player ID or the take-over code is wrong.", PlayerState.Screens(output)[0]);
 			}
 		}
 	}

@@ -16,16 +16,15 @@ namespace Tests
 			using (GameProcess game = GameProcess.WithFinishedPlayer())
 			{
 				// The player's members at level 10 (their exp with it), the later hint dialogs seen.
-				string path = Path.Combine(game.PersistentDir, "server_state.json");
-				JsonNode state = JsonNode.Parse(File.ReadAllText(path));
-				JsonObject player = state["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
-				player["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
-				foreach (JsonNode card in player["cards"].AsArray())
+				PlayerState.Edit(game, player =>
 				{
-					card["level"] = 10;
-					card["exp"] = 900;
-				}
-				File.WriteAllText(path, state.ToJsonString());
+					PlayerState.SeeAllHints(player);
+					foreach (JsonNode card in player["cards"].AsArray())
+					{
+						card["level"] = 10;
+						card["exp"] = 900;
+					}
+				});
 
 				// Lena (the fourth opponent); in the battle the menu has no retreat button; auto-play to the result.
 				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickBattle\nwait 3\n" +
@@ -46,7 +45,8 @@ namespace Tests
 				Assert.Contains("menu: MenuPvPBattleSelect", screens[3]);
 				Assert.Equal(4, screens[3].Split('\n').Count(l => l.Contains("m_EnemyItem(Clone)/m_TxtUserName: ")));
 
-				JsonObject after = JsonNode.Parse(File.ReadAllText(path))["users"].AsArray().Select(u => u.AsObject()).First(u => u["npc"]?.GetValue<bool>() != true);
+				string path = Path.Combine(game.PersistentDir, "server_state.json");
+				JsonObject after = PlayerState.Read(game);
 				uint lena = JsonNode.Parse(File.ReadAllText(path))["users"].AsArray().First(u => u["userName"].GetValue<string>() == "Lena")["userId"].GetValue<uint>();
 				Assert.Equal(new[] { lena }, after["pvp"]["won"].AsArray().Select(id => id.GetValue<uint>()).ToArray());
 				Assert.Null(after["battle"]);

@@ -26,7 +26,7 @@ namespace Tests
 			GameProcess game = GameProcess.WithFinishedPlayer();
 			PlayerState.Edit(game, u =>
 			{
-				u["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
+				PlayerState.SeeAllHints(u);
 				u["readEventStories"] = new JsonArray(201);
 				u["events"] = new JsonObject { ["pageKind"] = "raid", ["pageId"] = 2 };
 				edit?.Invoke(u);

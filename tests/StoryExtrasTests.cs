@@ -8,13 +8,17 @@ namespace Tests
 {
 	public class StoryExtrasTests
 	{
+		// Login to the main menu, its Story button, then the story menu's button (StoryMenuSelect's eStoryMenu).
+		private static string StoryMenu(int button) =>
+			StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu " + button + "\nwait 3\n";
+
 		[Fact]
 		public void CardStoryOfAMemberIsPlayedToItsEnd()
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// Story menu, card stories, the second card of the list (Recruit Aria), its first episode.
-				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 1\nwait 3\n" +
+				string output = game.Run(StoryMenu(1) +
 					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap MenuCardStory.OnClickStory 0\nwait 4\n" +
 					StoryPlayer.Taps(5) + "wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -37,7 +41,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// Events by start time: the lantern festival first; the harvest festival (third) has no story open yet.
-				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 2\nwait 3\n" +
+				string output = game.Run(StoryMenu(2) +
 					"tap EventStoryBannerList.OnClickBanner 0\nwait 3\nscreen\ntap MenuEventStory.OnClickStory 0\nwait 4\n" + StoryPlayer.Taps(6) +
 					"wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\n" +
 					"tap MenuEventStory.OnBack\nwait 3\ntap EventStoryBannerList.OnClickBanner 2\nwait 3\nscreen\n" +
@@ -63,7 +67,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The period filter: "all" off, then only the second half of 2024 on.
-				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 2\nwait 3\n" +
+				string output = game.Run(StoryMenu(2) +
 					"tap MenuEventSelect.OnClickFilter\nwait 1\nscreen\ntap PopupSelectPeriod.OnClickItem 0\ntap PopupSelectPeriod.OnClickItem 2\n" +
 					"tap PopupSelectPeriod.OnClickButton 1\nwait 2\ntap EventStoryBannerList.OnClickBanner 0\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -87,7 +91,7 @@ namespace Tests
 					u["cards"].AsArray().First(c => c["mstCardId"].GetValue<uint>() == 101001)["evolutionState"] = 1;
 				});
 				// The filter: "all unions" off, Crimson Lancers on, awakening off.
-				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 3\nwait 3\nscreen\n" +
+				string output = game.Run(StoryMenu(3) + "screen\n" +
 					"tap MenuStillStory.OnClickFilter\nwait 1\ntap PopupStillFilter.OnClickArmy 0\ntap PopupStillFilter.OnClickArmy 1\n" +
 					"tap PopupStillFilter.OnClickType 2\ntap PopupStillFilter.OnClickButton 1\nwait 2\nscreen\n" +
 					"tap MenuStillStory.OnClickBook 0\nwait 5\nscreen\nquit\n");

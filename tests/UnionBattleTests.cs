@@ -29,7 +29,7 @@ namespace Tests
 			GameProcess game = GameProcess.WithFinishedPlayer();
 			PlayerState.Edit(game, u =>
 			{
-				u["dialogProgress"] = new JsonArray(Enumerable.Range(0, 12).Select(_ => (JsonNode)true).ToArray());
+				PlayerState.SeeAllHints(u);
 				edit?.Invoke(u);
 			});
 			return game;

@@ -29,15 +29,7 @@ namespace UnityUI
 
 		public bool Contains( string spriteName )
 		{
-			if( m_Sprites == null || m_Sprites.Length == 0 )
-			{
-				return false;
-			}
-
-			return System.Array.Exists( m_Sprites, ( s ) =>
-			{
-				return s != null && s.name == spriteName;
-			} );
+			return GetSprite( spriteName ) != null;
 		}
 	}
 }

@@ -169,7 +169,7 @@ namespace GameServer
 		/// What leaving the card gives (Data_CardSaleItem): the four magic crystals (items 10-13) in the
 		/// counts of the master's sale_item_count.
 		/// </summary>
-		private static List<object> SaleItems(Dictionary<string, object> master)
+		public static List<object> SaleItems(Dictionary<string, object> master)
 		{
 			List<object> list = new List<object>();
 			string[] counts = Json.GetString(master, "sale_item_count").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);

@@ -250,7 +250,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    string with = sharedObjects.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value;
+                    string with = Given(sharedObjects, c, f.Name);
                     if (with != null)
                     {
                         shared.Add(new KeyValuePair<FieldInfo, string>(f, with));
@@ -292,8 +292,8 @@ namespace UnityEngine
                         }
                         if (made is Animator animator)
                         {
-                            animator.stateChain = animatorStates.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value ?? animator.stateChain;
-                            animator.parameterStates = animatorTransitions.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value ?? animator.parameterStates;
+                            animator.stateChain = Given(animatorStates, c, f.Name) ?? animator.stateChain;
+                            animator.parameterStates = Given(animatorTransitions, c, f.Name) ?? animator.parameterStates;
                         }
                     }
                     foreach (KeyValuePair<Type, KeyValuePair<string, Action<GameObject>>> fill in objectFills)
@@ -331,7 +331,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                int count = !isList ? 1 : elementCounts.FindLast(e => e.Key.IsInstanceOfType(nested) && e.Value.Key == f.Name).Value.Value;
+                int count = !isList ? 1 : Given(elementCounts, nested, f.Name);
                 if (count == 0)
                 {
                     continue;
@@ -367,7 +367,7 @@ namespace UnityEngine
         private static void WireElements(Component c, FieldInfo f, int depth)
         {
             Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
-            int count = elementCounts.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value;
+            int count = Given(elementCounts, c, f.Name);
             if (count == 0 || !typeof(Object).IsAssignableFrom(et) || et.IsAbstract)
             {
                 return;
@@ -399,7 +399,7 @@ namespace UnityEngine
                 {
                     s_Unwired.AddOrUpdate(made, null);
                 }
-                elementFills.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == f.Name).Value.Value?.Invoke(made, i);
+                Given(elementFills, c, f.Name)?.Invoke(made, i);
             }
             f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
         }
@@ -444,7 +444,6 @@ namespace UnityEngine
             f.SetValue(c, made);
         }
 
-        // The components start/ added to the object (or each element's object) made for that field.
         // The components start/ said an object holding that component holds too (EngineHost.AddComponents without a
         // field); an Animator among them gets the controller given for the component's own object.
         private static void AddOwnComponents(Component c, GameObject go)
@@ -459,13 +458,14 @@ namespace UnityEngine
                 {
                     if (go.GetComponent(t) == null && go.AddComponentQuietly(t) is Animator animator)
                     {
-                        animator.stateChain = animatorStates.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == null).Value.Value ?? animator.stateChain;
-                        animator.parameterStates = animatorTransitions.FindLast(e => e.Key.IsInstanceOfType(c) && e.Value.Key == null).Value.Value ?? animator.parameterStates;
+                        animator.stateChain = Given(animatorStates, c, null) ?? animator.stateChain;
+                        animator.parameterStates = Given(animatorTransitions, c, null) ?? animator.parameterStates;
                     }
                 }
             }
         }
 
+        // The components start/ added to the object (or each element's object) made for that field.
         private static void AddExtraComponents(object c, string fieldName, GameObject child)
         {
             foreach (KeyValuePair<Type, KeyValuePair<string, Type[]>> extra in extraComponents)
@@ -503,6 +503,10 @@ namespace UnityEngine
                 set.Fill?.Invoke(made, i);
             }
         }
+
+        // The last value start/ gave for that field of a component (or [Serializable] class) of that type, else default.
+        private static T Given<T>(List<KeyValuePair<Type, KeyValuePair<string, T>>> given, object owner, string fieldName) =>
+            given.FindLast(e => e.Key.IsInstanceOfType(owner) && e.Value.Key == fieldName).Value.Value;
 
         // A blank asset (Sprite, Texture2D, Material, Font, AudioClip, TextAsset, ...).
         internal static Object Placeholder(Type type, string name)

@@ -648,22 +648,27 @@ namespace GameServer
 		/// <summary>Gives a reward (Configuration.eRewardType: stones, an item, a card, user exp).</summary>
 		public static void GiveReward(ApiContext ctx, UserState user, BattleReward reward)
 		{
-			switch ((Configuration.eRewardType)reward.Type)
+			GiveReward(ctx, user, reward.Type, reward.Value, reward.Count);
+		}
+
+		public static void GiveReward(ApiContext ctx, UserState user, int type, uint value, int count)
+		{
+			switch ((Configuration.eRewardType)type)
 			{
 				case Configuration.eRewardType.Billing:
-					user.FreeStone += reward.Count;
+					user.FreeStone += count;
 					break;
 				case Configuration.eRewardType.Item:
-					Rules.AddItem(user, reward.Value, reward.Count);
+					Rules.AddItem(user, value, count);
 					break;
 				case Configuration.eRewardType.Card:
-					for (int i = 0; i < Math.Max(1, reward.Count); i++)
+					for (int i = 0; i < Math.Max(1, count); i++)
 					{
-						Rules.GiveCard(ctx.State, ctx.Data, user, reward.Value, ctx.Now);
+						Rules.GiveCard(ctx.State, ctx.Data, user, value, ctx.Now);
 					}
 					break;
 				case Configuration.eRewardType.UserExp:
-					Rules.AddUserExp(ctx.Data, user, reward.Count, ctx.Now);
+					Rules.AddUserExp(ctx.Data, user, count, ctx.Now);
 					break;
 			}
 		}

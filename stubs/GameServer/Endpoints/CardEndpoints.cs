@@ -84,10 +84,7 @@ namespace GameServer
 			}
 			foreach (CardState card in cards)
 			{
-				foreach (KeyValuePair<uint, int> item in SaleItems(ctx.Data, card.MstCardId))
-				{
-					Rules.AddItem(user, item.Key, item.Value);
-				}
+				GiveSaleItems(ctx.Data, user, card.MstCardId);
 				user.Cards.Remove(card);
 			}
 			FixMainCard(user);
@@ -256,23 +253,14 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// The items leaving gives: sale_item_count "r,y,b,g" of the card master as counts of the magic
-		/// crystals (items 10-13), the same as the card's get_item_list.
-		/// </summary>
-		public static List<KeyValuePair<uint, int>> SaleItems(GameData data, uint mstCardId)
+		/// <summary>Adds the items leaving gives: the card's get_item_list (Views.SaleItems).</summary>
+		public static void GiveSaleItems(GameData data, UserState user, uint mstCardId)
 		{
-			List<KeyValuePair<uint, int>> items = new List<KeyValuePair<uint, int>>();
-			string[] counts = Json.GetString(data.Card(mstCardId), "sale_item_count").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-			for (int i = 0; i < counts.Length; i++)
+			foreach (object item in Views.SaleItems(data.Card(mstCardId)))
 			{
-				int count;
-				if (int.TryParse(counts[i].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out count) && count > 0)
-				{
-					items.Add(new KeyValuePair<uint, int>((uint)Data_UserItem.eItemType.MagicQuarts1 + (uint)i, count));
-				}
+				Dictionary<string, object> row = item as Dictionary<string, object>;
+				Rules.AddItem(user, Json.GetUInt(row, "mst_item_id"), Json.GetInt(row, "count"));
 			}
-			return items;
 		}
 
 		/// <summary>The home screen's card must be one the player still holds.</summary>

@@ -28,8 +28,6 @@ namespace GameServer
 		private const int PRICE_PAY = (int)Data_GachaTypeParam.ePriceType.PAY;
 		private const int PRICE_NOTPAY = (int)Data_GachaTypeParam.ePriceType.NOTPAY;
 		/// <summary>Configuration.eRewardType.</summary>
-		private const int REWARD_STONE = (int)Configuration.eRewardType.Billing;
-		private const int REWARD_ITEM = (int)Configuration.eRewardType.Item;
 		private const int REWARD_CARD = (int)Configuration.eRewardType.Card;
 		/// <summary>Data_GachaList.eGachaResultType: what a drawn card became (Data_CardParam get_type).</summary>
 		private const int GET_NEW = (int)Data_GachaList.eGachaResultType.New;
@@ -487,7 +485,7 @@ namespace GameServer
 			List<object> rewards = new List<object>();
 			foreach (object item in Json.GetList(param, "bonus"))
 			{
-				rewards.Add(GiveBonus(user, item as Dictionary<string, object>));
+				rewards.Add(GiveBonus(ctx, user, item as Dictionary<string, object>));
 			}
 
 			CountDraw(user, param, ctx.Now);
@@ -582,30 +580,19 @@ namespace GameServer
 			Dictionary<string, object> view = Views.Card(ctx.Data, user, card);
 			if (getType == GET_CONVERTED)
 			{
-				foreach (object item in Json.GetList(view, "get_item_list"))
-				{
-					Dictionary<string, object> row = item as Dictionary<string, object>;
-					Rules.AddItem(user, Json.GetUInt(row, "mst_item_id"), Json.GetInt(row, "count"));
-				}
+				CardEndpoints.GiveSaleItems(ctx.Data, user, mstCardId);
 			}
 			view["get_type"] = getType;
 			return view;
 		}
 
-		/// <summary>Adds a bonus reward (stones or an item) and returns it as Data_RewardData.</summary>
-		private static Dictionary<string, object> GiveBonus(UserState user, Dictionary<string, object> bonus)
+		/// <summary>Adds a bonus reward (BattleEndpoints.GiveReward) and returns it as Data_RewardData.</summary>
+		private static Dictionary<string, object> GiveBonus(ApiContext ctx, UserState user, Dictionary<string, object> bonus)
 		{
 			int type = Json.GetInt(bonus, "reward_type");
 			uint value = Json.GetUInt(bonus, "reward_type_value");
 			int count = Json.GetInt(bonus, "reward_count");
-			if (type == REWARD_STONE)
-			{
-				user.FreeStone += count;
-			}
-			else if (type == REWARD_ITEM)
-			{
-				Rules.AddItem(user, value, count);
-			}
+			BattleEndpoints.GiveReward(ctx, user, type, value, count);
 			Dictionary<string, object> reward = new Dictionary<string, object>();
 			reward["reward_type"] = type;
 			reward["reward_type_value"] = value;

@@ -62,10 +62,6 @@ namespace GameServer
 		private const int PRICE_PAY = (int)Data_GachaTypeParam.ePriceType.PAY;
 		private const int PRICE_NOTPAY = (int)Data_GachaTypeParam.ePriceType.NOTPAY;
 		private const int PRICE_ITEM = (int)Data_GachaTypeParam.ePriceType.ITEM;
-		/// <summary>Configuration.eRewardType of an item pack's rewards.</summary>
-		private const int REWARD_STONE = (int)Configuration.eRewardType.Billing;
-		private const int REWARD_ITEM = (int)Configuration.eRewardType.Item;
-		private const int REWARD_CARD = (int)Configuration.eRewardType.Card;
 		/// <summary>limitData.limitType.</summary>
 		private const int LIMIT_DAILY = 1;
 		private const int LIMIT_TOTAL = 2;
@@ -486,24 +482,7 @@ namespace GameServer
 			foreach (object item in Json.GetList(pack, "rewardItemList"))
 			{
 				Dictionary<string, object> reward = item as Dictionary<string, object>;
-				int type = Json.GetInt(reward, "rewardType");
-				uint id = Json.GetUInt(reward, "rewardID");
-				int rewardCount = Json.GetInt(reward, "rewardCount");
-				if (type == REWARD_STONE)
-				{
-					user.FreeStone += rewardCount;
-				}
-				else if (type == REWARD_ITEM)
-				{
-					Rules.AddItem(user, id, rewardCount);
-				}
-				else if (type == REWARD_CARD)
-				{
-					for (int i = 0; i < rewardCount; i++)
-					{
-						Rules.GiveCard(ctx.State, ctx.Data, user, id, ctx.Now);
-					}
-				}
+				BattleEndpoints.GiveReward(ctx, user, Json.GetInt(reward, "rewardType"), Json.GetUInt(reward, "rewardID"), Json.GetInt(reward, "rewardCount"));
 			}
 
 			uint packId = Json.GetUInt(pack, "mstItemShopID");

@@ -21,12 +21,6 @@ namespace GameServer
 		private const int OPEN_BY_KEY = 1;
 		private const int OPEN_BY_STONE = 2;
 
-		/// <summary>Configuration.eRewardType values the stand-in grants.</summary>
-		private const int REWARD_STONE = (int)Configuration.eRewardType.Billing;
-		private const int REWARD_ITEM = (int)Configuration.eRewardType.Item;
-		private const int REWARD_CARD = (int)Configuration.eRewardType.Card;
-		private const int REWARD_USER_EXP = (int)Configuration.eRewardType.UserExp;
-
 		/// <summary>Data_StillStory.eStoryType.</summary>
 		private const int STILL_STORY = (int)Data_StillStory.eStoryType.Story;
 		private const int STILL_AWAKENING = (int)Data_StillStory.eStoryType.Awakeing;
@@ -574,30 +568,8 @@ namespace GameServer
 				int type = Json.GetInt(row, "reward_type");
 				uint value = Json.GetUInt(row, "reward_type_value");
 				int count = Json.GetInt(row, "reward_count");
-				if (type == REWARD_STONE)
-				{
-					user.FreeStone += count;
-				}
-				else if (type == REWARD_ITEM)
-				{
-					Rules.AddItem(user, value, count);
-				}
-				else if (type == REWARD_CARD)
-				{
-					Rules.GiveCard(ctx.State, ctx.Data, user, value, ctx.Now);
-				}
-				else if (type == REWARD_USER_EXP)
-				{
-					Rules.AddUserExp(ctx.Data, user, count, ctx.Now);
-				}
-				Dictionary<string, object> reward = new Dictionary<string, object>();
-				reward["reward_type"] = type;
-				reward["reward_type_value"] = value;
-				reward["reward_count"] = count;
-				reward["present_type"] = type;
-				reward["present_value"] = value;
-				reward["present_count"] = count;
-				list.Add(reward);
+				BattleEndpoints.GiveReward(ctx, user, type, value, count);
+				list.Add(BattleLog.RewardView(type, value, count));
 			}
 			return list;
 		}
