@@ -60,6 +60,7 @@ public class ApplicationLayerManager
 					break;
 				case "story":
 					doTransMessage = true;
+					changeScene = eScene.MainMenu;
 					changeMenu = eMenu.StoryMenuSelect;
 
 					break;

@@ -425,6 +425,8 @@ public class CommonUI : CommonBehaviour<CommonUI> {
 				m_BPTimeText.text = TimeFormat( Global.UserBpFullRecoveryRemainingSeconds );
 				canRecoveryUserBp = true;
 			}
+			// The part of the recovery period gone by, which the BP-full notification counts from.
+			bpProgressTime = TimeSpan.FromSeconds( Global.BpRecoverTime ) - Global.UserBpFullRecoveryRemainingSeconds;
 			// Decremented after the text is set, so the label shows the value for this second.
 			// Recovery triggers on the first tick where the value is zero or below.
 			Global.UserBpFullRecoveryRemainingSeconds = Global.UserBpFullRecoveryRemainingSeconds.Add( TimeSpan.FromSeconds( -1 ) );
@@ -461,6 +463,7 @@ public class CommonUI : CommonBehaviour<CommonUI> {
 				m_SPTimeText.text = TimeFormat( Global.UserSpFullRecoveryRemainingSeconds );
 				canRecoveryUserSp = true;
 			}
+			spProgressTime = TimeSpan.FromSeconds( Global.SpRecoverTime ) - Global.UserSpFullRecoveryRemainingSeconds;
 			Global.UserSpFullRecoveryRemainingSeconds = Global.UserSpFullRecoveryRemainingSeconds.Add( TimeSpan.FromSeconds( -1 ) );
 		} else {
 			// SPが増えない場合

@@ -55,6 +55,15 @@ public class MenuCoopOverallReward : BaseMenu
             DataBase db = new DataBase(_result);
             //データ取得
             m_Data = db.CreateList<Data_EventReward>("rewardList");
+            // Each row waits for its reward's icon and name, loaded here as MenuCoopReward loads its rows'.
+            foreach (Data_EventReward row in m_Data)
+            {
+                Global.GetRewardData((Configuration.eRewardType)row.reward_data.present_type, row.reward_data.present_value, (_name, _ukey, _sp) =>
+                {
+                    row.reward_data.icon = _sp;
+                    row.reward_data.item_name = _name;
+                });
+            }
             gameObject.SetActive(true);
             // Items get a claim callback that only shows a popup; the item updates its own button
             // state after the server call.

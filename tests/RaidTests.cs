@@ -86,6 +86,21 @@ namespace Tests
 			}
 		}
 
+		// The all-player rewards: each row shows its reward's name and count.
+		[Fact]
+		public void AllPlayerRewardsShowEachRowsRewardAndCount()
+		{
+			using (GameProcess game = RaidPlayer())
+			{
+				string output = game.Run(ToRaidPage + "tap MenuCoopMain.OnTouchButton 9\nwait 4\nscreen\nquit\n");
+				string screen = PlayerState.Screens(output)[0];
+
+				Assert.Contains("menu: MenuCoopOverallReward", screen);
+				Assert.Matches("m_PtText: 10,000 pt\\n.*m_NameText: Gacha Point  ×50\\n", screen);
+				Assert.Matches("m_PtText: 30,000 pt\\n.*m_NameText: Stones  ×20\\n", screen);
+			}
+		}
+
 		// ---- rules ----
 
 		[Fact]

@@ -35,6 +35,18 @@ namespace Tests
 	{
 		// ---- jobs ----
 
+		// The home screen's story banner (the first) opens the story menu.
+		[Fact]
+		public void StoryBannerOpensTheStoryMenu()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				string output = game.Run(StoryPlayer.Login + "tap Banner_0\nwait 5\nscreen\nquit\n");
+
+				Assert.Contains("menu: StoryMenuSelect", PlayerState.Screens(output)[0]);
+			}
+		}
+
 		[Fact]
 		public void StoryMenuButtonsOpenTheAllianceSelectCardStoriesEventStoriesAndStills()
 		{
