@@ -87,6 +87,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void EventBattleSelectOpensFromItsHomeBannerAndItsQuestStartsABattle()
+		{
+			// A player who has read the raid's opening story.
+			using (GameProcess game = NewPlayer(u => u["readEventStories"] = new JsonArray(201)))
+			{
+				// The home screen's sixth banner links to the event battle select, which opens the raid's page (its rules
+				// show on the first visit); the page's quest button, then the raid quest (after the festival).
+				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap Banner_5\nwait 6\n" +
+					"tap PopupEventRule.Close\nwait 1\nscreen\ntap MenuCoopMain.OnTouchButton 2\nwait 5\nscreen\n" + StartArea(1, 0) +
+					"wait 8\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				Assert.Contains("menu: MenuCoopMain", screens[0]);
+				Assert.Contains("m_StageSelectPref(Clone)/m_TitleNum: Road to the Old Fort", screens[1]);
+				Assert.Contains("m_BattleUIMgr/m_EnemyInfoText: Fort Road", screens[2]);
+			}
+		}
+
+		[Fact]
 		public void NormalQuestIsWonAndItsResultShown()
 		{
 			using (GameProcess game = NewPlayer())

@@ -1,6 +1,7 @@
 // Issue 18 (skinship: status and personal map, perfume transfer, awakening, breakaway): one test a job through the
 // start, then the rules they rest on: the personal map's conversion of values to points, the slider's limits by the
 // crystals held.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -129,8 +130,8 @@ namespace Tests
 		{
 			using (GameProcess game = CardPlayer.Start())
 			{
-				// Greta (second in the list) may be called back.
-				SetCard(game, 401002, new JsonObject { ["breakawayState"] = 2 });
+				// Greta (second in the list) broke away more than a day ago: she may be called back.
+				SetCard(game, 401002, new JsonObject { ["breakawayState"] = 1, ["breakawayTime"] = DateTime.Now.AddHours(-25).ToString("yyyy-MM-dd HH:mm:ss") });
 				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList + "screen\ntap PopupSkinShipBreakAwayList.ClosePopup\nwait 1\n" +
 					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 1\nscreen\ntap PopupSkinShipBreakAwayConfirm.OnClickYes\n" +
 					PlayStory + "screen\nquit\n");

@@ -317,7 +317,7 @@ namespace GameServer
 			return full > now ? full : now;
 		}
 
-		/// <summary>Uses BP (regular BP first, then additional BP); false when there is not enough.</summary>
+		/// <summary>Uses BP (additional BP first, then regular BP, as the client counts); false when there is not enough.</summary>
 		public static bool SpendBp(GameData data, UserState user, int amount, DateTime now)
 		{
 			int bp = CurrentBp(data, user, now);
@@ -325,7 +325,7 @@ namespace GameServer
 			{
 				return false;
 			}
-			int fromBp = Math.Min(bp, amount);
+			int fromBp = amount - Math.Min(user.AdditionalBp, amount);
 			user.AdditionalBp -= amount - fromBp;
 			user.BpFullTime = Json.FormatTime(BpFillTime(user, now).AddSeconds(fromBp * data.Setting("bpRecoverSeconds", 180)));
 			return true;

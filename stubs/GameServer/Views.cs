@@ -149,7 +149,7 @@ namespace GameServer
 			d["limit_break_num"] = card.LimitBreakNum;
 			d["max_level"] = data.CardMaxLevel(rare);
 			d["max_limit_break_num"] = data.Setting("maxLimitBreak", 4);
-			d["breakaway_state"] = card.BreakawayState;
+			d["breakaway_state"] = SkinshipEndpoints.BreakawayState(data, card, DateTime.Now);
 			d["lock_flg"] = card.LockFlg ? 1 : 0;
 			d["open_story_count"] = card.OpenStoryCount;
 			d["max_story_count"] = data.Setting("cardStoryCount", 3);

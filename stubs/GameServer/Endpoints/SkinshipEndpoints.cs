@@ -184,20 +184,25 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Severed cards whose breakawayReleaseHours have passed (since breakawayTime) may be released
-		/// from now on. R breakawayCardIDs: the cards that are broken away (severed or releasable).
+		/// The card's breakaway state as every card report gives it: a severed card whose
+		/// breakawayReleaseHours have passed (since breakawayTime) may be released from now on.
 		/// </summary>
+		public static int BreakawayState(GameData data, CardState card, DateTime now)
+		{
+			if (card.BreakawayState == BREAKAWAY_SEVERED && Json.ParseTime(card.BreakawayTime, DateTime.MinValue).AddHours(Json.GetInt(Settings(data), "breakawayReleaseHours", 24)) <= now)
+			{
+				card.BreakawayState = BREAKAWAY_RELEASABLE;
+			}
+			return card.BreakawayState;
+		}
+
+		/// <summary>R breakawayCardIDs: the cards that are broken away (severed or releasable).</summary>
 		private static object BreakawayCardList(ApiContext ctx)
 		{
-			int hours = Json.GetInt(Settings(ctx.Data), "breakawayReleaseHours", 24);
 			List<object> ids = new List<object>();
 			foreach (CardState card in ctx.User.Cards)
 			{
-				if (card.BreakawayState == BREAKAWAY_SEVERED && Json.ParseTime(card.BreakawayTime, DateTime.MinValue).AddHours(hours) <= ctx.Now)
-				{
-					card.BreakawayState = BREAKAWAY_RELEASABLE;
-				}
-				if (card.BreakawayState != 0)
+				if (BreakawayState(ctx.Data, card, ctx.Now) != 0)
 				{
 					ids.Add(card.MstCardId);
 				}
