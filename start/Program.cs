@@ -205,7 +205,7 @@ namespace Start
 			// The story menu's four buttons (Main, Card, Event, Still), numbered as its eStoryMenu.
 			Buttons(typeof(StoryMenuSelect), "m_StoryMenuGroup", 4);
 			// The main story's union buttons, one per union in union order.
-			Buttons(typeof(ArmySelect), "m_ArmyGroup", 5);
+			Buttons(typeof(ArmySelect), "m_ArmyGroup", 6);
 
 			// Options (issue 21): the option popup's 16 button labels and its 17 buttons, numbered as PopupOptionMain.eBUTTONID.
 			EngineHost.SetElementCount(typeof(PopupOptionMain), "m_Texts", 16);
@@ -317,9 +317,9 @@ namespace Start
 			// Story menu, main story, story player (issue 10). The alliance select's chapter and progress labels, one
 			// per union; the main story select's pages (children of its paging grid, which is also the page root) and
 			// its union icon buttons (GetContent(6) is the one after the unions).
-			EngineHost.SetElementCount(typeof(ArmySelect), "m_ChapterNums", 5);
-			EngineHost.SetElementCount(typeof(ArmySelect), "m_ProgressNums", 5);
-			EngineHost.AddChildren(typeof(MainStorySelect), "m_ArmyPage", typeof(RectTransform), 5);
+			EngineHost.SetElementCount(typeof(ArmySelect), "m_ChapterNums", 6);
+			EngineHost.SetElementCount(typeof(ArmySelect), "m_ProgressNums", 6);
+			EngineHost.AddChildren(typeof(MainStorySelect), "m_ArmyPage", typeof(RectTransform), 6);
 			EngineHost.ShareObject(typeof(MainStorySelect), "m_ArmyPageGridRoot", "m_ArmyPage");
 			Buttons(typeof(MainStorySelect), "m_ArmyIconGroup", 7);
 			// A chapter banner's height is its layout element's.

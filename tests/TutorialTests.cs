@@ -128,6 +128,48 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheSixthUnionCanBeChosen()
+		{
+			using (var game = new GameProcess())
+			{
+				// The sixth tab's page and the confirmation name the union; its members are drawn and its first story
+				// begins.
+				string output = game.Run(Register + ChooseUnion(5).Replace("tap PopupUnionSelect", "screen\ntap PopupUnionSelect") +
+					SkipGachaAnimation + "screen\ntap m_OkButton\nwait 1\ntap m_OKButton\nwait 8\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+				Assert.Contains("m_SelectItem(Clone)/m_ArmyNameText: Silver Mariners", screens[0]);
+				Assert.Contains("PopupUnionSelect(Clone)/m_UnionText: Silver Mariners", screens[0]);
+				Assert.Contains("m_ShortTypeCardNameLbl: Kaia", screens[1]);
+				Assert.Contains("m_ShortTypeCardNameLbl: Lorcan", screens[1]);
+				Assert.Contains("m_ComText/m_Label: The banner of the Silver Mariners", screens[2]);
+				Assert.Equal(6, PlayerState.Read(game)["unionId"].GetValue<int>());
+			}
+		}
+
+		[Fact]
+		public void ARestartDuringTheInterviewStoryGoesOnFromItsBonus()
+		{
+			using (var game = new GameProcess())
+			{
+				// Out in the interview's story: the interview is made and the server has the story's start (303001).
+				const string Mix = "tap SkinShipTransferPerfumeMenu.OnMix\nwait 5\n";
+				string toStory = RestOfTheTutorial.Substring(0, RestOfTheTutorial.IndexOf(Mix) + Mix.Length);
+				game.Run(Register + ChooseUnion(0) + SkipGachaAnimation + toStory + "quit\n", 300);
+				Assert.Equal(303001, RecordedStep(game));
+				string cards = PlayerState.Read(game)["cards"].ToJsonString();
+
+				// Started again, the story is shown again and then the bonus the interview gave; its close leads on to
+				// the next explanation. Nothing is given twice.
+				string output = game.Run(Login + "wait 5\n" + string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", 6)) +
+					"wait 10\nscreen\ntap PopupSkinShipParamUpResult.ClosePopup\nwait 2\nscreen\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+				Assert.Contains("PopupSkinShipParamUpResult(Clone)/m_MessageLbl: HP Up", screens[0]);
+				Assert.Contains("PopupDescription(Clone)/m_TitleText: A closer bond", screens[1]);
+				Assert.Equal(cards, PlayerState.Read(game)["cards"].ToJsonString());
+			}
+		}
+
+		[Fact]
 		public void ARestartDuringTheTutorialBattleStartsTheBattleAgain()
 		{
 			using (var game = new GameProcess())

@@ -257,8 +257,9 @@ namespace GameServer
 		/// P userCardID, mstCardID, skinshipPoint1..4 (crystals of each colour put in). The interview is
 		/// skinship/process's (crystals spent, personal values, bonuses and card stories reached), with the
 		/// tutorial's script (tutorial.json skinshipScript). When TutorialManager resumes this step after a
-		/// restart it sends 0s: then it is the player's first card with every red crystal, as the tutorial's
-		/// transfer step has them (none left: the interview was made already, and it is only shown again).
+		/// restart it sends 0s: then it is the card already met (else the player's first card) with every red
+		/// crystal, as the tutorial's transfer step has them (none left: the interview was made already, and it
+		/// is only shown again with the bonuses it gave, so the tutorial goes on from the bonus popup).
 		/// R skinshipResult {evolutionFlg, getPersonalBonusIDs, newStoryNames, script, userCardData,
 		/// bottleType}, userCardDataList, userItemDataList.
 		/// </summary>
@@ -272,7 +273,7 @@ namespace GameServer
 			}
 			else
 			{
-				CardState card = user.Cards.Find(c => c.MstCardId == user.MainCardId) ?? (user.Cards.Count > 0 ? user.Cards[0] : null);
+				CardState card = user.Cards.Find(c => c.PersonalValues.Exists(v => v > 0)) ?? user.Cards.Find(c => c.MstCardId == user.MainCardId) ?? (user.Cards.Count > 0 ? user.Cards[0] : null);
 				if (card == null)
 				{
 					throw ApiContext.Refuse(ApiException.INVALID_PARAMETER, "You have no member to meet.");
@@ -295,7 +296,7 @@ namespace GameServer
 				{
 					Dictionary<string, object> shown = new Dictionary<string, object>();
 					shown["evolutionFlg"] = 0;
-					shown["getPersonalBonusIDs"] = new List<object>();
+					shown["getPersonalBonusIDs"] = card.PersonalBonusIds.ConvertAll(id => (object)id);
 					shown["newStoryNames"] = new List<object>();
 					shown["userCardData"] = Views.Card(ctx.Data, user, card);
 					shown["bottleType"] = 0;
