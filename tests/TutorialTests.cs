@@ -35,7 +35,7 @@ namespace Tests
 		// lands on the main menu.
 		private static readonly string RestOfTheTutorial =
 			"tap m_OkButton\nwait 1\ntap m_OKButton\nwait 8\n" +
-			string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", 12)) +
+			StoryPlayer.Taps(12) +
 			"wait 3\ntap PopupADVReward.OnEnter\nwait 10\ntap PopupMultiSelect.OnClickButton 0\nwait 20\n" +
 			"tap m_OKButton\nwait 1\ntap m_MainMenuGroup2\nwait 10\n" +
 			"tap m_OKButton\nwait 1\ntap CardGridItem.OnItemTap\nwait 8\n" +
@@ -43,7 +43,7 @@ namespace Tests
 			"tap m_OKButton\nwait 1\ntap m_TransferPefumeItems0/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\n" +
 			string.Concat(Enumerable.Repeat("tap PopupTransferPerfumeSlider.OnCountUp\n", 10)) +
 			"tap PopupTransferPerfumeSlider.OnEnter\nwait 2\ntap SkinShipTransferPerfumeMenu.OnMix\nwait 5\n" +
-			string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", 6)) +
+			StoryPlayer.Taps(6) +
 			"wait 10\ntap PopupSkinShipParamUpResult.ClosePopup\nwait 2\ntap m_OKButton\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap m_MainButton\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap MenuStageBattleSelect.OnSelectQuest 0 0\nwait 5\n" +
@@ -160,7 +160,7 @@ namespace Tests
 
 				// Started again, the story is shown again and then the bonus the interview gave; its close leads on to
 				// the next explanation. Nothing is given twice.
-				string output = game.Run(Login + "wait 5\n" + string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", 6)) +
+				string output = game.Run(Login + "wait 5\n" + StoryPlayer.Taps(6) +
 					"wait 10\nscreen\ntap PopupSkinShipParamUpResult.ClosePopup\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("PopupSkinShipParamUpResult(Clone)/m_MessageLbl: HP Up", screens[0]);
