@@ -192,7 +192,12 @@ namespace Start
 			EngineHost.AddComponents(typeof(CardGridItem), "m_MaxLimitBreakPerfumeItem", typeof(CanvasGroup));
 
 			// Stone shop, item packs, BP/SP recovery (issue 19): a recovery choice's button has its two looks (stone, item).
+			// The recovery popup is the button group of its choices, each itself the button and its group entry. The stone
+			// lack popup's two buttons (close, shop).
 			EngineHost.SetElementCount(typeof(PopupRecoveryItem), "m_ButtonSprites", 2);
+			EngineHost.ShareObject(typeof(PopupRecovery), "m_ButtonGroup", "");
+			EngineHost.ShareObject(typeof(PopupRecoveryItem), "m_Button", "");
+			Buttons(typeof(PopupLackCube), "m_ButtonGroup", 2);
 
 			// First tutorial (issue 8), and the story player it plays story 0-1 on: the two background images move
 			// by their UtilObjectMove.
@@ -245,7 +250,13 @@ namespace Start
 			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_StageSelectPref", typeof(UnityEngine.UI.LayoutElement));
 			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_QuestGroup", typeof(UnityEngine.UI.HorizontalLayoutGroup));
 			EngineHost.SetElementCount(typeof(QuestSelectGroup), "m_Button", 3);
-			Buttons(typeof(QuestSelectGroup), "m_ButtonGroup", 3);
+			// The stages sit in the stage list's button group (its scroll view). The quest panel is the button group of its
+			// area buttons, the one the stage list listens to; an area button is itself the button and its group entry.
+			EngineHost.ShareObject(typeof(BattleSelectGroup), "m_StageButtonGroup", "m_ScrollRect");
+			EngineHost.ShareObject(typeof(BattleSelectGroup), "m_QuestButtonGroup", "m_QuestGroup");
+			EngineHost.ShareObject(typeof(QuestSelectGroup), "m_ButtonGroup", "");
+			EngineHost.ShareObject(typeof(QuestSelectButton), "m_Button", "");
+			EngineHost.ShareObject(typeof(QuestSelectButton), "m_ButtonContents", "");
 			EngineHost.SetElementCount(typeof(QuestSelectButton), "m_IconImage", 3);
 			EngineHost.SetElementCount(typeof(PopupTroopSelect), "m_MissionImage", 3);
 			// The area detail and mission popups: a text and a mark per area mission, the detail's three subtitles, and
@@ -256,16 +267,23 @@ namespace Start
 			EngineHost.AddComponents(typeof(PopupAreaDetail), "m_Item", typeof(RewardItem));
 			EngineHost.SetElementCount(typeof(PopupBattleMissionDic), "m_MissionText", 3);
 			EngineHost.SetElementCount(typeof(PopupBattleMissionDic), "m_MissionImage", 3);
-			// The helper list's item template is a helper item.
+			// The helper list's item template is a helper item, itself the button and its group entry; the list's rows sit
+			// in the popup's button group.
 			EngineHost.AddComponents(typeof(PopupHelpSelect), "m_HelperPref", typeof(HelpSelectItem));
+			EngineHost.ShareObject(typeof(HelpSelectItem), "m_button", "");
+			EngineHost.ShareObject(typeof(PopupHelpSelect), "m_HelpParent", "m_ButtonGroup");
 			// The troop select's reward template is a reward item. A unit list's units are the pages of its paging grid;
-			// the troop select reads the page (the unit chosen) from that grid, which has a page for each of the three units.
+			// the troop select reads the page (the unit chosen) from its unit list's grid, the one the arrows turn.
 			EngineHost.AddComponents(typeof(PopupTroopSelect), "m_RewardItem", typeof(RewardItem));
 			EngineHost.ShareObject(typeof(BattleDeck), "m_DeckParent", "m_Page");
-			EngineHost.AddChildren(typeof(PopupTroopSelect), "m_Page", typeof(RectTransform), 3);
-			// A PvP opponent of the list is a button (turned off once fought); the confirm's card template is a button with
-			// a long press; the confirm's effects of each side: its circle and its card group.
+			EngineHost.ShareObject(typeof(PopupTroopSelect), "m_Page", "m_Deck.m_Page");
+			// A PvP opponent of the list is a button (turned off once fought) and its group entry, in the opponents' button
+			// group; the confirm's two buttons (fight, home); its card template is a button with a long press; the
+			// confirm's effects of each side: its circle and its card group.
 			EngineHost.AddComponents(typeof(MenuPvPBattleSelect), "m_EnemyItem", typeof(UnityEngine.UI.Button));
+			EngineHost.ShareObject(typeof(PvPListItem), "m_Button", "");
+			EngineHost.ShareObject(typeof(MenuPvPBattleSelect), "m_EnemyParent", "m_EnemyButtonGroup");
+			Buttons(typeof(MenuPvPBattleConfirm), "m_MenuButtonGroup", 2);
 			EngineHost.AddComponents(typeof(PvPConfirmContent), "m_CardOrigin", typeof(UnityEngine.UI.Button), typeof(UtilLongPress));
 			EngineHost.SetElementCount(typeof(MenuPvPBattleConfirm), "m_EfectP", 2);
 			EngineHost.SetElementCount(typeof(MenuPvPBattleConfirm), "m_EfectE", 2);

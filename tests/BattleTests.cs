@@ -17,10 +17,11 @@ namespace Tests
 		// The battle select's buttons: 0 normal, 1 special, 2 PvP, 3 event quests.
 		private static string ToQuests(int button) => ToBattleSelect + "tap MenuBattleSelect.OnTouchMainBattle " + button + "\nwait 5\n";
 
-		// An area of a quest of the list, the first helper, the first unit: the battle starts.
-		private static string StartArea(int quest, int area) =>
-			"tap MenuStageBattleSelect.OnSelectQuest " + quest + " " + area + "\nwait 3\ntap PopupHelpSelect.OnClickButton 0\nwait 3\n" +
-			"tap PopupTroopSelect.OnGoBattle\n";
+		// An area's button of the quest open on the list (at first the list's last), then the first helper: the troop select.
+		private static string ToTroops(int area) => "tap m_QuestGroup/m_Button" + area + "\nwait 3\ntap m_HelperPref(Clone)[0]\nwait 3\n";
+
+		// The same with the first unit: the battle starts.
+		internal static string StartArea(int area) => ToTroops(area) + "tap PopupTroopSelect.OnGoBattle\n";
 
 		// A finished player who has seen the later hint dialogs (they would stand in front of the battle's popups).
 		private static GameProcess NewPlayer(Action<JsonObject> edit = null)
@@ -91,9 +92,9 @@ namespace Tests
 		{
 			using (GameProcess game = NewPlayer())
 			{
-				string output = game.Run(ToQuests(0) + "screen\ntap MenuStageBattleSelect.OnSelectAreaDetail 0 0\nwait 2\nscreen\n" +
-					"tap PopupAreaDetail.OnEnter\nwait 1\ntap MenuStageBattleSelect.OnSelectQuest 0 0\nwait 3\nscreen\n" +
-					"tap PopupHelpSelect.OnClickButton 0\nwait 3\nscreen\ntap PopupTroopSelect.OnGoBattle\nwait 30\nscreen\n" +
+				string output = game.Run(ToQuests(0) + "screen\ntap m_QuestGroup/m_Button0/QuestSelectButton.OnClickDetail\nwait 2\nscreen\n" +
+					"tap PopupAreaDetail.OnEnter\nwait 1\ntap m_QuestGroup/m_Button1\ntap m_QuestGroup/m_Button0\nwait 3\nscreen\n" +
+					"tap m_HelperPref(Clone)[0]\nwait 3\nscreen\ntap PopupTroopSelect.OnGoBattle\nwait 30\nscreen\n" +
 					"tap BattleResultWaveEnd.OnOK\nwait 50\nscreen\n" +
 					"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\nscreen\ntap BattleResultManager.OnTap\nwait 1\nscreen\n" +
 					"tap BattleResultManager.OnTap\nwait 1\nscreen\ntap BattleResultManager.OnTap\nwait 5\nscreen\nquit\n");
@@ -106,7 +107,8 @@ namespace Tests
 				// The area's detail: its missions and enemies.
 				Assert.Contains("PopupAreaDetail(Clone)/m_MissionText1: Clear the area with no member fallen.", screens[1]);
 				Assert.Contains("m_AppearEnemyItemPref(Clone)/m_EnemyNameTxt: Raider Chief", screens[1]);
-				// The helpers, then the troop select with the area's BP.
+				// The second area is not open yet; the first: the helpers, then the troop select with the area's BP.
+				Assert.Contains("! m_QuestGroup/m_Button1 is not interactable", output);
 				Assert.Contains("m_HelperPref(Clone)/m_UserName: Rowan", screens[2]);
 				Assert.Contains("m_PopupTroopSelect/m_BPText: BP cost: 2", screens[3]);
 				// The first wave won: its reward, then the second wave.
@@ -131,11 +133,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void UnitShownInTheTroopSelectIsTheUnitThatFights()
+		{
+			// Unit 2 holds one member, unit 3 none.
+			using (GameProcess game = NewPlayer(u => u["decks"][1]["mstCardIds"] = new JsonArray(102001, 0, 0, 0, 0)))
+			{
+				string output = game.Run(ToQuests(0) + ToTroops(0) + "tap BattleDeck.OnClickRight\nwait 1\ntap BattleDeck.OnClickRight\nwait 1\n" +
+					"tap PopupTroopSelect.OnGoBattle\nwait 1\nscreen\ntap PopupMultiSelect.OnClickButton 0\nwait 1\n" +
+					"tap BattleDeck.OnClickLeft\nwait 1\ntap PopupTroopSelect.OnGoBattle\nwait 5\nquit\n");
+
+				// Unit 3 is refused; unit 2 fights, its member beside the helper.
+				Assert.Contains("PopupMultiSelect(Clone)/m_Text: This unit has no members.", PlayerState.Screens(output)[0]);
+				JsonObject battle = PlayerState.Read(game)["battle"].AsObject();
+				Assert.Equal(2, battle["deckId"].GetValue<int>());
+				uint[] fighters = battle["setup"]["players"].AsArray().Where(p => p != null).Select(p => p["mstCardId"].GetValue<uint>()).ToArray();
+				Assert.Contains(102001u, fighters);
+				Assert.DoesNotContain(101001u, fighters);
+			}
+		}
+
+		[Fact]
 		public void BattleLeftUnfinishedIsResumedAtTheNextLogin()
 		{
 			using (GameProcess game = NewPlayer())
 			{
-				game.Run(ToQuests(0) + StartArea(0, 0) + "wait 8\nquit\n");
+				game.Run(ToQuests(0) + StartArea(0) + "wait 8\nquit\n");
 				Assert.Equal(1, PlayerState.Read(game)["battleComeBackId"].GetValue<int>());
 
 				string output = game.Run(GameProcess.LoginCommands + "screen\ntap PopupMultiSelect.OnClickButton 0\nwait 15\nscreen\n" +
@@ -159,7 +181,7 @@ namespace Tests
 			using (GameProcess game = NewPlayer())
 			{
 				string sampling = string.Concat(Enumerable.Repeat("wait 0.25\nscreen\n", 100));
-				string output = game.Run(ToQuests(0) + StartArea(0, 0) + sampling + "tap BattleResultWaveEnd.OnOK\nwait 8\nscreen\nquit\n");
+				string output = game.Run(ToQuests(0) + StartArea(0) + sampling + "tap BattleResultWaveEnd.OnOK\nwait 8\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				// Turn 1 of Old Bridge, fastest first: the helper (atk 206) hits a raider (def 30): 191; the archer's
@@ -177,7 +199,7 @@ namespace Tests
 			// The special quest's second area (its first one cleared): three veterans the unit can't beat.
 			using (GameProcess game = NewPlayer(u => u["areas"] = Cleared(201)))
 			{
-				string output = game.Run(ToQuests(1) + StartArea(0, 1) + "wait 40\nscreen\ntap PopupBattleContinue.OnYes\nwait 40\nscreen\n" +
+				string output = game.Run(ToQuests(1) + StartArea(1) + "wait 40\nscreen\ntap PopupBattleContinue.OnYes\nwait 40\nscreen\n" +
 					"tap PopupBattleContinue.OnNo\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -201,7 +223,7 @@ namespace Tests
 			// The watchtower (the old bridge cleared): in the second wave the leader falls to 51 HP and asks for a heal.
 			using (GameProcess game = NewPlayer(u => u["areas"] = Cleared(101)))
 			{
-				string output = game.Run(ToQuests(0) + StartArea(0, 1) + "wait 30\ntap BattleResultWaveEnd.OnOK\nwait 30\nscreen\n" +
+				string output = game.Run(ToQuests(0) + StartArea(1) + "wait 30\ntap BattleResultWaveEnd.OnOK\nwait 30\nscreen\n" +
 					"tap BattleCutInHeal.OnTap\nwait 2\ntap BattleCutInHeal.LongPress\nwait 3\nscreen\ntap BattleCutInHeal.OnTap\nwait 30\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -219,7 +241,7 @@ namespace Tests
 		{
 			using (GameProcess game = NewPlayer())
 			{
-				string output = game.Run(ToQuests(0) + StartArea(0, 0) + "wait 8\ntap BattleMenu.OnMenu\nwait 1\ntap PopupBattleMenu.OnRetire\nwait 1\n" +
+				string output = game.Run(ToQuests(0) + StartArea(0) + "wait 8\ntap BattleMenu.OnMenu\nwait 1\ntap PopupBattleMenu.OnRetire\nwait 1\n" +
 					"screen\ntap PopupBattleRetireConf.OnYes\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -239,7 +261,7 @@ namespace Tests
 			// 10 exp short of level 2; the battle is left to auto-play.
 			using (GameProcess game = NewPlayer(u => u["exp"] = 40))
 			{
-				string output = game.Run(ToQuests(0) + StartArea(0, 0) + "wait 8\ntap BattleManager.Skip\nwait 10\nscreen\nquit\n");
+				string output = game.Run(ToQuests(0) + StartArea(0) + "wait 8\ntap BattleManager.Skip\nwait 10\nscreen\nquit\n");
 				string result = PlayerState.Screens(output)[0];
 
 				Assert.Contains("m_ResultLvUp/m_Title: Level up!", result);

@@ -122,6 +122,23 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void BackgroundWithBpNotFullSchedulesTheBpFullNotificationUntilTheGameIsBack()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				// 5 of 10 BP.
+				PlayerState.Edit(game, u => u["bpFullTime"] = DateTime.Now.AddSeconds(5 * 180).ToString("yyyy-MM-dd HH:mm:ss"));
+				game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\nbackground\nwait 1\nquit\n");
+
+				// Sent to the background, the BP-full notification (id 2) is set; back again, it is cancelled.
+				List<string> log = game.ErrorOutput.Split('\n').ToList();
+				int send = log.FindIndex(l => l.Contains("NotificationManager.send(jp.beldarel.lib.notification.NotificationData(2, "));
+				Assert.True(send >= 0, game.ErrorOutput);
+				Assert.Contains(log.Skip(send), l => l.Contains("NotificationManager.cancel(2)"));
+			}
+		}
+
 		// ---- rules ----
 
 		[Fact]

@@ -26,12 +26,13 @@ namespace Tests
 					}
 				});
 
-				// Lena (the fourth opponent); in the battle the menu has no retreat button; auto-play to the result.
+				// Lena (the fourth opponent's row), the confirm's fight button; in the battle the menu has no retreat button;
+				// auto-play to the result.
 				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickBattle\nwait 3\n" +
-					"tap MenuBattleSelect.OnTouchMainBattle 2\nwait 5\nscreen\ntap MenuPvPBattleSelect.OnEnemyButton 3\nwait 5\nscreen\n" +
-					"tap MenuPvPBattleConfirm.OnClick 0\nwait 10\ntap BattleMenu.OnMenu\nwait 1\ntap m_RetireButtonObj\ntap PopupBattleMenu.OnScreen\nwait 1\n" +
+					"tap MenuBattleSelect.OnTouchMainBattle 2\nwait 5\nscreen\ntap m_EnemyItem(Clone)[3]\nwait 5\nscreen\n" +
+					"tap m_MenuButtonGroup0\nwait 10\ntap BattleMenu.OnMenu\nwait 1\ntap m_RetireButtonObj\ntap PopupBattleMenu.OnScreen\nwait 1\n" +
 					"tap BattleManager.Skip\nwait 10\nscreen\ntap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\n" +
-					"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 5\nscreen\nquit\n");
+					"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 5\nscreen\ntap m_EnemyItem(Clone)[3]\nquit\n");
 				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 
 				Assert.Contains("menu: MenuPvPBattleSelect", screens[0]);
@@ -41,9 +42,10 @@ namespace Tests
 				// The opponent's name over the battle, the result's experience.
 				Assert.Contains("m_BattleUIMgr/m_EnemyInfoText: Lena", screens[2]);
 				Assert.Contains("m_RewardPref(Clone)/m_GetExpText: +20", screens[2]);
-				// Back to the opponents, all four listed again.
+				// Back to the opponents, all four listed again; Lena's row, fought, takes no tap.
 				Assert.Contains("menu: MenuPvPBattleSelect", screens[3]);
 				Assert.Equal(4, screens[3].Split('\n').Count(l => l.Contains("m_EnemyItem(Clone)/m_TxtUserName: ")));
+				Assert.Contains("! m_EnemyItem(Clone)[3] is not interactable", output);
 
 				string path = Path.Combine(game.PersistentDir, "server_state.json");
 				JsonObject after = PlayerState.Read(game);

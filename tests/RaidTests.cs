@@ -101,9 +101,8 @@ namespace Tests
 				string results = "tap BattleResultManager.OnTap\nwait 1\n";
 				string output = game.Run(ToRaidPage + ToBoss + Fight + "tap BattleResultManager.OnTap\nwait 1\nscreen\n" +
 					"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 5\nscreen\n" +
-					// The raid quest (after the festival in the page's quest list), with the first helper and unit.
-					"tap MenuCoopMain.OnTouchButton 2\nwait 5\ntap MenuStageBattleSelect.OnSelectQuest 1 0\nwait 3\n" +
-					"tap PopupHelpSelect.OnClickButton 0\nwait 3\ntap PopupTroopSelect.OnGoBattle\nwait 8\ntap BattleManager.Skip\nwait 12\n" +
+					// The raid quest (after the festival in the page's quest list, open at first), with the first helper and unit.
+					"tap MenuCoopMain.OnTouchButton 2\nwait 5\n" + BattleTests.StartArea(0) + "wait 8\ntap BattleManager.Skip\nwait 12\n" +
 					string.Concat(Enumerable.Repeat(results, 8)) + "wait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

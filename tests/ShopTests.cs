@@ -89,9 +89,9 @@ namespace Tests
 					u["freeStone"] = 0;
 				});
 				// The header's BP "+": the potion (choice 1) and yes; then again with stones (choice 0), none held.
-				string output = game.Run(Home + "tap MainMenu.OnClickBPPlus\nwait 2\nscreen\ntap PopupRecovery.OnClickButton 1\nwait 2\n" +
+				string output = game.Run(Home + "tap MainMenu.OnClickBPPlus\nwait 2\nscreen\ntap PopupRecovery(Clone)/m_Item(Clone)\nwait 2\n" +
 					"tap PopupMultiSelect.OnClickButton 1\nwait 3\nscreen\ntap PopupMultiSelect.OnClickButton 0\nwait 1\n" +
-					"tap MainMenu.OnClickBPPlus\nwait 2\ntap PopupRecovery.OnClickButton 0\nwait 2\nscreen\ntap PopupLackCube.OnClickButton 1\nwait 2\nscreen\nquit\n");
+					"tap MainMenu.OnClickBPPlus\nwait 2\ntap PopupRecovery(Clone)/m_Item\nwait 2\nscreen\ntap PopupLackCube(Clone)/m_ButtonGroup/m_ButtonGroup1\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupRecovery(Clone)/m_MessageText: Recover BP?", screens[0]);

@@ -46,8 +46,8 @@ namespace Tests
 			string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", 6)) +
 			"wait 10\ntap PopupSkinShipParamUpResult.ClosePopup\nwait 2\ntap m_OKButton\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap m_MainButton\nwait 8\n" +
-			"tap m_OKButton\nwait 1\ntap MenuStageBattleSelect.OnSelectQuest 0 0\nwait 5\n" +
-			"tap m_OKButton\nwait 1\ntap PopupHelpSelect.OnClickButton 0\nwait 3\n" +
+			"tap m_OKButton\nwait 1\ntap m_QuestGroup/m_Button0\nwait 5\n" +
+			"tap m_OKButton\nwait 1\ntap m_HelperPref(Clone)[0]\nwait 3\n" +
 			"tap m_OKButton\nwait 1\ntap PopupTroopSelect.OnGoBattle\nwait 16\n" +
 			"tap m_OKButton\nwait 1\ntap BattleResultWaveEnd.OnOK\nwait 17\n" +
 			"tap BattleCutInHeal.OnTap\nwait 1\ntap BattleCutInHeal.LongPress\nwait 1\ntap m_OKButton\nwait 3\ntap BattleCutInHeal.OnTap\nwait 33\n" +

@@ -15,11 +15,10 @@ namespace Tests
 		// The battle select's event quests: a player who has opened the union battle's page before is sent to it.
 		private const string EventQuests = "tap MainMenu.OnClickBattle\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\n";
 
-		// The page's event battle: quest n of the list (the festival first), the first helper and unit, auto-play, and the
-		// result's pages tapped through.
-		private static string EventBattle(int quest) =>
-			"tap UnionBattleMainMenu.OnEventBattle\nwait 5\ntap MenuStageBattleSelect.OnSelectQuest " + quest + " 0\nwait 3\n" +
-			"tap PopupHelpSelect.OnClickButton 0\nwait 3\ntap PopupTroopSelect.OnGoBattle\nwait 8\ntap BattleManager.Skip\nwait 12\n" +
+		// The page's event battle: the last quest of the list (after the festival: the union's quest, then the enemy union's
+		// attack while it runs), open at first; the first helper and unit, auto-play, and the result's pages tapped through.
+		private static readonly string EventBattle =
+			"tap UnionBattleMainMenu.OnEventBattle\nwait 5\n" + BattleTests.StartArea(0) + "wait 8\ntap BattleManager.Skip\nwait 12\n" +
 			"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\nscreen\n" +
 			string.Concat(Enumerable.Repeat("tap BattleResultManager.OnTap\nwait 1\n", 6)) + "wait 1\nscreen\n";
 
@@ -45,7 +44,7 @@ namespace Tests
 				// The home screen's fifth banner links to the union battle (event 4).
 				string output = game.Run(Home + "tap Banner_4\nwait 6\ntap PopupEventRule.Close\nwait 1\nscreen\n" +
 					"tap UnionBattleMainMenu.OnUnionSelect\nwait 5\ntap MenuUnionSelect.OnClickSelectButton\nwait 1\nscreen\n" +
-					"tap PopupUnionSelect.OnClickButton 1\nwait 5\nscreen\n" + EventBattle(1) +
+					"tap PopupUnionSelect.OnClickButton 1\nwait 5\nscreen\n" + EventBattle +
 					"tap PopupMultiSelect.OnClickButton 0\nwait 6\nscreen\n" +
 					"tap MenuStageBattleSelect.OnBack\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\nscreen\n" +
 					"tap UnionBattleMainMenu.OnRewardList\nwait 4\ntap MenuUnionBattleRewardList.OnFormerAllReceiveButtonClicked\nwait 2\nscreen\n" +
@@ -100,7 +99,7 @@ namespace Tests
 				},
 			}))
 			{
-				string output = game.Run(Home + EventQuests + EventBattle(2) +
+				string output = game.Run(Home + EventQuests + EventBattle +
 					"tap PopupUnionBattleTimeExtension.OnClickYesButton\nwait 1\ntap PopupMultiSelect.OnClickButton 1\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

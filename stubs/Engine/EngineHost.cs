@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (the player: scene table, frame loop and input): plain headless version for this
 // project. start/ registers the scenes and prefabs, then Run loads the first scene and plays frames while it reads
-// commands, one a line: wait S | tap Type.Method [args] | tap Name | type Name text | back | screen | quit.
+// commands, one a line: wait S | tap Type.Method [args] | tap Name | type Name text | back | background | screen | quit.
 // `type Name text` on a dropdown picks the entry with that text.
 // `tap Name` clicks the Button on that object, or presses the screen there when it has none. `tap Path/Type.Method`
 // calls the method on the component of the object at that path (a name or path end as for `tap Name`).
@@ -85,7 +85,8 @@ namespace UnityEngine
             });
 
         // In a scene or prefab that serialized field refers to the object of another field of the same component
-        // (e.g. a banner parent that is also the paging grid), with a component of the field's type on it.
+        // (e.g. a banner parent that is also the paging grid), with a component of the field's type on it. withField
+        // "a.b" names field b of the component in field a; "" is the component's own object.
         public static void ShareObject(Type componentType, string fieldName, string withField) =>
             Serialization.sharedObjects.Add(new KeyValuePair<Type, KeyValuePair<string, string>>(componentType, new KeyValuePair<string, string>(fieldName, withField)));
 
@@ -148,6 +149,12 @@ namespace UnityEngine
                     return TypeText(rest);
                 case "back":
                     Input.escapeFrame = Time.frameCount + 1;
+                    RunFrames(1);
+                    return null;
+                case "background":
+                    // Sent to the background and back, as a phone does: OnApplicationPause(true), then (false).
+                    Engine.Pause(true);
+                    Engine.Pause(false);
                     RunFrames(1);
                     return null;
                 case "screen":

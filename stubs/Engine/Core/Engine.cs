@@ -418,6 +418,18 @@ namespace UnityEngine
             return true;
         }, false);
 
+        // The application pauses (goes to the background) or resumes: OnApplicationPause on the live behaviours.
+        internal static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (mb.awoken && mb.isActiveAndEnabled)
+                {
+                    CallByName(mb, "OnApplicationPause", paused, out _);
+                }
+            }
+        }
+
         private static void CallAll(MonoBehaviour[] all, string message)
         {
             foreach (MonoBehaviour mb in all)

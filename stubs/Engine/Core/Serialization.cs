@@ -405,11 +405,15 @@ namespace UnityEngine
         }
 
         // A field that start/ says refers to the object of another field of the same component (EngineHost.ShareObject):
-        // that object, with a component of the field's type added if it has none.
+        // that object, with a component of the field's type added if it has none. "a.b" is the object of field b of the
+        // component in field a; "" is the component's own object.
         private static void WireShared(Component c, FieldInfo f, string withField, int depth)
         {
-            FieldInfo other = AllFields(c.GetType()).Find(x => x.Name == withField);
-            object value = other?.GetValue(c);
+            object value = c;
+            foreach (string name in withField.Split('.', StringSplitOptions.RemoveEmptyEntries))
+            {
+                value = value is Component vc && !Object.IsNull(vc) ? AllFields(vc.GetType()).Find(x => x.Name == name)?.GetValue(vc) : null;
+            }
             GameObject go = value as GameObject ?? (value is Component oc && !Object.IsNull(oc) ? oc.gameObject : null);
             if (go == null)
             {
