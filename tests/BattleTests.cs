@@ -96,7 +96,7 @@ namespace Tests
 				// The home screen's sixth banner links to the event battle select, which opens the raid's page (its rules
 				// show on the first visit); the page's quest button, then the raid quest (after the festival).
 				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap Banner_5\nwait 6\n" +
-					"tap PopupEventRule.Close\nwait 1\nscreen\ntap MenuCoopMain.OnTouchButton 2\nwait 5\nscreen\n" + StartArea(1, 0) +
+					"tap PopupEventRule.Close\nwait 1\nscreen\ntap MenuCoopMain.OnTouchButton 2\nwait 5\nscreen\n" + StartArea(0) +
 					"wait 8\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
