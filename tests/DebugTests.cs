@@ -127,14 +127,18 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				// 5 of 10 BP.
-				PlayerState.Edit(game, u => u["bpFullTime"] = DateTime.Now.AddSeconds(5 * 180).ToString("yyyy-MM-dd HH:mm:ss"));
-				game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\nbackground\nwait 1\nquit\n");
+				// 6 of 10 BP, the next one in less than a period (180 s).
+				PlayerState.Edit(game, u => u["bpFullTime"] = DateTime.Now.AddSeconds(3 * 180 + 50).ToString("yyyy-MM-dd HH:mm:ss"));
+				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\nscreen\nbackground\nwait 1\nquit\n");
 
-				// Sent to the background, the BP-full notification (id 2) is set; back again, it is cancelled.
+				// Sent to the background, the BP-full notification (id 2) is set for when BP is full: the three periods
+				// after the one running, and what the header shows left of that one. Back again, it is cancelled.
+				Assert.Contains("CommonUI/m_BPNumText2: 6\n", output);
+				TimeSpan left = TimeSpan.ParseExact(System.Text.RegularExpressions.Regex.Match(output, @"CommonUI/m_BPTimeText: (\d\d:\d\d)").Groups[1].Value, @"mm\:ss", null);
 				List<string> log = game.ErrorOutput.Split('\n').ToList();
 				int send = log.FindIndex(l => l.Contains("NotificationManager.send(jp.beldarel.lib.notification.NotificationData(2, "));
 				Assert.True(send >= 0, game.ErrorOutput);
+				Assert.EndsWith(", " + (3 * 180 + (int)left.TotalSeconds) + "))", log[send].TrimEnd());
 				Assert.Contains(log.Skip(send), l => l.Contains("NotificationManager.cancel(2)"));
 			}
 		}
