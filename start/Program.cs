@@ -28,6 +28,13 @@ namespace Start
 				EngineHost.AddChildren(owner, field, typeof(MenuButtonContents), count, (c, i) => ((MenuButtonContents)c).buttonNum = i);
 			void Toggles(Type owner, string field, int count) =>
 				EngineHost.AddChildren(owner, field, typeof(ToggleContents), count, (c, i) => ((ToggleContents)c).Id = i);
+			// A group of filter buttons numbered in order, each with its switch, on as a filter popup starts.
+			void SwitchButtons(Type owner, string field, int count) =>
+				EngineHost.AddChildren(owner, field, typeof(MenuButtonContents), count, (c, i) =>
+				{
+					((MenuButtonContents)c).buttonNum = i;
+					c.gameObject.AddComponent<SwitchObject>().isOn = true;
+				});
 			EngineHost.RegisterScene("Startup", typeof(Startup));
 			EngineHost.RegisterScene("Boot", Common.Prepend(typeof(Boot)).ToArray());
 			EngineHost.RegisterScene("Splash", typeof(Splash));
@@ -77,6 +84,18 @@ namespace Start
 			EngineHost.RegisterPrefab("PopupPrefabs/PopupAppExit", typeof(PopupCommonConfirmMessage));
 			EngineHost.RegisterPrefab("PopupPrefabs/PopupUnionBattleUnionSelect", typeof(PopupUnionSelect));
 
+			// The popups' own buttons (their button group, read by OnClickButton): cancel (0) and OK (1), or the stone (0) and
+			// key (1) of a story unlock, close (0) and shop (1) of the lack of cubes, reset (0) and OK (1) of the game options;
+			// one button; the share popup's close, Twitter, LINE and OK.
+			foreach (Type popup in new[] { typeof(PopupPresentFilter), typeof(PopupCardFilter), typeof(PopupStillFilter), typeof(PopupSelectPeriod),
+				typeof(PopupNameList), typeof(PopupUnlockStory), typeof(PopupLackCube), typeof(PopupGameOption), typeof(PopupUnionSelect) })
+			{
+				Buttons(popup, "m_ButtonGroup", 2);
+			}
+			Buttons(typeof(PopupCorrelationRead), "m_ButtonGroup", 1);
+			Buttons(typeof(PopupOptionSnsRecieved), "m_ButtonGroup", 1);
+			Buttons(typeof(PopupOptionSns), "m_ButtonGroup", 4);
+
 			// Registration, login and main menu (issue 7): prefab contents the code relies on.
 			// The BP count labels carry an outline effect whose colour SetBpText changes.
 			EngineHost.AddComponents(typeof(CommonUI), "m_BPNumText2", typeof(CircleOutline));
@@ -102,8 +121,10 @@ namespace Start
 			EngineHost.SetElementCount(typeof(PopupRecoveryItem), "m_ButtonSprites", 2);
 			// The title's contact button (hidden for the in-review server).
 			EngineHost.AddComponents(typeof(TitleMenu), "m_ContactBtn", typeof(UnityEngine.UI.Button));
-			// The news popup (opened once a session by the home screen): its item template is a news item.
+			// The news popup (opened once a session by the home screen): its item template is a news item; the items are made
+			// in its list, which is its scroll list's button group.
 			EngineHost.AddComponents(typeof(PopupNews), "m_NewsItem", typeof(PopupNewsItem));
+			EngineHost.ShareObject(typeof(PopupNews), "m_ScrollListBtnGroup", "m_NewsItemListCreator");
 
 			// Home extras, present box and missions (issues 9, 20). The event announcement's character animator goes from
 			// the opening through the text to the member cut-in and its two loops, each state after the other.
@@ -112,6 +133,15 @@ namespace Start
 			EngineHost.AddComponents(typeof(EventAnnounce), "m_RareIcon", typeof(UnityEngine.UI.Image));
 			// The beginner mission menu's rows are children of its item root (one per mission of the set).
 			EngineHost.AddChildren(typeof(MissionMenuBeginner), "m_ItemRoot", typeof(MissionItemBeginner), 5);
+			// A daily mission row's claim button is the second object of its switch, the one a cleared mission shows
+			// (Switch(state - 1)); the first and third are the looks of a mission not cleared and of a reward received.
+			EngineHost.FillObject(typeof(MissionItemDaily), "m_GetButtonSwitch", go =>
+			{
+				var looks = go.GetComponent<SwitchMultiObject>().GetSwitchObjects();
+				UnityEngine.Object.DestroyImmediate(looks[1]);
+				looks[1] = go.transform.parent.Find("m_GetButton").gameObject;
+				looks[1].transform.SetParent(go.transform, false);
+			});
 			// The present filter popup: its first button (All) is the template of the others and sits in their button group;
 			// a filter button is a text and a button with a switch, on at first (every kind shown, as RunFilter starts).
 			EngineHost.ShareObject(typeof(PopupPresentFilter), "m_TypeButtonParent", "m_TypeButtonGroup");
@@ -127,7 +157,16 @@ namespace Start
 				}
 			});
 
-			// Card list, card detail, deck edit (issue 17): a card list's cell template is a card grid item.
+			// Card list, card detail, deck edit (issue 17): a card list's cell template is a card grid item. The card list's
+			// buttons, numbered as its eButton (sort, order, filter, display, run, leave, album): the fifth is its run button.
+			Buttons(typeof(CardSelectBase), "m_ButtonGroup", 7);
+			FieldInfo runButton = typeof(CardSelectBase).GetField("m_RunButton", BindingFlags.NonPublic | BindingFlags.Instance);
+			EngineHost.FillObject(typeof(CardSelectBase), "m_ButtonGroup", go =>
+			{
+				Transform run = go.transform.GetChild(4);
+				run.name = "m_RunButton";
+				runButton.SetValue(go.transform.parent.GetComponent<CardSelectBase>(), run.GetComponent<UnityEngine.UI.Button>());
+			});
 			EngineHost.AddComponents(typeof(CardList), "m_CardGridItemRect", typeof(CardGridItem));
 			// A card cell's mask for the card being replaced in a unit starts hidden (only unit edit shows it).
 			EngineHost.FillObject(typeof(CardGridItem), "m_RemoveMaskObj", go => go.SetActive(false));
@@ -150,7 +189,7 @@ namespace Start
 				go.GetComponent<SwitchObject>().isOn = true;
 			});
 			EngineHost.ShareObject(typeof(PopupCardFilter), "m_UnionButtonParent", "m_ArmyButtonGroup");
-			EngineHost.AddChildren(typeof(PopupCardFilter), "m_ElementButtonGroup", typeof(SwitchObject), 4, (c, i) => ((SwitchObject)c).isOn = true);
+			SwitchButtons(typeof(PopupCardFilter), "m_ElementButtonGroup", 4);
 			// The card detail's personal map labels, one per personal axis of a card (five).
 			EngineHost.SetElementCount(typeof(CardStatus), "m_PersonalmapNameLbls", 5);
 
@@ -163,6 +202,10 @@ namespace Start
 			// Item i is crystal category i + 1 (red, yellow, blue, green).
 			FieldInfo perfumeCategory = typeof(SkinShipTransferPerfumeItem).GetField("m_CategoryNum", BindingFlags.NonPublic | BindingFlags.Instance);
 			EngineHost.SetElementCount(typeof(SkinShipTransferPerfumeMenu), "m_TransferPefumeItems", 4, (c, i) => perfumeCategory.SetValue(c, i + 1));
+			// The perfume screen's mix button and the crystal count popup's up and down buttons.
+			EngineHost.AddClick(typeof(SkinShipTransferPerfumeMenu), "m_MixButton", nameof(SkinShipTransferPerfumeMenu.OnMix));
+			EngineHost.AddClick(typeof(PopupTransferPerfumeSlider), "m_CountUpButton", nameof(PopupTransferPerfumeSlider.OnCountUp));
+			EngineHost.AddClick(typeof(PopupTransferPerfumeSlider), "m_CountDownButton", nameof(PopupTransferPerfumeSlider.OnCountDown));
 
 			// Gacha (issue 16): a page tab is a group button, the draw buttons are buttons; the result animator's transitions:
 			// the first tap's "start" leads to "Result" (a single draw waits for it while it plays), the ten-draw's "multi"
@@ -178,10 +221,16 @@ namespace Start
 			EngineHost.AddComponents(typeof(PopupGachaConsumeConfirm), "m_FlameImagePattern", typeof(UnityEngine.UI.RawImage));
 			EngineHost.AddComponents(typeof(GachaResultStatus), "m_CardInfo", typeof(UnityEngine.UI.Button));
 			EngineHost.AddComponents(typeof(PopupGachaDisChargeDetail), "m_CardInfoPrefabObj", typeof(UnityEngine.UI.Button));
-			// A yes/no question (PopupManager.ShowTwoSelect: the scout of a member held already, a recovery) has a no and a
-			// yes button.
-			EngineHost.AddComponents(typeof(PopupMultiSelect), "m_NoButton", typeof(MenuButtonContents));
-			EngineHost.AddComponents(typeof(PopupMultiSelect), "m_YesButton", typeof(MenuButtonContents));
+			// A message popup (PopupMultiSelect, PopupAlert) lays out its buttons on its button grid, which is its button group;
+			// a yes/no question (PopupManager.ShowTwoSelect: the scout of a member held already, a recovery) has a no (0) and
+			// a yes (1) button.
+			foreach (Type message in new[] { typeof(PopupMultiSelect), typeof(PopupAlert) })
+			{
+				EngineHost.ShareObject(message, "m_ButtonGroup", "m_ButtonGridTrans");
+				EngineHost.AddComponents(message, "m_NoButton", typeof(MenuButtonContents));
+				EngineHost.AddComponents(message, "m_YesButton", typeof(MenuButtonContents));
+				EngineHost.FillObject(message, "m_YesButton", go => go.GetComponent<MenuButtonContents>().buttonNum = 1);
+			}
 			// The rates popup: a rate label (and a name and stars) for each of the five rarities.
 			EngineHost.SetElementCount(typeof(GachaDisChargeRareTypeListItem), "m_RareRateLbl", 5);
 			EngineHost.SetElementCount(typeof(GachaDisChargeRareTypeLbl), "m_RareNameLbls", 5);
@@ -200,12 +249,14 @@ namespace Start
 			EngineHost.AddComponents(typeof(StoryComBack), "m_Image2", typeof(UtilObjectMove));
 			// The first-read reward popup after a story: its item template is a reward item.
 			EngineHost.AddComponents(typeof(PopupADVReward), "m_Item", typeof(RewardItem));
-			// The crystal slider's cancel button is a button (the tutorial turns it off while it explains).
+			// The crystal slider's cancel button is a button (the tutorial turns it off while it explains) that closes it.
 			EngineHost.AddComponents(typeof(PopupTransferPerfumeSlider), "m_CancelButton", typeof(UnityEngine.UI.Button));
+			EngineHost.AddClick(typeof(PopupTransferPerfumeSlider), "m_CancelButton", nameof(PopupTransferPerfumeSlider.ClosePopup));
 			// The story menu's four buttons (Main, Card, Event, Still), numbered as its eStoryMenu.
 			Buttons(typeof(StoryMenuSelect), "m_StoryMenuGroup", 4);
-			// The main story's union buttons, one per union in union order.
+			// The main story's union buttons, one per union in union order, as are the main story voice menu's.
 			Buttons(typeof(ArmySelect), "m_ArmyGroup", 5);
+			Buttons(typeof(MainStoryVoiceMenu), "m_ArmyGroup", 5);
 
 			// Options (issue 21): the option popup's 16 button labels and its 17 buttons, numbered as PopupOptionMain.eBUTTONID.
 			EngineHost.SetElementCount(typeof(PopupOptionMain), "m_Texts", 16);
@@ -322,8 +373,9 @@ namespace Start
 			EngineHost.AddChildren(typeof(MainStorySelect), "m_ArmyPage", typeof(RectTransform), 5);
 			EngineHost.ShareObject(typeof(MainStorySelect), "m_ArmyPageGridRoot", "m_ArmyPage");
 			Buttons(typeof(MainStorySelect), "m_ArmyIconGroup", 7);
-			// A chapter banner's height is its layout element's.
+			// A chapter banner's height is its layout element's; the banners are made in its scroll view, which is its button group.
 			EngineHost.AddComponents(typeof(ChapterSelectGroup), "m_ChapterItemPrefab", typeof(UnityEngine.UI.LayoutElement));
+			EngineHost.ShareObject(typeof(ChapterSelectGroup), "m_ButtonGroup", "m_ScrollRect");
 			// A chapter's episode list holds five episode items; an episode's lock switch shows one of three objects,
 			// one per Data_MainStory.eLockType from Open, each a button.
 			EngineHost.AddChildren(typeof(ChapterSelectGroup), "m_StoryGroup", typeof(StorySelectItem), 5);
@@ -353,18 +405,26 @@ namespace Start
 			});
 
 			// Card stories, event stories, stills, correlations (issue 11): the list row templates of the card story and
-			// event story menus are their rows.
+			// event story menus are their rows, made in their list, which is their button group.
 			EngineHost.AddComponents(typeof(MenuCardStory), "m_ListItem", typeof(MenuCardStoryItem));
 			EngineHost.AddComponents(typeof(MenuEventStory), "m_ListItem", typeof(MenuEventStoryItem));
+			EngineHost.ShareObject(typeof(MenuCardStory), "m_ButtonGroup", "m_List");
+			EngineHost.ShareObject(typeof(MenuEventStory), "m_ButtonGroup", "m_List");
 			// The event select's labels (filter, slash, none), and its banner list: six banners a page on two page grids
-			// (the paging grid's two pages).
+			// (the paging grid's two pages) in its button group.
 			EngineHost.SetElementCount(typeof(MenuEventSelect), "m_Texts", 3);
 			EngineHost.SetSerialized(typeof(EventStoryBannerList), "m_PageItemNum", 6);
-			EngineHost.SetElementCount(typeof(EventStoryBannerList), "m_Grids", 2);
+			EngineHost.SetElementCount(typeof(EventStoryBannerList), "m_Grids", 2, (c, i) => c.transform.SetParent(c.transform.parent.Find("m_ButtonGroup"), false));
 			EngineHost.AddChildren(typeof(EventStoryBannerList), "m_PagingGrid", typeof(RectTransform), 2);
 			// Its period filter popup: the "all" switch and the period item (the template of the others: a switch, its
-			// label, its button), on as the popup starts; its "all" label and its two button labels.
+			// label, its button), on as the popup starts, in the items' button group; its "all" label and its two button labels.
 			EngineHost.AddComponents(typeof(PopupSelectPeriod), "m_Item", typeof(SwitchObject), typeof(UnityEngine.UI.Text), typeof(MenuButtonContents));
+			EngineHost.AddComponents(typeof(PopupSelectPeriod), "m_AllButton", typeof(MenuButtonContents));
+			EngineHost.FillObject(typeof(PopupSelectPeriod), "m_ItemButtonGroup", go =>
+			{
+				go.transform.parent.Find("m_AllButton").SetParent(go.transform, false);
+				go.transform.parent.Find("m_Item").SetParent(go.transform, false);
+			});
 			EngineHost.FillObject(typeof(PopupSelectPeriod), "m_Item", go => go.GetComponent<SwitchObject>().isOn = true);
 			EngineHost.FillObject(typeof(PopupSelectPeriod), "m_AllButton", go => go.GetComponent<SwitchObject>().isOn = true);
 			EngineHost.SetElementCount(typeof(PopupSelectPeriod), "m_BtnAllTexts", 1);
@@ -381,7 +441,7 @@ namespace Start
 				}
 			});
 			EngineHost.ShareObject(typeof(PopupStillFilter), "m_UnionButtonParent", "m_ArmyButtonGroup");
-			EngineHost.AddChildren(typeof(PopupStillFilter), "m_TypeButtonGroup", typeof(SwitchObject), 3, (c, i) => ((SwitchObject)c).isOn = true);
+			SwitchButtons(typeof(PopupStillFilter), "m_TypeButtonGroup", 3);
 			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsKind", 6);
 			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsPopupButton", 2);
 			// The correlation diagram's two page items are the pages of its paging grid.

@@ -138,7 +138,7 @@ namespace Tests
 				game.Run(ToQuests(0) + StartArea(0, 0) + "wait 8\nquit\n");
 				Assert.Equal(1, PlayerState.Read(game)["battleComeBackId"].GetValue<int>());
 
-				string output = game.Run(GameProcess.LoginCommands + "screen\ntap PopupMultiSelect.OnClickButton 0\nwait 15\nscreen\n" +
+				string output = game.Run(GameProcess.LoginCommands + "screen\ntap m_BaseButtonContent\nwait 15\nscreen\n" +
 					"tap BattleManager.Skip\nwait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

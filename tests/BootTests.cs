@@ -47,7 +47,7 @@ namespace Tests
 					// Empty names: the popup keeps its OK button off.
 					"tap PopupUserRegist.OnValueChanged\ntap m_OkBtnComponent\n" +
 					"type m_UserNameInputField Ann\ntype m_NickNameInputField Annie\ntap PopupUserRegist.OnValueChanged\ntap PopupUserRegist.OnEnter\nwait 3\nscreen\n" +
-					"tap PopupMultiSelect.OnClickButton 0\nwait 15\nscreen\nquit\n");
+					"tap m_BaseButtonContent\nwait 15\nscreen\nquit\n");
 
 				Assert.Contains("! m_OkBtnComponent is not interactable", output);
 				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
@@ -76,13 +76,13 @@ namespace Tests
 				// The server says the player's data is older than its own: login goes by the download scene, which
 				// compares the list with dllist.txt (written by the first run) and fetches nothing.
 				EditState(game, state => PlayerIn(state)["downloadVersion"] = 1);
-				string output = game.Run(GameProcess.LoginCommands + "tap PopupMultiSelect.OnClickButton 0\nwait 5\nscreen\nquit\n");
+				string output = game.Run(GameProcess.LoginCommands + "tap m_BaseButtonContent\nwait 5\nscreen\nquit\n");
 				Assert.Contains("menu: MainMenu", output);
 				Assert.Contains("ローカルファイル差分チェック後のダウンロード実施数 : 0", game.ErrorOutput);
 				Assert.Equal(fetched, File.GetLastWriteTimeUtc(master));
 
 				// The title's repair button: confirm, and every file is fetched again before the login.
-				output = game.Run("wait 5\ntap TitleMenu.OnClickRepair\nwait 1\ntap PopupDataConfirm.OnClickYes\nwait 3\ntap PopupMultiSelect.OnClickButton 0\nwait 20\nscreen\nquit\n");
+				output = game.Run("wait 5\ntap TitleMenu.OnClickRepair\nwait 1\ntap PopupDataConfirm.OnClickYes\nwait 3\ntap m_BaseButtonContent\nwait 20\nscreen\nquit\n");
 				Assert.Contains("ローカルファイル差分チェック後のダウンロード実施数 : " + files, game.ErrorOutput);
 				Assert.NotEqual(fetched, File.GetLastWriteTimeUtc(master));
 				Assert.Contains("menu: MainMenu", output);
@@ -167,8 +167,8 @@ namespace Tests
 			{
 				// A user name with a word the server refuses: code 100 and its popup.
 				string register = GameProcess.RegisterCommands("admin", "Annie");
-				string output = game.Run(register.Substring(0, register.IndexOf("tap PopupMultiSelect")) +
-					"screen\ntap PopupAlert.OnClickButton 0\nwait 1\nscreen\nquit\n");
+				string output = game.Run(register.Substring(0, register.IndexOf("tap m_BaseButtonContent")) +
+					"screen\ntap m_BaseButtonContent\nwait 1\nscreen\nquit\n");
 				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 				Assert.Contains("PopupAlert(Clone)/m_Title: Registration", screens[0]);
 				Assert.Contains("PopupAlert(Clone)/m_Text: This user name can't be used. Please choose another one.", screens[0]);
@@ -184,7 +184,7 @@ namespace Tests
 			using (GameProcess game = GameProcess.WithFinishedPlayer())
 			{
 				EditState(game, state => state["maintenance"] = new JsonObject { ["on"] = true, ["title"] = "Maintenance", ["message"] = "Back at noon." });
-				string output = game.Run(GameProcess.LoginCommands + "screen\ntap PopupAlert.OnClickButton 0\nwait 5\nscreen\nquit\n");
+				string output = game.Run(GameProcess.LoginCommands + "screen\ntap m_BaseButtonContent\nwait 5\nscreen\nquit\n");
 				string[] screens = output.Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 				Assert.Contains("PopupAlert(Clone)/m_Title: Maintenance", screens[0]);
 				Assert.Contains("PopupAlert(Clone)/m_Text: Back at noon.", screens[0]);

@@ -50,12 +50,16 @@ namespace Tests
 
 	public class CardTests
 	{
-		// The card list's mode button (CardSelectBase.OnClickLeave or OnClickAlbum), the member at that place picked, run
-		// (a screen), then the confirm popup's OK (a screen).
-		private static string PickAndRun(string mode, int place) =>
+		// A tap on the card list's button n, numbered as CardSelectBase.eButton: sort, order, filter, display, run, leave, album.
+		private static string ListButton(int n) => "tap CardSelectBase(Clone)/m_ButtonGroup/m_ButtonGroup" + n + "\n";
+		private const int Leave = 5, Album = 6;
+
+		// The card list's mode button (leave or album), the member at that place picked, run (a screen), then the confirm
+		// popup's OK (a screen).
+		private static string PickAndRun(int mode, int place) =>
 			CardPlayer.Login + CardPlayer.OpenSkinshipList +
-			"tap CardSelectBase." + mode + "\ntap m_CardGridItemRect(Clone)[" + place + "]/CardGridItem.OnItemTap\ntap CardSelectBase.OnClickRun\nwait 1\nscreen\n" +
-			"tap PopupNameList.OnClickButton 1\nwait 2\nscreen\nquit\n";
+			ListButton(mode) + "tap m_CardGridItemRect(Clone)[" + place + "]/CardGridItem.OnItemTap\ntap m_RunButton\nwait 1\nscreen\n" +
+			GameProcess.PopupButton("PopupNameList", 1) + "wait 2\nscreen\nquit\n";
 
 		// ---- jobs ----
 
@@ -81,7 +85,7 @@ namespace Tests
 			using (GameProcess game = CardPlayer.Start())
 			{
 				// Leave mode, pick Celia (fifth), run, confirm.
-				string output = game.Run(PickAndRun("OnClickLeave", 4));
+				string output = game.Run(PickAndRun(Leave, 4));
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupNameList(Clone)/m_CharasText: [Recruit]Celia", screens[0]);
@@ -101,7 +105,7 @@ namespace Tests
 		{
 			using (GameProcess game = CardPlayer.Start())
 			{
-				string output = game.Run(PickAndRun("OnClickAlbum", 5));
+				string output = game.Run(PickAndRun(Album, 5));
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupNameList(Clone)/m_CharasText: [Recruit]Elin", screens[0]);
@@ -121,7 +125,7 @@ namespace Tests
 				// leave mode will not take it.
 				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList +
 					"tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemLongTap\nwait 3\nscreen\ntap CardStatus.OnCardLock\nwait 1\nback\nwait 3\n" +
-					"tap CardSelectBase.OnClickLeave\ntap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\ntap m_RunButton\nscreen\nquit\n");
+					ListButton(Leave) + "tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\ntap m_RunButton\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("menu: CardStatus", screens[0]);
@@ -164,9 +168,8 @@ namespace Tests
 			using (GameProcess game = CardPlayer.Start())
 			{
 				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList +
-					"tap CardSelectBase.OnClickSort\nwait 1\ntap PopupCardSort.OnClickButton 3\nwait 2\nscreen\n" +
-					"tap CardSelectBase.OnClickSortOrder\nwait 2\nscreen\n" +
-					"tap CardSelectBase.OnClickFilter\nwait 1\ntap PopupCardFilter.OnClickArmy 0\ntap PopupCardFilter.OnClickArmy 1\ntap PopupCardFilter.OnClickButton 1\nwait 2\nscreen\nquit\n");
+					ListButton(0) + "wait 1\ntap PopupCardSort.OnClickButton 3\nwait 2\nscreen\n" + ListButton(1) + "wait 2\nscreen\n" + ListButton(2) +
+					"wait 1\ntap m_UnionButton/m_Button0\ntap m_UnionButton(Clone)[0]/m_Button0\n" + GameProcess.PopupButton("PopupCardFilter", 1) + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				// HP from high to low (430, 430, 400, 390...), equal HP by card id.

@@ -142,7 +142,7 @@ namespace Tests
 				});
 				// The scout's lineup, its first member (Captain Aria), yes to "held already", the price, the result.
 				string output = game.Run(OpenGacha + "tap m_GachaPageItem(Clone)[5]/m_ScoutGachaBtnItem/GachaScoutBtnItem.OnGachaClick\nwait 3\n" +
-					"screen\ntap m_GachaScoutListItem(Clone)[0]/GachaScoutListItem.OnButtonClick\nwait 2\ntap PopupMultiSelect.OnClickButton 1\nwait 2\n" +
+					"screen\ntap m_GachaScoutListItem(Clone)[0]/GachaScoutListItem.OnButtonClick\nwait 2\ntap m_YesButton\nwait 2\n" +
 					"screen\n" + Confirm + "wait 5\ntap GachaResultAnimation.OnGachaSkip\nwait 4\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

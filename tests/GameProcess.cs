@@ -36,7 +36,10 @@ namespace Tests
 			"tap PopupTermsOfService.OnCheckBoxClick\ntap PopupTermsOfService.OnYesClick\nwait 1\n" +
 			"type m_UserNameInputField " + userName + "\ntype m_NickNameInputField " + nickName + "\n" +
 			"tap PopupUserRegist.OnValueChanged\ntap PopupUserRegist.OnEnter\nwait 3\n" +
-			"tap PopupMultiSelect.OnClickButton 0\nwait 15\n";
+			"tap m_BaseButtonContent\nwait 15\n";
+
+		// A tap on button n of a popup's own button group (its OnClickButton n), e.g. PopupButton("PopupNameList", 1).
+		public static string PopupButton(string popup, int n) => "tap " + popup + "(Clone)/m_ButtonGroup/m_ButtonGroup" + n + "\n";
 
 		// Login of a registered player: wait for the title, tap start. A finished player is on the main menu after
 		// `wait 5`, with the news popup (opened once a session) on top; `tap PopupNews.OnClose` closes it and the

@@ -96,7 +96,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The list is newest first; the third item is the oldest, the first news.
-				string output = game.Run(Login + "screen\ntap PopupNews.OnClickItem 2\nwait 1\nscreen\nquit\n");
+				string output = game.Run(Login + "screen\ntap m_NewsItem(Clone)[2]/m_ButtonContent\nwait 1\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("popups: PopupNews", screens[0]);

@@ -61,7 +61,7 @@ namespace Tests
 				string output = game.Run(Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 0\nwait 2\n" +
 					"tap ArmySelect.OnClickArmy 0\nwait 3\ntap m_StoryGroup0/StorySelectItem.OnClick\nwait 4\n" +
 					"tap StoryScenario.OnTouchTextEria\nwait 1\ntap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchOption\nwait 1\nscreen\n" +
-					"tap PopupGameOption.SliderValuChange 0 30\ntap PopupGameOption.OnClickButton 1\nwait 2\nscreen\nquit\n");
+					"tap PopupGameOption.SliderValuChange 0 30\n" + GameProcess.PopupButton("PopupGameOption", 1) + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("popups: PopupGameOption", screens[0]);
 				Assert.Contains("PopupGameOption(Clone)/m_SoundSliders0/m_TextTitle: Music", screens[0]);
@@ -168,16 +168,20 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				// Voices of union 1's main stories downloaded before.
-				string voice = Path.Combine(game.PersistentDir, "data", "sound", "voice", "main", "1", "v_0101.acb");
-				Directory.CreateDirectory(Path.GetDirectoryName(voice));
-				File.WriteAllText(voice, "voice");
+				// Voices of union 1's and union 2's main stories downloaded before; union 1's button deletes its own.
+				string[] voices = new[] { "1", "2" }.Select(u => Path.Combine(game.PersistentDir, "data", "sound", "voice", "main", u, "v.acb")).ToArray();
+				foreach (string voice in voices)
+				{
+					Directory.CreateDirectory(Path.GetDirectoryName(voice));
+					File.WriteAllText(voice, "voice");
+				}
 				string output = game.Run(Login + Option(VoiceControl) + "tap VoiceMangeMenu.OnClickMainStory\nwait 2\n" +
-					"tap MainStoryVoiceMenu.OnAllDelete\nwait 1\nscreen\ntap PopupMultiSelect.OnClickButton 1\nwait 2\nscreen\nquit\n");
+					"tap m_ArmyGroup0\nwait 1\nscreen\ntap m_YesButton\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
-				Assert.Contains("PopupMultiSelect(Clone)/m_Text: Delete all main story voices?", screens[0]);
-				Assert.Contains("m_MessageLbl1: Deleted all main story voices.", screens[1]);
-				Assert.False(File.Exists(voice));
+				Assert.Contains("PopupMultiSelect(Clone)/m_Text: Delete Crimson Lancers main story voices?", screens[0]);
+				Assert.Contains("m_MessageLbl1: Deleted Crimson Lancers main story voices.", screens[1]);
+				Assert.False(File.Exists(voices[0]));
+				Assert.True(File.Exists(voices[1]));
 			}
 		}
 
@@ -197,8 +201,8 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(Login + Option(Sns) + "screen\ntap PopupOptionSns.OnClickButton 2\nwait 2\nscreen\n" +
-					"tap PopupOptionSnsRecieved.OnClickButton 0\nwait 1\nquit\n");
+				string output = game.Run(Login + Option(Sns) + "screen\n" + GameProcess.PopupButton("PopupOptionSns", 2) + "wait 2\nscreen\n" +
+					GameProcess.PopupButton("PopupOptionSnsRecieved", 0) + "wait 1\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("PopupOptionSns(Clone)/m_Texts1: Send on LINE", screens[0]);
 				Assert.Contains("m_Contents(Clone)/m_Texts1: The first share brings you stones.", screens[0]);

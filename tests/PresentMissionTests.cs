@@ -90,14 +90,17 @@ namespace Tests
 						mission["state"] = 3;
 					}
 				});
-				string output = game.Run(Home + "screen\n" + OpenMissions + "screen\ntap MissionMenuDaily.OnClickGetCollectively\nwait 2\nscreen\nquit\n");
+				// The claim buttons of the first row (not cleared) and of the last (the login).
+				string output = game.Run(Home + "screen\n" + OpenMissions + "screen\ntap m_ItemPrefab(Clone)[0]/m_GetButtonSwitch/m_GetButton\n" +
+					"tap m_ItemPrefab(Clone)[3]/m_GetButtonSwitch/m_GetButton\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
-				// The login of today is the one mission cleared.
+				// The login of today is the one mission cleared; only its row shows a claim button.
 				Assert.Contains("MainMenu(Clone)/m_MissionBadgeNum: 1", screens[0]);
 				Assert.Contains("menu: MissionMenuDaily", screens[1]);
 				Assert.Contains("m_ProgressNum: Progress:0/1", screens[1]);
 				Assert.Contains("m_ProgressNum: Progress:1/1", screens[1]);
+				Assert.Contains("! no active object m_ItemPrefab(Clone)[0]/m_GetButtonSwitch/m_GetButton", output);
 				Assert.Contains("PopupMultiSelect(Clone)/m_Text: Sent to your present box:\\nGacha Point ×20", screens[2]);
 				Assert.Contains(PlayerState.Read(game)["presents"].AsArray(), p => p["message"].GetValue<string>() == "Mission reward: Log in today");
 			}
@@ -121,8 +124,8 @@ namespace Tests
 				});
 				// New first, then old first; then only stones (All off, Stones on) and receive all.
 				string output = game.Run(Home + OpenPresentBox + "screen\ntap PresentBoxList.OnSortListNewOld\nwait 2\nscreen\n" +
-					"tap PresentBoxList.OnFilterListType\nwait 2\ntap PopupPresentFilter.OnClickType 0\ntap PopupPresentFilter.OnClickType 3\n" +
-					"tap PopupPresentFilter.OnClickButton 1\nwait 3\nscreen\ntap PresentBoxList.OnAllReceive\nwait 3\nscreen\nquit\n");
+					"tap PresentBoxList.OnFilterListType\nwait 2\ntap m_TypeButton/m_Button0\ntap m_TypeButton(Clone)[2]/m_Button0\n" +
+					GameProcess.PopupButton("PopupPresentFilter", 1) + "wait 3\nscreen\ntap PresentBoxList.OnAllReceive\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				string Messages(string screen) => string.Join(",", screen.Split('\n').Where(l => l.Contains("m_TxtMessage: ")).Select(l => l.Substring(l.IndexOf(": ") + 2).Trim()));

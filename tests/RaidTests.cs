@@ -52,7 +52,7 @@ namespace Tests
 			{
 				string output = game.Run(ToRaidPage + "screen\n" + ToBoss + "screen\n" + Fight + "screen\n" + Fight + "screen\n" +
 					"tap MenuCoopRaid.OnBack\nwait 4\nscreen\ntap MenuCoopMain.OnTouchButton 5\nwait 4\n" +
-					"tap MenuCoopReward.OnAllReceiveButtonClicked\nwait 2\nscreen\ntap PopupMultiSelect.OnClickButton 0\nwait 1\n" +
+					"tap MenuCoopReward.OnAllReceiveButtonClicked\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
 					"tap MenuCoopReward.OnBack\nwait 4\ntap MenuCoopMain.OnTouchButton 6\nwait 4\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -153,7 +153,7 @@ namespace Tests
 				int potions = SpPotions(PlayerState.Read(game));
 				// Receive-all twice: the second time nothing reached is left.
 				string output = game.Run(ToRaidPage + "tap MenuCoopMain.OnTouchButton 5\nwait 4\nscreen\n" +
-					"tap MenuCoopReward.OnAllReceiveButtonClicked\nwait 2\nscreen\ntap PopupMultiSelect.OnClickButton 0\nwait 1\n" +
+					"tap MenuCoopReward.OnAllReceiveButtonClicked\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
 					"tap MenuCoopReward.OnAllReceiveButtonClicked\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

@@ -36,7 +36,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The store stand-in does not pay: the code's own failure message, then its OK shows the shop again.
-				string output = game.Run(Home + OpenShop + "screen\n" + BuyFirstProduct + "screen\ntap PopupMultiSelect.OnClickButton 0\nwait 2\nscreen\nquit\n");
+				string output = game.Run(Home + OpenShop + "screen\n" + BuyFirstProduct + "screen\ntap m_BaseButtonContent\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupShopList(Clone)/m_Title: Stone Shop", screens[0]);
@@ -90,8 +90,8 @@ namespace Tests
 				});
 				// The header's BP "+": the potion (choice 1) and yes; then again with stones (choice 0), none held.
 				string output = game.Run(Home + "tap MainMenu.OnClickBPPlus\nwait 2\nscreen\ntap PopupRecovery.OnClickButton 1\nwait 2\n" +
-					"tap PopupMultiSelect.OnClickButton 1\nwait 3\nscreen\ntap PopupMultiSelect.OnClickButton 0\nwait 1\n" +
-					"tap MainMenu.OnClickBPPlus\nwait 2\ntap PopupRecovery.OnClickButton 0\nwait 2\nscreen\ntap PopupLackCube.OnClickButton 1\nwait 2\nscreen\nquit\n");
+					"tap m_YesButton\nwait 3\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
+					"tap MainMenu.OnClickBPPlus\nwait 2\ntap PopupRecovery.OnClickButton 0\nwait 2\nscreen\n" + GameProcess.PopupButton("PopupLackCube", 1) + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupRecovery(Clone)/m_MessageText: Recover BP?", screens[0]);

@@ -72,10 +72,10 @@ namespace Tests
 				SetItems(game, 10, 25, 11, 20);
 				// Twenty red and twenty yellow crystals, the mix, the skinship story, the map's change.
 				string output = game.Run(OpenAria + "tap SkinShipCardStatusMenu.OnSkinShip\nwait 3\n" +
-					"tap m_TransferPefumeItems0/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\n" + Repeat("tap PopupTransferPerfumeSlider.OnCountUp", 20) +
+					"tap m_TransferPefumeItems0/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\n" + Repeat("tap m_CountUpButton", 20) +
 					"tap PopupTransferPerfumeSlider.OnEnter\nwait 1\n" +
-					"tap m_TransferPefumeItems1/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\n" + Repeat("tap PopupTransferPerfumeSlider.OnCountUp", 20) +
-					"tap PopupTransferPerfumeSlider.OnEnter\nwait 1\ntap SkinShipTransferPerfumeMenu.OnMix\nwait 4\nscreen\n" + PlayStory + "wait 6\nscreen\n" +
+					"tap m_TransferPefumeItems1/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\n" + Repeat("tap m_CountUpButton", 20) +
+					"tap PopupTransferPerfumeSlider.OnEnter\nwait 1\ntap m_MixButton\nwait 4\nscreen\n" + PlayStory + "wait 6\nscreen\n" +
 					"tap PopupSkinShipParamUpResult.ClosePopup\nwait 1\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -173,17 +173,17 @@ namespace Tests
 				// Red: 2 held; green: none held; blue: 1500 held.
 				string output = game.Run(OpenAria + "tap SkinShipCardStatusMenu.OnSkinShip\nwait 3\n" +
 					"tap m_TransferPefumeItems0/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\nscreen\ntap m_CountDownButton\n" +
-					"tap PopupTransferPerfumeSlider.OnCountUp\ntap PopupTransferPerfumeSlider.OnCountUp\ntap m_CountUpButton\ntap m_CountDownButton\n" +
+					"tap m_CountUpButton\ntap m_CountUpButton\ntap m_CountUpButton\ntap m_CountDownButton\ntap m_CountUpButton\n" +
 					"tap PopupTransferPerfumeSlider.OnEnter\nwait 1\n" +
-					"tap m_TransferPefumeItems3/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\nscreen\ntap m_CountUpButton\ntap PopupTransferPerfumeSlider.ClosePopup\nwait 1\n" +
-					"tap m_TransferPefumeItems2/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\nscreen\ntap PopupTransferPerfumeSlider.ClosePopup\nwait 1\n" +
-					"tap SkinShipTransferPerfumeMenu.OnMix\nwait 4\nquit\n");
+					"tap m_TransferPefumeItems3/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\nscreen\ntap m_CountUpButton\ntap m_CancelButton\nwait 1\n" +
+					"tap m_TransferPefumeItems2/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\nscreen\ntap m_CancelButton\nwait 1\n" +
+					"tap m_MixButton\nwait 4\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				string[] answers = output.Split('\n').Where(l => l.StartsWith("> done") || l.StartsWith("! ")).ToArray();
 
 				Assert.Contains("m_PerfumeMaxCountLbl: 2", screens[0]);
 				Assert.Contains("m_PerfumeNameLbl: Red Crystal", screens[0]);
-				// At 0 the down button is off; at 2 (all held) the up button is off and down is on.
+				// At 0 the down button is off; at 2 (all held) the up button is off; down and up again leave 2.
 				Assert.Contains("! m_CountDownButton is not interactable", output);
 				Assert.Contains("! m_CountUpButton is not interactable", output);
 				Assert.Contains("m_PerfumeMaxCountLbl: 0", screens[1]);

@@ -19,7 +19,7 @@ namespace Tests
 			{
 				// Story menu, card stories, the second card of the list (Recruit Aria), its first episode.
 				string output = game.Run(StoryMenu(1) +
-					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap MenuCardStory.OnClickStory 0\nwait 4\n" +
+					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap m_ListItem(Clone)[0]/m_Button\nwait 4\n" +
 					StoryPlayer.Taps(5) + "wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -42,10 +42,10 @@ namespace Tests
 			{
 				// Events by start time: the lantern festival first; the harvest festival (third) has no story open yet.
 				string output = game.Run(StoryMenu(2) +
-					"tap EventStoryBannerList.OnClickBanner 0\nwait 3\nscreen\ntap MenuEventStory.OnClickStory 0\nwait 4\n" + StoryPlayer.Taps(6) +
+					"tap m_Grids0/m_Prefab(Clone)[0]/m_Button\nwait 3\nscreen\ntap m_ListItem(Clone)[0]/m_Button\nwait 4\n" + StoryPlayer.Taps(6) +
 					"wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\n" +
-					"tap MenuEventStory.OnBack\nwait 3\ntap EventStoryBannerList.OnClickBanner 2\nwait 3\nscreen\n" +
-					"tap PopupMultiSelect.OnClickButton 0\nwait 3\nscreen\nquit\n");
+					"tap MenuEventStory.OnBack\nwait 3\ntap m_Grids0/m_Prefab(Clone)[2]/m_Button\nwait 3\nscreen\n" +
+					"tap m_BaseButtonContent\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("m_ListItem(Clone)/m_Title: The Missing Lanterns", screens[0]);
@@ -68,12 +68,12 @@ namespace Tests
 			{
 				// The period filter: "all" off, then only the second half of 2024 on.
 				string output = game.Run(StoryMenu(2) +
-					"tap MenuEventSelect.OnClickFilter\nwait 1\nscreen\ntap PopupSelectPeriod.OnClickItem 0\ntap PopupSelectPeriod.OnClickItem 2\n" +
-					"tap PopupSelectPeriod.OnClickButton 1\nwait 2\ntap EventStoryBannerList.OnClickBanner 0\nwait 3\nscreen\nquit\n");
+					"tap MenuEventSelect.OnClickFilter\nwait 1\nscreen\ntap m_AllButton\ntap m_Item(Clone)[0]\n" +
+					GameProcess.PopupButton("PopupSelectPeriod", 1) + "wait 2\ntap m_Grids0/m_Prefab(Clone)[0]/m_Button\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
-				Assert.Contains("PopupSelectPeriod(Clone)/m_Item: 2024 first half", screens[0]);
-				Assert.Contains("PopupSelectPeriod(Clone)/m_Item(Clone): 2024 second half", screens[0]);
+				Assert.Contains("PopupSelectPeriod(Clone)/m_ItemButtonGroup/m_Item: 2024 first half", screens[0]);
+				Assert.Contains("PopupSelectPeriod(Clone)/m_ItemButtonGroup/m_Item(Clone): 2024 second half", screens[0]);
 				// The one event of that period is the first banner now.
 				Assert.Contains("m_ListItem(Clone)/m_Title: The Giant at the Gate", screens[1]);
 			}
@@ -92,8 +92,8 @@ namespace Tests
 				});
 				// The filter: "all unions" off, Crimson Lancers on, awakening off.
 				string output = game.Run(StoryMenu(3) + "screen\n" +
-					"tap MenuStillStory.OnClickFilter\nwait 1\ntap PopupStillFilter.OnClickArmy 0\ntap PopupStillFilter.OnClickArmy 1\n" +
-					"tap PopupStillFilter.OnClickType 2\ntap PopupStillFilter.OnClickButton 1\nwait 2\nscreen\n" +
+					"tap MenuStillStory.OnClickFilter\nwait 1\ntap m_UnionButton/m_Button0\ntap m_UnionButton(Clone)[0]/m_Button0\n" +
+					"tap m_TypeButtonGroup2\n" + GameProcess.PopupButton("PopupStillFilter", 1) + "wait 2\nscreen\n" +
 					"tap MenuStillStory.OnClickBook 0\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -138,8 +138,8 @@ namespace Tests
 				});
 				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickInfoButton 5\nwait 3\nscreen\n" +
 					"tap m_Item(Clone)[0]/MenuStoryCorrelationItem.OnClickFavo\nwait 1\n" +
-					"tap m_Item(Clone)[0]/MenuStoryCorrelationItem.OnClickRelationChara 0\nwait 2\nscreen\n" +
-					"tap PopupCorrelationRead.OnClickButton 0\nwait 4\nscreen\nquit\n");
+					"tap m_Item(Clone)[0]/m_RelationIconPare/m_CharaIcon(Clone)[0]/m_Button\nwait 2\nscreen\n" +
+					GameProcess.PopupButton("PopupCorrelationRead", 0) + "wait 4\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("menu: MenuStoryCorrelation", screens[0]);

@@ -72,7 +72,7 @@ namespace Tests
 				int stones = PlayerState.Read(game)["freeStone"].GetValue<int>();
 
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory + "screen\n" +
-					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 1\nscreen\ntap PopupUnlockStory.OnClickButton 1\nwait 3\nscreen\n" +
+					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 1\nscreen\n" + GameProcess.PopupButton("PopupUnlockStory", 1) + "wait 3\nscreen\n" +
 					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 5\nscreen\ntap StoryEffect.OnTouchTextEnd\n" +
 					StoryPlayer.Taps(11) + "tap StoryEffect.OnTouchTextEnd\n" + StoryPlayer.Taps(7) + "wait 5\nscreen\n" +
 					"tap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
@@ -116,7 +116,7 @@ namespace Tests
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
 					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 4\n" + StoryPlayer.Taps(2) +
 					"tap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchLog\nwait 1\nscreen\ntap StoryMenu.OnTouchLogClose\nwait 1\n" +
-					"tap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchSkip\nwait 1\nscreen\ntap PopupMultiSelect.OnClickButton 1\nwait 4\nscreen\n" +
+					"tap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchSkip\nwait 1\nscreen\ntap m_YesButton\nwait 4\nscreen\n" +
 					"tap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -147,7 +147,7 @@ namespace Tests
 					u["openedStories"] = new JsonArray(111, 112);
 				});
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
-					"tap m_StoryGroup1/StorySelectItem.OnClick\nwait 2\nscreen\ntap PopupMultiSelect.OnClickButton 0\nwait 10\nscreen\nquit\n");
+					"tap m_StoryGroup1/StorySelectItem.OnClick\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				// The Download scene asks first, then downloads the voices and goes on to the story.
@@ -170,7 +170,7 @@ namespace Tests
 					u["payStone"] = 0;
 				});
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
-					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 1\ntap PopupUnlockStory.OnClickButton 0\nwait 2\nscreen\nquit\n");
+					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 1\n" + GameProcess.PopupButton("PopupUnlockStory", 0) + "wait 2\nscreen\nquit\n");
 				string screen = PlayerState.Screens(output)[0];
 
 				Assert.Contains("popups: PopupLackCube", screen);

@@ -21,7 +21,7 @@ namespace Tests
 		private static string ChooseUnion(int tab) =>
 			"tap m_OKButton\nwait 1\ntap m_OKButton\nwait 1\n" +
 			(tab > 0 ? "tap MenuUnionSelect.OnClickHeaderArmy " + tab + "\nwait 2\n" : "") +
-			"tap MenuUnionSelect.OnClickSelectButton\nwait 1\ntap PopupUnionSelect.OnClickButton 1\nwait 11\n";
+			"tap MenuUnionSelect.OnClickSelectButton\nwait 1\n" + GameProcess.PopupButton("PopupUnionSelect", 1) + "wait 11\n";
 
 		// The draw's animation skipped (its skip button) to the result list of the cards drawn.
 		private const string SkipGachaAnimation = "tap GachaResultAnimation.OnGachaSkip\nwait 5\n";
@@ -36,13 +36,13 @@ namespace Tests
 		private static readonly string RestOfTheTutorial =
 			"tap m_OkButton\nwait 1\ntap m_OKButton\nwait 8\n" +
 			string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", 12)) +
-			"wait 3\ntap PopupADVReward.OnEnter\nwait 10\ntap PopupMultiSelect.OnClickButton 0\nwait 20\n" +
+			"wait 3\ntap PopupADVReward.OnEnter\nwait 10\ntap m_BaseButtonContent\nwait 20\n" +
 			"tap m_OKButton\nwait 1\ntap m_MainMenuGroup2\nwait 10\n" +
 			"tap m_OKButton\nwait 1\ntap CardGridItem.OnItemTap\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap SkinShipCardStatusMenu.OnSkinShip\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap m_TransferPefumeItems0/SkinShipTransferPerfumeItem.OnTransfer\nwait 1\n" +
-			string.Concat(Enumerable.Repeat("tap PopupTransferPerfumeSlider.OnCountUp\n", 10)) +
-			"tap PopupTransferPerfumeSlider.OnEnter\nwait 2\ntap SkinShipTransferPerfumeMenu.OnMix\nwait 5\n" +
+			string.Concat(Enumerable.Repeat("tap m_CountUpButton\n", 10)) +
+			"tap PopupTransferPerfumeSlider.OnEnter\nwait 2\ntap m_MixButton\nwait 5\n" +
 			string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", 6)) +
 			"wait 10\ntap PopupSkinShipParamUpResult.ClosePopup\nwait 2\ntap m_OKButton\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap m_MainButton\nwait 8\n" +
@@ -55,12 +55,12 @@ namespace Tests
 			"wait 2\ntap m_OKButton\nwait 2\ntap BattleResultManager.OnTap\nwait 10\n" +
 			"tap m_OKButton\nwait 1\ntap m_StoryMenuGroup0\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap ArmySelect.OnClickArmy 0\nwait 8\n" +
-			"tap m_OKButton\nwait 1\ntap m_StoryGroup0/StorySelectItem.OnClick\nwait 3\ntap PopupUnlockStory.OnClickButton 1\nwait 5\n" +
+			"tap m_OKButton\nwait 1\ntap m_StoryGroup0/StorySelectItem.OnClick\nwait 3\n" + GameProcess.PopupButton("PopupUnlockStory", 1) + "wait 5\n" +
 			"tap m_OKButton\nwait 8\n" +
 			"tap m_OKButton\nwait 1\ntap MainMenu.OnClickInfoButton 1\nwait 3\n" +
 			"tap m_OKButton\nwait 1\ntap PopupOptionMain.OnClickButton 8\nwait 8\n" +
 			"tap m_OKButton\nwait 5\ntap m_OKButton\nwait 10\n" +
-			"tap m_OKButton\nwait 2\nback\nwait 20\ntap PopupMultiSelect.OnClickButton 0\nwait 20\n";
+			"tap m_OKButton\nwait 2\nback\nwait 20\ntap m_BaseButtonContent\nwait 20\n";
 
 		// Login of a registered player (the tutorial goes on at the step the server recorded).
 		private const string Login = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 10\n";

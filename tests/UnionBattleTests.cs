@@ -45,11 +45,11 @@ namespace Tests
 				// The home screen's fifth banner links to the union battle (event 4).
 				string output = game.Run(Home + "tap Banner_4\nwait 6\ntap PopupEventRule.Close\nwait 1\nscreen\n" +
 					"tap UnionBattleMainMenu.OnUnionSelect\nwait 5\ntap MenuUnionSelect.OnClickSelectButton\nwait 1\nscreen\n" +
-					"tap PopupUnionSelect.OnClickButton 1\nwait 5\nscreen\n" + EventBattle(1) +
-					"tap PopupMultiSelect.OnClickButton 0\nwait 6\nscreen\n" +
+					GameProcess.PopupButton("PopupUnionBattleUnionSelect", 1) + "wait 5\nscreen\n" + EventBattle(1) +
+					"tap m_BaseButtonContent\nwait 6\nscreen\n" +
 					"tap MenuStageBattleSelect.OnBack\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\nscreen\n" +
 					"tap UnionBattleMainMenu.OnRewardList\nwait 4\ntap MenuUnionBattleRewardList.OnFormerAllReceiveButtonClicked\nwait 2\nscreen\n" +
-					"tap PopupMultiSelect.OnClickButton 0\nwait 1\ntap MenuUnionBattleRewardList.OnBack\nwait 5\n" +
+					"tap m_BaseButtonContent\nwait 1\ntap MenuUnionBattleRewardList.OnBack\nwait 5\n" +
 					"tap UnionBattleMainMenu.OnUserRanking\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -101,7 +101,7 @@ namespace Tests
 			}))
 			{
 				string output = game.Run(Home + EventQuests + EventBattle(2) +
-					"tap PopupUnionBattleTimeExtension.OnClickYesButton\nwait 1\ntap PopupMultiSelect.OnClickButton 1\nwait 3\nscreen\nquit\n");
+					"tap PopupUnionBattleTimeExtension.OnClickYesButton\nwait 1\ntap m_YesButton\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				// Twice the points of a union quest.

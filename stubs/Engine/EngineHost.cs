@@ -94,6 +94,12 @@ namespace UnityEngine
         public static void FillObject(Type componentType, string fieldName, Action<GameObject> fill) =>
             Serialization.objectFills.Add(new KeyValuePair<Type, KeyValuePair<string, Action<GameObject>>>(componentType, new KeyValuePair<string, Action<GameObject>>(fieldName, fill)));
 
+        // The Button made for that serialized field calls that method of the component when clicked: the call the editor
+        // wires in a scene or prefab (a persistent call), which a copy keeps, bound to the copy's component.
+        public static void AddClick(Type componentType, string fieldName, string methodName) =>
+            FillObject(componentType, fieldName, go => go.GetComponent<Button>().onClick.persistentCalls.Add(
+                Delegate.CreateDelegate(typeof(Events.UnityAction), go.transform.parent.gameObject.GetComponent(componentType), methodName)));
+
         public static void RegisterPrefab(string resourcesPath, Type rootComponent) =>
             Resources.registeredPrefabs[resourcesPath] = rootComponent;
 

@@ -146,8 +146,14 @@ namespace UnityEngine
             }
             if (IsUnityEvent(t))
             {
-                // Listeners added at run time belong to the original only.
-                return Serialization.New(t);
+                // Listeners added at run time belong to the original only; a persistent call goes to the copied target.
+                var copy = (Events.UnityEventBase)Serialization.New(t);
+                foreach (Delegate call in ((Events.UnityEventBase)value).persistentCalls)
+                {
+                    copy.persistentCalls.Add(call.Target is Object target && map.TryGetValue(target, out Object mapped)
+                        ? Delegate.CreateDelegate(call.GetType(), mapped, call.Method) : call);
+                }
+                return copy;
             }
             if (value is Array array)
             {

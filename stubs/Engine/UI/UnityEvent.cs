@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.Events: UnityAction, UnityEventBase, UnityEvent, UnityEvent<T0>):
-// plain headless version for this project. Only runtime listeners exist.
+// plain headless version for this project. Runtime listeners, and the persistent calls a scene or prefab holds.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -15,11 +16,13 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
+        // The calls the editor wired in a scene or prefab (EngineHost.AddClick): a copy keeps them, bound to its objects.
+        internal readonly List<Delegate> persistentCalls = new List<Delegate>();
 
         public void RemoveAllListeners() => listeners.Clear();
 
-        // A copy, so listeners added or removed while invoking take effect next time.
-        protected Delegate[] CurrentListeners() => listeners.ToArray();
+        // A copy, so listeners added or removed while invoking take effect next time; the persistent calls come first.
+        protected Delegate[] CurrentListeners() => persistentCalls.Concat(listeners).ToArray();
     }
 
     [Serializable]
