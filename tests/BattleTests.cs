@@ -158,7 +158,7 @@ namespace Tests
 			using (GameProcess game = NewPlayer(u => u["decks"][1]["mstCardIds"] = new JsonArray(102001, 0, 0, 0, 0)))
 			{
 				string output = game.Run(ToQuests(0) + ToTroops(0) + "tap BattleDeck.OnClickRight\nwait 1\ntap BattleDeck.OnClickRight\nwait 1\n" +
-					"tap PopupTroopSelect.OnGoBattle\nwait 1\nscreen\ntap PopupMultiSelect.OnClickButton 0\nwait 1\n" +
+					"tap PopupTroopSelect.OnGoBattle\nwait 1\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
 					"tap BattleDeck.OnClickLeft\nwait 1\ntap PopupTroopSelect.OnGoBattle\nwait 5\nquit\n");
 
 				// Unit 3 is refused; unit 2 fights, its member beside the helper.
@@ -179,7 +179,7 @@ namespace Tests
 				game.Run(ToQuests(0) + StartArea(0) + "wait 8\nquit\n");
 				Assert.Equal(1, PlayerState.Read(game)["battleComeBackId"].GetValue<int>());
 
-				string output = game.Run(GameProcess.LoginCommands + "screen\ntap PopupMultiSelect.OnClickButton 0\nwait 15\nscreen\n" +
+				string output = game.Run(GameProcess.LoginCommands + "screen\ntap m_BaseButtonContent\nwait 15\nscreen\n" +
 					"tap BattleManager.Skip\nwait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
