@@ -87,8 +87,9 @@ namespace Start
 			// The popups' own buttons (their button group, read by OnClickButton): cancel (0) and OK (1), or the stone (0) and
 			// key (1) of a story unlock, close (0) and shop (1) of the lack of cubes, reset (0) and OK (1) of the game options;
 			// one button; the share popup's close, Twitter, LINE and OK.
-			foreach (Type popup in new[] { typeof(PopupPresentFilter), typeof(PopupCardFilter), typeof(PopupStillFilter), typeof(PopupSelectPeriod),
-				typeof(PopupNameList), typeof(PopupUnlockStory), typeof(PopupLackCube), typeof(PopupGameOption), typeof(PopupUnionSelect) })
+			foreach (Type popup in new[] { typeof(PopupPresentFilter), typeof(PopupCardFilter), typeof(PopupStillFilter), typeof(PopupCharaFilter),
+				typeof(PopupAutoUnitEdit), typeof(PopupSelectPeriod), typeof(PopupNameList), typeof(PopupCheckList), typeof(PopupUnlockStory),
+				typeof(PopupLackCube), typeof(PopupGameOption), typeof(PopupUnionSelect) })
 			{
 				Buttons(popup, "m_ButtonGroup", 2);
 			}
@@ -178,16 +179,38 @@ namespace Start
 			// The deck edit pages one unit a page (three units), each with the root its unit group moves to.
 			EngineHost.AddChildren(typeof(UnitEdit), "m_UnitPage", typeof(UnityEngine.UI.Image), 3,
 				(c, i) => new GameObject("GroupRoot").transform.SetParent(c.transform, false));
-			// The card filter popup: its union switches (the template, the "all" entry, first under the union button group, a
-			// copy per union after it) and its element switches ("all" and the three elements), all on as the popup starts.
-			EngineHost.AddComponents(typeof(PopupCardFilter), "m_UnionButton", typeof(SwitchObject));
-			EngineHost.FillObject(typeof(PopupCardFilter), "m_UnionButton", go =>
+			// The union buttons of the card, still and character filters and of the auto unit edit: the template, the "all"
+			// entry, first under the union button group, a copy per union after it, each with its one switch, all on as the
+			// popup starts. The card filter and the auto unit edit have element switches too ("all" and the three elements).
+			foreach (Type filter in new[] { typeof(PopupCardFilter), typeof(PopupStillFilter), typeof(PopupCharaFilter), typeof(PopupAutoUnitEdit) })
 			{
-				go.transform.SetParent(go.transform.parent.Find("m_ArmyButtonGroup"), false);
-				go.GetComponent<SwitchObject>().isOn = true;
-			});
-			EngineHost.ShareObject(typeof(PopupCardFilter), "m_UnionButtonParent", "m_ArmyButtonGroup");
+				EngineHost.FillObject(filter, "m_UnionButton", go =>
+				{
+					go.transform.SetParent(go.transform.parent.Find("m_ArmyButtonGroup"), false);
+					foreach (SwitchObject item in go.GetComponentsInChildren<SwitchObject>(true))
+					{
+						item.isOn = true;
+					}
+				});
+				EngineHost.ShareObject(filter, "m_UnionButtonParent", "m_ArmyButtonGroup");
+			}
 			SwitchButtons(typeof(PopupCardFilter), "m_ElementButtonGroup", 4);
+			SwitchButtons(typeof(PopupAutoUnitEdit), "m_ElementButtonGroup", 4);
+			// The card sort popup's tabs, one a sort (rarity, level, bond, HP, ATK, DEF, SPD, newest, member): a switch between
+			// the tab's two looks, not picked and picked, each a button of the group numbered as the tab and named m_Button (a
+			// tap reaches the look shown); the popup turns off the picked look's button.
+			FieldInfo onLooks = typeof(SwitchObject).GetField("m_OnObjects", BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo offLooks = typeof(SwitchObject).GetField("m_OffObjects", BindingFlags.NonPublic | BindingFlags.Instance);
+			EngineHost.AddChildren(typeof(PopupCardSort), "m_ButtonGroup", typeof(SwitchObject), 9, (c, i) =>
+			{
+				foreach (FieldInfo looks in new[] { offLooks, onLooks })
+				{
+					var look = new GameObject("m_Button");
+					look.transform.SetParent(c.transform, false);
+					look.AddComponent<MenuButtonContents>().buttonNum = i;
+					looks.SetValue(c, new[] { look });
+				}
+			});
 			// The card detail's personal map labels, one per personal axis of a card (five).
 			EngineHost.SetElementCount(typeof(CardStatus), "m_PersonalmapNameLbls", 5);
 
@@ -219,6 +242,10 @@ namespace Start
 			EngineHost.AddComponents(typeof(PopupGachaConsumeConfirm), "m_FlameImagePattern", typeof(UnityEngine.UI.RawImage));
 			EngineHost.AddComponents(typeof(GachaResultStatus), "m_CardInfo", typeof(UnityEngine.UI.Button));
 			EngineHost.AddComponents(typeof(PopupGachaDisChargeDetail), "m_CardInfoPrefabObj", typeof(UnityEngine.UI.Button));
+			// The union gacha's union change popup makes its union buttons in its button group (a tap closes it); each calls its item.
+			EngineHost.ShareObject(typeof(PopupGachaUnionChange), "m_GachaUnionBtnRoot", "m_ButtonGroup");
+			EngineHost.AddComponents(typeof(GachaUnionChangeBtnItem), "m_UnionChangeBtn", typeof(MenuButtonContents));
+			EngineHost.AddClick(typeof(GachaUnionChangeBtnItem), "m_UnionChangeBtn", nameof(GachaUnionChangeBtnItem.OnClick));
 			// A message popup (PopupMultiSelect, PopupAlert) lays out its buttons on its button grid, which is its button group;
 			// a yes/no question (PopupManager.ShowTwoSelect: the scout of a member held already, a recovery) has a no (0) and
 			// a yes (1) button.
@@ -443,18 +470,8 @@ namespace Start
 			EngineHost.FillObject(typeof(PopupSelectPeriod), "m_AllButton", go => go.GetComponent<SwitchObject>().isOn = true);
 			EngineHost.SetElementCount(typeof(PopupSelectPeriod), "m_BtnAllTexts", 1);
 			EngineHost.SetElementCount(typeof(PopupSelectPeriod), "m_BtnTexts", 2);
-			// The still filter popup, as the other filter popups: its union buttons (the template, the "all" entry, first
-			// under the union button group, a copy per union after it) and its kind switches ("all", story, awakening),
-			// all on as the popup starts; its kind labels (two a kind) and its two button labels.
-			EngineHost.FillObject(typeof(PopupStillFilter), "m_UnionButton", go =>
-			{
-				go.transform.SetParent(go.transform.parent.Find("m_ArmyButtonGroup"), false);
-				foreach (SwitchObject item in go.GetComponentsInChildren<SwitchObject>(true))
-				{
-					item.isOn = true;
-				}
-			});
-			EngineHost.ShareObject(typeof(PopupStillFilter), "m_UnionButtonParent", "m_ArmyButtonGroup");
+			// The still filter popup (its union buttons are the filters' own): its kind switches ("all", story, awakening), on
+			// as the popup starts; its kind labels (two a kind) and its two button labels.
 			SwitchButtons(typeof(PopupStillFilter), "m_TypeButtonGroup", 3);
 			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsKind", 6);
 			EngineHost.SetElementCount(typeof(PopupStillFilter), "m_TextsPopupButton", 2);
@@ -480,6 +497,12 @@ namespace Start
 			EngineHost.SetElementCount(typeof(MenuRewardListItem), "m_ButtonSprites", 3);
 			EngineHost.SetElementCount(typeof(MenuRewardRankingListItem), "m_ButtonSprites", 3);
 			EngineHost.AddComponents(typeof(MenuRanking), "m_ListItem", typeof(MenuRankingItem));
+			// The ranking's sort popup: its row template (inactive; a row's two looks, picked and not) and the grid the rows
+			// are made in, its button group.
+			EngineHost.AddComponents(typeof(PopupRankingSort), "m_ItemObj", typeof(MenuRankingSortItem));
+			EngineHost.FillObject(typeof(PopupRankingSort), "m_ItemObj", go => go.SetActive(false));
+			EngineHost.SetElementCount(typeof(MenuRankingSortItem), "m_ButtonImages", 2);
+			EngineHost.ShareObject(typeof(PopupRankingSort), "m_Grid", "m_ButtonGroup");
 			// The raid reward menu's two tabs (rank rewards, point rewards); its point list shows four rows at once (the
 			// list makes that many rows, and its receive-all goes through every row made).
 			Toggles(typeof(MenuCoopReward), "m_Toggle", 2);

@@ -53,6 +53,8 @@ namespace Tests
 		// A tap on the card list's button n, numbered as CardSelectBase.eButton: sort, order, filter, display, run, leave, album.
 		private static string ListButton(int n) => "tap CardSelectBase(Clone)/m_ButtonGroup/m_ButtonGroup" + n + "\n";
 		private const int Leave = 5, Album = 6;
+		// The sort popup's tabs, numbered as its sorts (rarity 0, level 1, bond 2, HP 3...); a tab's look shown is its m_Button.
+		private const string SortTab = "PopupCardSort(Clone)/m_ButtonGroup/m_ButtonGroup";
 
 		// The card list's mode button (leave or album), the member at that place picked, run (a screen), then the confirm
 		// popup's OK (a screen).
@@ -168,11 +170,13 @@ namespace Tests
 			using (GameProcess game = CardPlayer.Start())
 			{
 				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList +
-					ListButton(0) + "wait 1\ntap PopupCardSort.OnClickButton 3\nwait 2\nscreen\n" + ListButton(1) + "wait 2\nscreen\n" + ListButton(2) +
+					ListButton(0) + "wait 1\ntap " + SortTab + "0/m_Button\ntap " + SortTab + "3/m_Button\nwait 2\nscreen\n" +
+					ListButton(1) + "wait 2\nscreen\n" + ListButton(2) +
 					"wait 1\ntap m_UnionButton/m_Button0\ntap m_UnionButton(Clone)[0]/m_Button0\n" + GameProcess.PopupButton("PopupCardFilter", 1) + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
-				// HP from high to low (430, 430, 400, 390...), equal HP by card id.
+				// The sort picked (rarity) takes no tap; HP from high to low (430, 430, 400, 390...), equal HP by card id.
+				Assert.Contains("! " + SortTab + "0/m_Button is not interactable", output);
 				Assert.Equal(new[] { "[Captain]Aria", "[Captain]Greta", "[Recruit]Bram", "[Recruit]Aria", "[Recruit]Celia", "[Recruit]Elin" },
 					CardPlayer.Members(screens[0]));
 				// The order button turns the list over.

@@ -53,7 +53,8 @@ namespace Tests
 				string output = game.Run(ToRaidPage + "screen\n" + ToBoss + "screen\n" + Fight + "screen\n" + Fight + "screen\n" +
 					"tap MenuCoopRaid.OnBack\nwait 4\nscreen\ntap MenuCoopMain.OnTouchButton 5\nwait 4\n" +
 					"tap MenuCoopReward.OnAllReceiveButtonClicked\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
-					"tap MenuCoopReward.OnBack\nwait 4\ntap MenuCoopMain.OnTouchButton 6\nwait 4\nscreen\nquit\n");
+					"tap MenuCoopReward.OnBack\nwait 4\ntap MenuCoopMain.OnTouchButton 6\nwait 4\nscreen\n" +
+					"tap MenuRanking.OnClickSort\nwait 1\ntap PopupRankingSort(Clone)/m_ButtonGroup/m_ItemObj(Clone)[2]/m_Button\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				// The event quests led to the raid's page: no points yet, the first point reward next.
@@ -78,6 +79,9 @@ namespace Tests
 				Assert.Contains("MenuRanking(Clone)/m_List/m_ContentRect/0/m_NameText: Rowan", screens[6]);
 				Assert.Contains("m_NameText: Ann", screens[6]);
 				Assert.Contains("m_PointText: " + points + " pt", screens[6]);
+				// The sort's third row (my rank, then the bands), ranks 101 to 1,000: nobody there.
+				Assert.Contains("MenuRanking(Clone)/m_TitleRankStart: Rank 101", screens[7]);
+				Assert.DoesNotContain("m_NameText: ", screens[7]);
 
 				JsonObject raid = Raid(game);
 				Assert.Equal(afterSecond, raid["bossHp"].GetValue<int>());

@@ -94,7 +94,7 @@ namespace Tests
 				string output = game.Run(StoryMenu(3) + "screen\n" +
 					"tap MenuStillStory.OnClickFilter\nwait 1\ntap m_UnionButton/m_Button0\ntap m_UnionButton(Clone)[0]/m_Button0\n" +
 					"tap m_TypeButtonGroup2\n" + GameProcess.PopupButton("PopupStillFilter", 1) + "wait 2\nscreen\n" +
-					"tap MenuStillStory.OnClickBook 0\nwait 5\nscreen\nquit\n");
+					"tap m_Item/MenuStillStoryItem.OnClickbook\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("m_Title: The Summons", screens[0]);
