@@ -12,7 +12,7 @@ namespace Tests
 	public class BattleTests
 	{
 		// Login to the main menu (closing the news), then the main menu's Battle button.
-		private const string ToBattleSelect = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickBattle\nwait 3\n";
+		private const string ToBattleSelect = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap m_MainMenuGroup3\nwait 3\n";
 
 		// The battle select's buttons: 0 normal, 1 special, 2 PvP, 3 event quests.
 		private static string ToQuests(int button) => ToBattleSelect + "tap MenuBattleSelect.OnTouchMainBattle " + button + "\nwait 5\n";

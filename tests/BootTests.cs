@@ -112,7 +112,7 @@ namespace Tests
 		{
 			using (GameProcess game = GameProcess.WithFinishedPlayer())
 			{
-				// Menus: each tap, then the home button's way back (LoadMenu MainMenu). Popups: each tap, then back.
+				// Menus: each tap, then the header's home button. Popups: each tap, then back.
 				string[] menus = { "m_MainMenuGroup0", "m_MainMenuGroup1", "m_MainMenuGroup2", "m_MainMenuGroup3", "m_InfoButtonGroup0",
 					"m_InfoButtonGroup2", "m_InfoButtonGroup3", "m_InfoButtonGroup5" };
 				string[] popups = { "m_InfoButtonGroup1", "m_InfoButtonGroup4", "m_InfoButtonGroup6", "MainMenu.OnClickBPPlus" };
@@ -123,7 +123,7 @@ namespace Tests
 				}
 				foreach (string button in menus)
 				{
-					commands += "tap " + button + "\nwait 1\nscreen\ntap UnitySceneManager.LoadMenu MainMenu\nwait 1\n";
+					commands += "tap " + button + "\nwait 1\nscreen\n" + GameProcess.HomeButton + "wait 1\n";
 				}
 				string[] screens = game.Run(commands + "quit\n").Split("> done").Where(s => s.Contains("menu: ")).ToArray();
 

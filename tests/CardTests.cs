@@ -14,7 +14,7 @@ namespace Tests
 		public const string Login = GameProcess.LoginCommands + "wait 3\ntap PopupNews.OnClose\nwait 1\n";
 
 		// The skinship button of the main menu opens the card list in skinship mode.
-		public const string OpenSkinshipList = "tap MainMenu.OnClickMainMenu 2\nwait 3\n";
+		public const string OpenSkinshipList = "tap m_MainMenuGroup2\nwait 3\n";
 
 		public static GameProcess Start()
 		{
@@ -147,7 +147,7 @@ namespace Tests
 			using (GameProcess game = CardPlayer.Start())
 			{
 				// Unit edit, next page (unit 2), its first slot, pick Greta (second in the list), save.
-				string output = game.Run(CardPlayer.Login + "tap MainMenu.OnClickEdit\nwait 3\ntap UnitEdit.ShiftPage 1\nwait 2\n" +
+				string output = game.Run(CardPlayer.Login + "tap m_InfoButtonGroup0\nwait 3\ntap UnitEdit.ShiftPage 1\nwait 2\n" +
 					"tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\n" +
 					"tap UnitEditGroup.OnClickSave\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -196,7 +196,7 @@ namespace Tests
 				// Unit 1 is Aria (captain, locked), Aria (recruit), Bram. Its second slot is tapped and the same member
 				// picked again, which empties the slot; the save sends the members first.
 				PlayerState.Edit(game, u => CardPlayer.Card(u, 101002)["lockFlg"] = true);
-				string output = game.Run(CardPlayer.Login + "tap MainMenu.OnClickEdit\nwait 3\n" +
+				string output = game.Run(CardPlayer.Login + "tap m_InfoButtonGroup0\nwait 3\n" +
 					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\nwait 3\n" +
 					"tap UnitEditGroup.OnClickSave\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);

@@ -11,7 +11,7 @@ namespace Tests
 	{
 		// Login of a finished player, the news popup closed, the gacha menu from the main menu's second button.
 		private const string OpenGacha = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\ntap PopupNews.OnClose\nwait 1\n" +
-			"tap MainMenu.OnClickMainMenu 1\nwait 5\n";
+			"tap m_MainMenuGroup1\nwait 5\n";
 
 		// A draw button of a page (pages in the order of the list: 0 normal, 1 point, 2 union, 3 event, 4 paid only,
 		// 5 scout).
@@ -40,7 +40,7 @@ namespace Tests
 					"tap GachaResultAnimation.OnAnimationSkip\nwait 1\ntap GachaResultAnimation.OnAnimationSkip\nwait 4\nscreen\n" +
 					"tap GachaResult.OnAgainMultiGachaClick\nwait 2\nscreen\n" + Confirm + CloseBonus + tapThrough + "wait 3\nscreen\n" +
 					"tap GachaResult.OnGachaTop\nwait 5\n" + Draw(0, "m_SingleGachaBtnItem") + "screen\n" + Confirm + "wait 2\nscreen\n" +
-					"tap PopupShopAgeCheck.ClosePopup\nwait 1\ntap GachaMenu.OnHome\nwait 5\ntap MainMenu.OnClickMainMenu 2\nwait 5\nscreen\nquit\n", 240);
+					"tap PopupShopAgeCheck.ClosePopup\nwait 1\ntap GachaMenu.OnHome\nwait 5\ntap m_MainMenuGroup2\nwait 5\nscreen\nquit\n", 240);
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("menu: GachaMenu", screens[0]);

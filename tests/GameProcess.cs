@@ -41,6 +41,10 @@ namespace Tests
 		// A tap on button n of a popup's own button group (its OnClickButton n), e.g. PopupButton("PopupNameList", 1).
 		public static string PopupButton(string popup, int n) => "tap " + popup + "(Clone)/m_ButtonGroup/m_ButtonGroup" + n + "\n";
 
+		// The header's back and home buttons (CommonUI.eButton Back and Top), which a menu wires to its OnBack and OnMoveTop.
+		public const string BackButton = "tap CommonUI/m_ButtonGroup/m_ButtonGroup0\n";
+		public const string HomeButton = "tap CommonUI/m_ButtonGroup/m_ButtonGroup1\n";
+
 		// Login of a registered player: wait for the title, tap start. A finished player is on the main menu after
 		// `wait 5`, with the news popup (opened once a session) on top; `tap PopupNews.OnClose` closes it and the
 		// commander speaks a line with the player's nickname.

@@ -112,7 +112,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(Login + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickInfoButton 6\nwait 1\nscreen\nquit\n");
+				string output = game.Run(Login + "tap PopupNews.OnClose\nwait 1\ntap m_InfoButtonGroup6\nwait 1\nscreen\nquit\n");
 				string screen = PlayerState.Screens(output)[0];
 
 				Assert.Contains("popups: FTWebview", screen);

@@ -16,7 +16,7 @@ namespace Tests
 
 		// The option popup of the main menu, then its button (PopupOptionMain.eBUTTONID).
 		private static string Option(int button) =>
-			"tap MainMenu.OnClickOption\nwait 1\ntap PopupOptionMain.OnClickButtonOrigin " + button + "\nwait 2\n";
+			"tap m_InfoButtonGroup1\nwait 1\n" + GameProcess.PopupButton("PopupOptionMain", button) + "wait 2\n";
 
 		private const int GameOption = 1, Profile = 2, ItemList = 4, Album = 5, Friend = 7, Credit = 8, Help = 10,
 			DataTakeOver = 13, VoiceControl = 14, Sns = 15;
@@ -58,8 +58,8 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The first main story of the union, its menu, the options: music at 30, saved.
-				string output = game.Run(Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 0\nwait 2\n" +
-					"tap ArmySelect.OnClickArmy 0\nwait 3\ntap m_StoryGroup0/StorySelectItem.OnClick\nwait 4\n" +
+				string output = game.Run(Login + "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup0\nwait 2\n" +
+					"tap m_ArmyGroup0\nwait 3\ntap m_StoryGroup0/m_LockSwitch/m_SwitchObjects0\nwait 4\n" +
 					"tap StoryScenario.OnTouchTextEria\nwait 1\ntap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchOption\nwait 1\nscreen\n" +
 					"tap PopupGameOption.SliderValuChange 0 30\n" + GameProcess.PopupButton("PopupGameOption", 1) + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -128,13 +128,13 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(Login + Option(Friend) + "tap PopupDescription.OnClickOK\nwait 1\nscreen\n" +
+				string output = game.Run(Login + Option(Friend) + "tap m_OKButton\nwait 1\nscreen\n" +
 					"tap FriendListMenu.OnUserSerach\nwait 2\n" +
 					"type m_TextInputField 300009999\ntap FriendSearchMenu.OnValueChanged\ntap FriendSearchMenu.OnSearch\nwait 1\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\n" +
 					"type m_TextInputField 300001001\ntap FriendSearchMenu.OnSearch\nwait 1\nscreen\n" +
 					"tap PopupFriendSearchResult.OnFollow\nwait 1\nscreen\n" +
-					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\ntap FriendSearchMenu.OnBack\nwait 2\nscreen\nquit\n");
+					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\n" + GameProcess.BackButton + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("menu: FriendListMenu", screens[0]);
 				Assert.Contains("m_FriendListEmptyLbl: You don't follow anyone yet.", screens[0]);
@@ -272,7 +272,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// Following one of the server's players, who follows back: mutual.
-				game.Run(Login + Option(Friend) + "tap PopupDescription.OnClickOK\nwait 1\ntap FriendListMenu.OnUserSerach\nwait 2\n" +
+				game.Run(Login + Option(Friend) + "tap m_OKButton\nwait 1\ntap FriendListMenu.OnUserSerach\nwait 2\n" +
 					"type m_TextInputField 300001001\ntap FriendSearchMenu.OnSearch\nwait 1\ntap PopupFriendSearchResult.OnFollow\nwait 1\nquit\n");
 				uint rowan = 1001;
 				Assert.Contains(Player(game)["follows"].AsArray(), f => f.GetValue<uint>() == rowan);

@@ -13,7 +13,7 @@ namespace Tests
 	{
 		// Login to the main menu (closing the news), then the battle select's event quests: a player who has opened the
 		// raid's page before is sent to it; its rules show on the first visit.
-		private const string ToRaidPage = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap MainMenu.OnClickBattle\nwait 3\n" +
+		private const string ToRaidPage = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap m_MainMenuGroup3\nwait 3\n" +
 			"tap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\ntap PopupEventRule.Close\nwait 1\n";
 
 		// The raid page's boss button, then a fight with the first unit, left to auto-play until the raid screen is back.
@@ -51,9 +51,9 @@ namespace Tests
 			using (GameProcess game = RaidPlayer())
 			{
 				string output = game.Run(ToRaidPage + "screen\n" + ToBoss + "screen\n" + Fight + "screen\n" + Fight + "screen\n" +
-					"tap MenuCoopRaid.OnBack\nwait 4\nscreen\ntap MenuCoopMain.OnTouchButton 5\nwait 4\n" +
+					GameProcess.BackButton + "wait 4\nscreen\ntap MenuCoopMain.OnTouchButton 5\nwait 4\n" +
 					"tap MenuCoopReward.OnAllReceiveButtonClicked\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
-					"tap MenuCoopReward.OnBack\nwait 4\ntap MenuCoopMain.OnTouchButton 6\nwait 4\nscreen\n" +
+					GameProcess.BackButton + "wait 4\ntap MenuCoopMain.OnTouchButton 6\nwait 4\nscreen\n" +
 					"tap MenuRanking.OnClickSort\nwait 1\ntap PopupRankingSort(Clone)/m_ButtonGroup/m_ItemObj(Clone)[2]/m_Button\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

@@ -10,7 +10,7 @@ namespace Tests
 	{
 		// Login to the main menu, its Story button, then the story menu's button (StoryMenuSelect's eStoryMenu).
 		private static string StoryMenu(int button) =>
-			StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu " + button + "\nwait 3\n";
+			StoryPlayer.Login + "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup" + button + "\nwait 3\n";
 
 		[Fact]
 		public void CardStoryOfAMemberIsPlayedToItsEnd()
@@ -44,7 +44,7 @@ namespace Tests
 				string output = game.Run(StoryMenu(2) +
 					"tap m_Grids0/m_Prefab(Clone)[0]/m_Button\nwait 3\nscreen\ntap m_ListItem(Clone)[0]/m_Button\nwait 4\n" + StoryPlayer.Taps(6) +
 					"wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\n" +
-					"tap MenuEventStory.OnBack\nwait 3\ntap m_Grids0/m_Prefab(Clone)[2]/m_Button\nwait 3\nscreen\n" +
+					GameProcess.BackButton + "wait 3\ntap m_Grids0/m_Prefab(Clone)[2]/m_Button\nwait 3\nscreen\n" +
 					"tap m_BaseButtonContent\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -114,7 +114,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The option popup's Opening button (PopupOptionMain.eBUTTONID.eOpening).
-				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickInfoButton 1\nwait 2\ntap PopupOptionMain.OnClickButton 16\nwait 1\nscreen\n" +
+				string output = game.Run(StoryPlayer.Login + "tap m_InfoButtonGroup1\nwait 2\n" + GameProcess.PopupButton("PopupOptionMain", 16) + "wait 1\nscreen\n" +
 					"wait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -136,7 +136,7 @@ namespace Tests
 					u["readStories"] = new JsonArray(101);
 					u["dialogProgress"][5] = true;
 				});
-				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickInfoButton 5\nwait 3\nscreen\n" +
+				string output = game.Run(StoryPlayer.Login + "tap m_InfoButtonGroup5\nwait 3\nscreen\n" +
 					"tap m_Item(Clone)[0]/MenuStoryCorrelationItem.OnClickFavo\nwait 1\n" +
 					"tap m_Item(Clone)[0]/m_RelationIconPare/m_CharaIcon(Clone)[0]/m_Button\nwait 2\nscreen\n" +
 					GameProcess.PopupButton("PopupCorrelationRead", 0) + "wait 4\nscreen\nquit\n");

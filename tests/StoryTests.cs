@@ -18,9 +18,10 @@ namespace Tests
 		// Login, the news popup closed: the main menu.
 		public const string Login = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\ntap PopupNews.OnClose\nwait 1\n";
 
-		// The main menu's Story button, then the story menu's first button (main story), then the first union.
-		public const string OpenMainStory = "tap MainMenu.OnClickMainMenu 0\nwait 2\ntap StoryMenuSelect.OnSelectStoryMenu 0\nwait 2\n" +
-			"tap ArmySelect.OnClickArmy 0\nwait 3\n";
+		// The main menu's Story button, then the story menu's first button (main story), then the first union. An episode
+		// is tapped on the look its lock switch shows: m_LockSwitch/m_SwitchObjects0 when open, 1 when a key may open it.
+		public const string OpenMainStory = "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup0\nwait 2\n" +
+			"tap m_ArmyGroup0\nwait 3\n";
 
 		// n taps on the story's text area, a second apart (a tap shows the rest of a line, the next goes on).
 		public static string Taps(int n) => string.Concat(Enumerable.Repeat("tap StoryScenario.OnTouchTextEria\nwait 1\n", n));
@@ -52,11 +53,11 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(StoryPlayer.Login + "tap MainMenu.OnClickMainMenu 0\nwait 2\nscreen\n" +
-					"tap StoryMenuSelect.OnSelectStoryMenu 0\nwait 2\nscreen\ntap ArmySelect.OnBack\nwait 2\n" +
-					"tap StoryMenuSelect.OnSelectStoryMenu 1\nwait 2\nscreen\ntap CardSelectBase.OnBack\nwait 2\n" +
-					"tap StoryMenuSelect.OnSelectStoryMenu 2\nwait 2\nscreen\ntap MenuEventSelect.OnBack\nwait 2\n" +
-					"tap StoryMenuSelect.OnSelectStoryMenu 3\nwait 2\nscreen\ntap MenuStillStory.OnBack\nwait 2\nscreen\nquit\n");
+				string output = game.Run(StoryPlayer.Login + "tap m_MainMenuGroup0\nwait 2\nscreen\n" +
+					"tap m_StoryMenuGroup0\nwait 2\nscreen\n" + GameProcess.BackButton + "wait 2\n" +
+					"tap m_StoryMenuGroup1\nwait 2\nscreen\n" + GameProcess.BackButton + "wait 2\n" +
+					"tap m_StoryMenuGroup2\nwait 2\nscreen\n" + GameProcess.BackButton + "wait 2\n" +
+					"tap m_StoryMenuGroup3\nwait 2\nscreen\n" + GameProcess.BackButton + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("menu: StoryMenuSelect", screens[0]);
@@ -84,8 +85,8 @@ namespace Tests
 				int stones = PlayerState.Read(game)["freeStone"].GetValue<int>();
 
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory + "screen\n" +
-					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 1\nscreen\n" + GameProcess.PopupButton("PopupUnlockStory", 1) + "wait 3\nscreen\n" +
-					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 5\nscreen\ntap StoryEffect.OnTouchTextEnd\n" +
+					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects1\nwait 1\nscreen\n" + GameProcess.PopupButton("PopupUnlockStory", 1) + "wait 3\nscreen\n" +
+					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects0\nwait 5\nscreen\ntap StoryEffect.OnTouchTextEnd\n" +
 					StoryPlayer.Taps(11) + "tap StoryEffect.OnTouchTextEnd\n" + StoryPlayer.Taps(7) + "wait 5\nscreen\n" +
 					"tap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -126,7 +127,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
-					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 4\n" + StoryPlayer.Taps(2) +
+					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects0\nwait 4\n" + StoryPlayer.Taps(2) +
 					"tap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchLog\nwait 1\nscreen\ntap StoryMenu.OnTouchLogClose\nwait 1\n" +
 					"tap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchSkip\nwait 1\nscreen\ntap m_YesButton\nwait 4\nscreen\n" +
 					"tap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
@@ -159,7 +160,7 @@ namespace Tests
 					u["openedStories"] = new JsonArray(111, 112);
 				});
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
-					"tap m_StoryGroup1/StorySelectItem.OnClick\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 10\nscreen\nquit\n");
+					"tap m_StoryGroup1/m_LockSwitch/m_SwitchObjects0\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				// The Download scene asks first, then downloads the voices and goes on to the story.
@@ -182,7 +183,7 @@ namespace Tests
 					u["payStone"] = 0;
 				});
 				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
-					"tap m_StoryGroup0/StorySelectItem.OnClick\nwait 1\n" + GameProcess.PopupButton("PopupUnlockStory", 0) + "wait 2\nscreen\nquit\n");
+					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects1\nwait 1\n" + GameProcess.PopupButton("PopupUnlockStory", 0) + "wait 2\nscreen\nquit\n");
 				string screen = PlayerState.Screens(output)[0];
 
 				Assert.Contains("popups: PopupLackCube", screen);

@@ -16,12 +16,12 @@ namespace Tests
 		// with its description.
 		private static readonly string Register = GameProcess.RegisterCommands("Ann", "Ann") + "wait 20\n";
 
-		// The union select's two description pages, then the union of that tab (0 = the first) confirmed: the
-		// tutorial gacha draws.
+		// The union select's two description pages, then the union of that tab (0 = the first) confirmed on its page
+		// (the second page item once the tab moved the pages): the tutorial gacha draws.
 		private static string ChooseUnion(int tab) =>
 			"tap m_OKButton\nwait 1\ntap m_OKButton\nwait 1\n" +
-			(tab > 0 ? "tap MenuUnionSelect.OnClickHeaderArmy " + tab + "\nwait 2\n" : "") +
-			"tap MenuUnionSelect.OnClickSelectButton\nwait 1\n" + GameProcess.PopupButton("PopupUnionSelect", 1) + "wait 11\n";
+			(tab > 0 ? "tap m_Icon(Clone)[" + tab + "]/m_Button\nwait 2\n" : "") +
+			"tap m_SelectItem(Clone)[" + (tab > 0 ? 1 : 0) + "]/MenuUnionSelectItem.OnClickButton\nwait 1\n" + GameProcess.PopupButton("PopupUnionSelect", 1) + "wait 11\n";
 
 		// The draw's animation skipped (its skip button) to the result list of the cards drawn.
 		private const string SkipGachaAnimation = "tap GachaResultAnimation.OnGachaSkip\nwait 5\n";
@@ -54,11 +54,11 @@ namespace Tests
 			"tap m_OKButton\n" + string.Concat(Enumerable.Repeat("wait 2\ntap BattleResultManager.OnTap\n", 3)) +
 			"wait 2\ntap m_OKButton\nwait 2\ntap BattleResultManager.OnTap\nwait 10\n" +
 			"tap m_OKButton\nwait 1\ntap m_StoryMenuGroup0\nwait 8\n" +
-			"tap m_OKButton\nwait 1\ntap ArmySelect.OnClickArmy 0\nwait 8\n" +
-			"tap m_OKButton\nwait 1\ntap m_StoryGroup0/StorySelectItem.OnClick\nwait 3\n" + GameProcess.PopupButton("PopupUnlockStory", 1) + "wait 5\n" +
+			"tap m_OKButton\nwait 1\ntap m_ArmyGroup0\nwait 8\n" +
+			"tap m_OKButton\nwait 1\ntap m_StoryGroup0/m_LockSwitch/m_SwitchObjects1\nwait 3\n" + GameProcess.PopupButton("PopupUnlockStory", 1) + "wait 5\n" +
 			"tap m_OKButton\nwait 8\n" +
-			"tap m_OKButton\nwait 1\ntap MainMenu.OnClickInfoButton 1\nwait 3\n" +
-			"tap m_OKButton\nwait 1\ntap PopupOptionMain.OnClickButton 8\nwait 8\n" +
+			"tap m_OKButton\nwait 1\ntap m_InfoButtonGroup1\nwait 3\n" +
+			"tap m_OKButton\nwait 1\n" + GameProcess.PopupButton("PopupOptionMain", 8) + "wait 8\n" +
 			"tap m_OKButton\nwait 5\ntap m_OKButton\nwait 10\n" +
 			"tap m_OKButton\nwait 2\nback\nwait 20\ntap m_BaseButtonContent\nwait 20\n";
 
@@ -195,9 +195,9 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The friend list's hint on the first visit; its OK records it (tutorial/dialogProgress).
-				const string Friends = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n" +
-					"tap MainMenu.OnClickOption\nwait 1\ntap PopupOptionMain.OnClickButtonOrigin 7\nwait 2\nscreen\n";
-				string output = game.Run(Friends + "tap PopupDescription.OnClickOK\nwait 1\nquit\n");
+				string Friends = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n" +
+					"tap m_InfoButtonGroup1\nwait 1\n" + GameProcess.PopupButton("PopupOptionMain", 7) + "wait 2\nscreen\n";
+				string output = game.Run(Friends + "tap m_OKButton\nwait 1\nquit\n");
 				Assert.Contains("menu: FriendListMenu", PlayerState.Screens(output)[0]);
 				Assert.Contains("PopupDescription(Clone)/m_TitleText: Friends", PlayerState.Screens(output)[0]);
 				Assert.True(PlayerState.Read(game)["dialogProgress"][(int)TutorialManager.eSecondProgress.Friend].GetValue<bool>());

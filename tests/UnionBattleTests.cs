@@ -13,7 +13,7 @@ namespace Tests
 		private const string Home = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n";
 
 		// The battle select's event quests: a player who has opened the union battle's page before is sent to it.
-		private const string EventQuests = "tap MainMenu.OnClickBattle\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\n";
+		private const string EventQuests = "tap m_MainMenuGroup3\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\n";
 
 		// The page's event battle: the last quest of the list (after the festival: the union's quest, then the enemy union's
 		// attack while it runs), open at first; the first helper and unit, auto-play, and the result's pages tapped through.
@@ -43,12 +43,12 @@ namespace Tests
 			{
 				// The home screen's fifth banner links to the union battle (event 4).
 				string output = game.Run(Home + "tap Banner_4\nwait 6\ntap PopupEventRule.Close\nwait 1\nscreen\n" +
-					"tap UnionBattleMainMenu.OnUnionSelect\nwait 5\ntap MenuUnionSelect.OnClickSelectButton\nwait 1\nscreen\n" +
+					"tap UnionBattleMainMenu.OnUnionSelect\nwait 5\ntap m_SelectItem(Clone)[0]/MenuUnionSelectItem.OnClickButton\nwait 1\nscreen\n" +
 					GameProcess.PopupButton("PopupUnionBattleUnionSelect", 1) + "wait 5\nscreen\n" + EventBattle +
 					"tap m_BaseButtonContent\nwait 6\nscreen\n" +
-					"tap MenuStageBattleSelect.OnBack\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\nscreen\n" +
+					GameProcess.BackButton + "wait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\nscreen\n" +
 					"tap UnionBattleMainMenu.OnRewardList\nwait 4\ntap MenuUnionBattleRewardList.OnFormerAllReceiveButtonClicked\nwait 2\nscreen\n" +
-					"tap m_BaseButtonContent\nwait 1\ntap MenuUnionBattleRewardList.OnBack\nwait 5\n" +
+					"tap m_BaseButtonContent\nwait 1\n" + GameProcess.BackButton + "wait 5\n" +
 					"tap UnionBattleMainMenu.OnUserRanking\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
