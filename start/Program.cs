@@ -130,6 +130,15 @@ namespace Start
 			EngineHost.SetAnimatorStates(typeof(EventAnnounce), "m_CharaAnimator", "Start", "Text", "Bushou", "Bushou_Roop_A", "Bushou_Roop_B");
 			// Its rarity icon template is a star image.
 			EngineHost.AddComponents(typeof(EventAnnounce), "m_RareIcon", typeof(UnityEngine.UI.Image));
+			// The present box's two tabs, not received (on at first) and history, are the toggles of its group.
+			EngineHost.FillObject(typeof(PresentBoxList), "m_TgglHistoryReceive", go =>
+			{
+				var group = go.transform.parent.GetComponent<UnityEngine.UI.ToggleGroup>();
+				UnityEngine.UI.Toggle notReceived = go.transform.parent.Find("m_TgglNotReceive").GetComponent<UnityEngine.UI.Toggle>();
+				notReceived.isOn = true;
+				notReceived.group = group;
+				go.GetComponent<UnityEngine.UI.Toggle>().group = group;
+			});
 			// The beginner mission menu's rows are children of its item root (one per mission of the set).
 			EngineHost.AddChildren(typeof(MissionMenuBeginner), "m_ItemRoot", typeof(MissionItemBeginner), 5);
 			// A daily mission row's claim button is the second object of its switch, the one a cleared mission shows

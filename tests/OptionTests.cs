@@ -38,8 +38,8 @@ namespace Tests
 			{
 				// Music at 40 and no news from us, saved; the notice setting is the server's.
 				string output = game.Run(Login + Option(GameOption) + "screen\n" +
-					"tap OptionGameOption.SliderValuChangeBGM 40\ntap OptionGameOption.SliderValuChangePushNoticeAdmin 0\n" +
-					"tap OptionGameOption.onDecisionClick\nwait 1\nquit\n");
+					"type m_SldrPrmOrgn(Clone)[0]/m_Slider 40\ntype m_SldrFlgOrgn(Clone)[0]/m_Slider 0\n" +
+					"tap m_ButonDecision\nwait 1\nquit\n");
 				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextTitle: Music", PlayerState.Screens(output)[0]);
 				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 100%", PlayerState.Screens(output)[0]);
 				Assert.Equal(0, Player(game)["receiveFlg"].GetValue<int>());
@@ -61,7 +61,7 @@ namespace Tests
 				string output = game.Run(Login + "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup0\nwait 2\n" +
 					"tap m_ArmyGroup0\nwait 3\ntap m_StoryGroup0/m_LockSwitch/m_SwitchObjects0\nwait 4\n" +
 					"tap StoryScenario.OnTouchTextEria\nwait 1\ntap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchOption\nwait 1\nscreen\n" +
-					"tap PopupGameOption.SliderValuChange 0 30\n" + GameProcess.PopupButton("PopupGameOption", 1) + "wait 2\nscreen\nquit\n");
+					"type PopupGameOption(Clone)/m_SoundSliders0/m_Slider 30\n" + GameProcess.PopupButton("PopupGameOption", 1) + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("popups: PopupGameOption", screens[0]);
 				Assert.Contains("PopupGameOption(Clone)/m_SoundSliders0/m_TextTitle: Music", screens[0]);

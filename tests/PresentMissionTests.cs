@@ -24,7 +24,7 @@ namespace Tests
 				// The starter presents: 30 stones and 2 BP potions. The last row is the stones; the back key closes the
 				// receive popup; the history tab shows what was received.
 				string output = game.Run(Home + OpenPresentBox + "screen\ntap m_ButtonRecieve\nwait 3\nscreen\nback\nwait 2\n" +
-					"tap m_BtnAllRecieve\nwait 3\nscreen\nback\nwait 2\ntap PresentBoxList.onValueChanged False\nwait 3\nscreen\nquit\n");
+					"tap m_BtnAllRecieve\nwait 3\nscreen\nback\nwait 2\ntap m_TgglHistoryReceive\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("menu: PresentBoxMenu", screens[0]);

@@ -65,7 +65,7 @@ namespace Tests
 		// Login of a registered player (the tutorial goes on at the step the server recorded).
 		private const string Login = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 10\n";
 
-		// The `screen` outputs of a run, in order.
+		// The tutorial step the server has recorded for the player.
 		private static int RecordedStep(GameProcess game) => PlayerState.Read(game)["tutorialProgress"].GetValue<int>();
 
 		// ---- job ----

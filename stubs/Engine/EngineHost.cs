@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (the player: scene table, frame loop and input): plain headless version for this
 // project. start/ registers the scenes and prefabs, then Run loads the first scene and plays frames while it reads
 // commands, one a line: wait S | tap Type.Method [args] | tap Name | type Name text | back | background | screen | quit.
-// `type Name text` on a dropdown picks the entry with that text.
-// `tap Name` clicks the Button on that object, or presses the screen there when it has none. `tap Path/Type.Method`
+// `type Name text` on a dropdown picks the entry with that text; on a slider it sets that value.
+// `tap Name` clicks the Button (or Toggle, or other clickable control) on that object, or presses the screen there when
+// it has none. `tap Path/Type.Method`
 // calls the method on the component of the object at that path (a name or path end as for `tap Name`).
 // Each command ends with a line "> done" or "! <error>".
 using System;
@@ -10,8 +11,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -363,8 +366,9 @@ namespace UnityEngine
             {
                 return "no active object " + name;
             }
-            List<Button> all = found.ConvertAll(go => go.GetComponent<Button>()).FindAll(b => b != null);
-            List<Button> buttons = all.FindAll(b => b.isActiveAndEnabled);
+            // A control that takes clicks (a Button, a Toggle, a control of the game's own such as UtilButton).
+            List<Selectable> all = found.ConvertAll(go => go.GetComponents<Selectable>().FirstOrDefault(c => c is IPointerClickHandler)).FindAll(b => b != null);
+            List<Selectable> buttons = all.FindAll(b => b.isActiveAndEnabled);
             if (buttons.Count == 0 && all.Count > 0)
             {
                 // A switched-off Button takes no click.
@@ -377,12 +381,12 @@ namespace UnityEngine
                 RunFrames(1);
                 return null;
             }
-            Button button = buttons.Find(b => b.IsInteractable());
+            Selectable button = buttons.Find(b => b.IsInteractable());
             if (button == null)
             {
                 return name + " is not interactable";
             }
-            return RunAndFrame(() => button.onClick.Invoke(), name + " onClick");
+            return RunAndFrame(() => ((IPointerClickHandler)button).OnPointerClick(new PointerEventData()), name + " click");
         }
 
         // Runs what a command does, then one frame; an exception is logged and answered.
@@ -412,6 +416,12 @@ namespace UnityEngine
             InputField field = FindObjects(name).ConvertAll(go => go.GetComponent<InputField>()).Find(f => f != null);
             if (field == null)
             {
+                // A slider there: move it to that value (its events fire as the value changes).
+                Slider slider = FindObjects(name).ConvertAll(go => go.GetComponent<Slider>()).Find(d => d != null);
+                if (slider != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float number))
+                {
+                    return RunAndFrame(() => slider.value = number, name + " events");
+                }
                 // A dropdown there: pick the entry with that text (its events fire as the value changes).
                 Dropdown dropdown = FindObjects(name).ConvertAll(go => go.GetComponent<Dropdown>()).Find(d => d != null);
                 int index = dropdown == null ? -1 : dropdown.options.FindIndex(o => o.text == text);

@@ -246,7 +246,9 @@ namespace UnityEngine
                 }
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
-                    if ((ft.IsAbstract && ft != typeof(Transform)) || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour))
+                    // A toggle's group, as in the engine, is none unless start/ gives one.
+                    if ((ft.IsAbstract && ft != typeof(Transform)) || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) ||
+                        ft == typeof(UI.ToggleGroup))
                     {
                         continue;
                     }

@@ -14,8 +14,8 @@ namespace UnityEngine.UI
         {
         }
 
-        // Not serialized here, so the scene builder does not give each toggle a group of its own.
-        private ToggleGroup m_Group;
+        // Serialized as in the engine, so a copy keeps its group; the scene builder leaves it unset (Serialization.Wire).
+        [SerializeField] private ToggleGroup m_Group;
 
         [SerializeField] private bool m_IsOn;
 
@@ -49,6 +49,16 @@ namespace UnityEngine.UI
                         m_Group.NotifyToggleOn(this);
                     }
                 }
+            }
+        }
+
+        // An enabled toggle joins its group, as in the engine.
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (m_Group != null)
+            {
+                m_Group.RegisterToggle(this);
             }
         }
 
