@@ -3,8 +3,8 @@
 // commands, one a line: wait S | tap Type.Method [args] | tap Name | type Name text | back | background | screen | quit.
 // `type Name text` on a dropdown picks the entry with that text; on a slider it sets that value.
 // `tap Name` clicks the Button (or Toggle, or other clickable control) on that object, or presses the screen there when
-// it has none. `tap Path/Type.Method`
-// calls the method on the component of the object at that path (a name or path end as for `tap Name`).
+// it has none. `tap Path/Type.Method` calls the method on the component of the object at that path (a name or path end
+// as for `tap Name`).
 // Each command ends with a line "> done" or "! <error>".
 using System;
 using System.Collections;
