@@ -65,6 +65,10 @@ namespace Tests
 		// Login of a registered player (the tutorial goes on at the step the server recorded).
 		private const string Login = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 10\n";
 
+		// The rest of the tutorial up to and with these commands.
+		private static string TutorialThrough(string commands) =>
+			RestOfTheTutorial.Substring(0, RestOfTheTutorial.IndexOf(commands) + commands.Length);
+
 		// The tutorial step the server has recorded for the player.
 		private static int RecordedStep(GameProcess game) => PlayerState.Read(game)["tutorialProgress"].GetValue<int>();
 
@@ -152,8 +156,7 @@ namespace Tests
 			using (var game = new GameProcess())
 			{
 				// Out in the interview's story: the interview is made and the server has the story's start (303001).
-				const string Mix = "tap m_MixButton\nwait 5\n";
-				string toStory = RestOfTheTutorial.Substring(0, RestOfTheTutorial.IndexOf(Mix) + Mix.Length);
+				string toStory = TutorialThrough("tap m_MixButton\nwait 5\n");
 				game.Run(Register + ChooseUnion(0) + SkipGachaAnimation + toStory + "quit\n", 300);
 				Assert.Equal(303001, RecordedStep(game));
 				string cards = PlayerState.Read(game)["cards"].ToJsonString();
@@ -175,8 +178,7 @@ namespace Tests
 			using (var game = new GameProcess())
 			{
 				// Into the battle and out in its first wave: the server has the battle's start (404001).
-				const string GoBattle = "tap PopupTroopSelect.OnGoBattle\n";
-				string toBattle = RestOfTheTutorial.Substring(0, RestOfTheTutorial.IndexOf(GoBattle) + GoBattle.Length);
+				string toBattle = TutorialThrough("tap PopupTroopSelect.OnGoBattle\n");
 				game.Run(Register + ChooseUnion(0) + SkipGachaAnimation + toBattle + "wait 5\nquit\n", 300);
 				Assert.Equal(404001, RecordedStep(game));
 
