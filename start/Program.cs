@@ -286,6 +286,13 @@ namespace Start
 			EngineHost.AddComponents(typeof(StoryComBack), "m_Image2", typeof(UtilObjectMove));
 			// The first-read reward popup after a story: its item template is a reward item.
 			EngineHost.AddComponents(typeof(PopupADVReward), "m_Item", typeof(RewardItem));
+			// A reward item's count sits in a frame of its own, the one RewardItem.Init hides for a count of 0.
+			EngineHost.FillObject(typeof(RewardItem), "m_Num", go =>
+			{
+				var frame = new GameObject("NumFrame");
+				frame.transform.SetParent(go.transform.parent, false);
+				go.transform.SetParent(frame.transform, false);
+			});
 			// The crystal slider's cancel button is a button (the tutorial turns it off while it explains) that closes it.
 			EngineHost.AddComponents(typeof(PopupTransferPerfumeSlider), "m_CancelButton", typeof(UnityEngine.UI.Button));
 			EngineHost.AddClick(typeof(PopupTransferPerfumeSlider), "m_CancelButton", nameof(PopupTransferPerfumeSlider.ClosePopup));
@@ -457,6 +464,10 @@ namespace Start
 			// Card stories, event stories, stills, correlations (issue 11): the list row templates of the card story and
 			// event story menus are their rows, made in their list, which is their button group.
 			EngineHost.AddComponents(typeof(MenuCardStory), "m_ListItem", typeof(MenuCardStoryItem));
+			// A card story row's number sits in its opened look, its locked number and unlock condition in its locked look.
+			EngineHost.FillObject(typeof(MenuCardStoryItem), "m_RelaseNum", go => go.transform.SetParent(go.transform.parent.Find("m_ReleaseRoot"), false));
+			EngineHost.FillObject(typeof(MenuCardStoryItem), "m_NotRelaseNum", go => go.transform.SetParent(go.transform.parent.Find("m_NotReleaseRoot"), false));
+			EngineHost.FillObject(typeof(MenuCardStoryItem), "m_ReleaseConf", go => go.transform.SetParent(go.transform.parent.Find("m_NotReleaseRoot"), false));
 			EngineHost.AddComponents(typeof(MenuEventStory), "m_ListItem", typeof(MenuEventStoryItem));
 			EngineHost.ShareObject(typeof(MenuCardStory), "m_ButtonGroup", "m_List");
 			EngineHost.ShareObject(typeof(MenuEventStory), "m_ButtonGroup", "m_List");

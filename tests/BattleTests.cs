@@ -131,11 +131,11 @@ namespace Tests
 				Assert.Contains("m_HelperPref(Clone)/m_UserName: Rowan", screens[2]);
 				Assert.Contains("m_PopupTroopSelect/m_BPText: BP cost: 2", screens[3]);
 				// The first wave won: its reward, then the second wave.
-				Assert.Matches(@"m_WaveEndObj/m_ItemParent/m_Item\(Clone\)/m_Num: \D*1\n", screens[4]);
+				Assert.Matches(@"m_WaveEndObj/m_ItemParent/m_Item\(Clone\)/NumFrame/m_Num: \D*1\n", screens[4]);
 				Assert.Contains("m_WaveNoText: 2/2", screens[5]);
 				// The result: experience, the missions reached, the members' experience, the helper to follow.
 				Assert.Contains("m_RewardPref(Clone)/m_GetExpText: +30", screens[5]);
-				Assert.Matches(@"m_MissonPref\(Clone\)/m_RewardListParent/m_RewardItemPref\(Clone\)/m_Num: \D*5\n", screens[6]);
+				Assert.Matches(@"m_MissonPref\(Clone\)/m_RewardListParent/m_RewardItemPref\(Clone\)/NumFrame/m_Num: \D*5\n", screens[6]);
 				Assert.Contains("m_ResultBushoItemPref(Clone)/m_GetExpText: +20", screens[7]);
 				Assert.Contains("m_FriendPref(Clone)/m_FriendNameText: Rowan", screens[8]);
 				// Back to the quest list.
@@ -161,7 +161,8 @@ namespace Tests
 					"tap PopupTroopSelect.OnGoBattle\nwait 1\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
 					"tap BattleDeck.OnClickLeft\nwait 1\ntap PopupTroopSelect.OnGoBattle\nwait 5\nquit\n");
 
-				// Unit 3 is refused; unit 2 fights, its member beside the helper.
+				// The player's three units are the pages; unit 3 is refused; unit 2 fights, its member beside the helper.
+				Assert.Equal(3, PlayerState.Screens(output)[0].Split('\n').Count(l => l.Contains("TroopItem(Clone)/m_Total: ")));
 				Assert.Contains("PopupMultiSelect(Clone)/m_Text: This unit has no members.", PlayerState.Screens(output)[0]);
 				JsonObject battle = PlayerState.Read(game)["battle"].AsObject();
 				Assert.Equal(2, battle["deckId"].GetValue<int>());
@@ -207,7 +208,7 @@ namespace Tests
 				// critical hit on the leader: 70; the leader's critical hit (172) shows as two halves; the other two
 				// members: 99 and 104. Turn 2: the helper's critical hit (294) ends the wave.
 				Assert.Equal(new[] { "191", "70", "86", "86", "99", "104", "147", "147" }, Damages(screens.Take(100)));
-				Assert.Matches(@"m_WaveEndObj/m_ItemParent/m_Item\(Clone\)/m_Num: \D*1\n", screens[99]);
+				Assert.Matches(@"m_WaveEndObj/m_ItemParent/m_Item\(Clone\)/NumFrame/m_Num: \D*1\n", screens[99]);
 				Assert.Contains("m_WaveNoText: 2/2", screens[100]);
 			}
 		}

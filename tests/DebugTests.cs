@@ -94,7 +94,7 @@ namespace Tests
 				// The first wave won (its reward shown), then the second.
 				Assert.Contains("BattleManager/m_BattleUIMgr/m_EnemyInfoText: Old Bridge", screens[0]);
 				Assert.Contains("m_WaveNoText: 1/2", screens[0]);
-				Assert.Contains("m_WaveEndObj/m_ItemParent/m_Item(Clone)/m_Num: 1", screens[0]);
+				Assert.Contains("m_WaveEndObj/m_ItemParent/m_Item(Clone)/NumFrame/m_Num: 1", screens[0]);
 				Assert.Contains("m_WaveNoText: 2/2", screens[1]);
 				// The test battle never logged in: the server refuses its result.
 				Assert.Contains("PopupAlert(Clone)/m_Title: Login error", screens[1]);

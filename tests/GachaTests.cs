@@ -130,30 +130,33 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ACardAtItsHighestLimitBreakTurnsIntoItsSaleItems()
+		public void ADuplicateRaisesTheMaxLevelAndAtTheHighestLimitBreakTurnsIntoItsSaleItems()
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				// Captain Aria held at limit break 4 (the highest), one Scout Ticket.
+				// Captain Aria (rarity 3, max level 40 + 5 a limit break) held at limit break 3, two Scout Tickets.
 				PlayerState.Edit(game, u =>
 				{
-					u["cards"].AsArray().Single(c => c["mstCardId"].GetValue<int>() == 101002)["limitBreakNum"] = 4;
-					u["items"].AsArray().Add(JsonNode.Parse("{\"mstItemId\": 7, \"count\": 1}"));
+					u["cards"].AsArray().Single(c => c["mstCardId"].GetValue<int>() == 101002)["limitBreakNum"] = 3;
+					u["items"].AsArray().Add(JsonNode.Parse("{\"mstItemId\": 7, \"count\": 2}"));
 				});
-				// The scout's lineup, its first member (Captain Aria), yes to "held already", the price, the result.
-				string output = game.Run(OpenGacha + "tap m_GachaPageItem(Clone)[5]/m_ScoutGachaBtnItem/GachaScoutBtnItem.OnGachaClick\nwait 3\n" +
+				// The scout's lineup, its first member (Captain Aria), yes to "held already", the price, the result; twice.
+				string scout = "tap m_GachaPageItem(Clone)[5]/m_ScoutGachaBtnItem/GachaScoutBtnItem.OnGachaClick\nwait 3\n" +
 					"screen\ntap m_GachaScoutListItem(Clone)[0]/GachaScoutListItem.OnButtonClick\nwait 2\ntap m_YesButton\nwait 2\n" +
-					"screen\n" + Confirm + "wait 5\ntap GachaResultAnimation.OnGachaSkip\nwait 4\nscreen\nquit\n");
+					"screen\n" + Confirm + "wait 5\ntap GachaResultAnimation.OnGachaSkip\nwait 4\nscreen\n";
+				string output = game.Run(OpenGacha + scout + "tap GachaResult.OnGachaTop\nwait 5\n" + scout + "quit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupGachaScoutList(Clone)/m_RootContent/m_GachaScoutListItem(Clone)/m_ItemNameLbl: [Captain]Aria", screens[0]);
 				Assert.Contains("m_ContentLbl: Use 1 Scout Ticket to scout [Captain]Aria (rarity 3)?", screens[1]);
-				// The result: the card and what it turned into (its first sale item).
-				Assert.Contains("m_GachaResultStatus/m_CardNameLbl: [Captain]Aria", screens[2]);
-				Assert.Contains("m_ConvertItemNameLbl: Red Crystal", screens[2]);
-				Assert.Contains("m_ConvertItemCountPlusLbl: +3", screens[2]);
+				// The duplicate: its limit break raised the max level from 55 to 60, the "(+5)" beside it.
+				Assert.Contains("m_GachaResultStatus/m_LevelLbl: 1/<size=26>60</size> <color=#ff3c3cff><size=20>(+5)</size></color>\n", screens[2]);
+				// At the highest limit break: the card and what it turned into (its first sale item).
+				Assert.Contains("m_GachaResultStatus/m_CardNameLbl: [Captain]Aria", screens[5]);
+				Assert.Contains("m_ConvertItemNameLbl: Red Crystal", screens[5]);
+				Assert.Contains("m_ConvertItemCountPlusLbl: +3", screens[5]);
 
-				// The card stays at limit break 4; its sale items (3, 1, 1, 1 crystals) are added; the ticket is used.
+				// The card stays at limit break 4; its sale items (3, 1, 1, 1 crystals) are added; both tickets are used.
 				JsonObject player = PlayerState.Read(game);
 				Assert.Equal(4, player["cards"].AsArray().Single(c => c["mstCardId"].GetValue<int>() == 101002)["limitBreakNum"].GetValue<int>());
 				JsonArray items = player["items"].AsArray();

@@ -23,10 +23,11 @@ namespace Tests
 					StoryPlayer.Taps(5) + "wait 2\nscreen\ntap PopupADVReward.OnEnter\nwait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
-				// The member's stories: titles and the intimacy each needs (the first is open at 0 %).
+				// The member's stories: titles, and the intimacy a locked one needs (the first is open, at 0 %).
 				Assert.Contains("MenuCardStorySelect(Clone)/m_CardName: Recruit Aria", screens[0]);
 				Assert.Contains("m_ListItem(Clone)/m_Title: First Watch", screens[0]);
-				Assert.Contains("m_ListItem(Clone)/m_ReleaseConf: Opens at 20% intimacy", screens[0]);
+				Assert.Contains("m_ListItem(Clone)/m_NotReleaseRoot/m_ReleaseConf: Opens at 20% intimacy", screens[0]);
+				Assert.DoesNotContain("Opens at 0% intimacy", screens[0]);
 				// The story, then its first-read reward, then the member's story list again.
 				Assert.Contains("m_LogObj(Clone)/m_Text: 「My first watch on the wall, and I fell asleep before midnight.」", screens[1]);
 				Assert.Contains("popups: PopupADVReward", screens[1]);

@@ -109,7 +109,7 @@ namespace Tests
 				// At the end: the first-read reward (5 stones, 1 key), then back to the main story with episode 2 next.
 				Assert.Contains("StoryScene/m_Scenario/m_EndText: Fin", screens[4]);
 				Assert.Contains("PopupADVReward(Clone)/m_Lebel: First-read reward", screens[4]);
-				Assert.Matches(@"PopupADVReward\(Clone\)/m_ItemParent/m_Item\(Clone\)/m_Num: \D*5\n", screens[4]);
+				Assert.Matches(@"PopupADVReward\(Clone\)/m_ItemParent/m_Item\(Clone\)/NumFrame/m_Num: \D*5\n", screens[4]);
 				Assert.Contains("menu: MainStorySelect", screens[5]);
 				Assert.Contains("m_StoryGroup1/m_StoryNum: Episode 2", screens[5]);
 

@@ -156,8 +156,11 @@ namespace GameServer
 			return Json.GetUInt(Chara(Json.GetUInt(card, "mst_chara_id")), "mst_union_id");
 		}
 
-		/// <summary>Highest card_lv of the rarity in mst_card_level (1 if the table has none).</summary>
-		public int CardMaxLevel(int rare)
+		/// <summary>
+		/// Max level of a card of the rarity after that many limit breaks. mst_card_level holds the levels up to the
+		/// highest limit break's; each limit break below maxLimitBreak takes limitBreakMaxLevel (settings.json) off it.
+		/// </summary>
+		public int CardMaxLevel(int rare, int limitBreakNum)
 		{
 			int max = 1;
 			foreach (Dictionary<string, object> row in Rows("card/mst_card_level"))
@@ -167,7 +170,13 @@ namespace GameServer
 					max = Math.Max(max, Json.GetInt(row, "card_lv"));
 				}
 			}
-			return max;
+			return Math.Max(1, max - (Setting("maxLimitBreak", 4) - limitBreakNum) * LimitBreakMaxLevel());
+		}
+
+		/// <summary>What one limit break adds to a card's max level (gacha/gachaExec's limit_add_max_level).</summary>
+		public int LimitBreakMaxLevel()
+		{
+			return Setting("limitBreakMaxLevel", 5);
 		}
 
 		/// <summary>Card level reached with total exp at that rarity, capped at the max level.</summary>

@@ -147,7 +147,7 @@ namespace GameServer
 			d["exp"] = card.Exp;
 			d["evolution_state"] = card.EvolutionState;
 			d["limit_break_num"] = card.LimitBreakNum;
-			d["max_level"] = data.CardMaxLevel(rare);
+			d["max_level"] = data.CardMaxLevel(rare, card.LimitBreakNum);
 			d["max_limit_break_num"] = data.Setting("maxLimitBreak", 4);
 			d["breakaway_state"] = SkinshipEndpoints.BreakawayState(data, card, DateTime.Now);
 			d["lock_flg"] = card.LockFlg ? 1 : 0;

@@ -304,7 +304,8 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested)
+                // A WaitUntil/WaitWhile (any CustomYieldInstruction) is first asked on a later frame, as in the engine.
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
                 {
                     co.stack.Push(nested);
                     continue;
@@ -333,6 +334,8 @@ namespace UnityEngine
                     return other.done;
                 case AsyncOperation op:
                     return op.isDone;
+                case CustomYieldInstruction custom:
+                    return !custom.keepWaiting;
                 default:
                     return true;
             }

@@ -730,7 +730,7 @@ namespace GameServer
 					continue;
 				}
 				int rare = Json.GetInt(data.Card(card.MstCardId), "card_rare");
-				int maxLevel = data.CardMaxLevel(rare);
+				int maxLevel = data.CardMaxLevel(rare, card.LimitBreakNum);
 				// A level written by hand without its exp starts at that level's exp (as Rules.Normalize does for the player).
 				card.Exp = Math.Max(card.Exp, CardLevelTotalExp(data, rare, card.Level));
 				int beforeLevel = card.Level;

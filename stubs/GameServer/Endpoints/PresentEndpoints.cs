@@ -283,7 +283,7 @@ namespace GameServer
 					{
 						int rare = Json.GetInt(data.Card(card.MstCardId), "card_rare");
 						card.Exp += Math.Max(0, count);
-						card.Level = Math.Min(data.CardMaxLevel(rare), Math.Max(card.Level, data.CardLevelForExp(rare, card.Exp)));
+						card.Level = Math.Min(data.CardMaxLevel(rare, card.LimitBreakNum), Math.Max(card.Level, data.CardLevelForExp(rare, card.Exp)));
 					}
 					break;
 				case Configuration.eRewardType.MainStory:
