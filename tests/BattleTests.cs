@@ -11,8 +11,8 @@ namespace Tests
 {
 	public class BattleTests
 	{
-		// Login to the main menu (closing the news), then the main menu's Battle button.
-		private const string ToBattleSelect = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap m_MainMenuGroup3\nwait 3\n";
+		// The main menu's Battle button.
+		private const string ToBattleSelect = GameProcess.Home + "tap m_MainMenuGroup3\nwait 3\n";
 
 		// The battle select's buttons: 0 normal, 1 special, 2 PvP, 3 event quests.
 		private static string ToQuests(int button) => ToBattleSelect + "tap MenuBattleSelect.OnTouchMainBattle " + button + "\nwait 5\n";
@@ -95,7 +95,7 @@ namespace Tests
 			{
 				// The home screen's sixth banner links to the event battle select, which opens the raid's page (its rules
 				// show on the first visit); the page's quest button, then the raid quest (after the festival).
-				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap Banner_5\nwait 6\n" +
+				string output = game.Run(GameProcess.Home + "tap Banner_5\nwait 6\n" +
 					"tap PopupEventRule.Close\nwait 1\nscreen\ntap MenuCoopMain.OnTouchButton 2\nwait 5\nscreen\n" + StartArea(0) +
 					"wait 8\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);

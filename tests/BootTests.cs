@@ -94,7 +94,7 @@ namespace Tests
 		{
 			using (GameProcess game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\nscreen\nquit\n");
+				string output = game.Run(GameProcess.Home + "screen\nquit\n");
 				string home = output.Split("> done").Last(s => s.Contains("menu: "));
 				JsonNode user = Player(game);
 
@@ -116,7 +116,7 @@ namespace Tests
 				string[] menus = { "m_MainMenuGroup0", "m_MainMenuGroup1", "m_MainMenuGroup2", "m_MainMenuGroup3", "m_InfoButtonGroup0",
 					"m_InfoButtonGroup2", "m_InfoButtonGroup3", "m_InfoButtonGroup5" };
 				string[] popups = { "m_InfoButtonGroup1", "m_InfoButtonGroup4", "m_InfoButtonGroup6", "MainMenu.OnClickBPPlus" };
-				string commands = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n";
+				string commands = GameProcess.Home;
 				foreach (string button in popups)
 				{
 					commands += "tap " + button + "\nwait 1\nscreen\nback\nwait 1\n";

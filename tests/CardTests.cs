@@ -11,8 +11,6 @@ namespace Tests
 	// dialogs seen (one left unseen: a player with all of them seen is taken for one in the first tutorial).
 	internal static class CardPlayer
 	{
-		public const string Login = GameProcess.LoginCommands + "wait 3\ntap PopupNews.OnClose\nwait 1\n";
-
 		// The skinship button of the main menu opens the card list in skinship mode.
 		public const string OpenSkinshipList = "tap m_MainMenuGroup2\nwait 3\n";
 
@@ -59,7 +57,7 @@ namespace Tests
 		// The card list's mode button (leave or album), the member at that place picked, run (a screen), then the confirm
 		// popup's OK (a screen).
 		private static string PickAndRun(int mode, int place) =>
-			CardPlayer.Login + CardPlayer.OpenSkinshipList +
+			GameProcess.Home + CardPlayer.OpenSkinshipList +
 			ListButton(mode) + "tap m_CardGridItemRect(Clone)[" + place + "]/CardGridItem.OnItemTap\ntap m_RunButton\nwait 1\nscreen\n" +
 			GameProcess.PopupButton("PopupNameList", 1) + "wait 2\nscreen\nquit\n";
 
@@ -70,7 +68,7 @@ namespace Tests
 		{
 			using (GameProcess game = CardPlayer.Start())
 			{
-				string screen = PlayerState.Screens(game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList + "screen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(GameProcess.Home + CardPlayer.OpenSkinshipList + "screen\nquit\n"))[0];
 
 				Assert.Contains("menu: CardSelectBase", screen);
 				Assert.Contains("CommonUI/m_MenuTitle: Interview", screen);
@@ -125,7 +123,7 @@ namespace Tests
 			{
 				// A long tap on the first member opens its detail; the lock button locks it; back to the list, where
 				// leave mode will not take it.
-				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList +
+				string output = game.Run(GameProcess.Home + CardPlayer.OpenSkinshipList +
 					"tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemLongTap\nwait 3\nscreen\ntap CardStatus.OnCardLock\nwait 1\nback\nwait 3\n" +
 					ListButton(Leave) + "tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\ntap m_RunButton\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -147,7 +145,7 @@ namespace Tests
 			using (GameProcess game = CardPlayer.Start())
 			{
 				// Unit edit, next page (unit 2), its first slot, pick Greta (second in the list), save.
-				string output = game.Run(CardPlayer.Login + "tap m_InfoButtonGroup0\nwait 3\ntap UnitEdit.ShiftPage 1\nwait 2\n" +
+				string output = game.Run(GameProcess.Home + "tap m_InfoButtonGroup0\nwait 3\ntap UnitEdit.ShiftPage 1\nwait 2\n" +
 					"tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\n" +
 					"tap UnitEditGroup.OnClickSave\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -169,7 +167,7 @@ namespace Tests
 		{
 			using (GameProcess game = CardPlayer.Start())
 			{
-				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList +
+				string output = game.Run(GameProcess.Home + CardPlayer.OpenSkinshipList +
 					ListButton(0) + "wait 1\ntap " + SortTab + "0/m_Button\ntap " + SortTab + "3/m_Button\nwait 2\nscreen\n" +
 					ListButton(1) + "wait 2\nscreen\n" + ListButton(2) +
 					"wait 1\ntap m_UnionButton/m_Button0\ntap m_UnionButton(Clone)[0]/m_Button0\n" + GameProcess.PopupButton("PopupCardFilter", 1) + "wait 2\nscreen\nquit\n");
@@ -196,7 +194,7 @@ namespace Tests
 				// Unit 1 is Aria (captain, locked), Aria (recruit), Bram. Its second slot is tapped and the same member
 				// picked again, which empties the slot; the save sends the members first.
 				PlayerState.Edit(game, u => CardPlayer.Card(u, 101002)["lockFlg"] = true);
-				string output = game.Run(CardPlayer.Login + "tap m_InfoButtonGroup0\nwait 3\n" +
+				string output = game.Run(GameProcess.Home + "tap m_InfoButtonGroup0\nwait 3\n" +
 					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 3\nscreen\ntap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\nwait 3\n" +
 					"tap UnitEditGroup.OnClickSave\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);

@@ -129,7 +129,7 @@ namespace Tests
 			{
 				// 6 of 10 BP, the next one in less than a period (180 s).
 				PlayerState.Edit(game, u => u["bpFullTime"] = DateTime.Now.AddSeconds(3 * 180 + 50).ToString("yyyy-MM-dd HH:mm:ss"));
-				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\nscreen\nbackground\nwait 1\nquit\n");
+				string output = game.Run(GameProcess.Home + "screen\nbackground\nwait 1\nquit\n");
 
 				// Sent to the background, the BP-full notification (id 2) is set for when BP is full: the three periods
 				// after the one running, and what the header shows left of that one. Back again, it is cancelled.

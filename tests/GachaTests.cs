@@ -9,8 +9,8 @@ namespace Tests
 {
 	public class GachaTests
 	{
-		// Login of a finished player, the news popup closed, the gacha menu from the main menu's second button.
-		private const string OpenGacha = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\ntap PopupNews.OnClose\nwait 1\n" +
+		// The gacha menu from the main menu's second button.
+		private const string OpenGacha = GameProcess.Home +
 			"tap m_MainMenuGroup1\nwait 5\n";
 
 		// A draw button of a page (pages in the order of the list: 0 normal, 1 point, 2 union, 3 event, 4 paid only,

@@ -50,12 +50,15 @@ namespace Tests
 		// commander speaks a line with the player's nickname.
 		public const string LoginCommands = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 5\n";
 
+		// The same with the news popup closed: the main menu, where a job starts.
+		public const string Home = LoginCommands + "tap PopupNews.OnClose\nwait 1\n";
+
 		// A game whose save data holds a registered player who has finished the first tutorial (nickname "Annie",
 		// user name "Ann"): the server stand-in's state file is seeded with "newUsersFinishTutorial": true, then the
 		// player registers through the UI (RegisterCommands). The next Run logs in and lands on the main menu:
 		//   using (var game = GameProcess.WithFinishedPlayer())
 		//   {
-		//       string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\nscreen\nquit\n");
+		//       string output = game.Run(GameProcess.Home + "screen\nquit\n");
 		//       // output: "menu: MainMenu", ".../m_CommanderSet/m_CommanderSeriflbl: ... Annie ...", the header's counts
 		//   }
 		public static GameProcess WithFinishedPlayer()

@@ -11,9 +11,6 @@ namespace Tests
 {
 	public class OptionTests
 	{
-		// A finished player's login to the main menu, the news popup closed.
-		private const string Login = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n";
-
 		// The option popup of the main menu, then its button (PopupOptionMain.eBUTTONID).
 		private static string Option(int button) =>
 			"tap m_InfoButtonGroup1\nwait 1\n" + GameProcess.PopupButton("PopupOptionMain", button) + "wait 2\n";
@@ -37,7 +34,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// Music at 40 and no news from us, saved; the notice setting is the server's.
-				string output = game.Run(Login + Option(GameOption) + "screen\n" +
+				string output = game.Run(GameProcess.Home + Option(GameOption) + "screen\n" +
 					"type m_SldrPrmOrgn(Clone)[0]/m_Slider 40\ntype m_SldrFlgOrgn(Clone)[0]/m_Slider 0\n" +
 					"tap m_ButonDecision\nwait 1\nquit\n");
 				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextTitle: Music", PlayerState.Screens(output)[0]);
@@ -45,7 +42,7 @@ namespace Tests
 				Assert.Equal(0, Player(game)["receiveFlg"].GetValue<int>());
 
 				// After a restart the music slider starts at 40.
-				output = game.Run(Login + Option(GameOption) + "screen\nquit\n");
+				output = game.Run(GameProcess.Home + Option(GameOption) + "screen\nquit\n");
 				string screen = PlayerState.Screens(output)[0];
 				Assert.Contains("menu: OptionGameOption", screen);
 				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 40%", screen);
@@ -58,7 +55,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The first main story of the union, its menu, the options: music at 30, saved.
-				string output = game.Run(Login + "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup0\nwait 2\n" +
+				string output = game.Run(GameProcess.Home + "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup0\nwait 2\n" +
 					"tap m_ArmyGroup0\nwait 3\ntap m_StoryGroup0/m_LockSwitch/m_SwitchObjects0\nwait 4\n" +
 					"tap StoryScenario.OnTouchTextEria\nwait 1\ntap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchOption\nwait 1\nscreen\n" +
 					"type PopupGameOption(Clone)/m_SoundSliders0/m_Slider 30\n" + GameProcess.PopupButton("PopupGameOption", 1) + "wait 2\nscreen\nquit\n");
@@ -69,7 +66,7 @@ namespace Tests
 				Assert.Matches(@"popups:\s*$", screens[1].TrimEnd());
 
 				// The game options after a restart: music at 30.
-				output = game.Run(Login + Option(GameOption) + "screen\nquit\n");
+				output = game.Run(GameProcess.Home + Option(GameOption) + "screen\nquit\n");
 				Assert.Contains("m_SldrPrmOrgn(Clone)/m_TextParcent: 30%", PlayerState.Screens(output)[0]);
 			}
 		}
@@ -79,7 +76,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(Login + Option(Profile) + "screen\n" +
+				string output = game.Run(GameProcess.Home + Option(Profile) + "screen\n" +
 					"type m_UserNameInput Bella\ntap ProfilePageMenu.OnUserNameValueCheck\ntap ProfilePageMenu.OnUserNameChangeBtn\nwait 1\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("menu: ProfilePageMenu", screens[0]);
@@ -96,7 +93,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string screen = PlayerState.Screens(game.Run(Login + Option(ItemList) + "screen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(GameProcess.Home + Option(ItemList) + "screen\nquit\n"))[0];
 				Assert.Contains("menu: OptionItemList", screen);
 				Assert.Contains("m_txtItemName: Stone ×50", screen);
 				Assert.Contains("m_txtItemName: Story Key ×3", screen);
@@ -110,7 +107,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The roll of the union's characters; the next one (Bram, one card) and its card.
-				string output = game.Run(Login + Option(Album) + "screen\ntap AlbumCharaRoll.Roll 1\nwait 1\n" +
+				string output = game.Run(GameProcess.Home + Option(Album) + "screen\ntap AlbumCharaRoll.Roll 1\nwait 1\n" +
 					"tap AlbumCharaSelect.OnClickChara\nwait 3\nscreen\ntap CardInfo.OnClick\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("menu: AlbumCharaSelect", screens[0]);
@@ -128,7 +125,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(Login + Option(Friend) + "tap m_OKButton\nwait 1\nscreen\n" +
+				string output = game.Run(GameProcess.Home + Option(Friend) + "tap m_OKButton\nwait 1\nscreen\n" +
 					"tap FriendListMenu.OnUserSerach\nwait 2\n" +
 					"type m_TextInputField 300009999\ntap FriendSearchMenu.OnValueChanged\ntap FriendSearchMenu.OnSearch\nwait 1\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\n" +
@@ -155,7 +152,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string screen = PlayerState.Screens(game.Run(Login + Option(Credit) + "screen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(GameProcess.Home + Option(Credit) + "screen\nquit\n"))[0];
 				Assert.Contains("menu: OptionCredit", screen);
 				Assert.Contains("m_ItemOrigin(Clone)/m_txtCenter: Game", screen);
 				Assert.Contains("m_ItemOrigin(Clone)/m_txtLeft: Planning and programming\\nArt and sound\\n", screen);
@@ -175,7 +172,7 @@ namespace Tests
 					Directory.CreateDirectory(Path.GetDirectoryName(voice));
 					File.WriteAllText(voice, "voice");
 				}
-				string output = game.Run(Login + Option(VoiceControl) + "tap VoiceMangeMenu.OnClickMainStory\nwait 2\n" +
+				string output = game.Run(GameProcess.Home + Option(VoiceControl) + "tap VoiceMangeMenu.OnClickMainStory\nwait 2\n" +
 					"tap m_ArmyGroup0\nwait 1\nscreen\ntap m_YesButton\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("PopupMultiSelect(Clone)/m_Text: Delete Crimson Lancers main story voices?", screens[0]);
@@ -190,7 +187,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string screen = PlayerState.Screens(game.Run(Login + Option(Help) + "screen\nquit\n"))[0];
+				string screen = PlayerState.Screens(game.Run(GameProcess.Home + Option(Help) + "screen\nquit\n"))[0];
 				Assert.Contains("PopupOptionHelp(Clone)/m_Title: Help", screen);
 				Assert.Matches(@"webview: \S+/webview/help/", screen);
 			}
@@ -201,7 +198,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(Login + Option(Sns) + "screen\n" + GameProcess.PopupButton("PopupOptionSns", 2) + "wait 2\nscreen\n" +
+				string output = game.Run(GameProcess.Home + Option(Sns) + "screen\n" + GameProcess.PopupButton("PopupOptionSns", 2) + "wait 2\nscreen\n" +
 					GameProcess.PopupButton("PopupOptionSnsRecieved", 0) + "wait 1\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 				Assert.Contains("PopupOptionSns(Clone)/m_Texts1: Send on LINE", screens[0]);
@@ -221,7 +218,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				string playerId = Player(game)["playerId"].GetValue<string>();
-				string output = game.Run(Login + Option(DataTakeOver) + "tap PopupTakeOver.OnClickDataSet\nwait 2\nscreen\nquit\n");
+				string output = game.Run(GameProcess.Home + Option(DataTakeOver) + "tap PopupTakeOver.OnClickDataSet\nwait 2\nscreen\nquit\n");
 				Assert.Contains("PopupTakeOverUserlink(Clone)/m_PlayerIDInputField/m_TextComponent: " + playerId, output);
 				string code = Regex.Match(output, @"m_MigrationCodeInputField/m_TextComponent: (\S+)").Groups[1].Value;
 				Assert.Equal(code, Player(game)["takeOverCode"].GetValue<string>());
@@ -253,7 +250,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(Login + Option(Profile) +
+				string output = game.Run(GameProcess.Home + Option(Profile) +
 					"type m_UserNickNameInput\ntap ProfilePageMenu.OnUserNickNameChangeBtn\nwait 1\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\n" +
 					"type m_UserNickNameInput admin\ntap ProfilePageMenu.OnUserNickNameChangeBtn\nwait 1\nscreen\nquit\n");
@@ -272,13 +269,13 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// Following one of the server's players, who follows back: mutual.
-				game.Run(Login + Option(Friend) + "tap m_OKButton\nwait 1\ntap FriendListMenu.OnUserSerach\nwait 2\n" +
+				game.Run(GameProcess.Home + Option(Friend) + "tap m_OKButton\nwait 1\ntap FriendListMenu.OnUserSerach\nwait 2\n" +
 					"type m_TextInputField 300001001\ntap FriendSearchMenu.OnSearch\nwait 1\ntap PopupFriendSearchResult.OnFollow\nwait 1\nquit\n");
 				uint rowan = 1001;
 				Assert.Contains(Player(game)["follows"].AsArray(), f => f.GetValue<uint>() == rowan);
 
 				// Its page from the list: unfollow (still a follower), then remove it as a follower (no link left).
-				string output = game.Run(Login + Option(Friend) + "tap FriendListItem.OnClickItem\nwait 2\nscreen\n" +
+				string output = game.Run(GameProcess.Home + Option(Friend) + "tap FriendListItem.OnClickItem\nwait 2\nscreen\n" +
 					"tap ProfilePageMenu.OnFollowAndRelease\nwait 1\ntap PopupCommonConfirmMessage.OnClickOk\nwait 1\nscreen\n" +
 					"tap ProfilePageMenu.OnFollowerRelease\nwait 1\nscreen\ntap PopupCommonConfirmMessage.OnClickYes\nwait 1\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 1\nscreen\nquit\n");
@@ -304,7 +301,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				string playerId = Player(game)["playerId"].GetValue<string>();
-				string code = Regex.Match(game.Run(Login + Option(DataTakeOver) + "tap PopupTakeOver.OnClickDataSet\nwait 2\nscreen\nquit\n"),
+				string code = Regex.Match(game.Run(GameProcess.Home + Option(DataTakeOver) + "tap PopupTakeOver.OnClickDataSet\nwait 2\nscreen\nquit\n"),
 					@"m_MigrationCodeInputField/m_TextComponent: (\S+)").Groups[1].Value;
 				string load = "wait 5\ntap TitleMenu.OnClickSettings\nwait 1\ntype m_PlayerIDInputField " + playerId + "\n" +
 					"type m_MigrationCodeInputField " + code + "\ntap PopupTakeOverDatalink.OnValueChanged\n" +

@@ -9,8 +9,6 @@ namespace Tests
 {
 	public class PresentMissionTests
 	{
-		// Login of a finished player, the news popup closed: the main menu.
-		private const string Home = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\ntap PopupNews.OnClose\nwait 1\n";
 		private const string OpenPresentBox = "tap m_InfoButtonGroup2\nwait 5\n";
 		private const string OpenMissions = "tap m_InfoButtonGroup3\nwait 5\n";
 
@@ -23,7 +21,7 @@ namespace Tests
 			{
 				// The starter presents: 30 stones and 2 BP potions. The last row is the stones; the back key closes the
 				// receive popup; the history tab shows what was received.
-				string output = game.Run(Home + OpenPresentBox + "screen\ntap m_ButtonRecieve\nwait 3\nscreen\nback\nwait 2\n" +
+				string output = game.Run(GameProcess.Home + OpenPresentBox + "screen\ntap m_ButtonRecieve\nwait 3\nscreen\nback\nwait 2\n" +
 					"tap m_BtnAllRecieve\nwait 3\nscreen\nback\nwait 2\ntap m_TgglHistoryReceive\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -91,7 +89,7 @@ namespace Tests
 					}
 				});
 				// The claim buttons of the first row (not cleared) and of the last (the login).
-				string output = game.Run(Home + "screen\n" + OpenMissions + "screen\ntap m_ItemPrefab(Clone)[0]/m_GetButtonSwitch/m_GetButton\n" +
+				string output = game.Run(GameProcess.Home + "screen\n" + OpenMissions + "screen\ntap m_ItemPrefab(Clone)[0]/m_GetButtonSwitch/m_GetButton\n" +
 					"tap m_ItemPrefab(Clone)[3]/m_GetButtonSwitch/m_GetButton\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -123,7 +121,7 @@ namespace Tests
 						"{\"id\": 104, \"rewardType\": 2, \"rewardTypeValue\": 5, \"rewardCount\": 1, \"message\": \"too old\", \"date\": \"2000-01-01 00:00:00\"}]");
 				});
 				// New first, then old first; then only stones (All off, Stones on) and receive all.
-				string output = game.Run(Home + OpenPresentBox + "screen\ntap m_BtnSort\nwait 2\nscreen\n" +
+				string output = game.Run(GameProcess.Home + OpenPresentBox + "screen\ntap m_BtnSort\nwait 2\nscreen\n" +
 					"tap m_BtnFilter\nwait 2\ntap m_TypeButton/m_Button0\ntap m_TypeButton(Clone)[2]/m_Button0\n" +
 					GameProcess.PopupButton("PopupPresentFilter", 1) + "wait 3\nscreen\ntap m_BtnAllRecieve\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -147,7 +145,7 @@ namespace Tests
 			{
 				// BP potions at their master limit (9999).
 				PlayerState.Edit(game, u => u["items"].AsArray().Single(i => i["mstItemId"].GetValue<int>() == 5)["count"] = 9999);
-				string output = game.Run(Home + OpenPresentBox + "tap m_BtnAllRecieve\nwait 3\nscreen\nback\nwait 2\nscreen\nquit\n");
+				string output = game.Run(GameProcess.Home + OpenPresentBox + "tap m_BtnAllRecieve\nwait 3\nscreen\nback\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupMultiSelect(Clone)/m_Text: Received:\\nStone ×30\\n\\nLeft in the box (item limit reached):\\nBP Potion ×2", screens[0]);

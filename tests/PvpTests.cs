@@ -28,7 +28,7 @@ namespace Tests
 
 				// Lena (the fourth opponent's row), the confirm's fight button; in the battle the menu has no retreat button;
 				// auto-play to the result.
-				string output = game.Run(GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap m_MainMenuGroup3\nwait 3\n" +
+				string output = game.Run(GameProcess.Home + "tap m_MainMenuGroup3\nwait 3\n" +
 					"tap MenuBattleSelect.OnTouchMainBattle 2\nwait 5\nscreen\ntap m_EnemyItem(Clone)[3]\nwait 5\nscreen\n" +
 					"tap m_MenuButtonGroup0\nwait 10\ntap BattleMenu.OnMenu\nwait 1\ntap m_RetireButtonObj\ntap PopupBattleMenu.OnScreen\nwait 1\n" +
 					"tap BattleManager.Skip\nwait 10\nscreen\ntap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 1\n" +

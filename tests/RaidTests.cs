@@ -13,7 +13,7 @@ namespace Tests
 	{
 		// Login to the main menu (closing the news), then the battle select's event quests: a player who has opened the
 		// raid's page before is sent to it; its rules show on the first visit.
-		private const string ToRaidPage = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\ntap m_MainMenuGroup3\nwait 3\n" +
+		private const string ToRaidPage = GameProcess.Home + "tap m_MainMenuGroup3\nwait 3\n" +
 			"tap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\ntap PopupEventRule.Close\nwait 1\n";
 
 		// The raid page's boss button, then a fight with the first unit, left to auto-play until the raid screen is back.

@@ -14,8 +14,6 @@ namespace Tests
 {
 	public class ShopTests
 	{
-		// Login of a finished player, the news popup closed: the main menu.
-		private const string Home = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\ntap PopupNews.OnClose\nwait 1\n";
 		// The header's stone "+": the age popup, whose buttons pass the age group (1 under 16, 2 16-19, 3 20 or older).
 		private const string AskAge = "tap MainMenu.OnClickStonePlus\nwait 2\n";
 		private static string ChooseAge(int ageType) => "tap PopupShopAgeCheck.AgeSelectBtn " + ageType + "\nwait 2\n";
@@ -36,7 +34,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The store stand-in does not pay: the code's own failure message, then its OK shows the shop again.
-				string output = game.Run(Home + OpenShop + "screen\n" + BuyFirstProduct + "screen\ntap m_BaseButtonContent\nwait 2\nscreen\nquit\n");
+				string output = game.Run(GameProcess.Home + OpenShop + "screen\n" + BuyFirstProduct + "screen\ntap m_BaseButtonContent\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupShopList(Clone)/m_Title: Stone Shop", screens[0]);
@@ -61,7 +59,7 @@ namespace Tests
 			{
 				PlayerState.Edit(game, u => u["freeStone"] = 20);
 				// The home screen's third banner links to item pack 1 (three BP Potions for 10 stones).
-				string output = game.Run(Home + "tap Banner_2\nwait 3\nscreen\ntap PopupBuyItemPack.OnClickBuyButton\nwait 2\nscreen\n" +
+				string output = game.Run(GameProcess.Home + "tap Banner_2\nwait 3\nscreen\ntap PopupBuyItemPack.OnClickBuyButton\nwait 2\nscreen\n" +
 					"tap PopupCommonConsumeConfirm.OnClickConsumeButton\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -89,7 +87,7 @@ namespace Tests
 					u["freeStone"] = 0;
 				});
 				// The header's BP "+": the potion (choice 1) and yes; then again with stones (choice 0), none held.
-				string output = game.Run(Home + "tap MainMenu.OnClickBPPlus\nwait 2\nscreen\ntap PopupRecovery(Clone)/m_Item(Clone)\nwait 2\n" +
+				string output = game.Run(GameProcess.Home + "tap MainMenu.OnClickBPPlus\nwait 2\nscreen\ntap PopupRecovery(Clone)/m_Item(Clone)\nwait 2\n" +
 					"tap m_YesButton\nwait 3\nscreen\ntap m_BaseButtonContent\nwait 1\n" +
 					"tap MainMenu.OnClickBPPlus\nwait 2\ntap PopupRecovery(Clone)/m_Item\nwait 2\nscreen\n" + GameProcess.PopupButton("PopupLackCube", 1) + "wait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -122,7 +120,7 @@ namespace Tests
 				PlayerState.Edit(game, u => u["purchases"] = new JsonArray(Purchase(4000)));
 				// Under 16: the parental popup; its left button ends there, its right one goes on to the shop. Then 16-19,
 				// and the 990 NTD product.
-				string output = game.Run(Home + AskAge + "screen\n" + ChooseAge(1) + "screen\ntap PopupCommonConfirmMessage.OnClickNo\nwait 2\nscreen\n" +
+				string output = game.Run(GameProcess.Home + AskAge + "screen\n" + ChooseAge(1) + "screen\ntap PopupCommonConfirmMessage.OnClickNo\nwait 2\nscreen\n" +
 					AskAge + ChooseAge(1) + "tap PopupCommonConfirmMessage.OnClickYes\nwait 2\nscreen\ntap PopupCommonConfirmMessage.ClosePopup\nwait 1\n" +
 					AskAge + ChooseAge(2) + "screen\ntap m_ShopItem(Clone)[3]/ShopItem.OnBuyItem\nwait 2\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -149,7 +147,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				PlayerState.Edit(game, u => u["purchases"] = new JsonArray(Purchase(20000), Purchase(10000)));
-				string output = game.Run(Home + OpenShop + "screen\nquit\n");
+				string output = game.Run(GameProcess.Home + OpenShop + "screen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				Assert.Contains("PopupCommonConfirmMessage(Clone)/m_Title: Monthly limit", screens[0]);
@@ -165,7 +163,7 @@ namespace Tests
 			{
 				// The store stand-in pays the next purchase only when the game's own process says so; no setting or start
 				// option can. So the start runs in this process, after the test's call to the game's store stand-in.
-				string output = InProcess.Run(game, Home + OpenShop + BuyFirstProduct + "wait 2\nscreen\n" +
+				string output = InProcess.Run(game, GameProcess.Home + OpenShop + BuyFirstProduct + "wait 2\nscreen\n" +
 					"tap PopupCommonConfirmMessage.OnClickOk\nwait 2\nscreen\nquit\n",
 					context => InProcess.Call(context, "Stubs", "Prime31.GoogleIAB", "TestSucceedNextPurchase"));
 				string[] screens = PlayerState.Screens(output);

@@ -13,7 +13,7 @@ namespace Tests
 	public class SkinshipTests
 	{
 		// The first member of the skinship list, Aria the captain (101002), opens her status screen.
-		private const string OpenAria = CardPlayer.Login + CardPlayer.OpenSkinshipList + "tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\nwait 3\n";
+		private const string OpenAria = GameProcess.Home + CardPlayer.OpenSkinshipList + "tap m_CardGridItemRect(Clone)[0]/CardGridItem.OnItemTap\nwait 3\n";
 
 		// Three lines of a story, then its end and the way back.
 		private const string PlayStory = "wait 6\ntap StoryScenario.OnTouchTextEria\nwait 2\ntap StoryScenario.OnTouchTextEria\nwait 2\n" +
@@ -132,7 +132,7 @@ namespace Tests
 			{
 				// Greta (second in the list) broke away more than a day ago: she may be called back.
 				SetCard(game, 401002, new JsonObject { ["breakawayState"] = 1, ["breakawayTime"] = DateTime.Now.AddHours(-25).ToString("yyyy-MM-dd HH:mm:ss") });
-				string output = game.Run(CardPlayer.Login + CardPlayer.OpenSkinshipList + "screen\ntap PopupSkinShipBreakAwayList.ClosePopup\nwait 1\n" +
+				string output = game.Run(GameProcess.Home + CardPlayer.OpenSkinshipList + "screen\ntap PopupSkinShipBreakAwayList.ClosePopup\nwait 1\n" +
 					"tap m_CardGridItemRect(Clone)[1]/CardGridItem.OnItemTap\nwait 1\nscreen\ntap PopupSkinShipBreakAwayConfirm.OnClickYes\n" +
 					PlayStory + "screen\nquit\n");
 				string[] screens = PlayerState.Screens(output);

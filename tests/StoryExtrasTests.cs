@@ -10,7 +10,7 @@ namespace Tests
 	{
 		// Login to the main menu, its Story button, then the story menu's button (StoryMenuSelect's eStoryMenu).
 		private static string StoryMenu(int button) =>
-			StoryPlayer.Login + "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup" + button + "\nwait 3\n";
+			GameProcess.Home + "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup" + button + "\nwait 3\n";
 
 		[Fact]
 		public void CardStoryOfAMemberIsPlayedToItsEnd()
@@ -115,7 +115,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The option popup's Opening button (PopupOptionMain.eBUTTONID.eOpening).
-				string output = game.Run(StoryPlayer.Login + "tap m_InfoButtonGroup1\nwait 2\n" + GameProcess.PopupButton("PopupOptionMain", 16) + "wait 1\nscreen\n" +
+				string output = game.Run(GameProcess.Home + "tap m_InfoButtonGroup1\nwait 2\n" + GameProcess.PopupButton("PopupOptionMain", 16) + "wait 1\nscreen\n" +
 					"wait 5\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -137,7 +137,7 @@ namespace Tests
 					u["readStories"] = new JsonArray(101);
 					u["dialogProgress"][5] = true;
 				});
-				string output = game.Run(StoryPlayer.Login + "tap m_InfoButtonGroup5\nwait 3\nscreen\n" +
+				string output = game.Run(GameProcess.Home + "tap m_InfoButtonGroup5\nwait 3\nscreen\n" +
 					"tap m_Item(Clone)[0]/MenuStoryCorrelationItem.OnClickFavo\nwait 1\n" +
 					"tap m_Item(Clone)[0]/m_RelationIconPare/m_CharaIcon(Clone)[0]/m_Button\nwait 2\nscreen\n" +
 					GameProcess.PopupButton("PopupCorrelationRead", 0) + "wait 4\nscreen\nquit\n");

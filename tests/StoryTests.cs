@@ -12,12 +12,9 @@ using Xunit;
 
 namespace Tests
 {
-	// Commands a story test shares: the main menu of a finished player, and the way to a union's main stories.
+	// Commands a story test shares: the way to a union's main stories.
 	internal static class StoryPlayer
 	{
-		// Login, the news popup closed: the main menu.
-		public const string Login = "wait 5\ntap TitleMenu.OnClickGameStart\nwait 8\ntap PopupNews.OnClose\nwait 1\n";
-
 		// The main menu's Story button, then the story menu's first button (main story), then the first union. An episode
 		// is tapped on the look its lock switch shows: m_LockSwitch/m_SwitchObjects0 when open, 1 when a key may open it.
 		public const string OpenMainStory = "tap m_MainMenuGroup0\nwait 2\ntap m_StoryMenuGroup0\nwait 2\n" +
@@ -42,7 +39,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(StoryPlayer.Login + "tap Banner_0\nwait 5\nscreen\nquit\n");
+				string output = game.Run(GameProcess.Home + "tap Banner_0\nwait 5\nscreen\nquit\n");
 
 				Assert.Contains("menu: StoryMenuSelect", PlayerState.Screens(output)[0]);
 			}
@@ -53,7 +50,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(StoryPlayer.Login + "tap m_MainMenuGroup0\nwait 2\nscreen\n" +
+				string output = game.Run(GameProcess.Home + "tap m_MainMenuGroup0\nwait 2\nscreen\n" +
 					"tap m_StoryMenuGroup0\nwait 2\nscreen\n" + GameProcess.BackButton + "wait 2\n" +
 					"tap m_StoryMenuGroup1\nwait 2\nscreen\n" + GameProcess.BackButton + "wait 2\n" +
 					"tap m_StoryMenuGroup2\nwait 2\nscreen\n" + GameProcess.BackButton + "wait 2\n" +
@@ -84,7 +81,7 @@ namespace Tests
 				int keys = StoryPlayer.ItemCount(PlayerState.Read(game), 3);
 				int stones = PlayerState.Read(game)["freeStone"].GetValue<int>();
 
-				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory + "screen\n" +
+				string output = game.Run(GameProcess.Home + StoryPlayer.OpenMainStory + "screen\n" +
 					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects1\nwait 1\nscreen\n" + GameProcess.PopupButton("PopupUnlockStory", 1) + "wait 3\nscreen\n" +
 					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects0\nwait 5\nscreen\ntap StoryEffect.OnTouchTextEnd\n" +
 					StoryPlayer.Taps(11) + "tap StoryEffect.OnTouchTextEnd\n" + StoryPlayer.Taps(7) + "wait 5\nscreen\n" +
@@ -126,7 +123,7 @@ namespace Tests
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
-				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
+				string output = game.Run(GameProcess.Home + StoryPlayer.OpenMainStory +
 					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects0\nwait 4\n" + StoryPlayer.Taps(2) +
 					"tap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchLog\nwait 1\nscreen\ntap StoryMenu.OnTouchLogClose\nwait 1\n" +
 					"tap StoryMenu.OnTouch\nwait 1\ntap StoryMenu.OnTouchSkip\nwait 1\nscreen\ntap m_YesButton\nwait 4\nscreen\n" +
@@ -159,7 +156,7 @@ namespace Tests
 					u["readStories"] = new JsonArray(101, 111);
 					u["openedStories"] = new JsonArray(111, 112);
 				});
-				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
+				string output = game.Run(GameProcess.Home + StoryPlayer.OpenMainStory +
 					"tap m_StoryGroup1/m_LockSwitch/m_SwitchObjects0\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
@@ -182,7 +179,7 @@ namespace Tests
 					u["freeStone"] = 2;
 					u["payStone"] = 0;
 				});
-				string output = game.Run(StoryPlayer.Login + StoryPlayer.OpenMainStory +
+				string output = game.Run(GameProcess.Home + StoryPlayer.OpenMainStory +
 					"tap m_StoryGroup0/m_LockSwitch/m_SwitchObjects1\nwait 1\n" + GameProcess.PopupButton("PopupUnlockStory", 0) + "wait 2\nscreen\nquit\n");
 				string screen = PlayerState.Screens(output)[0];
 

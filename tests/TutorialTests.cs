@@ -197,7 +197,7 @@ namespace Tests
 			using (var game = GameProcess.WithFinishedPlayer())
 			{
 				// The friend list's hint on the first visit; its OK records it (tutorial/dialogProgress).
-				string Friends = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n" +
+				string Friends = GameProcess.Home +
 					"tap m_InfoButtonGroup1\nwait 1\n" + GameProcess.PopupButton("PopupOptionMain", 7) + "wait 2\nscreen\n";
 				string output = game.Run(Friends + "tap m_OKButton\nwait 1\nquit\n");
 				Assert.Contains("menu: FriendListMenu", PlayerState.Screens(output)[0]);

@@ -9,9 +9,6 @@ namespace Tests
 {
 	public class UnionBattleTests
 	{
-		// Login to the main menu (closing the news).
-		private const string Home = GameProcess.LoginCommands + "tap PopupNews.OnClose\nwait 1\n";
-
 		// The battle select's event quests: a player who has opened the union battle's page before is sent to it.
 		private const string EventQuests = "tap m_MainMenuGroup3\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 3\nwait 6\n";
 
@@ -42,7 +39,7 @@ namespace Tests
 			using (GameProcess game = UnionPlayer())
 			{
 				// The home screen's fifth banner links to the union battle (event 4).
-				string output = game.Run(Home + "tap Banner_4\nwait 6\ntap PopupEventRule.Close\nwait 1\nscreen\n" +
+				string output = game.Run(GameProcess.Home + "tap Banner_4\nwait 6\ntap PopupEventRule.Close\nwait 1\nscreen\n" +
 					"tap UnionBattleMainMenu.OnUnionSelect\nwait 5\ntap m_SelectItem(Clone)[0]/MenuUnionSelectItem.OnClickButton\nwait 1\nscreen\n" +
 					GameProcess.PopupButton("PopupUnionBattleUnionSelect", 1) + "wait 5\nscreen\n" + EventBattle +
 					"tap m_BaseButtonContent\nwait 6\nscreen\n" +
@@ -99,7 +96,7 @@ namespace Tests
 				},
 			}))
 			{
-				string output = game.Run(Home + EventQuests + EventBattle +
+				string output = game.Run(GameProcess.Home + EventQuests + EventBattle +
 					"tap PopupUnionBattleTimeExtension.OnClickYesButton\nwait 1\ntap m_YesButton\nwait 3\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 

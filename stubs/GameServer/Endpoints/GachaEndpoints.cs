@@ -441,7 +441,8 @@ namespace GameServer
 		/// the price, draws prize_count cards (the last one of a multi draw at guaranteeRare or better; a
 		/// scout draw gives the picked card), gives them and the bonus, counts the draw.
 		/// R getCard (Data_CardParam with get_type), rewardList, present_text, limitFlg (this draw is used
-		/// up now), limit_add_max_level (what a limit break adds to the max level), and the player's cards, items and stones.
+		/// up now), limit_add_max_level (what a limit break adds to the max level), and the player's cards, items
+		/// and stones.
 		/// </summary>
 		private static object GachaExec(ApiContext ctx)
 		{
