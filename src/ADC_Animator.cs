@@ -31,7 +31,7 @@ public class ADC_Animator : AutoDestructChecker
         var info = this.checkTarget.GetCurrentAnimatorStateInfo(0);
 
         // Layer 0's normalized time reaches 1 at the end of the current state's first pass.
-        if (info.normalizedTime >= 1)
+        if (this.playing && info.normalizedTime >= 1)
         {
             this.playing = !this.playing;
             target.count += this.playing ? 1 : -1;
