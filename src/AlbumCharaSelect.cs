@@ -19,7 +19,7 @@ public class AlbumCharaSelect : BaseMenu
 
         PopupManager.ShowPopupCharaFilter((yes) =>
         {
-            if (!yes)
+            if (!yes || AlbumRequester.GetCache() == null)
             {
                 return;
             }
@@ -71,6 +71,12 @@ public class AlbumCharaSelect : BaseMenu
     {
         // After a failed request, the cache stays null and albumList would then throw.
         yield return AlbumRequester.GetCacheOrRunAPI();
+
+        if (AlbumRequester.GetCache() == null)
+        {
+            ScreenManager.FadeIn();
+            yield break;
+        }
 
         m_LastList = PopupCharaFilter.Filtering(albumList,
             (Data_AlbumCharaParam a) => { return a.mstCharaID; });
