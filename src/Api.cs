@@ -501,12 +501,12 @@ public class Api : SingletonMonoBehaviour<Api>
 	}
 
 	//----------テクスチャダウンロード
-	public static YieldInstruction DLWebTexture(string imagePash, Action<Texture2D> SuccessCallback, bool useBaseURL = true)
+	public static YieldInstruction DLWebTexture(string imagePash, Action<Texture2D> SuccessCallback, bool useBaseURL = true, Action FailedCallback = null)
 	{
-		return SingletonMonoBehaviour<Api>.Instance.StartCoroutine(DLWebTextureCoroutine(imagePash, SuccessCallback, useBaseURL));
+		return SingletonMonoBehaviour<Api>.Instance.StartCoroutine(DLWebTextureCoroutine(imagePash, SuccessCallback, useBaseURL, FailedCallback));
 	}
 
-	private static IEnumerator DLWebTextureCoroutine(string imagePash, Action<Texture2D> SuccessCallback, bool useBaseURL)
+	private static IEnumerator DLWebTextureCoroutine(string imagePash, Action<Texture2D> SuccessCallback, bool useBaseURL, Action FailedCallback)
 	{
 		// With useBaseURL the path is appended to the webview domain, not to the API URL.
 		if (useBaseURL) imagePash = WebviewManager.Domain + imagePash;
@@ -514,8 +514,7 @@ public class Api : SingletonMonoBehaviour<Api>
 		//読込待機	
 		WWW www = null;
 
-		// Retries the download until it succeeds with no limit and no delay, so the callback is
-		// never called for a URL that keeps failing.
+		// Downloads the image once; on an error the coroutine ends with FailedCallback instead.
 		while (true)
 		{
 			www = new WWW(imagePash);
@@ -524,6 +523,8 @@ public class Api : SingletonMonoBehaviour<Api>
 			if (string.IsNullOrEmpty(www.error)) break;
 			www.Dispose();
 			www = null;
+			if (FailedCallback != null) FailedCallback();
+			yield break;
 		}
 
 		//読込完了
