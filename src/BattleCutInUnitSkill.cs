@@ -102,6 +102,7 @@ public class BattleCutInUnitSkill : BattleCutInBase {
 		base.disp();
 
 		m_GridLayout.gameObject.SetActive(false);
+		m_EndEff.SetActive(false);
 	}
 
 	/// <summary>
