@@ -122,16 +122,16 @@ public class BattleDeck : MonoBehaviour
 		// フリック可能範囲取得
         if (m_FlickPossibleRangeTrans != null)
         {
-			// Rect corners in local space from centre and size: a 400x200 rect at (0,0) gives
+			// Rect corners in the rect's own space from its size: a 400x200 rect gives
 			// (-200,-100) and (200,100).
 			Vector3 bottomLeftPos = new Vector3(
-				                        m_FlickPossibleRangeTrans.localPosition.x - m_FlickPossibleRangeTrans.sizeDelta.x / 2.0f ,
-				                        m_FlickPossibleRangeTrans.localPosition.y - m_FlickPossibleRangeTrans.sizeDelta.y / 2.0f ,
+				                        -m_FlickPossibleRangeTrans.sizeDelta.x / 2.0f ,
+				                        -m_FlickPossibleRangeTrans.sizeDelta.y / 2.0f ,
 				                        0
 			                        );
         	Vector3 topRightPos = new Vector3(
-				m_FlickPossibleRangeTrans.localPosition.x + m_FlickPossibleRangeTrans.sizeDelta.x / 2.0f,
-				m_FlickPossibleRangeTrans.localPosition.y + m_FlickPossibleRangeTrans.sizeDelta.y / 2.0f,
+				m_FlickPossibleRangeTrans.sizeDelta.x / 2.0f,
+				m_FlickPossibleRangeTrans.sizeDelta.y / 2.0f,
         		0
         	);
 
