@@ -97,13 +97,21 @@ public class BattleResultEvent : BattleResultBase
 	//----------------------------------------------
 	override protected void OnTapAction()
 	{
-		// Tapping the point popup goes straight to rewards, so m_EventRewardObj is expected to
-		// exist in this state.
+		// Tapping the point popup goes to rewards when m_EventRewardObj exists, otherwise
+		// straight to the end.
 		if (m_ResultType == eEventResultType.GetEventPoint)
 		{
 			m_PointPopup.gameObject.SetActive(false);
 
-			DispEventReward();
+			if (m_EventRewardObj != null)
+			{
+				DispEventReward();
+			}
+			else
+			{
+				m_ResultType = eEventResultType.EndStart;
+				GoNextResult();
+			}
 		}
 		else if( m_ResultType == eEventResultType.GetEventReward)
 		{
