@@ -115,6 +115,9 @@ public class BattleResultFriend : BattleResultBase
 	//-------------------------------------
 	public void OnYes()
 	{
+		InputManager.BackKeyEventPop();
+		InputManager.BackKeyEventLock(true);
+
 		// Moves on only after the follow request returns.
 		Global.FriendFollow(m_HelperInfo.helpUserID, m_HelperInfo.helpUserName,1, data =>
 		{
@@ -125,6 +128,8 @@ public class BattleResultFriend : BattleResultBase
 	//-------------------------------------
 	public void OnNo()
 	{
+		InputManager.BackKeyEventPop();
+		InputManager.BackKeyEventLock(true);
 		GoNext();
 	}
 
