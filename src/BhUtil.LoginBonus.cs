@@ -290,7 +290,7 @@ public class LoginBonusItem : MonoBehaviour
 		rewardData = _rewardData;
 
 		// A null reward hides the icon and count but still shows the day number.
-		// LoadResourceCoroutine reads rewardData without a null check.
+		// LoadResourceCoroutine skips the reward load when rewardData is null.
 		bool is_null = (null == rewardData);
 		m_ItemImage.enabled = !is_null;		
 		m_NumText.enabled = !is_null;
@@ -334,6 +334,7 @@ public class LoginBonusItem : MonoBehaviour
 	{
 		// The key is kept so OnDestroy can unload the reward sprite; until the callback runs it is
 		// still 0.
+		if (null != rewardData)
 		yield return Global.GetRewardData((Configuration.eRewardType)rewardData.reward_type, rewardData.reward_type_value, (name, key, sprite) =>
 		{
 			itemName = name;
