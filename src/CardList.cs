@@ -155,6 +155,7 @@ public class CardList : MonoBehaviour
     private IEnumerator UserListCreateCoroutine(List<Data_CardParam> userCardParamList, List<Action<CardGridItem>> onClickCallbackList, int initThumnailLoadCount, List<Action<CardGridItem>> onLongClickCallbackList, Action createEndCallback = null)
     {
         m_CardParamList = userCardParamList;
+        if (m_ThumnailLoadUpdateCor != null) StopCoroutine(m_ThumnailLoadUpdateCor);
         // Clears the refresh handlers that earlier cells subscribed, so they stop receiving
         // thumbnail updates for a list they no longer show.
         ThumnailUpdateEvent = null;
@@ -258,6 +259,7 @@ public class CardList : MonoBehaviour
 	private IEnumerator UserListCreateCoroutine(List<Data_CardParam> userCardParamList, List<Action<CardGridItem>> onClickCallbackList, Action<int, CardGridItem> onCustomInit, int initThumnailLoadCount, List<Action<CardGridItem>> onLongClickCallbackList, Action createEndCallback = null)
 	{
 		m_CardParamList = userCardParamList;
+		if (m_ThumnailLoadUpdateCor != null) StopCoroutine(m_ThumnailLoadUpdateCor);
 		ThumnailUpdateEvent = null;
 
 		// リリース用Idリストの初期化
@@ -328,6 +330,8 @@ public class CardList : MonoBehaviour
         for (int i = 0; i < listCount; i++)
         {
             int id = i;
+            // The callback may run after the list is replaced, so it keeps the ID it loaded.
+            uint mstCardId = m_CardParamList[id].MstCardId;
 
             // Cards that appear several times share one cached sprite, so a card ID is loaded only
             // once.
@@ -339,9 +343,9 @@ public class CardList : MonoBehaviour
                     // The check is repeated inside the callback so that a card ID is never added
                     // twice. Its load key is also stored only once, so each loaded resource is
                     // released only once.
-                    if (!m_ThumnailDic.ContainsKey(m_CardParamList[id].MstCardId))
+                    if (!m_ThumnailDic.ContainsKey(mstCardId))
                     {
-                        m_ThumnailDic.Add(m_CardParamList[id].MstCardId, obj);
+                        m_ThumnailDic.Add(mstCardId, obj);
 
                         m_CardListThumResourceKeyList.Add(key);
                     }
@@ -361,15 +365,16 @@ public class CardList : MonoBehaviour
         for (int i = count; i < m_CardParamList.Count; i++)
         {
             int id = i;
+            uint mstCardId = m_CardParamList[id].MstCardId;
 
             if (!m_ThumnailDic.ContainsKey(m_CardParamList[id].MstCardId))
             {
                 yield return StartCoroutine(ResourceLoad.LoadCardListThumTextrure(
                     m_CardParamList[id].MstCardId, delegate (ulong key, ResourceObj resObj, Sprite obj)
                 {
-                    if (!m_ThumnailDic.ContainsKey(m_CardParamList[id].MstCardId))
+                    if (!m_ThumnailDic.ContainsKey(mstCardId))
                     {
-                        m_ThumnailDic.Add(m_CardParamList[id].MstCardId, obj);
+                        m_ThumnailDic.Add(mstCardId, obj);
 
                         m_CardListThumResourceKeyList.Add(key);
                     }
@@ -405,6 +410,7 @@ public class CardList : MonoBehaviour
         // Unlike creation, this reuses the existing cells and does not clear ThumnailUpdateEvent
         // or the release key list.
         m_CardParamList = userCardParamList;
+        if (m_ThumnailLoadUpdateCor != null) StopCoroutine(m_ThumnailLoadUpdateCor);
 
         // 初期サムネイル読み込み
         yield return InitThumnailLoad(initThumnailLoadCount);
