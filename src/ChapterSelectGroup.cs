@@ -132,9 +132,6 @@ public class ChapterSelectGroup : MonoBehaviour
 		{
 			m_OnSelectChapter.Invoke( m_OpeningItem );
 		}
-		// Moving the opened chapter to the top of the content keeps it and its episodes visible.
-		item.rectTransform.SetAsFirstSibling();
-
 		// 開いた出ない場合は高さを伸ばしてやる
 		yield return item.ResizeAnime(item.baseHeight + storyRect.sizeDelta.y,Easing.Type.OutQuad );
 
