@@ -74,8 +74,8 @@ public class ChapterSelectItem : MonoBehaviour
 		// least one episode.
 		MasterMainStory masterData = MasterMainStory.Get( chapterData.story[0].mstMainStoryID.ToString() );
 		m_ChapterText.text = string.Format( GlobalText.GetText( eTextFileId.Menu, "mainstory_chapter_name_format" ), masterData.chapter_title );
-		// The raw zero-based index is what goes into the text format.
-		m_ChapterNum.text = string.Format( GlobalText.GetText( eTextFileId.Menu, "mainstory_chapter_num_format" ), _chapterIndex );
+		// The zero-based index is shown as a one-based chapter number.
+		m_ChapterNum.text = string.Format( GlobalText.GetText( eTextFileId.Menu, "mainstory_chapter_num_format" ), _chapterIndex + 1 );
 		m_BaseImage.sprite = bannerSprite;
 		// NEW appears only when no episode in the chapter has been read.
 		m_NewIcon.enabled = chapterData.story.All(s=>s.readFlg==false);
