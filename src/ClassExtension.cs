@@ -345,7 +345,9 @@ public static class ClassExtension
 			if (f.FieldType.IsArray)
 			{
 				strBuilder.Append(space + "[" + fName + "]" + Environment.NewLine);
-				object[] fValues = f.GetValue(obj) as object[];
+				Array fArray = f.GetValue(obj) as Array;
+				object[] fValues = new object[fArray.Length];
+				Array.Copy(fArray, fValues, fArray.Length);
 				for (int i = 0; i < fValues.Length; ++i)
 				{
 					string setFilename = fName + "[" + i + "]";
