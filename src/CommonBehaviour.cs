@@ -8,7 +8,7 @@ public abstract class CommonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 	protected virtual void Awake()
 	{
 		// Only the first instance per T survives; a later duplicate destroys its whole GameObject.
-		if (IsHaveInstance())
+		if (IsHaveInstance() && s_Instance != this)
 		{
 			Debug.LogError("overlapping " + typeof(T) + " instance");
 			Destroy(gameObject);
@@ -27,11 +27,10 @@ public abstract class CommonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 			if( !IsHaveInstance())
 			{
 				Debug.LogError( "missing " + typeof( T ) + " instance" );
+				// A call that cannot find the instance does not invoke onAccess; Access() likewise
+				// returns null on that call.
+				return;
 			}
-
-			// A call that has to look the instance up does not invoke onAccess; Access() likewise
-			// returns null on that call.
-			return;
 		}
 		(onAccess ?? ((T a) => { })).Invoke(s_Instance);
 	}
@@ -47,7 +46,7 @@ public abstract class CommonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 				Debug.LogError( "missing " + typeof( T ) + " instance" );
 			}
 
-			return null;
+			return s_Instance;
 		}
 		return s_Instance;
 	}
