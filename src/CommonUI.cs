@@ -297,6 +297,9 @@ public class CommonUI : CommonBehaviour<CommonUI> {
 
 	private void OnDestroy() {
 		onLocalTimeUpdate = null;
+		Global.onUserDataUpdate -= OnUpdateUserData;
+		Global.onItemDataUpdate -= OnUpdateItemData;
+		Global.onStoneCountUpdate -= OnUpdateStoneCount;
 	}
 
 	/// <summary>
@@ -808,7 +811,7 @@ public class CommonUI : CommonBehaviour<CommonUI> {
 	/// <param name="time"></param>
 	public static void AddBP( long value, float time ) {
 		Access( ins => {
-			if ( ins.m_BpGaugeValue + ins.m_ExBpGaugeValue < Global.UserMaxBp ) {
+			if ( value > 0 ? ins.m_BpGaugeValue < Global.UserMaxBp : ins.m_BpGaugeValue + ins.m_ExBpGaugeValue < Global.UserMaxBp ) {
 				// The gain goes to the base gauge up to UserMaxBp and the rest to the extra gauge.
 				// For example, max 100, gauge 95 and value 10 give Bp 5 and exBp 5.
 				int Bp = (int)value + ins.m_BpGaugeValue > Global.UserMaxBp ? Global.UserMaxBp - ins.m_BpGaugeValue : (int)value;
