@@ -251,9 +251,9 @@ public class DownloadMenu : MonoBehaviour
             {
                 List<MasterTips> tips = new List<MasterTips>();
                 int randam = 0;
-                // This always takes 10 tips and removes them from the source. Fewer than 10 Chara
-                // tips makes Random.Range(0, 0) return 0 and RemoveAt throw.
-                for (int i = 0; i < 10; i++)
+                // This takes up to 10 tips and removes them from the source. With fewer than 10 Chara
+                // tips it stops once the source is empty.
+                for (int i = 0; i < 10 && m_MasterTips.Count > 0; i++)
                 {
                     randam = Random.Range(0, m_MasterTips.Count);
                     tips.Add(m_MasterTips[randam]);
