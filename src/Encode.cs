@@ -16,13 +16,14 @@ public static class Encode
 			{
 				//上記の文字を書く
 				bw.Write( strings );
+				bw.Flush();
 
 				// readのためにバッファを分けて読み込む
 				byte[] inBuffer = ms.GetBuffer();
-				// GetBuffer returns the whole backing array, so size is its capacity and bytes
-				// past the written data are zero. BinaryWriter.Write(string) puts a length prefix
+				// GetBuffer returns the whole backing array, so size is taken from the stream's
+				// length to leave out the unused bytes past the written data. BinaryWriter.Write(string) puts a length prefix
 				// before the UTF-8 bytes.
-				int size = inBuffer.Length;
+				int size = (int)ms.Length;
 				byte b1, b2, b3, b4 = 0;
 
 				// null文字による判定
