@@ -23,7 +23,8 @@ public class FileStreamWriter : FileIO.IFileWriter
 	}
 	public void Write(byte[] buffer)
 	{
-		write.Write( buffer );
+		write.Flush();
+		write.BaseStream.Write( buffer, 0, buffer.Length );
 	}
 	public void Write(decimal value)
 	{
