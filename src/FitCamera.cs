@@ -20,7 +20,6 @@ public class FitCamera : MonoBehaviour
 		
 		if( rate16to9 < 1.0)
 		{
-			rate16to9 = 1.0;
 			rect.width = 1f;
 			rect.height = (float)rate16to9;
 			rect.x = 0f;
