@@ -161,6 +161,7 @@ public class FriendListMenu : BaseMenu
 
 	private IEnumerator UpdateCreateList( List<Data_FriendListParam> friendList )
 	{
+		ItemListCreator itemListCreator = GetItemListCreator();
 		// フォロー
 		if (m_FriendDispType == (int)eFriendListDispMenu.FOLLOW) {
 			// Clearing the event drops callbacks bound to items of the previous order. Otherwise
@@ -169,18 +170,22 @@ public class FriendListMenu : BaseMenu
 			// The icon array is reallocated in the new order. Any icons already loaded are
 			// requested again rather than reordered.
 			m_FollowThumnails = new UnityEngine.Sprite[friendList.Count];
+			Sprite[] thumnails = m_FollowThumnails;
 			// フォロー一覧ロード停止
 			if (m_FollowThumnailLoadCoroutine != null) {
 				StopCoroutine(m_FollowThumnailLoadCoroutine);
 			}
 			// サムネイルを取れた数分ロード
 			yield return StartCoroutine(FollowListInitThumnailLoad(THUMNAIL_CREATE_INIT_COUNT, friendList));
+			if (thumnails != m_FollowThumnails) {
+				yield break;
+			}
 			// 残りは裏で
 			m_FollowThumnailLoadCoroutine = StartCoroutine(FollowListUpdateThumnailLoad(THUMNAIL_CREATE_INIT_COUNT, friendList));
 
 			// Items outside the list's range are deactivated, so pooled objects beyond the end
 			// stay hidden.
-			GetItemListCreator().Init(friendList.Count, m_FriendListRectItem, (count, obj) => {
+			itemListCreator.Init(friendList.Count, m_FriendListRectItem, (count, obj) => {
 				if (count < 0 || count >= friendList.Count) {
 					obj.SetActive(false);
 				} else {
@@ -200,16 +205,20 @@ public class FriendListMenu : BaseMenu
 		} else {//フォロワー
 			FollowerThumnailUpdateEvent = null;
 			m_FollowerThumnails = new UnityEngine.Sprite[friendList.Count];
+			Sprite[] thumnails = m_FollowerThumnails;
 			// フォロワー一覧ロード停止
 			if (m_FollowerThumnailLoadCoroutine != null) {
 				StopCoroutine(m_FollowerThumnailLoadCoroutine);
 			}
 			// サムネイルを取れた数分ロード
 			yield return StartCoroutine(FollowerListInitThumnailLoad(THUMNAIL_CREATE_INIT_COUNT, friendList));
+			if (thumnails != m_FollowerThumnails) {
+				yield break;
+			}
 			// 残りは裏で
 			m_FollowerThumnailLoadCoroutine = StartCoroutine(FollowerListUpdateThumnailLoad(THUMNAIL_CREATE_INIT_COUNT, friendList));
 
-			GetItemListCreator().Init(friendList.Count, m_FriendListRectItem, (count, obj) => {
+			itemListCreator.Init(friendList.Count, m_FriendListRectItem, (count, obj) => {
 				if (count < 0 || count >= friendList.Count) {
 					obj.SetActive(false);
 				} else {
@@ -244,10 +253,11 @@ public class FriendListMenu : BaseMenu
 		} else {
 			followerListCount = friendList.Count;
 		}
+		Sprite[] thumnails = m_FollowerThumnails;
 		for (int idx = 0; idx < followerListCount; ++idx) {
 			yield return StartCoroutine(ResourceLoad.LoadCharaIcon(friendList[idx].LeaderCardId, (key, resObj, obj) => {
 				if (obj != null) {
-					m_FollowerThumnails[idx] = obj;
+					thumnails[idx] = obj;
 				}
 				// Every key is recorded even when no sprite came back, so
 				// ThumanilListResourceRelease unloads all of them. Repeated loads after re-sorting
@@ -272,10 +282,11 @@ public class FriendListMenu : BaseMenu
 		} else {
 			followListCount = m_FriendList.FollowListParam.Count;
 		}
+		Sprite[] thumnails = m_FollowThumnails;
 		for (int idx = 0; idx < followListCount; ++idx) {
 			yield return StartCoroutine(ResourceLoad.LoadCharaIcon(friendList[idx].LeaderCardId, (key, resObj, obj) => {
 				if (obj != null) {
-					m_FollowThumnails[idx] = obj;
+					thumnails[idx] = obj;
 				}
 				m_ThumResourceKey.Add(key);
 			}));
@@ -293,10 +304,11 @@ public class FriendListMenu : BaseMenu
 	IEnumerator FollowListUpdateThumnailLoad( int count, List<Data_FriendListParam> friendList ) {
 		// Starting at count skips the entries the initial load already covered. If the list is no
 		// longer than count, the loop does nothing and only the event fires.
+		Sprite[] thumnails = m_FollowThumnails;
 		for (int idx = count; idx < friendList.Count; ++idx) {
 			yield return StartCoroutine(ResourceLoad.LoadCharaIcon(friendList[idx].LeaderCardId, (key, resObj, obj) => {
 				if (obj != null) {
-					m_FollowThumnails[idx] = obj;
+					thumnails[idx] = obj;
 				}
 				m_ThumResourceKey.Add(key);
 			}));
@@ -317,10 +329,11 @@ public class FriendListMenu : BaseMenu
 	/// <param name="count"> Count which indicates the thumbnail updates to start @~english 0-index based count which indicates which thumbnails to update thru the navigation destination @~japanese ナビゲーション先を経由してどのサムネイルを更新する番号を示す0インデックスベースのカウント  </param>
 	/// <param name="friendList"> @~english Friend list that contains the player leader's ids @~japanese プレイヤーリストが含まれるフレンドリストのids  </param>
 	IEnumerator FollowerListUpdateThumnailLoad( int count, List<Data_FriendListParam> friendList ) {
+		Sprite[] thumnails = m_FollowerThumnails;
 		for (int idx = count; idx < friendList.Count; ++idx) {
 			yield return StartCoroutine(ResourceLoad.LoadCharaIcon(friendList[idx].LeaderCardId, (key, resObj, obj) => {
 				if (obj != null) {
-					m_FollowerThumnails[idx] = obj;
+					thumnails[idx] = obj;
 				}
 				m_ThumResourceKey.Add(key);
 			}));
