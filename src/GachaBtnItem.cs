@@ -121,10 +121,7 @@ public class GachaBtnItem : MonoBehaviour
         m_OnceDayLimitLblSwitchObj.isOn = m_OnceLimitFlg;
         // A limited button is disabled; OnGachaClick also checks the flag and shows the limit
         // popup instead of drawing.
-        if(m_OnceLimitFlg)
-        {
-            GetComponent<Button>().enabled = false;
-        }
+        GetComponent<Button>().enabled = !m_OnceLimitFlg;
 
         if (gachaType == (int)Data_GachaList.eGachaType.PAY)
         {
