@@ -116,7 +116,7 @@ public class GachaMenu : BaseMenu
 		}
 		// The army tutorial starts the first time a GachaType 3 page becomes current. The back key
 		// is locked first so the tutorial cannot be skipped by leaving the menu.
-		if (!TutorialManager.IsSeccondProgress(TutorialManager.eSecondProgress.GachaArmy) && m_GachaList.GachaListParam[index].GachaType == 3)
+		if (!TutorialManager.IsSeccondProgress(TutorialManager.eSecondProgress.GachaArmy) && m_GachaList != null && m_GachaList.GachaListParam[index].GachaType == 3)
 		{
 			InputManager.BackKeyEventLock(bLock: true);
 			TutorialManager.SeccondTutorialRun(TutorialManager.eSecondProgress.GachaArmy);
