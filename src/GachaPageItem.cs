@@ -540,7 +540,8 @@ public class GachaPageItem : MonoBehaviour
 			var union = MasterBase<MasterUnionData>.Get(m_GachaListParam.UnionGachaList[index].MstUnionId.ToString());
 			m_UnionNameLbl.text = union.UnionName;
 			UnionFlameChage(m_GachaListParam.UnionGachaList[index].MstUnionId);
-			GachaBtnInit(m_GachaListParam.UnionGachaList[index].SingleGachaData, m_GachaListParam.UnionGachaList[index].MultiGachaData, m_GachaListParam.GachaType);
+			var multiGacca = m_GachaListParam.UnionGachaList[index].MultiGachaData.data as Dictionary<string, object>;
+			GachaBtnInit(m_GachaListParam.UnionGachaList[index].SingleGachaData, multiGacca == null ? null : m_GachaListParam.UnionGachaList[index].MultiGachaData, m_GachaListParam.GachaType);
 			m_GachaSetId = m_GachaListParam.UnionGachaList[index].SingleGachaData.GachaSetId;
 		}
 	}
