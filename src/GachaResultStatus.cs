@@ -143,8 +143,7 @@ public class GachaResultStatus : MonoBehaviour
         // the previous card's state.
         this.UIReset();
 
-        // May be null; ParameterSet guards only the name, so a missing master entry still reaches
-        // the type icon and skill name lookups.
+        // May be null; ParameterSet then skips the name, type icon and skill name.
         MasterCardData mstCard = MasterBase<MasterCardData>.Get(gachaCardParam.MstCardId.ToString());
         this.ParameterSet(mstCard, gachaCardParam);
         // SkillLayoutを調整
@@ -239,14 +238,20 @@ public class GachaResultStatus : MonoBehaviour
         // Speed
         m_SpeedLbl.text = _gachaCardParam.Spd.ToString();
         // タイプアイコン
-        string colorName = SenkokuUtil.GetCardTypeName(_mstCardData.CardType);
-        // The icon name is the format with the card type name inserted, so the atlas must contain
-        // one sprite for each type name.
-        this.m_TypeIcon.SetSprite(this.m_CommonUIAtlas.GetSprite(string.Format(COLOR_TYPE_ICON_NAME_FORMAT, colorName)));
+        if (_mstCardData != null)
+        {
+            string colorName = SenkokuUtil.GetCardTypeName(_mstCardData.CardType);
+            // The icon name is the format with the card type name inserted, so the atlas must contain
+            // one sprite for each type name.
+            this.m_TypeIcon.SetSprite(this.m_CommonUIAtlas.GetSprite(string.Format(COLOR_TYPE_ICON_NAME_FORMAT, colorName)));
+        }
 
         // スキル名 
         // 	演出用にMasterCard直接参照のままにしている
-        m_SkillNameLbl.text = _mstCardData.CardSkillName;
+        if (_mstCardData != null)
+        {
+            m_SkillNameLbl.text = _mstCardData.CardSkillName;
+        }
         // The same text is written again by SetSkillLayout right after this.
         m_SkillContentLbl.text = _gachaCardParam.SkillInfo;
     }
