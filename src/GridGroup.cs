@@ -179,7 +179,7 @@ public class GridGroup : MonoBehaviour
 				}
 			}
 		}
-		// PivotSetup works on world positions over all children, inactive ones included. It must
+		// PivotSetup works on world positions over the children laid out above. It must
 		// run after the local positions above have been set.
 		PivotSetup();
 	}
@@ -187,30 +187,39 @@ public class GridGroup : MonoBehaviour
 	private void PivotSetup()
 	{
 		Transform transform = base.transform;
+		List<Transform> list = new List<Transform>();
+		for (int k = 0; k < transform.childCount; k++)
+		{
+			Transform child2 = transform.GetChild(k);
+			if (child2 && (!m_HideInactive || child2.gameObject.activeInHierarchy))
+			{
+				list.Add(child2);
+			}
+		}
 		// With zero or one child nothing is moved, even for a Center pivot.
-		if (transform.childCount <= 1)
+		if (list.Count <= 1)
 		{
 			return;
 		}
-		Vector3 position = transform.GetChild(0).position;
-		Vector3 position2 = transform.GetChild(0).position;
-		for (int i = 0; i < transform.childCount; i++)
+		Vector3 position = list[0].position;
+		Vector3 position2 = list[0].position;
+		for (int i = 0; i < list.Count; i++)
 		{
-			if (position.x < transform.GetChild(i).position.x)
+			if (position.x < list[i].position.x)
 			{
-				position.x = transform.GetChild(i).position.x;
+				position.x = list[i].position.x;
 			}
-			if (position.y < transform.GetChild(i).position.y)
+			if (position.y < list[i].position.y)
 			{
-				position.y = transform.GetChild(i).position.y;
+				position.y = list[i].position.y;
 			}
-			if (position2.x > transform.GetChild(i).position.x)
+			if (position2.x > list[i].position.x)
 			{
-				position2.x = transform.GetChild(i).position.x;
+				position2.x = list[i].position.x;
 			}
-			if (position2.y > transform.GetChild(i).position.y)
+			if (position2.y > list[i].position.y)
 			{
-				position2.y = transform.GetChild(i).position.y;
+				position2.y = list[i].position.y;
 			}
 		}
 		// With Start the offset stays zero and children keep their grid positions.
@@ -222,9 +231,9 @@ public class GridGroup : MonoBehaviour
 			Vector3 vector = (position + position2) / 2f;
 			a -= vector - base.transform.position;
 		}
-		for (int j = 0; j < transform.childCount; j++)
+		for (int j = 0; j < list.Count; j++)
 		{
-			Transform child = transform.GetChild(j);
+			Transform child = list[j];
 			// z is left alone, so only the x and y centring is applied.
 			child.position += new Vector3(a.x, a.y, 0f);
 		}
