@@ -79,7 +79,7 @@ public class Handle<T> where T : class
 		this.uTotalNum = uTotalNum;
 		this.uUseNum = 0;
 		this.nUseHeadIdx = 0;
-		this.nHeadIdx = 0;
+		this.nHeadIdx = -1;
 		this.nTailIdx = (int)this.uTotalNum - 1;
 	}
 
@@ -107,9 +107,12 @@ public class Handle<T> where T : class
 
 		this.uUseNum += 1;
 
+		int nIdx = this.nUseHeadIdx;
 		HANDLE_TAG tag = m_Tables[this.nUseHeadIdx];
 
 		this.nUseHeadIdx = tag.nNextIdx;
+		tag.nNextIdx = this.nHeadIdx;
+		this.nHeadIdx = nIdx;
 
 		// The free chain is now empty, so the next DeleteHandle starts a new one.
 		if( this.nUseHeadIdx == -1 )
@@ -133,7 +136,7 @@ public class Handle<T> where T : class
 		int nIdx = GetHandleToIndex( handle );
 		HANDLE_TAG tag = m_Tables[nIdx];
 
-		if( ( tag.handle & ( HANDLE.USE ) ) == 0 )
+		if( ( tag.handle & ( HANDLE.USE ) ) == 0 || tag.handle != handle )
 		{
 			return;
 		}
@@ -141,6 +144,18 @@ public class Handle<T> where T : class
 		if( this.nHeadIdx == nIdx )
 		{
 			this.nHeadIdx = tag.nNextIdx;
+		}
+		else
+		{
+			int nPrev = this.nHeadIdx;
+			while( nPrev != -1 && m_Tables[nPrev].nNextIdx != nIdx )
+			{
+				nPrev = m_Tables[nPrev].nNextIdx;
+			}
+			if( nPrev != -1 )
+			{
+				m_Tables[nPrev].nNextIdx = tag.nNextIdx;
+			}
 		}
 
 		tag.handle &= ~( HANDLE.USE );
