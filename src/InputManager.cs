@@ -311,12 +311,12 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
             // Center, a touch at (540, 960) becomes (0, 0).
             case eScreenPivot.Bottom:		pivotPos = new Vector2( -Screen.width / 2,	0 );				break;
             case eScreenPivot.BottomRight:	pivotPos = new Vector2( -Screen.width,		0 );				break;
-            // CenterLeft and TopLeft add no offset here, so they return the same value as
+            // CenterLeft and TopLeft add no horizontal offset here, only a vertical one, like
             // BottomLeft.
-            case eScreenPivot.CenterLeft:	pivotPos = Vector2.zero;										break;
+            case eScreenPivot.CenterLeft:	pivotPos = new Vector2( 0,					-Screen.height / 2 );break;
             case eScreenPivot.Center:		pivotPos = new Vector2( -Screen.width / 2,	-Screen.height / 2 );break;
             case eScreenPivot.CenterRight:	pivotPos = new Vector2( -Screen.width,		-Screen.height / 2 );break;
-            case eScreenPivot.TopLeft:		pivotPos = Vector2.zero;										break;
+            case eScreenPivot.TopLeft:		pivotPos = new Vector2( 0,					-Screen.height );	break;
             case eScreenPivot.Top:			pivotPos = new Vector2( -Screen.width / 2,	-Screen.height );	break;
             case eScreenPivot.TopRight:		pivotPos = new Vector2( -Screen.width,		-Screen.height );	break;
             default:						pivotPos = Vector2.zero;										break;
