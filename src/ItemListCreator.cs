@@ -287,12 +287,13 @@ public class ItemListCreator : MonoBehaviour {
 	/// <param name="num">アイテムの個数</param>
 	public virtual void MoveItem( int num ){
 
-		float pos = m_Direction == Direction.Horizontal ? m_ContentRect.anchoredPosition.x + (ItemSize + m_Padding) * num : m_ContentRect.anchoredPosition.y + (ItemSize + m_Padding) * num;
-		float limit = m_ContentRect.rect.height - m_ScrollRect.GetComponent<RectTransform>().rect.height;
+		// Horizontal content moves left (x falls) toward later items, so pos counts the scroll as -x there.
+		float pos = m_Direction == Direction.Horizontal ? -m_ContentRect.anchoredPosition.x + (ItemSize + m_Padding) * num : m_ContentRect.anchoredPosition.y + (ItemSize + m_Padding) * num;
+		float limit = m_Direction == Direction.Horizontal ? m_ContentRect.rect.width - m_ScrollRect.GetComponent<RectTransform>().rect.width : m_ContentRect.rect.height - m_ScrollRect.GetComponent<RectTransform>().rect.height;
 		// Clamps the jump so that the content does not scroll past its end.
 		if (limit < pos) pos = limit;
 
-		m_ContentRect.anchoredPosition = m_Direction == Direction.Horizontal ? new Vector2 (pos, m_ContentRect.anchoredPosition.y) : new Vector2 (m_ContentRect.anchoredPosition.x, pos);
+		m_ContentRect.anchoredPosition = m_Direction == Direction.Horizontal ? new Vector2 (-pos, m_ContentRect.anchoredPosition.y) : new Vector2 (m_ContentRect.anchoredPosition.x, pos);
 	}
 
 	/// <summary>
