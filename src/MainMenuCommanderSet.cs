@@ -177,8 +177,8 @@ public class MainMenuCommanderSet : MonoBehaviour
 			m_IsPlayOK = true;
 			int num = 0;
 			m_CommanderSerifImage.gameObject.SetActive(true);
-			// An index from the default lines is still used with charaMessages. This assumes the
-			// two lists have the same length whenever the default lines are chosen.
+			// An index from the default lines is still used with charaMessages, but only when
+			// charaMessages has an entry at that index.
 			if (!m_Serif.IsNullOrEmpty())
 			{
 				num = Random.Range(0, m_Serif.Length);
@@ -189,17 +189,21 @@ public class MainMenuCommanderSet : MonoBehaviour
 				num = Random.Range(0, m_DefaultSerif.Length);
 				m_CommanderSeriflbl.text = m_DefaultSerif[num];
 			}
+			bool hasMessage = num < charaMessages.Count;
 			if (m_StoryChara != null)
 			{
-				m_StoryChara.SetForm(charaMessages[num].form);
-				m_StoryChara.SetFace(charaMessages[num].face);
+				if (hasMessage)
+				{
+					m_StoryChara.SetForm(charaMessages[num].form);
+					m_StoryChara.SetFace(charaMessages[num].face);
+				}
 				m_StoryChara.StartEyeWink();
 			}
 			if (m_WaitCoroutine != null)
 			{
 				StopCoroutine(m_WaitCoroutine);
 			}
-			if (!string.IsNullOrEmpty(charaMessages[num].charaVoiceFileName) && !bathing)
+			if (hasMessage && !string.IsNullOrEmpty(charaMessages[num].charaVoiceFileName) && !bathing)
 			{
 				SoundManager.StopAllVoice();
 				isPlayVoice = true;
