@@ -131,10 +131,11 @@ public class MenuCardStory : BaseMenu
 
 		m_CardName.text  = string.IsNullOrEmpty( m_Data.card_nickname ) == true ? string.Format( GlobalText.GetText( NAMEFORMAT ), m_Data.card_name ) : string.Format( GlobalText.GetText( NICKNAMEFORMAT ), m_Data.card_nickname, m_Data.card_name );
 		// Affection is split into integer and fraction texts: 45.678 shows "45." here.
-		m_PersonalText.text = Mathf.FloorToInt( m_Data.personal ).ToString() + ".";
-		// With 45.678 the fraction rounds to 0.68 and is multiplied by 10, giving 6.8 before the
+		double personal = Math.Round( (double)m_Data.personal, 1, MidpointRounding.AwayFromZero );
+		m_PersonalText.text = ( (int)Math.Floor( personal ) ).ToString() + ".";
+		// With 45.678 the value rounds to 45.7, giving the single fraction digit 7 before the
 		// percent suffix.
-		m_PersonalPointText.text = ( Math.Round( m_Data.personal - (int)(m_Data.personal), 2, MidpointRounding.AwayFromZero ) * 10 ).ToString() + GlobalTextID.PERCENT_FORMAT; 
+		m_PersonalPointText.text = ( (int)Math.Round( ( personal - Math.Floor( personal ) ) * 10 ) ).ToString() + GlobalTextID.PERCENT_FORMAT; 
 
 		// Rarity value 2 selects the S layout, using another image position and the sub-character
 		// mini icons.
