@@ -68,9 +68,8 @@ public class MenuPvPBattleSelect : BaseMenu
         else
         {
             TutorialManager.SeccondTutorialBackKeyLock(TutorialManager.eSecondProgress.BattlePvP);
-            // The selected deck resets to 0 here, while the deck view opens on the saved page;
-            // until PageShift runs, m_UnitSelect can differ from the page shown.
-            m_UnitSelect = 0;
+            // The selected deck starts on the saved page, the same page the deck view opens on.
+            m_UnitSelect = PlayerPrefsManager.GetInt(ePlayerPrefsKey.SelectingDeckIndex, 0);
 
             Api.Request(API_REQ_BATTLE_PLAYER_LIST, null
                            , result =>
@@ -154,6 +153,8 @@ public class MenuPvPBattleSelect : BaseMenu
         {
             Global.OnLongThumnailClick(mstCardId, cardUserId, eMenu.MenuPvPBattleSelect);
         });
+        // A menu shown again keeps its deck view, so the view is set to the saved page (SetPage runs PageShift).
+        m_UserDeck.SetPage(pageIndex);
 
 
         // The saved page index is used directly, so a stored value past the current deck count
