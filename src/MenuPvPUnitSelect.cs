@@ -729,7 +729,7 @@ public class PvPConfirmContent : MonoBehaviour
 	/// </summary>
 	/// <param name="cardIdx"></param>
 	void OnLongClickCardGroup(int cardIdx){
-		uint mstCardId = m_pvpUserData.deckDataList.masterCardIDs [cardIdx];
+		uint mstCardId = m_pvpUserData.deckDataList.masterCardIDs.Count > cardIdx ? m_pvpUserData.deckDataList.masterCardIDs [cardIdx] : 0;
 
 		// CardIDが有効値かどうか
 		if (mstCardId == 0) {
