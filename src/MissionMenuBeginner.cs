@@ -45,6 +45,11 @@ public class MissionMenuBeginner : MissionMenuBase {
     
     IEnumerator InitCoroutine() {
         yield return ReqMissionList();
+        if (missionList == null)
+        {
+            ScreenManager.FadeIn(() => { });
+            yield break;
+        }
 
         // The background is downloaded only when no sprite is set yet, so it is fetched once.
         if (m_BGImage.sprite == null)
