@@ -71,7 +71,9 @@ public class MissionMenuDaily : MissionMenuBase {
 
     IEnumerator InitCoroutine() {
         yield return ReqMissionList();
-        CreateItemList();
+        if (missionList != null) {
+            CreateItemList();
+        }
         ScreenManager.FadeIn(null);
     }
 
