@@ -243,11 +243,11 @@ public class Music : MonoBehaviour {
 			for( int i = 0; i < mFadeOutSEList.Count; i++ )
 			{
 				// Once the SE fade time is reached, FinishSE destroys every player in the list on
-				// the first pass. The later passes only run the volume branch on players that were
-				// already destroyed, because mCrossTimeSE has been reset to zero.
+				// the first pass, so the loop ends there.
 				if( this.mCrossTimeSE >= this.mCrossFinishTimeSE )
 				{
 					this.FinishSE();
+					break;
 				}
 				else
 				{
@@ -421,6 +421,9 @@ public class Music : MonoBehaviour {
 		else
 		{
 			mCpkPath = Path.Combine( _filePath, cpk );
+			mAcfPath = acf;
+			mAcbPath = acb;
+			mAwbPath = awb;
 			mBind = BindState.Set;
 		}
 
@@ -649,9 +652,10 @@ public class Music : MonoBehaviour {
 		if( isCrossFade == true )
 		{
 			this.FinishSE();
-			// Loop is turned off here so that these players can finish normally. The players stay
-			// in mSeList, and LateUpdate removes them once they report PlayEnd.
+			// Loop is turned off here so that these players can finish normally. The players are
+			// removed from mSeList, and FinishSE destroys them when the fade completes.
 			this.mFadeOutSEList = new List<MusicPlayer>( mSeList.Values );
+			this.mSeList = new Dictionary<uint, MusicPlayer>();
 			for( int cnt = 0; cnt < mFadeOutSEList.Count; cnt++ )
 			{
 				mFadeOutSEList[ cnt ].loop = false; 
