@@ -144,9 +144,6 @@ public class NewsItemListCreator : ItemListCreator {
 
 		while(ContentRectTransform - m_DiffPreFramePos > 0)
 		{
-			// The step uses the tail's size, because that is the item moving to the head.
-			m_DiffPreFramePos += LastItemSize + m_Padding;
-
 			RectTransform first = m_ItemList.First.Value;
 			RectTransform last = m_ItemList.Last.Value;
 
@@ -156,6 +153,9 @@ public class NewsItemListCreator : ItemListCreator {
 			m_CurrentItemNo--;
 
 			OnUpdateItem (m_CurrentItemNo, last.gameObject);
+
+			// The step uses the size of the item moved to the head, after the callback has set it.
+			m_DiffPreFramePos += FirstItemSize + m_Padding;
 
 			Vector2 vec = first.anchoredPosition;
 			if (m_Direction == Direction.Horizontal) {
