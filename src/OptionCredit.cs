@@ -184,7 +184,7 @@ public class OptionCredit : BaseMenu
 
         //スクロールView用Contentの高さを入れる
         //※Contentの起点高さが0 / 設置した高さが負の値（ローカル座標）になるので絶対値を算出する処理が入っています
-        m_Content.sizeDelta = new Vector2(m_Content.localPosition.x, -(height + SECTION_SPACING));
+        m_Content.sizeDelta = new Vector2(m_Content.sizeDelta.x, -(height + SECTION_SPACING));
 
         ScreenManager.FadeIn(
             () =>
