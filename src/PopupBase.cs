@@ -150,7 +150,7 @@ public abstract class PopupBase : MonoBehaviour
 				m_TapGuard.SetActive(false);
 			}
 			// The scale is reset so a reopen starts from zero.
-			m_Root.localScale = Vector3.zero;
+			m_Root.localScale = new Vector3(1f, 0f, 1f);
 			(onEndCloseEvent ?? ((PopupBase _) => { }))(this);
 		}
 	}
