@@ -79,7 +79,7 @@ public class PopupCommonConsumeConfirm : PopupBase
 	)
 	{
 		init ( content, itemId, consumeCount, consumeCallback, closeCallback );
-		Open( title, () => { Close(); });
+		Open( title, () => { OnClose(); });
 	}
 	
 	//---------------------------------------------------------+
@@ -162,7 +162,7 @@ public class PopupCommonConsumeConfirm : PopupBase
 		//------------カウンセルコンテンツ画像取得------------
 		StartCoroutine( ResourceLoad.LoadItemTexture( m_CounsumeItemData.ItemResourceId, (uKey, obj, spr ) => { 
 			//------------カウンセルコンテンツ画像設定 & アイテム不足表示------------
-			m_ItemImage.SetSprite( spr );
+			m_ItemShortagImage.SetSprite( spr );
 			m_ItemShortageObject.SetActive( true );
 		}));
 	}
