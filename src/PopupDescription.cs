@@ -54,7 +54,8 @@ public class PopupDescription : PopupBase
 		{
 			SingletonMonoBehaviour<ResourceManager>.Instance.StartCoroutine(
 				ResourceLoad.LoadTutorialDescImage("tul_pop_1", (ukey, obj, sp) => { 
-				sImage = sp; sUkey = ukey; })
+				sImage = sp; sUkey = ukey;
+				if (this != null && m_Sprite != null && m_Sprite.enabled) { m_Sprite.sprite = sp; } })
 				);
 		}
 	}
