@@ -122,8 +122,8 @@ public class PopupEventRule : PopupBase
 				m_FlickPossibleRangeTrans.localPosition.y + m_FlickPossibleRangeTrans.sizeDelta.y / 2,
 				0);
 
-			bottomLeftScreenPos = CommonObjectSingleton.Instance.m_MainCamera.WorldToScreenPoint(m_FlickPossibleRangeTrans.TransformPoint(bottomLeftLocalPos));
-			topRightScreenPos = CommonObjectSingleton.Instance.m_MainCamera.WorldToScreenPoint(m_FlickPossibleRangeTrans.TransformPoint(topRightLocalPos));
+			bottomLeftScreenPos = CommonObjectSingleton.Instance.m_MainCamera.WorldToScreenPoint(m_FlickPossibleRangeTrans.parent.TransformPoint(bottomLeftLocalPos));
+			topRightScreenPos = CommonObjectSingleton.Instance.m_MainCamera.WorldToScreenPoint(m_FlickPossibleRangeTrans.parent.TransformPoint(topRightLocalPos));
 		}
 
 		m_IsFlickOK = true;
