@@ -99,7 +99,6 @@ public class PopupGachaScoutList : PopupBase
 				m_RootContent.GetChild(i).gameObject.SetActive(false);
 			}
 			GetRootObj().gameObject.SetActive(false);
-			ScreenManager.LoadingSubCount();
 		};
 
 		yield return null;
