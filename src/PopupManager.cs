@@ -244,10 +244,9 @@ public class PopupManager : CommonBehaviour<PopupManager>
 	/// <returns></returns>
 	public static PopupMultiSelect ShowTwoSelect(UnityEngine.Vector2 vecSizeDelta, string title, string text, Action<bool, Action> onClick, string yesText, string noText)
 	{
-		// The yesText and noText parameters are passed positionally into the noText and yesText
-		// slots of the base overload. The first string therefore becomes button 0, which reports
-		// false.
-		var popup = ShowTwoSelect(title, text, onClick, yesText, noText);
+		// The noText and yesText parameters are passed into the matching slots of the base
+		// overload. noText therefore becomes button 0, which reports false.
+		var popup = ShowTwoSelect(title, text, onClick, noText, yesText);
 
 		popup.SetWindowSize(vecSizeDelta);
 
