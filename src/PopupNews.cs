@@ -37,6 +37,8 @@ public class PopupNews : PopupBase {
 	private eNewsPageType m_NewsPageType;
 
 	private bool m_WebviewFlag;
+	// Incremented on every item tap so that only the latest read response opens the web view.
+	private int m_ReadRequestCount;
 
 	/// <summary>
 	/// opで呼ばれるため、直接呼ばないこと
@@ -115,7 +117,9 @@ public class PopupNews : PopupBase {
 		System.Collections.Hashtable parameters = new System.Collections.Hashtable();
 		parameters.Add("userID", Global.UserId);
 		// Index refers to m_NowNewsInfoList, the filtered list currently shown, not the full list.
-		parameters.Add("mstInfoID", m_NowNewsInfoList[index].mst_info_id);
+		Data_NewsInfo info = m_NowNewsInfoList[index];
+		int requestNo = ++m_ReadRequestCount;
+		parameters.Add("mstInfoID", info.mst_info_id);
 
 		Api.Request
 		(
@@ -125,6 +129,10 @@ public class PopupNews : PopupBase {
 			{
 				// The web view is created only after readInfo succeeds; on failure the list stays
 				// hidden with no web view.
+				if (!m_WebviewFlag || requestNo != m_ReadRequestCount)
+				{
+					return;
+				}
 				SingletonMonoBehaviour<WebviewManager>.Instance.CreateBuiltIn
 				(
 					m_TopLeftTrans.localPosition,
@@ -133,7 +141,7 @@ public class PopupNews : PopupBase {
 					null,
 					CloseWebviewCallback
 				);
-				SingletonMonoBehaviour<WebviewManager>.Instance.DirectLoadUrl(m_NowNewsInfoList[index].link_url, null);
+				SingletonMonoBehaviour<WebviewManager>.Instance.DirectLoadUrl(info.link_url, null);
 			},
 			null
 		);
