@@ -19,6 +19,7 @@ public class PopupRaidHelpSelect : PopupBase
 
 	#region Private変数
 	private Action<int> m_ItemCallback;
+	private bool m_ItemSelected;
 	#endregion
 
 	#region Public関数
@@ -35,6 +36,7 @@ public class PopupRaidHelpSelect : PopupBase
 		m_ScrollRectSe.ActiveSe = false;
 
 		m_ItemCallback = _callback;
+		m_ItemSelected = false;
         // ItemListを作成
         m_List.Init
         (
@@ -57,6 +59,8 @@ public class PopupRaidHelpSelect : PopupBase
                     num,    // item番号
                     ( index ) =>
                     {
+                        if ( m_ItemSelected ) return;
+                        m_ItemSelected = true;
                         OnItemClick( index );
                         // Selecting a helper always closes the popup after the callback.
                         Close();
@@ -69,8 +73,10 @@ public class PopupRaidHelpSelect : PopupBase
                 // 各ボタンに対応付け
                 buttonGroup.onClickEvent += ( i ) =>
                 {
-                    // Grid button clicks select the same way as the item's own callback, so one
-                    // tap can run both.
+                    // Grid button clicks select the same way as the item's own callback; only the
+                    // first of the two for one tap is acted on.
+                    if ( m_ItemSelected ) return;
+                    m_ItemSelected = true;
                     OnItemClick( i );
                     Close();
                 };
