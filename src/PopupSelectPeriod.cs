@@ -174,7 +174,7 @@ public class PopupSelectPeriod : FilterPopupBase
 		List<Data_EventFilter> filterdList = new List<Data_EventFilter>();
 		// Starts at 1 to skip the "all" slot; slot n maps to event n - 1, so the list order must
 		// match when the status was saved.
-		for (int count = 1; count < s_SwitchStatus.Length; count++)
+		for (int count = 1; count < s_SwitchStatus.Length && count <= _eventList.Count; count++)
 		{
 			if (s_SwitchStatus[count])
 			{
