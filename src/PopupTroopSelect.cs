@@ -178,7 +178,7 @@ public class PopupTroopSelect : MonoBehaviour
         StartCoroutine(DeckInit(deckList, friend, goUnitEditCallback, AutoEditCallback, InitEndCallback, isShowSpecialSkillIcon));
 
         m_BPText.text = GlobalText.GetText(TEXT_ID_BP) + data.use_ap;
-        m_AreaText.text = GlobalText.GetText(TEXT_ID_START);
+        m_AreaText.text = string.Format(GlobalText.GetText(TEXT_ID_AREA), Global.GetToKansuuji(areaNum + 1));
     }
 
     private IEnumerator DeckInit(List<Data_CardDeck> deckList, Data_BattleHelpUser friend, System.Action goUnitEditCallback, System.Action<int> AutoEditCallback, System.Action InitEndCallback, bool isShowSpecialSkillIcon)
