@@ -28,6 +28,9 @@ public class PresentBoxListItem : MonoBehaviour
 
 	// アイコン
 	private RewardItem m_PresentIcon;
+
+	// アイコン設定コルーチン
+	private Coroutine m_IconRoutine;
 	#endregion
 	#region LifecycleMethods
 
@@ -74,7 +77,11 @@ public class PresentBoxListItem : MonoBehaviour
 		// The receive button is shown only in the unclaimed view.
 		m_ButtonRecieve.gameObject.SetActive( eListMode == PresentBoxList.E_LISTMODE.eLook );
 		m_ButtonText.text = GlobalText.GetText( TEXT_BTN );
-		StartCoroutine( SetRewardIcon( data ) );
+		if ( m_IconRoutine != null )
+		{
+			StopCoroutine( m_IconRoutine );
+		}
+		m_IconRoutine = StartCoroutine( SetRewardIcon( data ) );
 	}
 
 	private IEnumerator SetRewardIcon(PresentBoxListItemData data ) 
