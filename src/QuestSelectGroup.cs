@@ -48,6 +48,10 @@ public class QuestSelectGroup : MonoBehaviour {
 	/// </summary>
 	private Coroutine m_AnimCoroutine;
 	/// <summary>
+	/// アニメ世代
+	/// </summary>
+	private int m_AnimVersion;
+	/// <summary>
 	/// ボタン群
 	/// </summary>
 	public MenuButtonGroup buttonGroup
@@ -85,6 +89,7 @@ public class QuestSelectGroup : MonoBehaviour {
 	{
 		// Stops any fade still running so two coroutines never write alpha at once; a Hide during
 		// a Show's fade takes over from the current alpha.
+		int version = ++m_AnimVersion;
 		if( m_AnimCoroutine != null )
 		{
 			StopCoroutine(m_AnimCoroutine);
@@ -93,6 +98,7 @@ public class QuestSelectGroup : MonoBehaviour {
 		// Captures the alpha at the start so a fade interrupted midway continues from where it
 		// was, not from 0 or 1.
 		float baseAlpha = m_CanvasGroup.alpha;
+		bool finished = false;
 		m_AnimCoroutine = StartCoroutine( 
 		    Easing.RateTimeEasing(
 			FADE_TIME,
@@ -100,12 +106,25 @@ public class QuestSelectGroup : MonoBehaviour {
 			{
 				m_CanvasGroup.alpha = Mathf.Lerp( baseAlpha, to, r );
 			}) );
-		yield return m_AnimCoroutine;
+		StartCoroutine( WaitEnd( m_AnimCoroutine, ()=>{ finished = true; } ) );
+		while( !finished && version == m_AnimVersion )
+		{
+			yield return null;
+		}
 
-		if( onEnd != null )
+		if( version == m_AnimVersion && onEnd != null )
 		{
 			onEnd();
 		}
+	}
+
+	/// <summary>
+	/// コルーチン終了待ち
+	/// </summary>
+	private IEnumerator WaitEnd( Coroutine target, System.Action onDone )
+	{
+		yield return target;
+		onDone();
 	}
 
 	/// <summary>
@@ -164,8 +183,12 @@ public class QuestSelectGroup : MonoBehaviour {
 	/// </summary>
 	public void HideImmediate()
 	{
-		// Skips the fade; an Show or Hide fade still running is not stopped here and can keep
-		// changing alpha.
+		// Skips the fade; any Show or Hide fade still running is stopped first.
+		++m_AnimVersion;
+		if( m_AnimCoroutine != null )
+		{
+			StopCoroutine(m_AnimCoroutine);
+		}
 		m_CanvasGroup.blocksRaycasts = false;
 		m_CanvasGroup.alpha = 0;
 	}
