@@ -128,7 +128,7 @@ public class RankingRewardItemListCreator : ItemListCreator
 
 			Vector2 pos = lastItemRect.anchoredPosition;
 			if (m_Direction == Direction.Horizontal) {
-				pos.x -= lastItemRect.sizeDelta.x + m_Padding;
+				pos.x += lastItemRect.sizeDelta.x + m_Padding;
 			} else {
 				pos.y -= lastItemRect.sizeDelta.y + m_Padding;
 			}
@@ -150,7 +150,7 @@ public class RankingRewardItemListCreator : ItemListCreator
 
 			Vector2 pos = firstItemRect.anchoredPosition;
 			if (m_Direction == Direction.Horizontal) {
-				pos.x += m_ItemList.First.Value.sizeDelta.x + m_Padding;
+				pos.x -= m_ItemList.First.Value.sizeDelta.x + m_Padding;
 			} else {
 				pos.y += m_ItemList.First.Value.sizeDelta.y + m_Padding;
 			}
@@ -159,9 +159,9 @@ public class RankingRewardItemListCreator : ItemListCreator
 	}
 
 	public override void AddList(int addCnt, bool isUp = false){
-		m_ContentRect.sizeDelta += (m_Direction == Direction.Horizontal) ? new Vector2 (ItemSize * addCnt, m_ContentRect.sizeDelta.y) : new Vector2 (m_ContentRect.sizeDelta.x, ItemSize * addCnt);
+		m_ContentRect.sizeDelta += (m_Direction == Direction.Horizontal) ? new Vector2 (ItemSize * addCnt, 0) : new Vector2 (0, ItemSize * addCnt);
 		if(isUp){
-			var y = m_ContentRect.anchoredPosition.y + ItemSize * addCnt;
+			var y = (m_Direction == Direction.Horizontal) ? m_ContentRect.anchoredPosition.x - ItemSize * addCnt : m_ContentRect.anchoredPosition.y + ItemSize * addCnt;
 			m_ContentRect.anchoredPosition = (m_Direction == Direction.Horizontal) ? new Vector2 (y, m_ContentRect.anchoredPosition.y) :  new Vector2 (m_ContentRect.anchoredPosition.x, y);
 		}
 	}
