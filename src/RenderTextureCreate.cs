@@ -66,6 +66,10 @@ public class RenderTextureCreate : SingletonMonoBehaviour<RenderTextureCreate>
 			// Waits one frame after enabling blur before the clone is made.
 			yield return null;
 		}
+		else
+		{
+			m_Blur.enabled = false;
+		}
 		var obj = GameObject.Instantiate(_renderObj) as GameObject;
 		obj.layer = LAYER_SIZE;
 
@@ -144,6 +148,7 @@ public class RenderTextureCreate : SingletonMonoBehaviour<RenderTextureCreate>
 				RenderTexture.ReleaseTemporary( Instance.m_RenderList[i] );
 			}
 		}
+		Instance.m_RenderList.Clear();
 	}
 
 	/// <summary>
