@@ -177,7 +177,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
             // leak.
             for (int i = 0; i < resource_obj_list.Count; i++)
             {
-                resource_obj_list[i].Release();
+                if (resource_obj_list[i] != null) { resource_obj_list[i].Release(); }
             }
         }
     }
@@ -253,9 +253,9 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
                     }
                 }
                 // Replacing the placeholder with a ResourceData starts the count at 1 for this
-                // caller; a null result still leaves a ResourceData whose m_Res is null, with a
-                // count of 0.
-                s_Resources[uKey] = new ResourceData(res);
+                // caller; a null result removes the placeholder so waiting requests stop polling.
+                if( res != null ){ s_Resources[uKey] = new ResourceData(res); }
+                else             { s_Resources.Remove( uKey ); }
             }
             else
             {
@@ -359,6 +359,17 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 
                                     encryptData = null;
                                     decryptedData = null;
+                                }
+                                break;
+
+                            case eResType.Texture2D:
+                                {
+                                    byte[] decryptedData = Util.DecryptAESByte(www.downloadHandler.data);
+                                    Texture2D texture = new Texture2D(10, 10, TextureFormat.RGBA32, false);
+                                    texture.LoadImage(decryptedData);
+                                    texture.Apply(true, true);
+
+                                    wwwObject = texture;
                                 }
                                 break;
 
