@@ -10,6 +10,8 @@ public class SceneLoad
 {
 	private static MonoBehaviour s_Mono;
 
+	private class CoroutineHost : MonoBehaviour {}
+
 	/// <summary>
 	/// A hidden holder object, created once and kept across scenes, so coroutines survive the scene
 	/// they load.
@@ -20,7 +22,7 @@ public class SceneLoad
 				var obj = new GameObject();
 				Object.DontDestroyOnLoad( obj );
 				obj.hideFlags = HideFlags.HideInHierarchy;
-				s_Mono = obj.AddComponent<MonoBehaviour>();
+				s_Mono = obj.AddComponent<CoroutineHost>();
 			}
 			return s_Mono;
 		}
