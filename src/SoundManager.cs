@@ -163,9 +163,10 @@ public class SoundManager : SingletonMonoBehaviour< SoundManager >
 			storyVoice = obj.AddComponent<Music>();
 		}
 		// Installing the name that is already loaded is skipped, and in that case _callback is
-		// never called.
+		// called at once.
 		if( _fileName == fileName )
 		{
+			if( null != _callback ){ _callback(); }
 			return;
 		}
 		// The requested name is stored before any fallback, so CheckVoiceFileName matches the
@@ -179,6 +180,7 @@ public class SoundManager : SingletonMonoBehaviour< SoundManager >
 		{
 			// 端末にダウンロードしていない場合はアセットパスに配置されてるファイル
 			_fileName = "ElnotecAV_00";
+			filePath = "sound";
 		}
 
 		// The shared acf is always the same file as the BGM/SE one; only the acb and awb change
