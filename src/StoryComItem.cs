@@ -134,6 +134,7 @@ public class StoryComItem : StoryComBase {
 		m_isOpen = false;
 		if ( !fade ) {
 			m_Move.SetAlpha( 0 );
+			m_ActiveMove.SetAlpha( 0 );
 		}else {
 			m_ActiveMove.FadeOut( 0.5f );
 		}
