@@ -369,7 +369,6 @@ public class StoryMenu : MonoBehaviour
             m_MenuButton.SetActive(!m_isFull);
 
             //戻るキー操作を抑制を解除
-            InputManager.BackKeyEventPop();
             InputManager.BackKeyEventLock(true);
         }
         //倍速のみONもしくは自動のみON時に解除
