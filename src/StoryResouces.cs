@@ -15,7 +15,7 @@ public class StoryResouces : MonoBehaviour
         GameObject gameObject = new GameObject();
         DontDestroyOnLoad(gameObject);
         gameObject.hideFlags = HideFlags.HideInHierarchy;
-        mono = gameObject.AddComponent<MonoBehaviour>();
+        mono = gameObject.AddComponent<StoryResouces>();
     }
 
     public static void LoadSprite(string _name, string _filePath, Action<string, Sprite> _call)
