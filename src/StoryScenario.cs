@@ -799,9 +799,10 @@ public class StoryScenario : MonoBehaviour
     /// <param name="_obj"></param>
     void effect_show(object _obj)
     {
-        // The lambda reads m_nowCommand_cnt when the callback fires, not when the command starts.
-        // Any advance in between makes CommandEnd see the new value and advance again.
-        m_ComEffect.ShowEffect(_obj as Dictionary<string, object>, () => { CommandEnd(m_nowCommand_cnt); });
+        // The count is captured when the command starts, so an advance in between makes
+        // CommandEnd drop the late callback.
+        int cmdNum = m_nowCommand_cnt;
+        m_ComEffect.ShowEffect(_obj as Dictionary<string, object>, () => { CommandEnd(cmdNum); });
     }
 
     /// <summary>
@@ -810,7 +811,8 @@ public class StoryScenario : MonoBehaviour
     /// <param name="_obj"></param>
     void effect_hide(object _obj)
     {
-        m_ComEffect.HideEffect(_obj as Dictionary<string, object>, () => { CommandEnd(m_nowCommand_cnt); });
+        int cmdNum = m_nowCommand_cnt;
+        m_ComEffect.HideEffect(_obj as Dictionary<string, object>, () => { CommandEnd(cmdNum); });
     }
 
     void title_show(object obj)
@@ -831,9 +833,10 @@ public class StoryScenario : MonoBehaviour
         sce.title = string.Empty;
         list.Add(sce);
 
+        int cmdNum = m_nowCommand_cnt;
         m_ComChara.Init(list, null, () =>
         {
-            CommandEnd(m_nowCommand_cnt);
+            CommandEnd(cmdNum);
         });
     }
 
