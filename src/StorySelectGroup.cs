@@ -108,6 +108,8 @@ public class StorySelectGroup : MonoBehaviour
         // Requires Init to have run at least once; m_Items is null before that.
         for( int a = 0; a < m_Items.Length; ++a )
         {
+            // Hidden slots were not set up for the current chapter.
+            if( !m_Items[a].gameObject.activeSelf ) { continue; }
             m_Items[a].UpdateState();
         }
     }
