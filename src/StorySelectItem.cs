@@ -64,7 +64,10 @@ public class StorySelectItem : MonoBehaviour
         m_LockSwitch.Switch( 0 );
         // The listener moves from the old lock-state button to the button of switch object 0, the
         // open state.
-        m_Button.onClick.RemoveListener( OnClick );
+        if( m_Button != null )
+        {
+            m_Button.onClick.RemoveListener( OnClick );
+        }
         m_Button = m_LockSwitch.GetSwitchObjects()[0].GetComponent< Button >();
         if( m_Button != null )
         {
