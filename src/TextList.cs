@@ -34,8 +34,8 @@ public class TextList
     }
 
     /// <summary>
-    /// Column 0 is the key; text comes from column defColNum when the table has at least that many
-    /// columns, otherwise column 1.
+    /// Column 0 is the key; text comes from column defColNum when the table has that column,
+    /// otherwise column 1.
     /// </summary>
     public void AddCsv( String csv , int defColNum=1 )
     {
@@ -45,7 +45,7 @@ public class TextList
         for( int i=0; i< csvData.rowNum; i++ )
         {
             //columm=0 key ,column=1 text
-            mTable.Add( csvData[i,0] , (defColNum <= csvData.colNum) ? csvData[i,defColNum] : csvData[i,1] );
+            mTable.Add( csvData[i,0] , (defColNum < csvData.colNum) ? csvData[i,defColNum] : csvData[i,1] );
         }
     }
 
