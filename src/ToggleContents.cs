@@ -200,6 +200,21 @@ public class ToggleContents : MonoBehaviour
             }
             m_bOn = false;
         }
+        else
+        {
+            var isOnNow = Toggle.isOn;
+            var len = m_OnObjects.Length;
+            for (int i = 0; i < len; i++)
+            {
+                m_OnObjects[i].SetActive(isOnNow);
+            }
+
+            len = m_OffObjects.Length;
+            for (int i = 0; i < len; i++)
+            {
+                m_OffObjects[i].SetActive(!isOnNow);
+            }
+        }
     }
 
     /// <param name="value"></param>
