@@ -157,8 +157,9 @@ public class ToggleContents : MonoBehaviour
     /// <param name="onValueChanged"></param>
     public void Init(System.Action<bool, bool, int> onValueChanged)
     {
-        // Each call adds another listener, so calling Init twice runs OnValueChanged twice per
-        // change.
+        // Removing first keeps a single listener when Init runs again (the group re-initialises its
+        // children on every ResetChildReference).
+        Toggle.onValueChanged.RemoveListener( OnValueChanged );
         Toggle.onValueChanged.AddListener( OnValueChanged );
 
         // The background graphic is shown only while the toggle is off.
