@@ -107,14 +107,14 @@ public class UIFlipTrigger : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 			if (Mathf.Abs(direction.y) > Mathf.Abs(direction.x))
 			{
 				// 垂直に移動
-				if (direction.y > 0) onFlipDown.Invoke();
-				else onFlipUp.Invoke();
+				if (direction.y > 0) onFlipUp.Invoke();
+				else onFlipDown.Invoke();
 			}
 			else
 			{
 				// 水平移動
-				if (direction.x < 0) onFlipRight.Invoke();
-				else onFlipLeft.Invoke();
+				if (direction.x < 0) onFlipLeft.Invoke();
+				else onFlipRight.Invoke();
 			}
 		}
 	}
