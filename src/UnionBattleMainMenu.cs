@@ -626,7 +626,7 @@ public class UnionBattleMainMenu : BaseMenu
                             EventRuleInitialDisplayRecorder.SetEventId(ePlayerPrefsKey.UnionBattleEventID, battleId);
                         }, true);
                     }
-                    else if (!EventRuleInitialDisplayRecorder.CheckEventId(ePlayerPrefsKey.EventID, battleId) && m_UnionBattleMenuData.UnionBattlePeriodCheck())
+                    else if (!EventRuleInitialDisplayRecorder.CheckEventId(ePlayerPrefsKey.UnionBattleEventID, battleId) && m_UnionBattleMenuData.UnionBattlePeriodCheck())
                     {
                         ScreenManager.touchGuardEnable = false;
                         PopupManager.ShowPopupEventRule(EventInfoData.RuleImgList);
