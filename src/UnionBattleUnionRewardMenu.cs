@@ -176,10 +176,10 @@ public class UnionBattleUnionRewardMenu : MenuEventRewardListBase
             if (_data.present_type == (int)Configuration.eRewardType.Card)
             {
                 MasterCardData cardData = MasterBase<MasterCardData>.Get(_data.present_value.ToString());
-                // A card with a nickname gets "[nickname]\nname"; with none, just the name. Add
-                // throws if two loads of one card both miss the cache before either finishes.
-                m_RankingNameList.Add(_data.present_value, string.IsNullOrEmpty(cardData.CardNickName) ? cardData.CardName : string.Format(RANKING_CARD_NICKNAME_FORMAT, cardData.CardNickName, cardData.CardName));
-                m_CardSpriteList.Add(_data.present_value, _sp);
+                // A card with a nickname gets "[nickname]\nname"; with none, just the name. If two
+                // loads of one card both miss the cache, the later one overwrites the same entries.
+                m_RankingNameList[_data.present_value] = string.IsNullOrEmpty(cardData.CardNickName) ? cardData.CardName : string.Format(RANKING_CARD_NICKNAME_FORMAT, cardData.CardNickName, cardData.CardName);
+                m_CardSpriteList[_data.present_value] = _sp;
                 _name = m_RankingNameList[_data.present_value];
             }
             _data.icon = _sp;
