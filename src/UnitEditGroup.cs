@@ -176,6 +176,13 @@ public class UnitEditGroup : MonoBehaviour
         if(UnitySceneManager.GetMenuLog(1) != eMenu.CardSelectBase)
         {
             yield return ReqUnitList();
+            if(m_CardList == null)
+            {
+                // A failed first request builds the screen from the deck data already held.
+                nowDeckIndex = Mathf.Clamp(nowDeckIndex, 0, Global.cardDeckList.Count-1);
+                m_EditingCards = Global.DeckToCardParams(nowDeckIndex);
+                m_CardList = new CardList[Global.cardDeckList.Count];
+            }
         }
 
         if(selectedCard != null)
