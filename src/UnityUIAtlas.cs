@@ -50,7 +50,7 @@ public class UnityUIAtlas : MonoBehaviour
 		// Contains checks for that.
 		return System.Array.Find( m_Sprites, ( s ) =>
 		{
-			return s.name == spriteName;
+			return s != null && s.name == spriteName;
 		} );
 	}
 
@@ -68,7 +68,7 @@ public class UnityUIAtlas : MonoBehaviour
 
 		return System.Array.Exists( m_Sprites, ( s ) =>
 		{
-			return s.name == spriteName;
+			return s != null && s.name == spriteName;
 		} );
 	}
 }
