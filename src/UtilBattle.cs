@@ -273,9 +273,9 @@ public static class UtilBattle
 			valu = time * time * time * time * time + 2;
 		}
 
-		// Vector3.Lerp clamps its factor to 0..1, so the second-half value of up to 2 is capped at
-		// 1 and the result stays at endVal/2.
-		Vector3 lVal_vec3 = Vector3.Lerp(startVal, endVal / 2, valu);
+		// valu runs 0..2 over the whole period, so it is halved to give Vector3.Lerp a 0..1
+		// factor that reaches endVal at maxTime.
+		Vector3 lVal_vec3 = Vector3.Lerp(startVal, endVal, valu / 2);
 		return lVal_vec3;
 	}
 
