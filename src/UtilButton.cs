@@ -20,7 +20,7 @@ public class UtilButton : Selectable, IPointerClickHandler, ISubmitHandler
     [Serializable]
     public class ButtonClickedEvent : UnityEvent {}
 
-    protected UtilButton() {}
+    protected UtilButton() { onClick = new ButtonClickedEvent(); }
 
     public ButtonClickedEvent onClick { get; set; }
 
@@ -35,6 +35,8 @@ public class UtilButton : Selectable, IPointerClickHandler, ISubmitHandler
         if (m_SEID != 0)
             SoundManager.PlaySE(m_SEID);
         m_OnClick.Invoke();
+        if (onClick != null)
+            onClick.Invoke();
     }
 
     private IEnumerator OnFinishSubmit ()
