@@ -76,6 +76,14 @@ public class UtilObjectMove : MonoBehaviour
 	public void ShakeObj(float _x, float _y, float _time, System.Action _call = null)
 	{
 		m_isPlay = true;
+		if(isShake){
+			var prevCall = m_EndCall;
+			m_EndCall = ()=>{
+				if( prevCall != null ) prevCall();
+				if( _call != null ) _call();
+			};
+			return;
+		}
 		Vector3 pos = transform.localPosition;
 		// Captures the position at call time, so the end of the shake or StopMove puts the object
 		// back there.
