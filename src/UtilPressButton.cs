@@ -85,7 +85,7 @@ public class UtilPressButton : MonoBehaviour,IPointerDownHandler, IPointerUpHand
 
         // IsDrag also registers this button with the scroll. While dragging, release returns early
         // and the scroll's DragReset calls EndPress instead.
-        if (scroll.IsDrag(this))
+        if (scroll != null && scroll.IsDrag(this))
         {
             return;
         }
