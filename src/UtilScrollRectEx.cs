@@ -58,11 +58,12 @@ public class UtilScrollRectEx : ScrollRect
 
         float distance = Vector2.Distance(m_StartPos, eventData.position);
 
-        // Past 20 units the drag flag is cleared and the registered button's press is ended, so
-        // its release fires no tap.
+        // Past 20 units the registered button's press is ended and the drag flag stays set until
+        // the drag ends, so a release fires no tap.
         if(distance > MAX_DRAG_DISTANCE)
         {
             DragReset();
+            m_IsDrag = true;
         }
    }
     
@@ -72,6 +73,16 @@ public class UtilScrollRectEx : ScrollRect
     public override void OnEndDrag(PointerEventData eventData)
     {
         base.OnEndDrag(eventData);
+
+        DragReset();
+    }
+
+    /// <summary>
+    /// A drag cut off by hiding the scroll gets no OnEndDrag, so its flag is cleared here.
+    /// </summary>
+    protected override void OnDisable()
+    {
+        base.OnDisable();
 
         DragReset();
     }
