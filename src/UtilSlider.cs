@@ -123,7 +123,7 @@ public class UtilSlider : MonoBehaviour
 		// Setting it true afterwards also ends any running cooldown early.
 		m_bSEWait = false;
 
-        m_Slider.value = value;
+        slider.value = value;
 
         m_bSEWait = true;
     }
