@@ -168,6 +168,7 @@ public static class VoiceMangeUtil
 		{
 			PopupManager.ShowPopupCommonConfirmMessage(popupTitle, string.Format(deletedFormat, dataText));
 		}
+		onFinish();
 	}
 
 	#endregion /public static method
@@ -178,7 +179,7 @@ public static class VoiceMangeUtil
 	{
 		var hasRemover = false;
 		// Each remover call counts one path; onFinish(true) runs when the count reaches zero.
-		var waitCount = deletePaths.Length;
+		var waitCount = deletePaths.Count(p => (FileManager.IsDirectoryExists(GetFullPath(p)) && IsContainCRIFile(GetFullPath(p))) || FileManager.IsFileExists(GetFullPath(p)));
 		System.Action remover = ()=>
 		{
 			waitCount--;
