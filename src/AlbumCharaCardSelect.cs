@@ -52,7 +52,7 @@ public class AlbumCharaCardSelect : BaseMenu
             AlbumRequester.GetCacheOrRunAPI( (album) =>
             {
                 m_CharaCardList.InitAlbum(albumCharaParam, OnShowCardDetail ,()=> ScreenManager.FadeIn());
-            });
+            }, () => ScreenManager.FadeIn());
         }
         else
         {
