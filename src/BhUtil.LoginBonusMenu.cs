@@ -314,7 +314,7 @@ public class LoginBonusMenu : BaseMenu
 			{
 				m_BGImage.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
 				waitCount--;
-			}, true);
+			}, true, () => { waitCount--; });
 
 			// 全て取得出来るのを待つ
 			return new WaitWhile(() => { return waitCount > 0; });
