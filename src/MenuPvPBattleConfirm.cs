@@ -218,8 +218,8 @@ public class MenuPvPBattleConfirm : BaseMenu
         for (int i = 0; i < Configuration.DECK_CARD_MAX; i++)
         {// マスタカードID（1～3）
             // Keys are numbered from 1, giving mstCardID1 up to mstCardID{DECK_CARD_MAX};
-            // masterCardIDs must hold at least DECK_CARD_MAX entries.
-            requesthash[HASH_MSTCARDID + (i + 1).ToString()] = m_UserData.deckDataList.masterCardIDs[i];
+            // slots past the deck's card count are sent as 0.
+            requesthash[HASH_MSTCARDID + (i + 1).ToString()] = m_UserData.deckDataList.masterCardIDs.Count > i ? m_UserData.deckDataList.masterCardIDs[i] : 0;
         }
 
         Api.Request(API_REQ_GENERATOR, requesthash, (result) =>
