@@ -129,18 +129,6 @@ public class PopupGachaDisChargeList : PopupBase
 	/// </summary>
 	private IEnumerator UpdateOpen(Data_GachaDisCharge disCharge)
 	{
-		// 閉じる時に状態戻し
-		onEndCloseEvent += (pop) =>
-		{
-			// 閉じた際にオブジェクトを破棄しない様に非アクティブ化で戻しておく
-			for (int i = 0; i < m_RootContent.childCount; ++i)
-			{
-				m_RootContent.GetChild(i).gameObject.SetActive(false);
-			}
-			GetRootObj().gameObject.SetActive(false);
-			ScreenManager.LoadingSubCount();
-		};
-
 		ScreenManager.touchGuardEnable = true;
 		yield return PopupActiveCoroutine();
 		yield return null;
