@@ -21,6 +21,7 @@ public class StorySelectGroup : MonoBehaviour
     private UnityUIAtlas m_Atlas;
 
     private Coroutine m_AnimCoroutine;
+    private int m_AnimVersion;
     private StorySelectItem[] m_Items;
     private RectTransform m_RectTransform;
 
@@ -33,6 +34,7 @@ public class StorySelectGroup : MonoBehaviour
 
     private IEnumerator AlphaCoroutine( float to, System.Action onEnd )
     {
+        int version = ++m_AnimVersion;
         // Only one fade runs at a time; a new Open or Close stops the previous fade so the two
         // don't fight over alpha.
         if( m_AnimCoroutine != null )
@@ -47,14 +49,14 @@ public class StorySelectGroup : MonoBehaviour
                 FADE_TIME,
                 ( float r ) =>
                 {
-                    m_CanvasGroup.alpha = Mathf.Lerp( baseAlpha, to, r );
+                    if( version == m_AnimVersion ) { m_CanvasGroup.alpha = Mathf.Lerp( baseAlpha, to, r ); }
                 }
             )
         );
         yield return m_AnimCoroutine;
-        // onEnd runs only when this fade completes, so raycasts are re-enabled only after a full
-        // fade-in.
-        if( onEnd != null ) { onEnd(); }
+        // onEnd runs only when this fade completes and is still the latest (no later fade or Hide),
+        // so raycasts are re-enabled only after a full fade-in.
+        if( onEnd != null && version == m_AnimVersion ) { onEnd(); }
     }
 
     private void Init( ChapterSelectItem _chapterItem, System.Action< StorySelectItem > onSelect )
@@ -99,6 +101,8 @@ public class StorySelectGroup : MonoBehaviour
 
     public void Hide()
     {
+        // A fade still running stops writing alpha and skips its end action.
+        ++m_AnimVersion;
         m_CanvasGroup.blocksRaycasts = false;
         m_CanvasGroup.alpha = 0.0f;
     }
