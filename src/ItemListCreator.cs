@@ -276,7 +276,7 @@ public class ItemListCreator : MonoBehaviour {
 		// When adding at the start, the content is shifted by the same amount so that the visible
 		// items stay in place.
 		if (isUp) {
-			float pos = m_Direction == Direction.Horizontal ? m_ContentRect.anchoredPosition.x + (ItemSize + m_Padding) * addCnt : m_ContentRect.anchoredPosition.y + (ItemSize + m_Padding) * addCnt;
+			float pos = m_Direction == Direction.Horizontal ? m_ContentRect.anchoredPosition.x - (ItemSize + m_Padding) * addCnt : m_ContentRect.anchoredPosition.y + (ItemSize + m_Padding) * addCnt;
 			m_ContentRect.anchoredPosition = m_Direction == Direction.Horizontal ? new Vector2 (pos, m_ContentRect.anchoredPosition.y) :  new Vector2 (m_ContentRect.anchoredPosition.x, pos);
 		}
 	}

@@ -134,7 +134,7 @@ public class NewsItemListCreator : ItemListCreator {
 			// fixed slot.
 			Vector2 vec = last.anchoredPosition;
 			if (m_Direction == Direction.Horizontal) {
-				vec.x -= last.sizeDelta.x + m_Padding;
+				vec.x += last.sizeDelta.x + m_Padding;
 			} else {
 				vec.y -= last.sizeDelta.y + m_Padding;
 			}
@@ -161,7 +161,7 @@ public class NewsItemListCreator : ItemListCreator {
 			if (m_Direction == Direction.Horizontal) {
 				// After AddFirst, First is the moved item itself. Its own size, after the callback
 				// has set it, is the offset from the old head.
-				vec.x += m_ItemList.First.Value.sizeDelta.x + m_Padding;
+				vec.x -= m_ItemList.First.Value.sizeDelta.x + m_Padding;
 			} else {
 				vec.y += m_ItemList.First.Value.sizeDelta.y + m_Padding;
 			}
@@ -179,7 +179,7 @@ public class NewsItemListCreator : ItemListCreator {
 		// Unlike the base class, this adds ItemSize per item with no padding.
 		m_ContentRect.sizeDelta += m_Direction == Direction.Horizontal ? new Vector2 (ItemSize * addCnt, 0) : new Vector2 (0, ItemSize * addCnt);
 		if (isUp) {
-			float pos = m_Direction == Direction.Horizontal ? m_ContentRect.anchoredPosition.x + ItemSize*addCnt : m_ContentRect.anchoredPosition.y + ItemSize*addCnt;
+			float pos = m_Direction == Direction.Horizontal ? m_ContentRect.anchoredPosition.x - ItemSize*addCnt : m_ContentRect.anchoredPosition.y + ItemSize*addCnt;
 			m_ContentRect.anchoredPosition = m_Direction == Direction.Horizontal ? new Vector2 (pos, m_ContentRect.anchoredPosition.y) :  new Vector2 (m_ContentRect.anchoredPosition.x, pos);
 		}
 	}
