@@ -122,7 +122,8 @@ namespace Tests
 					"tap BattleResultManager.OnTap\nwait 1\ntap BattleResultManager.OnTap\nwait 5\nscreen\n" +
 					// The raid quest (after the festival in the page's quest list, open at first), with the first helper and unit.
 					"tap MenuCoopMain.OnTouchButton 2\nwait 5\n" + BattleTests.StartArea(0) + "wait 8\ntap BattleManager.Skip\nwait 12\n" +
-					string.Concat(Enumerable.Repeat(results, 8)) + "wait 10\nscreen\nquit\n");
+					// The follow request (after six taps) left with No, then the back key.
+					string.Concat(Enumerable.Repeat(results, 6)) + "tap BattleResultFriend.OnNo\nwait 0.5\nback\nwait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
 
 				// The fall: the 300 HP left and 1,000 for the fall.
