@@ -55,5 +55,30 @@ namespace Tests
 				Assert.Equal(20, after["exp"].GetValue<int>());
 			}
 		}
+
+		[Fact]
+		public void UnitShownIsKeptWhenTheOpponentIsPickedAgainAfterGoingBack()
+		{
+			using (GameProcess game = GameProcess.WithFinishedPlayer())
+			{
+				PlayerState.Edit(game, player =>
+				{
+					PlayerState.SeeAllHints(player);
+					player["decks"][1]["mstCardIds"] = new JsonArray(102001, 0, 0, 0, 0);
+				});
+
+				// Unit 2 shown, Lena picked; back from the confirm, Lena picked again and fought.
+				string output = game.Run(GameProcess.Home + "tap m_MainMenuGroup3\nwait 3\ntap MenuBattleSelect.OnTouchMainBattle 2\nwait 5\n" +
+					"tap m_UserDeck/BattleDeck.ShiftPage 1\ntap m_EnemyItem(Clone)[3]\nwait 5\n" + GameProcess.BackButton +
+					"wait 5\ntap m_EnemyItem(Clone)[3]\nwait 5\nscreen\ntap m_MenuButtonGroup0\nwait 10\nquit\n");
+				string[] screens = PlayerState.Screens(output);
+
+				// Unit 2's total power (655), not Unit 1's (2,013).
+				Assert.Contains("menu: MenuPvPBattleConfirm", screens[0]);
+				Assert.Contains("m_ConfirmInfoWindow/m_TextTotalPowerPoint: 655", screens[0]);
+				Assert.DoesNotContain("m_ConfirmInfoWindow/m_TextTotalPowerPoint: 2,013", screens[0]);
+				Assert.Equal(2, PlayerState.Read(game)["battle"]["deckId"].GetValue<int>());
+			}
+		}
 	}
 }
