@@ -183,6 +183,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AllEventStoryVoicesAreDeletedWhenOnlySomeAreDownloaded()
+		{
+			using (var game = GameProcess.WithFinishedPlayer())
+			{
+				string voice = Path.Combine(game.PersistentDir, "data", "sound", "voice", "event", "1", "v.acb");
+				Directory.CreateDirectory(Path.GetDirectoryName(voice));
+				File.WriteAllText(voice, "voice");
+				string screen = PlayerState.Screens(game.Run(GameProcess.Home + Option(VoiceControl) + "tap VoiceMangeMenu.OnClickEventStory\nwait 3\n" +
+					"tap EventStoryVoiceMenu.OnAllDelete\nwait 1\ntap m_YesButton\nwait 3\nscreen\nquit\n"))[0];
+				Assert.Contains("m_MessageLbl1: Deleted all event story voices.", screen);
+				Assert.False(File.Exists(voice));
+			}
+		}
+
+		[Fact]
 		public void HelpOpensTheHelpPage()
 		{
 			using (var game = GameProcess.WithFinishedPlayer())
