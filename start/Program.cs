@@ -97,7 +97,7 @@ namespace Start
 			Buttons(typeof(PopupOptionSnsRecieved), "m_ButtonGroup", 1);
 			Buttons(typeof(PopupOptionSns), "m_ButtonGroup", 4);
 
-			// Registration, login and main menu (issue 7): prefab contents the code relies on.
+			// Registration, login and main menu: prefab contents the code relies on.
 			// The BP count labels carry an outline effect whose colour SetBpText changes.
 			EngineHost.AddComponents(typeof(CommonUI), "m_BPNumText2", typeof(CircleOutline));
 			EngineHost.AddComponents(typeof(MainMenuHeader), "m_Bplbl2", typeof(CircleOutline));
@@ -125,7 +125,7 @@ namespace Start
 			EngineHost.AddComponents(typeof(PopupNews), "m_NewsItem", typeof(PopupNewsItem));
 			EngineHost.ShareObject(typeof(PopupNews), "m_ScrollListBtnGroup", "m_NewsItemListCreator");
 
-			// Home extras, present box and missions (issues 9, 20). The event announcement's character animator goes from
+			// Home extras, present box and missions. The event announcement's character animator goes from
 			// the opening through the text to the member cut-in and its two loops, each state after the other.
 			EngineHost.SetAnimatorStates(typeof(EventAnnounce), "m_CharaAnimator", "Start", "Text", "Bushou", "Bushou_Roop_A", "Bushou_Roop_B");
 			// Its rarity icon template is a star image.
@@ -165,7 +165,7 @@ namespace Start
 				}
 			});
 
-			// Card list, card detail, deck edit (issue 17): a card list's cell template is a card grid item. The card list's
+			// Card list, card detail, deck edit: a card list's cell template is a card grid item. The card list's
 			// buttons, numbered as its eButton (sort, order, filter, display, run, leave, album): the fifth is its run button.
 			Buttons(typeof(CardSelectBase), "m_ButtonGroup", 7);
 			FieldInfo runButton = typeof(CardSelectBase).GetField("m_RunButton", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -223,7 +223,7 @@ namespace Start
 			// The card detail's personal map labels, one per personal axis of a card (five).
 			EngineHost.SetElementCount(typeof(CardStatus), "m_PersonalmapNameLbls", 5);
 
-			// Skinship (issue 18): the personal map has five categories (labels, buttons and their images, the roots of
+			// Skinship: the personal map has five categories (labels, buttons and their images, the roots of
 			// their bonus marks); the perfume screen has one item per magic crystal (four).
 			EngineHost.SetElementCount(typeof(PersonalMapMenu), "m_TextLbls", 5);
 			EngineHost.SetElementCount(typeof(PersonalMapMenu), "m_CategoryBtnImgs", 5);
@@ -237,7 +237,7 @@ namespace Start
 			EngineHost.AddClick(typeof(PopupTransferPerfumeSlider), "m_CountUpButton", nameof(PopupTransferPerfumeSlider.OnCountUp));
 			EngineHost.AddClick(typeof(PopupTransferPerfumeSlider), "m_CountDownButton", nameof(PopupTransferPerfumeSlider.OnCountDown));
 
-			// Gacha (issue 16): a page tab is a group button, the draw buttons are buttons; the result animator's transitions:
+			// Gacha: a page tab is a group button, the draw buttons are buttons; the result animator's transitions:
 			// the first tap's "start" leads to "Result" (a single draw waits for it while it plays), the ten-draw's "multi"
 			// and "multi_next" to the transition state, "multi_start" to the next card's result; a state plays half a second.
 			EngineHost.AddComponents(typeof(GachaMenu), "m_ButtonContent", typeof(GachaGroupBtn));
@@ -274,13 +274,13 @@ namespace Start
 			EngineHost.AddComponents(typeof(CardGridItem), "m_LimitBreakObj", typeof(CanvasGroup));
 			EngineHost.AddComponents(typeof(CardGridItem), "m_MaxLimitBreakPerfumeItem", typeof(CanvasGroup));
 
-			// Stone shop, item packs, BP/SP recovery (issue 19): a recovery choice's button has its two looks (stone, item).
+			// Stone shop, item packs, BP/SP recovery: a recovery choice's button has its two looks (stone, item).
 			// The recovery popup is the button group of its choices, each itself the button and its group entry.
 			EngineHost.SetElementCount(typeof(PopupRecoveryItem), "m_ButtonSprites", 2);
 			EngineHost.ShareObject(typeof(PopupRecovery), "m_ButtonGroup", "");
 			EngineHost.ShareObject(typeof(PopupRecoveryItem), "m_Button", "");
 
-			// First tutorial (issue 8), and the story player it plays story 0-1 on: the two background images move
+			// First tutorial, and the story player it plays story 0-1 on: the two background images move
 			// by their UtilObjectMove.
 			EngineHost.AddComponents(typeof(StoryComBack), "m_Image1", typeof(UtilObjectMove));
 			EngineHost.AddComponents(typeof(StoryComBack), "m_Image2", typeof(UtilObjectMove));
@@ -302,7 +302,7 @@ namespace Start
 			Buttons(typeof(ArmySelect), "m_ArmyGroup", 6);
 			Buttons(typeof(MainStoryVoiceMenu), "m_ArmyGroup", 6);
 
-			// Options (issue 21): the option popup's 16 button labels and its 17 buttons, numbered as PopupOptionMain.eBUTTONID.
+			// Options: the option popup's 16 button labels and its 17 buttons, numbered as PopupOptionMain.eBUTTONID.
 			EngineHost.SetElementCount(typeof(PopupOptionMain), "m_Texts", 16);
 			Buttons(typeof(PopupOptionMain), "m_ButtonGroup", 17);
 			// The game options' layout anchors (three a group, after the group's own), the volume sliders' 0-100 range and a
@@ -334,7 +334,7 @@ namespace Start
 			EngineHost.SetElementCount(typeof(OptionSnsContents), "m_Texts", 2);
 			EngineHost.AddComponents(typeof(PopupOptionSns), "m_ContentsNoReward", typeof(UnityEngine.UI.Text));
 
-			// Stage battle and PvP (issues 12, 13): a stage of the quest list is a laid-out item; the quest panel lays out
+			// Stage battle and PvP: a stage of the quest list is a laid-out item; the quest panel lays out
 			// in a row a button for each of the three areas a quest may have, each with its three mission stars, as has
 			// the troop select's mission row.
 			EngineHost.AddComponents(typeof(BattleSelectGroup), "m_StageSelectPref", typeof(UnityEngine.UI.LayoutElement));
@@ -422,7 +422,7 @@ namespace Start
 			EngineHost.SetElementCount(typeof(BattleResultFriend), "m_Texts", 6);
 			EngineHost.SetElementCount(typeof(BattleResultBushoItem), "m_Texts", 2);
 
-			// Story menu, main story, story player (issue 10). The alliance select's chapter and progress labels, one
+			// Story menu, main story, story player. The alliance select's chapter and progress labels, one
 			// per union; the main story select's pages (children of its paging grid, which is also the page root) and
 			// its union icon buttons (GetContent(6) is the one after the unions).
 			EngineHost.SetElementCount(typeof(ArmySelect), "m_ChapterNums", 6);
@@ -461,7 +461,7 @@ namespace Start
 				Event("m_LogCloseCall").AddListener(scenario.TouchLogHide);
 			});
 
-			// Card stories, event stories, stills, correlations (issue 11): the list row templates of the card story and
+			// Card stories, event stories, stills, correlations: the list row templates of the card story and
 			// event story menus are their rows, made in their list, which is their button group.
 			EngineHost.AddComponents(typeof(MenuCardStory), "m_ListItem", typeof(MenuCardStoryItem));
 			// A card story row's number sits in its opened look, its locked number and unlock condition in its locked look.
@@ -498,7 +498,7 @@ namespace Start
 			// The correlation diagram's two page items are the pages of its paging grid.
 			EngineHost.ShareObject(typeof(MenuStoryCorrelation), "m_ItemPare", "m_ArmyPage");
 
-			// Raid and union battle events (issues 14, 15): the raid page's quest and story buttons show their image, with
+			// Raid and union battle events: the raid page's quest and story buttons show their image, with
 			// its two looks (open, closed).
 			EngineHost.AddComponents(typeof(MenuCoopMain), "m_QuestButton", typeof(UnityEngine.UI.Image));
 			EngineHost.AddComponents(typeof(MenuCoopMain), "m_StoryButton", typeof(UnityEngine.UI.Image));
@@ -561,7 +561,7 @@ namespace Start
 				"\npopups: " + string.Join(", ", ((IList)popups.GetValue(null)).Cast<PopupBase>().Select(p => p.GetType().Name)) +
 				(WebviewManager.isInstance && WebviewManager.Instance.Url.Length > 0 ? "\nwebview: " + WebviewManager.Instance.Url : "");
 
-			// Debug entry points (issue 22). `--launcher` begins with the debug launcher's scene (a button per server code)
+			// Debug entry points. `--launcher` begins with the debug launcher's scene (a button per server code)
 			// instead of the released Startup, and its boot scene is a development one: Boot's own code is Develop, so it
 			// waits on its debug buttons, with the server code dropdown (its DebugBoot is the label) and the debug managers
 			// beside it. Boot's debug button OnMoveBattle loads "MenuBattle", the scene of TestBattle.

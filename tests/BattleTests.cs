@@ -1,4 +1,4 @@
-// Issue 12 (stage battles of normal, special and event quests, and resuming an unfinished battle): one test a job
+// Stage battles of normal, special and event quests, and resuming an unfinished battle: one test a job
 // through the start, then the rules the battle rests on: the replay of the server's log (turns, damage, wave end,
 // win and loss), the heal and the continue that change the log, the retreat, and the result's level-up and rewards.
 using System;

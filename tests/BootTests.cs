@@ -1,4 +1,4 @@
-// Issue 7 (registration, data download, login, main menu, in-review check, server errors): one test a job through
+// Registration, data download, login, main menu, in-review check, server errors: one test a job through
 // the start, then the rules they rest on, through the game's own code (the server stand-in is the one the start uses).
 using System;
 using System.Collections;

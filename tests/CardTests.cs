@@ -1,4 +1,4 @@
-// Issue 17 (card list, leave, album registration, card detail, deck edit): one test a job through the start, then
+// Card list, leave, album registration, card detail, deck edit: one test a job through the start, then
 // the rules they rest on: the list's sort and filter, a deck saved with an empty slot and a locked member left in it.
 using System.Linq;
 using System.Text.Json.Nodes;

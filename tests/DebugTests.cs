@@ -1,4 +1,4 @@
-// Issue 22 (the debug entry points and the background services): one test a job through the start (the launcher with
+// The debug entry points and the background services: one test a job through the start (the launcher with
 // `--launcher`: the debug launcher's scene and a development boot scene), then the rule the local push rests on.
 using System;
 using System.Collections.Generic;

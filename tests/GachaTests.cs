@@ -1,4 +1,4 @@
-// Issue 16 (gacha): the job through the start — a draw of one and of ten with free stones, their results and the card
+// Gacha: the job through the start — a draw of one and of ten with free stones, their results and the card
 // list, and a draw with too few stones — then the rules it rests on: the price check by price type, the draw limits, and what a drawn
 // card becomes in the result list.
 using System.Linq;

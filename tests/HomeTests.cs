@@ -1,4 +1,4 @@
-// Issue 9 (the main menu's surroundings: login bonus, event announcement, news, bite-mark scenario, serial code page):
+// The main menu's surroundings: login bonus, event announcement, news, bite-mark scenario, serial code page:
 // one test a job through the start, then the rule the login bonus rests on (one day counted a login day).
 using System;
 using System.IO;

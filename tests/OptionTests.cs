@@ -1,5 +1,5 @@
-// Issue 21 (the option menu and its jobs: game settings, profile and rename, items, album, friends, credits, voices,
-// help, SNS, data take-over): one test a job through the start, then the rules they rest on: the rename refusal, the
+// The option menu and its jobs: game settings, profile and rename, items, album, friends, credits, voices,
+// help, SNS, data take-over: one test a job through the start, then the rules they rest on: the rename refusal, the
 // follow states and the take-over round trip.
 using System.IO;
 using System.Linq;

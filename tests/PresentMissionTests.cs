@@ -1,4 +1,4 @@
-// Issue 20 (present box and missions): one test a job through the start, then the rules they rest on: the present
+// Present box and missions: one test a job through the start, then the rules they rest on: the present
 // list's sort and filter, receiving all with an item at its limit, and mission progress counted from what the player
 // did.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 13 (PvP battle): the job through the start: the opponents, one picked, the confirm, the battle to its result,
+// PvP battle: the job through the start: the opponents, one picked, the confirm, the battle to its result,
 // back to the opponents.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 14 (the coop raid event): one test of the job through the start, then the rules it rests on: the boss's HP
+// The coop raid event: one test of the job through the start, then the rules it rests on: the boss's HP
 // and the points (a boss that falls gives the fall's points, and a raid quest won brings the next boss), the SP a fight
 // costs, and the point rewards received once each.
 using System;

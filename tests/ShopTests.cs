@@ -1,4 +1,4 @@
-// Issue 19 (stone shop with the age check, item packs, BP and SP recovery): one test a job through the start, then the
+// Stone shop with the age check, item packs, BP and SP recovery: one test a job through the start, then the
 // rules they rest on: the age groups, the monthly limit flag, and a paid purchase — which only the test's own call to
 // the store stand-in (Prime31.GoogleIAB.TestSucceedNextPurchase) can make, so that test runs the start in the test's
 // own process, with the game loaded into a load context of its own (InProcess).

@@ -1,4 +1,4 @@
-// Issue 18 (skinship: status and personal map, perfume transfer, awakening, breakaway): one test a job through the
+// Skinship: status and personal map, perfume transfer, awakening, breakaway: one test a job through the
 // start, then the rules they rest on: the personal map's conversion of values to points, the slider's limits by the
 // crystals held.
 using System;

@@ -1,4 +1,4 @@
-// Issue 11: card stories, event stories, the still gallery, movie playback and the correlation diagram, each from the
+// Card stories, event stories, the still gallery, movie playback and the correlation diagram, each from the
 // start, the Story scene playing their scripts. One test a job.
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Issue 10: the story menu, the main story with its unlocking, and the story player. One test a job through
+// The story menu, the main story with its unlocking, and the story player. One test a job through
 // the start (GameProcess), then the rules they rest on: the script parser (StoryMaster) and unlocking a story
 // with keys, or trying with too few stones.
 using System;

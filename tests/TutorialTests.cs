@@ -1,4 +1,4 @@
-// Issue 8: the first tutorial, from registration to the main menu, and the later hint dialogs. One test of the
+// The first tutorial, from registration to the main menu, and the later hint dialogs. One test of the
 // whole tutorial through the start (GameProcess), then the rules it rests on: only the checkpoint steps are
 // recorded on the server (TutorialManager.SetFirstProgress posts ids ending in "01", and only when asked to),
 // the union chosen decides the cards drawn, a restart resumes at the recorded step, and a later hint dialog,

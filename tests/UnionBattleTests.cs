@@ -1,4 +1,4 @@
-// Issue 15 (the union battle event): one test of the job through the start, then the rule of the enemy union's attack
+// The union battle event: one test of the job through the start, then the rule of the enemy union's attack
 // that a win starts and that stones extend.
 using System;
 using System.Linq;
