@@ -33,7 +33,7 @@ public class BattleChara : MonoBehaviour
 	// キャラ属性アイコン
 	[SerializeField]
 	protected Image m_AttrIcon = null;
-	private bool	m_IsEmpty		= false;
+	private bool	m_HasChara		= false;
 	[SerializeField]
 	protected UnityUIAtlas m_BattleUIAtlas = null;
 
@@ -78,9 +78,9 @@ public class BattleChara : MonoBehaviour
 	// パブリックメソッド
 	// -------------
 
-	public bool IsEmpty {
+	public bool HasChara {
 		get {
-			return m_IsEmpty;
+			return m_HasChara;
 		}
 	}
 
@@ -107,8 +107,8 @@ public class BattleChara : MonoBehaviour
 	}
 
 	// 初期化
-	public virtual void Init(bool isEmpty, long _nowHP, long maxHP,Sprite charaSpr, Sprite charaThumSpr, GameObject atkEff, GameObject crtAtkEff, Sprite cardStandSpr = null, GameObject cardSkillEff = null) {
-		m_IsEmpty = isEmpty;
+	public virtual void Init(bool hasChara, long _nowHP, long maxHP,Sprite charaSpr, Sprite charaThumSpr, GameObject atkEff, GameObject crtAtkEff, Sprite cardStandSpr = null, GameObject cardSkillEff = null) {
+		m_HasChara = hasChara;
 
 		m_CharaSpr = charaSpr;
 		m_CardStandSpr = cardStandSpr;

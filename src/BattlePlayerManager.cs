@@ -84,15 +84,15 @@ public class BattlePlayerManager : BattleCharaManager
     }
 
     /// <summary>
-    /// Picks at random among the slots that report IsEmpty; throws if none do, because Range(0, 0)
+    /// Picks at random among the slots that hold a character; throws if none do, because Range(0, 0)
     /// returns 0 and the index is out of range.
     /// </summary>
     public override BattlePlayer GetRandomChara()
     {
-        List<int> endzIdList = new List<int>();
+        List<int> charaIdxList = new List<int>();
         for (int a = 0; a < m_Chara.Count; a++)
-            if (m_Chara[a].IsEmpty) endzIdList.Add(a);
+            if (m_Chara[a].HasChara) charaIdxList.Add(a);
 
-        return (BattlePlayer)m_Chara[endzIdList[UnityEngine.Random.Range(0, endzIdList.Count)]];
+        return (BattlePlayer)m_Chara[charaIdxList[UnityEngine.Random.Range(0, charaIdxList.Count)]];
     }
 }
