@@ -87,12 +87,12 @@ public class PopupGameOption : PopupBase
 		// Snapshot of the settings when the popup starts; closing without saving writes these
 		// back, so the snapshot is the undo point.
 		m_cnfCache = new PlayerConfigData();
-		PlayerConfigData cnfCache = Global.GetPlayerConfigData();
-		m_cnfCache.bgmVolume = cnfCache.bgmVolume;
-		m_cnfCache.seVolume = cnfCache.seVolume;
-		m_cnfCache.voiceVolume = cnfCache.voiceVolume;
-		m_cnfCache.textSpeed = cnfCache.textSpeed;
-		m_cnfCache.isStaging = cnfCache.isStaging;
+		PlayerConfigData configData = Global.GetPlayerConfigData();
+		m_cnfCache.bgmVolume = configData.bgmVolume;
+		m_cnfCache.seVolume = configData.seVolume;
+		m_cnfCache.voiceVolume = configData.voiceVolume;
+		m_cnfCache.textSpeed = configData.textSpeed;
+		m_cnfCache.isStaging = configData.isStaging;
 	}
 
 	//================================================================================

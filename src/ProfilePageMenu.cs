@@ -54,8 +54,8 @@ public class ProfilePageMenu : BaseMenu
 	/// Applied as localPosition despite the name. Rarity 2 cards sit 70 units lower than the
 	/// others.
 	/// </summary>
-	private static readonly Vector3 CARD_STAND_S_SCALE 		= new Vector3 ( - 408 , -70 , 0 );				//カードスタンド調整（S）
-	private static readonly Vector3 CARD_STAND_SCALE 		= new Vector3 ( - 408 , 0 , 0 );				//カードスタンド調整
+	private static readonly Vector3 CARD_STAND_S_POS 		= new Vector3 ( - 408 , -70 , 0 );				//カードスタンド調整（S）
+	private static readonly Vector3 CARD_STAND_POS 		= new Vector3 ( - 408 , 0 , 0 );				//カードスタンド調整
 
 
 	#endregion 
@@ -413,7 +413,7 @@ public class ProfilePageMenu : BaseMenu
 						    						}  ) );
 
 					// Rarity 2 cards use the lowered stand position.
-					this.m_CardStandTexture.transform.localPosition = ( mstCard.CardRare == 2 ) ? CARD_STAND_S_SCALE:CARD_STAND_SCALE;
+					this.m_CardStandTexture.transform.localPosition = ( mstCard.CardRare == (int)Configuration.eCardRare.S ) ? CARD_STAND_S_POS:CARD_STAND_POS;
 				}
 
 				//ボタン判定

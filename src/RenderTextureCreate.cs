@@ -25,7 +25,7 @@ public class RenderTextureCreate : SingletonMonoBehaviour<RenderTextureCreate>
 
 	private static readonly string path = "Util/RnderTextureCamera";
 	private static readonly int DEPTH_SIZE = 24;
-	private static readonly int LAYER_SIZE = 15;
+	private static readonly int RENDER_LAYER = 15;
 	private static int m_BlurEffectValue = 1;
 
 	public static void CreateRenderTexture(GameObject _renderObj, Action<RenderTexture, GameObject, Vector2> _callback, Action<GameObject> _instaceObjCall = null)
@@ -70,8 +70,8 @@ public class RenderTextureCreate : SingletonMonoBehaviour<RenderTextureCreate>
 		{
 			m_Blur.enabled = false;
 		}
-		var obj = GameObject.Instantiate(_renderObj) as GameObject;
-		obj.layer = LAYER_SIZE;
+		var obj = GameObject.Instantiate(_renderObj);
+		obj.layer = RENDER_LAYER;
 
 		if(_isuGUI)
 		{	
@@ -157,8 +157,8 @@ public class RenderTextureCreate : SingletonMonoBehaviour<RenderTextureCreate>
 	public static void SetObjInCanvas(GameObject _renderObj, Action<GameObject> end)
 	{
 		if( !isInstance ) Instantiate(Resources.Load<UnityEngine.Object>(path));			
-		var obj = GameObject.Instantiate(_renderObj) as GameObject;
-		obj.layer = LAYER_SIZE;
+		var obj = GameObject.Instantiate(_renderObj);
+		obj.layer = RENDER_LAYER;
 		obj.transform.SetParent(_renderObj.transform.parent);
 		var rect		= obj.GetComponent<RectTransform>();
 		var origRect	= _renderObj.GetComponent<RectTransform>();

@@ -18,12 +18,12 @@ public class SkinShipCardStatusMenu : BaseMenu
     }
 
     /// <summary>スタンドキャラレンダリングサイズA</summary>
-    static readonly Vector3 CARD_STAND_S_SCALE = new Vector3(-408f, -70f, 0f);
+    static readonly Vector3 CARD_STAND_S_POS = new Vector3(-408f, -70f, 0f);
     /// <summary>
-    /// SR cards use CARD_STAND_S_SCALE instead, which sits 70 units lower. Despite the names, both
+    /// SR cards use CARD_STAND_S_POS instead, which sits 70 units lower. Despite the names, both
     /// values are assigned to localPosition, not scale.
     /// </summary>
-    static readonly Vector3 CARD_STAND_SCALE = new Vector3(-408f, 0f, 0f);
+    static readonly Vector3 CARD_STAND_POS = new Vector3(-408f, 0f, 0f);
 
     //////////////////////////////////////////////////////////////////
     #region parameters
@@ -219,11 +219,11 @@ public class SkinShipCardStatusMenu : BaseMenu
 
             if (mstCard.CardRare == (int)Configuration.eCardRare.SR)
             {
-                m_CardStandImg.transform.localPosition = CARD_STAND_S_SCALE;
+                m_CardStandImg.transform.localPosition = CARD_STAND_S_POS;
             }
             else
             {
-                m_CardStandImg.transform.localPosition = CARD_STAND_SCALE;
+                m_CardStandImg.transform.localPosition = CARD_STAND_POS;
             }
         }
 
@@ -310,19 +310,19 @@ public class SkinShipCardStatusMenu : BaseMenu
                     s_isSkinShipStory = false;
 
                     // カテゴリ100％判定
-                    bool isCategoryMax = false;
+                    bool hasCategoryBelowMax = false;
                     // Checks the before values: if any category was still under 100, the map
                     // update animation runs; if all were already full, it is skipped.
                     for (int i = 0; i < s_BeforeUserCardParamData.PersonalValueList.Count; i++)
                     {
                         if (s_BeforeUserCardParamData.PersonalValueList[i] < PERSONAL_CATEGORY_MAP_VALUE)
                         {
-                            isCategoryMax = true;
+                            hasCategoryBelowMax = true;
                             break;
                         }
                     }
 
-                    if (isCategoryMax)
+                    if (hasCategoryBelowMax)
                     {
                         // Resets the skip guard, then lets a tap on the guard skip the animation.
                         m_IsMapUpdateSkiped = false;
@@ -338,7 +338,7 @@ public class SkinShipCardStatusMenu : BaseMenu
                         InputManager.BackKeyEventLock(false);
                     }
                 }
-                else if (m_UserCardParamData.EvolutionState == 1)
+                else if (m_UserCardParamData.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLUTION_POSSIBLE)
                 {
                     // パーソナルマップ更新治療以外過程チュートリアル進捗
                     TutorialManager.SeccondTutorialRun(TutorialManager.eSecondProgress.SkinshipAwaking);
@@ -453,7 +453,7 @@ public class SkinShipCardStatusMenu : BaseMenu
         if (!isUp)
         {
             // ストーリー解放チュートリアルまたはコンティニュー
-            if (m_UserCardParamData.EvolutionState == 1)
+            if (m_UserCardParamData.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLUTION_POSSIBLE)
             {
                 // パーソナルマップ更新以外過程チュートリアル進捗
                 TutorialManager.SeccondTutorialRun(TutorialManager.eSecondProgress.SkinshipAwaking, ShowPopupCardStoryReleaseList);
@@ -595,7 +595,7 @@ public class SkinShipCardStatusMenu : BaseMenu
                 {
                     TutorialManager.TutorialProcessRun();
                 }
-                else if (m_UserCardParamData.EvolutionState == 1)
+                else if (m_UserCardParamData.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLUTION_POSSIBLE)
                 {
                     // パーソナルマップ更新以外過程チュートリアル進捗
                     TutorialManager.SeccondTutorialRun(TutorialManager.eSecondProgress.SkinshipAwaking, ShowPopupCardStoryReleaseList);

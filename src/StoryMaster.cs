@@ -46,26 +46,26 @@ public class StoryMaster : MonoBehaviour
 
         // The loop consumes the scenario from the front: one command, one quoted line, or one
         // stray character per pass, until the text runs out or starts with "end".
-        for (string _title = _scenario; _title.Length > 0; _title = _title.TrimStart(new char[] { '\r', '\n', ' ' }))
+        for (string rest = _scenario; rest.Length > 0; rest = rest.TrimStart(new char[] { '\r', '\n', ' ' }))
         {
-            _title = _title.TrimStart(new char[] { '\r', '\n', ' ' });//先頭の不要な改行を削除しておく
-            if (_title.StartsWith("end"))//シナリオ終了
+            rest = rest.TrimStart(new char[] { '\r', '\n', ' ' });//先頭の不要な改行を削除しておく
+            if (rest.StartsWith("end"))//シナリオ終了
             {
                 break;
             }
-            else if (_title[0] == BRA_COMMAND_START)//コマンド
+            else if (rest[0] == BRA_COMMAND_START)//コマンド
             {
                 // A command runs to the first ']'. If there is none, IndexOf gives -1 and
                 // Substring gets length 0.
-                string command = _title.Substring(0, _title.IndexOf(BRA_COMMAND_END) + 1);
+                string command = rest.Substring(0, rest.IndexOf(BRA_COMMAND_END) + 1);
                 commandlist.Add(CommandSub(command));
-                _title = _title.Remove(0, _title.IndexOf(BRA_COMMAND_END) + 1);
+                rest = rest.Remove(0, rest.IndexOf(BRA_COMMAND_END) + 1);
             }
-            else if (_title[0] == BRA_TEXT_START)//会話文章
+            else if (rest[0] == BRA_TEXT_START)//会話文章
             {
                 // A dialogue line runs to the first '」'. Both literal newline escapes inside it
                 // become real line breaks.
-                string text_str = _title.Substring(1, _title.IndexOf(BRA_TEXT_END) - 1);
+                string text_str = rest.Substring(1, rest.IndexOf(BRA_TEXT_END) - 1);
                 for(int i=0; i<NEW_LINE.Length; ++i)
                 {
                     text_str = text_str.Replace(NEW_LINE[i], Environment.NewLine);
@@ -73,11 +73,11 @@ public class StoryMaster : MonoBehaviour
                 Dictionary<string, object> param = new Dictionary<string, object>();
                 param.Add(eStoryCommand.text.ToString(), text_str);
                 commandlist.Add(new Scenario(eStoryCommand.text.ToString(), param));
-                _title = _title.Remove(0, _title.IndexOf(BRA_TEXT_END) + 1);
+                rest = rest.Remove(0, rest.IndexOf(BRA_TEXT_END) + 1);
             }
             else//読み飛ばす
             {
-                _title = _title.Remove(0, 1);
+                rest = rest.Remove(0, 1);
             }
         }
         return commandlist;

@@ -46,11 +46,11 @@ public class ToggleGroupContents : MonoBehaviour
         }
     }
 
-    void OnValueChanged(bool bIsOn ,bool bBIs , int num)
+    void OnValueChanged(bool isOn ,bool preValue , int num)
     {
         if (onValueChanged != null)
         {
-            onValueChanged(bIsOn ,bBIs, num);
+            onValueChanged(isOn ,preValue, num);
         }
     }
 

@@ -215,7 +215,7 @@ public class UnionBattleMainMenu : BaseMenu
                     // Status 20 is reported for the forever event before leaving for the faction
                     // select screen; the wait below keeps the scene change from racing the
                     // request.
-                    EventStatusUpdateAPI(eventId, 20, (isDone) => isDoneForeverEvent = true);
+                    EventStatusUpdateAPI(eventId, (int)Data_UnionBattleMenu.eEventStatus.STATUS_FOREVER_EVENT_FINISH, (isDone) => isDoneForeverEvent = true);
 
                     // If the status request never calls back, this coroutine waits here
                     // indefinitely and the screen stays behind the touch guard.
@@ -250,7 +250,7 @@ public class UnionBattleMainMenu : BaseMenu
 
                     // Status 40 is reported for the thanks event, then the top data is still
                     // fetched below, unlike the forever event which leaves this screen.
-                    EventStatusUpdateAPI(eventId, 40, (isDone) => isDoneThanksEvent = true);
+                    EventStatusUpdateAPI(eventId, (int)Data_UnionBattleMenu.eEventStatus.STATUS_THANKS_EVENT_FINISH, (isDone) => isDoneThanksEvent = true);
 
                     yield return new WaitUntil(() => isDoneThanksEvent == true);
                 }
@@ -429,7 +429,7 @@ public class UnionBattleMainMenu : BaseMenu
                     yield break;
                 }
                 // 常設イベントまたは感謝イベントの場合はADV再生
-                else if (IsForeverAndCheating() || IsThanksAndResentment())
+                else if (IsForeverEvent() || IsThanksEvent())
                 {
                     // An empty script list falls through, so a forever or thanks event with no
                     // scenes left shows the normal screen.
@@ -441,7 +441,7 @@ public class UnionBattleMainMenu : BaseMenu
                 }
 
                 // 常設イベント終了時は軍勢選択へ遷移
-                if (IsForeverAndCheatingFinish())
+                if (IsForeverEventFinish())
                 {
                     Dictionary<string, object> dic = new Dictionary<string, object>();
                     dic["mst_event_id"] = EventInfoData.MstEventUnionBattleId;
@@ -532,7 +532,7 @@ public class UnionBattleMainMenu : BaseMenu
                                 // Reward type 3 is handled as a card: its name gets the nickname
                                 // prefix when one exists, e.g. "[Nick]\nName", and a long tap
                                 // opens the card detail.
-                                if (EventUserData.NextPresentType == 3)
+                                if (EventUserData.NextPresentType == (int)Configuration.eRewardType.Card)
                                 {
                                     MasterCardData mstCard = MasterBase<MasterCardData>.Get(EventUserData.NextPresentValue.ToString());
                                     // Assumes the card master entry exists; a missing entry would
@@ -705,21 +705,21 @@ public class UnionBattleMainMenu : BaseMenu
 
     /// <summary>常設イベント中かの判定.</summary>
     /// <returns>判定結果.</returns>
-    private bool IsForeverAndCheating()
+    private bool IsForeverEvent()
     {
         return m_UnionBattleMenuData.EventStatus == Data_UnionBattleMenu.eEventStatus.STATUS_FOREVER_EVENT;
     }
 
     /// <summary>感謝イベント中かの判定.</summary>
     /// <returns>判定結果.</returns>
-    private bool IsThanksAndResentment()
+    private bool IsThanksEvent()
     {
         return m_UnionBattleMenuData.EventStatus == Data_UnionBattleMenu.eEventStatus.STATUS_THANKS_EVENT;
     }
 
     /// <summary>常設イベント終了かの判定.</summary>
     /// <returns>判定結果.</returns>
-    private bool IsForeverAndCheatingFinish()
+    private bool IsForeverEventFinish()
     {
         return m_UnionBattleMenuData.EventStatus == Data_UnionBattleMenu.eEventStatus.STATUS_FOREVER_EVENT_FINISH;
     }

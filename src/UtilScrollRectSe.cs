@@ -17,7 +17,7 @@ public class UtilScrollRectSe : MonoBehaviour
     private Coroutine m_Cor;
 
     //判断继续又怎樣移動之前的座標
-    private Vector2 m_vecDiff;
+    private Vector2 m_PrevContentPos;
 
     /// <summary> 内容体 </summary>
     private RectTransform m_RctContent;
@@ -65,7 +65,7 @@ public class UtilScrollRectSe : MonoBehaviour
         // m_ScrollRect must have content assigned before Start.
         m_RctContent = m_ScrollRect.content.GetComponent<RectTransform>();
 
-		m_vecDiff =new Vector2(m_RctContent.localPosition.x,m_RctContent.localPosition.y);
+		m_PrevContentPos =new Vector2(m_RctContent.localPosition.x,m_RctContent.localPosition.y);
 
 		m_ScrollRect.onValueChanged.AddListener (onScrollSe);
 
@@ -108,12 +108,12 @@ public class UtilScrollRectSe : MonoBehaviour
         {
             m_bFirst = false;
         }
-        else if (Mathf.Pow (m_vecDiff.x - m_RctContent.localPosition.x, 2) + Mathf.Pow (m_vecDiff.y -m_RctContent.localPosition.y, 2) >=m_fDistance
+        else if (Mathf.Pow (m_PrevContentPos.x - m_RctContent.localPosition.x, 2) + Mathf.Pow (m_PrevContentPos.y -m_RctContent.localPosition.y, 2) >=m_fDistance
 				&& SeWaitFlg) {
 			m_Cor = StartCoroutine (SeWait ());
 		}
 		// The position is recorded on every call, so distance is per change, not cumulative.
-		m_vecDiff.Set (m_RctContent.localPosition.x,m_RctContent.localPosition.y);
+		m_PrevContentPos.Set (m_RctContent.localPosition.x,m_RctContent.localPosition.y);
 	}
 
 
