@@ -116,7 +116,7 @@ public static class PlayerPrefsManager
 	public static void DeleteAll( )
 	{
 		// Deletes only the keys for enum values 0 to 4; other members or other keys stay stored.
-		for ( int i = 0; i < 5; i++ )
+		for ( int i = 0; i < (int)ePlayerPrefsKey.Count; i++ )
 		{
 			PlayerPrefs.DeleteKey( ((ePlayerPrefsKey)i).ToString() );
 		}

@@ -1165,7 +1165,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 	/// 確認ポップアップ
 	/// </summary>
 	/// <returns></returns>
-	public static PopupCommonConfirmMessage ShowPopupCommonCustomeMessage(string title, string message, string message2 = null, int buttonType = 1, Action onCloseCallback = null, Action onYesCallback = null, int yesBtnType = 1)
+	public static PopupCommonConfirmMessage ShowPopupCommonCustomeMessage(string title, string message, string message2 = null, int buttonType = (int)PopupCommonConfirmMessage.eButtonType.NONE, Action onCloseCallback = null, Action onYesCallback = null, int yesBtnType = (int)PopupCommonConfirmMessage.eYesBtnType.RED)
 	{
 		PopupCommonConfirmMessage popup = null;
 
@@ -1216,7 +1216,7 @@ public class PopupManager : CommonBehaviour<PopupManager>
 	/// アプリ終了確認ポップアップ
 	/// </summary>
 	/// <returns></returns>
-	public static PopupCommonConfirmMessage ShowPopupAppExit(string title, string message, string message2 = null, int buttonType = 1, Action onCloseCallback = null, Action onYesCallback = null, int yesBtnType = 1)
+	public static PopupCommonConfirmMessage ShowPopupAppExit(string title, string message, string message2 = null, int buttonType = (int)PopupCommonConfirmMessage.eButtonType.NONE, Action onCloseCallback = null, Action onYesCallback = null, int yesBtnType = (int)PopupCommonConfirmMessage.eYesBtnType.RED)
 	{
 		PopupCommonConfirmMessage popup = null;
 

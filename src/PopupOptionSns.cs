@@ -195,7 +195,7 @@ public class PopupOptionSns : PopupBase
 	{
 		// Twitter, value 0, uses twitter_text and Line uses line_text. The text is a format string
 		// with the user ID as {0}.
-		string text = 0 == eId ? m_DataSns.twitter_text : m_DataSns.line_text;
+		string text = eSns.Twitter == eId ? m_DataSns.twitter_text : m_DataSns.line_text;
 		text = string.Format( text, Global.UserId );
 		int index = ( int )( eId );
 		bool is_already_send = false;

@@ -157,7 +157,7 @@ public class PresentBoxList : MonoBehaviour
 		m_eSort = E_SORT.eNewSort;
 
 		// タイトル
-		m_TxtTitle.text = GlobalText.GetText( TXT_ID_LISTMODE[1] );
+		m_TxtTitle.text = GlobalText.GetText( TXT_ID_LISTMODE[(int)E_LISTMODE.eLook] );
 
 		// 切り替えボタン
 		m_TxtNotReceive.text= GlobalText.GetText( TXT_ID_BTN_TAB_LIST );
@@ -483,7 +483,7 @@ public class PresentBoxList : MonoBehaviour
 		// eStone] gives "1,3".
 		if ( m_ePresentTpyeList.Contains( E_PRESENTTYPE.eAll ) )
 		{
-			return 0.ToString();
+			return ((int)E_PRESENTTYPE.eAll).ToString();
 		}
 
 		types = new StringBuilder();

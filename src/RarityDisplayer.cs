@@ -73,7 +73,7 @@ public class RarityDisplayer : MonoBehaviour {
             case MasterCardData.eCardRareColor.Blue: return eRarityColor.Blue;
             case MasterCardData.eCardRareColor.Collabo: return eRarityColor.Pink;
             default:
-                return (rarity >= 4) ? eRarityColor.Gold : eRarityColor.Silver;
+                return (rarity >= (int)Rarity.GOLD) ? eRarityColor.Gold : eRarityColor.Silver;
         }
     }
 

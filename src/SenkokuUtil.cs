@@ -329,13 +329,13 @@ public class SenkokuUtil
         {
             // Case values match eFriendType's use elsewhere: 1 follow, 2 followers, 3 mutual
             // friend; other values fall back to "follow".
-            case 3:
+            case (int)Configuration.eFriendType.MutalFollow:
                 followText = "friend";
                 break;
-            case 1:
+            case (int)Configuration.eFriendType.Follow:
                 followText = "follow";
                 break;
-            case 2:
+            case (int)Configuration.eFriendType.Follower:
                 followText = "followers";
                 break;
             default:

@@ -72,7 +72,7 @@ public class SkinShipCardStatusName : MonoBehaviour
             
             // Only EvolutionState 2 shows the extra attribute colour image; any other state hides
             // it.
-            if (cardParam.EvolutionState == 2)
+            if (cardParam.EvolutionState == (int)Configuration.eCardEvolutionState.EVOLVED)
             {
                 m_EvolutionColorImg.gameObject.SetActive(true);
                 m_EvolutionColorImg.SetSprite(m_CardUIAtlas, string.Format(TYPE_COLOR_NAME, SenkokuUtil.GetCardTypeName(mstCard.CardType)), false);

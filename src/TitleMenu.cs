@@ -149,7 +149,7 @@ public class TitleMenu : BaseMenu
                     {
                         // Message type 15 picks the title call line for the chosen character; if
                         // none matches, the default file name set above stays.
-                        if (titleMessages[i].CharaId == characd && titleMessages[i].MessageType == 15)
+                        if (titleMessages[i].CharaId == characd && titleMessages[i].MessageType == (int)MasterCharaMessageData.eMessageType.TITLE_CALL)
                         {
                             m_VoiceFileName = titleMessages[i].VoiceId;
                             break;
@@ -239,7 +239,7 @@ public class TitleMenu : BaseMenu
                 PopupManager.ShowPopupData(
                                         GlobalTextID.TITLE_BACKUP_LOAD_POPUP_TITLE,
                                         GlobalTextID.TITLE_BACKUP_LOAD_POPUP_CONTENT,
-                                        1, 1,
+                                        (int)PopupDataConfirm.eButtonType.BOTH, (int)PopupDataConfirm.eYesBtnType.RED,
                                         () =>
                                         {
                                             Global.GetPlayerConfigData().BakupUsrLoad((success) =>
@@ -253,7 +253,7 @@ public class TitleMenu : BaseMenu
                                                     PopupManager.ShowPopupData(
                                                                             GlobalTextID.TITLE_BACKUP_LOAD_FAILED_POPUP_TITLE,
                                                                             GlobalTextID.TITLE_BACKUP_LOAD_FAILED_POPUP_CONTENT,
-                                                                            2, 2,
+                                                                            (int)PopupDataConfirm.eButtonType.CENTER, (int)PopupDataConfirm.eYesBtnType.GREEN,
                                                                             () =>
                                                                             {
                                                                                 UserLogin.OpenUserRegistPopup(
@@ -375,7 +375,7 @@ public class TitleMenu : BaseMenu
 
         PopupManager.ShowPopupData(
             GlobalTextID.DATA_REPAIR_POPUP_TITLE, GlobalTextID.DATA_REPAIR_POPUP_CONTENT,
-             1, 1,
+             (int)PopupDataConfirm.eButtonType.BOTH, (int)PopupDataConfirm.eYesBtnType.RED,
              () =>
              {
                  // If the short download has never finished, it runs first so repair starts from

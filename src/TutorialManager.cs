@@ -1434,7 +1434,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
         // 先に進度を進める
         SetFirstProgress(eFirstProgress.DLEnd2);
 
-        DateDL(3, eMenu.MainMenu, null, _obj);
+        DateDL((int)DownloadManager.DLType.Short3, eMenu.MainMenu, null, _obj);
     }
 
     /*
@@ -2619,7 +2619,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
         {
             // Index 98 becomes tutorialNo 99, which SetSeccondProgress treats specially and never
             // calls back.
-            Instance.SetSeccondProgress((int)(MISSION_PROGRESS - 1), null);
+            Instance.SetSeccondProgress(MISSION_PROGRESS - 1, null);
             Instance.HideTouchGuard();
         });
     }
@@ -2636,7 +2636,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 
         ScreenManager.FadeOut(() => {
             Dictionary<string, object> _nextData = new Dictionary<string, object>();
-            _nextData["dlType"] = 4;
+            _nextData["dlType"] = (int)DownloadManager.DLType.Short4;
             _nextData["tipsType"] = DownloadMenu.eTipsType.Chara;
             UnitySceneManager.LoadScene(eScene.Download, _nextData, true);
         });

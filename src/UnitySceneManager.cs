@@ -31,9 +31,9 @@ public class UnitySceneManager : CommonBehaviour<UnitySceneManager>
 
 #region static変数
 	/// <summary>プレハブメニュー名リスト</summary>
-	private static string[] s_MenuPrefabNames = new string[54];
+	private static string[] s_MenuPrefabNames = new string[(int)eMenu.Length];
 	/// <summary>シーン名リスト</summary>
-	private static string[] s_SceneNames = new string[7];
+	private static string[] s_SceneNames = new string[(int)eScene.Length];
 	/// <summary>メニューリスト</summary>
 	private static List<BaseMenu> s_Menus = new List<BaseMenu>();
 	/// <summary>メニューログリスト</summary>

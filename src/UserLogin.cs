@@ -249,7 +249,7 @@ public class UserLogin
                 {
                     // Skipping the tutorial still tells the server tutorial step 102001, then runs
                     // the short download and goes to the main menu.
-                    TutorialManager.Init(102001, null, false);
+                    TutorialManager.Init((int)TutorialManager.eFirstProgress.OPMovie, null, false);
                     TutorialManager.Instance.CallTutorialApi(()=>
                     {
                         StartShortDL(() => {
@@ -346,7 +346,7 @@ public class UserLogin
 
     private static void StartTutorial()
     {
-        TutorialManager.Init(102001, null, false);
+        TutorialManager.Init((int)TutorialManager.eFirstProgress.OPMovie, null, false);
         TutorialManager.TutorialProcessRun(true);
     }
 
