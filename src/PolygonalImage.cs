@@ -80,9 +80,9 @@ public class PolygonalImage : PolygonalUIBase
 
             // Each triangle is ring vertex i, the center, then ring vertex i+1, forming one wedge
             // of the fan.
-            triangles[tri_idx + 0] = (int)(i) % vertices.Length;
-            triangles[tri_idx + 1] = (int)vtxCenterPos % vertices.Length;
-            triangles[tri_idx + 2] = (int)(i + 1) % vertices.Length;
+            triangles[tri_idx + 0] = i % vertices.Length;
+            triangles[tri_idx + 1] = vtxCenterPos % vertices.Length;
+            triangles[tri_idx + 2] = (i + 1) % vertices.Length;
             
             // The UV mirrors the vertex direction at half size, so the texture maps as a circle
             // inscribed in its square.

@@ -54,7 +54,7 @@ public class PopupADVReward : PopupBase
             StartCoroutine(ResourceLoad.LoadRewardTexture(_rewardList[dataIndex].reward_type_value, (Configuration.eRewardType)_rewardList[dataIndex].reward_type,
                     (uKey, resourceObj, sprite) =>
                     {
-                        GameObject go = GameObject.Instantiate(m_Item) as GameObject;
+                        GameObject go = GameObject.Instantiate(m_Item);
                         Util.Attach(m_ItemParent, go);
                         go.GetComponent<RewardItem>().Init
                             (

@@ -61,7 +61,7 @@ public class PopupAreaDetail : PopupBase
 		StartCoroutine(ResourceLoad.LoadRewardTexture(data.rewardData.reward_type_value, (Configuration.eRewardType)data.rewardData.reward_type,
 				(uKey, resourceObj, sprite) =>
 				{
-					GameObject go = GameObject.Instantiate(m_Item) as GameObject;
+					GameObject go = GameObject.Instantiate(m_Item);
 					Util.Attach(m_ItemParent, go);
 					go.GetComponent<RewardItem>().Init
 						(

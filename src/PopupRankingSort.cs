@@ -37,7 +37,7 @@ public class PopupRankingSort : PopupBase
         // リストを作成
         for (int i = 0; i < _ranking.sortList.Count; ++i)
         {
-            var tmpobj = (GameObject)Instantiate(m_ItemObj);
+            var tmpobj = Instantiate(m_ItemObj);
             Util.Attach(m_Grid.gameObject, tmpobj);
             // ほかに例外を作らなくてFIX できるので一言で済ませる
             tmpobj.GetComponent<MenuRankingSortItem>().Init(

@@ -74,7 +74,7 @@ public class PopupStillFilter : FilterPopupBase
 		for (int i = 0; i < armyIds.Length; i++)
 		{
 			var obj = Instantiate(this.m_UnionButton, this.m_UnionButtonParent, true);
-			obj.Init((int)(i + 1), armyName[i]);
+			obj.Init(i + 1, armyName[i]);
 		}
 		this.m_UnionButton.Init(0, GlobalText.GetText(GlobalTextID.COMMON_ALL_ARMY));
 

@@ -92,8 +92,7 @@ public class ResourceObj
 
     public AssetBundle GetAssetBundle( int nIdx = 0 )
     {
-        AssetBundle retAssetBundle = GetRes(nIdx) as AssetBundle;
-        return retAssetBundle;
+        return GetRes(nIdx) as AssetBundle;
     }
     public virtual int GetResCount() { return 0; }
     /// <summary>

@@ -325,7 +325,7 @@ public class StoryChara : MonoBehaviour
 		RectTransform tra = image.rectTransform;
 
 		if (_renderShow) {
-			image.texture = (Texture)_tex;
+			image.texture = _tex;
 			tra.sizeDelta = _size;
 			tra.anchoredPosition = RENDER_ANCHOR_POS;
 		}else {

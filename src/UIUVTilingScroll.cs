@@ -32,7 +32,7 @@ public class UIUVTilingScroll : MonoBehaviour
 		// UIの場合のみ軸マテリアルを持ち、プレハブに保持されているので、シーン出可能と止めたいタイミングで止めないと
 		// 残像が残る
 
-		Texture l_aTexture = (Texture)m_Material.GetTexture("_MainTex");
+		Texture l_aTexture = m_Material.GetTexture("_MainTex");
 
 		Vector2 l_aSize = this.GetComponent<RectTransform>().sizeDelta;
 		// Tiles the texture at one texel per unit, e.g. a 512x256 rect over a 256x256 texture

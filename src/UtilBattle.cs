@@ -214,8 +214,7 @@ public static class UtilBattle
 		float val = time * time * time + 1;
 		// endVal is used as the change added to startVal, not as the target: start 10 and endVal 5
 		// at the end of the period gives 15.
-		float lVAL = endVal * val + startVal;
-		return lVAL;
+		return endVal * val + startVal;
 	}
 
 	/// <summary>
@@ -235,8 +234,7 @@ public static class UtilBattle
 		float val = time * time * time * time * time + 1;
 		// Unlike the float overloads, this one treats endVal as the target position and
 		// interpolates toward it.
-		Vector3 lVAL = Vector3.Lerp(startVal, endVal, val);
-		return lVAL;
+		return Vector3.Lerp(startVal, endVal, val);
 	}
 
 	/// <summary>
@@ -253,8 +251,7 @@ public static class UtilBattle
 		time--;
 		float val = time * time * time * time * time + 1;
 		// As in the cubic version, endVal is the amount added to startVal and not the final value.
-		float lVAL = endVal * val + startVal;
-		return lVAL;
+		return endVal * val + startVal;
 	}
 
 	public static Vector3 Ease_Quintic_InOut(float time, Vector3 startVal, Vector3 endVal, float maxTime)
@@ -275,8 +272,7 @@ public static class UtilBattle
 
 		// valu runs 0..2 over the whole period, so it is halved to give Vector3.Lerp a 0..1
 		// factor that reaches endVal at maxTime.
-		Vector3 lVal_vec3 = Vector3.Lerp(startVal, endVal, valu / 2);
-		return lVal_vec3;
+		return Vector3.Lerp(startVal, endVal, valu / 2);
 	}
 
 	public static Vector3 Ease_Expo_Out(float time, Vector3 startVal, Vector3 endVal, float maxTime)
@@ -284,8 +280,7 @@ public static class UtilBattle
 		// 1 - 2^(-10t/maxTime) is 0 at time 0 and about 0.999 at maxTime, never exactly 1; Lerp
 		// clamps values past maxTime.
 		float val = -Mathf.Pow(2, -10 * (time) / maxTime) + 1;
-		Vector3 lVAL = Vector3.Lerp(startVal, endVal, val);
-		return lVAL;
+		return Vector3.Lerp(startVal, endVal, val);
 	}
 
 	/// <summary>
@@ -318,7 +313,7 @@ public static class UtilBattle
 		{
 			// Each load writes to its own slot, so callbacks finishing in any order still fill the
 			// right entries; the key is kept so the resource can be released later.
-			charaThumList[listIndex] = (Sprite)obj;
+			charaThumList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
@@ -331,7 +326,7 @@ public static class UtilBattle
 	{
 		corutineObj.StartCoroutine(ResourceLoad.LoadCardStatusTextrure(id, (key, resObj, obj) =>
 		{
-			charaCardList[listIndex] = (Sprite)obj;
+			charaCardList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
@@ -344,7 +339,7 @@ public static class UtilBattle
 	{
 		corutineObj.StartCoroutine(ResourceLoad.LoadCardStandTextrure(id, (key, resObj, obj) =>
 		{
-			charaCardList[listIndex] = (Sprite)obj;
+			charaCardList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
@@ -460,7 +455,7 @@ public static class UtilBattle
 	{
 		corutineObj.StartCoroutine(ResourceLoad.LoadEnemyCharaTexture(id, (key, resObj, obj) =>
 		{
-			charaList[listIndex] = (Sprite)obj;
+			charaList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
@@ -473,7 +468,7 @@ public static class UtilBattle
 	{
 		corutineObj.StartCoroutine(ResourceLoad.LoadEnemyCharaThumTexture(id, (key, resObj, obj) =>
 		{
-			charaThumList[listIndex] = (Sprite)obj;
+			charaThumList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
@@ -486,7 +481,7 @@ public static class UtilBattle
 	{
 		corutineObj.StartCoroutine(ResourceLoad.LoadEnemyCharaTexture(id, (key, resObj, obj) =>
 		{
-			charaList[listIndex] = (Sprite)obj;
+			charaList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
@@ -499,7 +494,7 @@ public static class UtilBattle
 	{
 		corutineObj.StartCoroutine(ResourceLoad.LoadEnemyCharaThumTexture(id, (key, resObj, obj) =>
 		{
-			charaThumList[listIndex] = (Sprite)obj;
+			charaThumList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
@@ -512,7 +507,7 @@ public static class UtilBattle
 	{
 		corutineObj.StartCoroutine(ResourceLoad.LoadBattleBgTexture(id, (key, resObj, obj) =>
 		{
-			bgList[listIndex] = (Sprite)obj;
+			bgList[listIndex] = obj;
 			resourceKeyList.Add(key);
 			endcallback();
 		}));
