@@ -387,7 +387,7 @@ public class UnitEditGroup : MonoBehaviour
         m_ReplaceIndex = item.index;
 
         var hash = new Dictionary<string, object>();
-        // Mended: CardSelectBase reads "type" as its eType; eMenu.UnitEdit (27) named no mode, so a picked card replaced nothing.
+        // CardSelectBase reads "type" as its CardSelectBase.eType, so the mode is passed as eType.UnitEdit.
         hash.Add("type", CardSelectBase.eType.UnitEdit);
         hash.Add("replace_card_id", m_EditingCards[m_ReplaceIndex].MstCardId);
         // 編集中のカードリストを渡します.
