@@ -21,11 +21,11 @@ public class AutoHide : AutoDestruct
             // reset before the checkers register again.
             this.gameObject.SetActive(false);
             this.count = 0;
-            AutoDestructChecker[] temps = GetComponents<AutoDestructChecker>();
-            for (int i = temps.Length - 1; i >= 0; i--)
+            AutoDestructChecker[] checkers = GetComponents<AutoDestructChecker>();
+            for (int i = checkers.Length - 1; i >= 0; i--)
             {
-                temps[i].SetAutoDestruct(this);
-                temps[i].AdTargetInit();
+                checkers[i].SetAutoDestruct(this);
+                checkers[i].AdTargetInit();
             }
         }
 

@@ -130,8 +130,8 @@ public class BattleChara : MonoBehaviour
 
 		// The gauge is created once and reused when Init runs again.
 		if (m_HpGauge == null) {
-			GameObject test_HPGauge = SingletonMonoBehaviour<BattleDataFactory>.Instance.CreateHPGauge(m_HpGaugeParentTrans, new Vector3(0, 0, 0));
-			m_HpGauge = test_HPGauge.GetComponent<BattleHPGauge>();
+			GameObject hpGaugeObj = SingletonMonoBehaviour<BattleDataFactory>.Instance.CreateHPGauge(m_HpGaugeParentTrans, new Vector3(0, 0, 0));
+			m_HpGauge = hpGaugeObj.GetComponent<BattleHPGauge>();
 		}
 		m_HpGauge.Init(NowHP, MaxHP);
 

@@ -296,12 +296,12 @@ public class BattleCutInDoubleAttack : BattleCutInBase
 	{
 		for (int i = 0; i < charaDataList.Count; i++)
 		{
-			RectTransform charaUitl = charaDataList[i].m_Chara.GetFormRectTrans();
+			RectTransform formRect = charaDataList[i].m_Chara.GetFormRectTrans();
 			RectTransform cutInImage = m_CutInDoubleAttack01.CharaImgs[i].GetComponent<RectTransform>();
 			RectTransform parent = charaDataList[i].m_Chara.gameObject.GetComponent<RectTransform>();
 
-			float x = (charaUitl.rect.width / 2 - (charaDataList[i].m_Eyepos.x - charaUitl.anchoredPosition3D.x)) * cutInImage.localScale.x;
-			float y = (charaDataList[i].m_Eyepos.y - charaUitl.anchoredPosition3D.y - charaUitl.rect.height / 2) * cutInImage.localScale.y;
+			float x = (formRect.rect.width / 2 - (charaDataList[i].m_Eyepos.x - formRect.anchoredPosition3D.x)) * cutInImage.localScale.x;
+			float y = (charaDataList[i].m_Eyepos.y - formRect.anchoredPosition3D.y - formRect.rect.height / 2) * cutInImage.localScale.y;
 			parent.anchoredPosition3D = new Vector3(x, y, 0.0f);
 			parent.localScale = m_CutInDoubleAttack01.CharaImgs[i].GetComponent<RectTransform>().localScale;
 		}

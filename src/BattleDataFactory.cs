@@ -177,12 +177,12 @@ public class BattleDataFactory : SingletonMonoBehaviour<BattleDataFactory> {
 	}
 
 	public RewardItem CreateRewardItem( Transform parentTrans, Vector3 localPosition ) {
-		GameObject dmgObj = CreateObj( m_RewardItemPref.gameObject, parentTrans, localPosition );
-		return dmgObj.GetComponent<RewardItem>();
+		GameObject itemObj = CreateObj( m_RewardItemPref.gameObject, parentTrans, localPosition );
+		return itemObj.GetComponent<RewardItem>();
 	}
 
 	public BattleResultBushoItem CreateResultBushoItem( Transform parentTrans, Vector3 localPosition ) {
-		GameObject dmgObj = CreateObj( m_ResultBushoItemPref.gameObject, parentTrans, localPosition );
-		return dmgObj.GetComponent<BattleResultBushoItem>();
+		GameObject itemObj = CreateObj( m_ResultBushoItemPref.gameObject, parentTrans, localPosition );
+		return itemObj.GetComponent<BattleResultBushoItem>();
 	}
 }

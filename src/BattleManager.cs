@@ -1142,7 +1142,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     //最初に開始する時はここから
     IEnumerator DirectingFirstStart(Action endCallback)
     {
-        int isCutInCount = 0;
+        int waitCount = 0;
 
         if (m_NowWaveNum == 0)
         {
@@ -1173,32 +1173,32 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 
             if (firstWaveData.unitskill_data_list.Count != 0)
 			{
-                isCutInCount++;
+                waitCount++;
                 // Unit-skill cut-ins run first for the player side and then for the enemy side,
                 // one after the other. The enemy side uses the PvP card list and sprites.
                 DirectingUnitSkill(m_battleData.userCardList, firstWaveData.unitskill_data_list, m_CharaCardSprList,
                     () =>
                     {
-                        isCutInCount--;
+                        waitCount--;
                     });
                 do
                 {
                     yield return null;
-                } while (isCutInCount > 0);
+                } while (waitCount > 0);
             }
 
             if (firstWaveData.enemy_unitskill_data_list.Count != 0)
 			{
-                isCutInCount++;
+                waitCount++;
                 DirectingUnitSkill(firstWaveData.pvp_enemy_card_data_list, firstWaveData.enemy_unitskill_data_list, m_PvPEnemyCardSprList,
                     () =>
                     {
-                        isCutInCount--;
+                        waitCount--;
                     });
                 do
                 {
                     yield return null;
-                } while (isCutInCount > 0);
+                } while (waitCount > 0);
             }
 
             if (m_BattleType == eBattleType.PvPBattle)
@@ -1210,11 +1210,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                 //UIスライド演出
                 m_BattleUIMgr.InitMove();
 
-                isCutInCount++;
+                waitCount++;
 
                 Action end = () =>
                 {
-                    isCutInCount--;
+                    waitCount--;
                 };
 
                 // The slide is called every frame until its end callback fires. Under auto-play
@@ -1225,7 +1225,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                     m_BattleUIMgr.SlideInPlayer(end, m_IsSkip);
                     if (!WaitSkipCheck())
                         yield return null;
-                } while (isCutInCount > 0);
+                } while (waitCount > 0);
             }
 
             // The battle menu and back key become usable only after the opening finishes.
@@ -1366,38 +1366,38 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     IEnumerator DirectingEnemyAppearZako()
     {
 
-        int isCutInCount = 0;
+        int waitCount = 0;
 
         //敵出現演出
         if (!WaitSkipCheck())
         {
-            isCutInCount++;
+            waitCount++;
 
 			Hashtable ht = new Hashtable();
 			ht.Add("battle_num", m_battleData.battle_wave[m_NowWaveNum].waveNo);
 
 			SingletonMonoBehaviour<BattleCutInManager>.Instance.StartCutIn(BattleCutInManager.eCutInType.EnemyAppear, ht, () =>
             {
-                isCutInCount--;
+                waitCount--;
             });
             do
             {
                 yield return null;
-            } while (isCutInCount > 0);
+            } while (waitCount > 0);
         }
 
         //雑魚の個数は可変
-        isCutInCount++;
+        waitCount++;
         // The enemy UI fades in and slides in together. The loop keeps calling the slide until its
         // callback fires, because the number of minor enemies varies.
         m_BattleUIMgr.InitMove();
         m_BattleUIMgr.FadeInEnemy(() => { }, m_IsSkip, 0);
         do
         {
-            m_BattleUIMgr.SlideInEnemy(()=> {isCutInCount--;}, m_IsSkip);
+            m_BattleUIMgr.SlideInEnemy(()=> {waitCount--;}, m_IsSkip);
             if (!WaitSkipCheck())
                 yield return null;
-        } while (isCutInCount > 0);
+        } while (waitCount > 0);
 
         //到着後ちょっと待ち
         if (!WaitSkipCheck())
@@ -1445,12 +1445,12 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     //ボス演出
     IEnumerator DirectingEnemyAppearBoss()
     {
-        int isCutInCount = 0;
+        int waitCount = 0;
 
         //ボス出現演出完了まで待機
         if (!WaitSkipCheck())
         {
-            isCutInCount++;
+            waitCount++;
 			// A random player character voices the boss appearance. The cut-in uses the first
 			// enemy sprite of the current wave as the boss image.
 			BattlePlayer bc = m_BtPlayerManager.GetRandomChara();
@@ -1462,7 +1462,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
             // ボスならアニメーションも可変に出来るようhashを使う
             SingletonMonoBehaviour<BattleCutInManager>.Instance.StartCutIn(BattleCutInManager.eCutInType.BossStart, ht, () =>
             {
-                isCutInCount--;
+                waitCount--;
             });
         }
 
@@ -1499,7 +1499,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
         {
             if (!WaitSkipCheck())
                 yield return null;
-        } while (isCutInCount > 0);
+        } while (waitCount > 0);
     }
 
     //ボス演出スキップ時
@@ -1529,12 +1529,12 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     //PvP開始演出
     IEnumerator DirectiongPvPStart()
     {
-        int isCutInCount = 0;
+        int waitCount = 0;
 
         //VS演出完了まで待機
         if (!WaitSkipCheck())
         {
-            isCutInCount++;
+            waitCount++;
 			Hashtable ht = new Hashtable();
 			ht.Add("chara", m_CharaObjList[0]);
 			ht.Add("chara_form", (int)0);
@@ -1545,12 +1545,12 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 
 			SingletonMonoBehaviour<BattleCutInManager>.Instance.StartCutIn(BattleCutInManager.eCutInType.PvPVS, ht, () =>
             {
-                isCutInCount--;
+                waitCount--;
             });
             do
             {
                 yield return null;
-            } while (isCutInCount > 0);
+            } while (waitCount > 0);
         }
 
         //UIスライド演出
@@ -1558,13 +1558,13 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
         
         // The counter is raised twice because the shared callback must fire once for the player
         // slide and once for the enemy slide before the loop ends.
-        isCutInCount++;
+        waitCount++;
         Action end = () =>
         {
-            isCutInCount--;
+            waitCount--;
         };
 
-        isCutInCount++;
+        waitCount++;
         m_BattleUIMgr.InitMove();
         m_BattleUIMgr.FadeInEnemy(() => { }, m_IsSkip, 0);
         do
@@ -1573,7 +1573,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
             m_BattleUIMgr.SlideInEnemy(end, m_IsSkip);
             if (!WaitSkipCheck())
                 yield return null;
-        } while (isCutInCount > 0);
+        } while (waitCount > 0);
 
         //到着後ちょっと待ち
         if (!WaitSkipCheck())
@@ -2274,24 +2274,24 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
     IEnumerator NextMoveUIOutEnemy()
     {
         m_BattleUIMgr.InitMove();
-        bool isCutIn = true;
+        bool isMoving = true;
 
         do
         {
-            m_BattleUIMgr.FadeOutEnemy(() => { isCutIn = false; }, m_IsSkip);
+            m_BattleUIMgr.FadeOutEnemy(() => { isMoving = false; }, m_IsSkip);
             yield return null;
-        } while (isCutIn == true);
+        } while (isMoving == true);
     }
 
     IEnumerator NextMoveUIInEnemy()
     {
-        bool isCutIn = true;
+        bool isMoving = true;
 
         do
         {
-            m_BattleUIMgr.MoveInEnemyUI(() => { isCutIn = false; }, m_IsSkip);
+            m_BattleUIMgr.MoveInEnemyUI(() => { isMoving = false; }, m_IsSkip);
             yield return null;
-        } while (isCutIn == true);
+        } while (isMoving == true);
     }
 
     //////LOSE
@@ -2795,12 +2795,12 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 			else
 			{
 				//リソース破棄後メニューに戻る
-				Dictionary<string, object> hashTest = new Dictionary<string, object>();
-				hashTest["type"] = (Configuration.eBattleType)m_battleData.questListType;
-				hashTest["area_id"] = m_battleData.areaID;
+				Dictionary<string, object> hash = new Dictionary<string, object>();
+				hash["type"] = (Configuration.eBattleType)m_battleData.questListType;
+				hash["area_id"] = m_battleData.areaID;
 		
                 //-メニューをステージ選択に誘導するとき
-				LoadMenuSceneAndAllReleaseResource(eMenu.MenuStageBattleSelect, hashTest);
+				LoadMenuSceneAndAllReleaseResource(eMenu.MenuStageBattleSelect, hash);
 			}
         }
 		else if (m_BattleType == eBattleType.PvPBattle)

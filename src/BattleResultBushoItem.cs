@@ -161,15 +161,15 @@ public class BattleResultBushoItem : MonoBehaviour
 
 
 		// At least 1 exp per frame, so a tiny gain or a very short frame still finishes.
-		uint fps = (uint)(m_fTimeAddExp * Time.deltaTime);
-		if (fps == 0)
+		uint addExp = (uint)(m_fTimeAddExp * Time.deltaTime);
+		if (addExp == 0)
 		{
-			fps = 1;
+			addExp = 1;
 		}
-		if (m_GetExp >= fps)
+		if (m_GetExp >= addExp)
 		{
-			m_NowExp += fps;
-			m_GetExp -= fps;
+			m_NowExp += addExp;
+			m_GetExp -= addExp;
 		}
 		else
 		{
@@ -266,10 +266,10 @@ public class BattleResultBushoItem : MonoBehaviour
 	}
 
 	//その人物の全必要レベルを返します。
-	private uint GetLevelTotalExp(uint nextLevel)
+	private uint GetLevelTotalExp(uint level)
 	{
 		List<MasterCardLevelData> all = MasterBase<MasterCardLevelData>.ToList();
-		MasterCardLevelData masterData = all.Find(x => ((int)x.CardRare == m_CardRare && x.CardLevel == nextLevel));
+		MasterCardLevelData masterData = all.Find(x => ((int)x.CardRare == m_CardRare && x.CardLevel == level));
 		if( masterData != null )
 		{
 			return masterData.TotalExp;

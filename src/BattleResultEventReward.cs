@@ -22,10 +22,10 @@ public class BattleResultEventReward : MonoBehaviour
 	/// </summary>
 	private const string CARD_NAME_FORMAT = "[{0}]{1}";
 
-	private BattleResultManager	m_BattleManager;
+	private BattleResultManager	m_ResultManager;
 
 	//--------------------------------------------
-	public void Init(List<Data_BattleEventReward> _reward_data_list, BattleResultManager _battleMana, Action _endCallback = null)
+	public void Init(List<Data_BattleEventReward> _reward_data_list, BattleResultManager _resultManager, Action _endCallback = null)
 	{
 		m_uKeyList = new List<ulong>();
 
@@ -33,7 +33,7 @@ public class BattleResultEventReward : MonoBehaviour
 
 		m_EndCallBack = _endCallback;
 
-		m_BattleManager = _battleMana;
+		m_ResultManager = _resultManager;
 
 		m_Popup.gameObject.SetActive(false);
 
@@ -48,7 +48,7 @@ public class BattleResultEventReward : MonoBehaviour
 		{
 			// Loads are started and not awaited; Disp may open a popup before its icon and name
 			// are filled in.
-			m_BattleManager.StartCoroutine(LoadReward(m_RewardDataList[i].reward, null));
+			m_ResultManager.StartCoroutine(LoadReward(m_RewardDataList[i].reward, null));
 		}
 	}
 

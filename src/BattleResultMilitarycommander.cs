@@ -79,7 +79,7 @@ public class BattleResultMilitarycommander : BattleResultBase
         if (m_ResultType == eResultType.GetEXP)
         {
             //数字を補完して見せる
-            bool results = true;
+            bool allFinished = true;
             for (int i = 0; i < m_BushoItemList.Count; i++)
             {
                 // An item's UpdateResult returning true means it is still counting, so any single
@@ -87,10 +87,10 @@ public class BattleResultMilitarycommander : BattleResultBase
                 bool result = m_BushoItemList[i].UpdateResult();
                 if (result)
                 {
-                    results = false;
+                    allFinished = false;
                 }
             }
-            if (results)
+            if (allFinished)
             {
                 SoundManager.StopSEGroup(59);
                 m_ResultType = eResultType.End;

@@ -424,11 +424,11 @@ public class BattleResultReward : BattleResultBase
     /// Returns cumulative experience for that level, or 0 when the table has no such level (e.g.
     /// level 0 or above the table).
     /// </summary>
-    uint GetLevelTotalExp(uint nextLevel)
+    uint GetLevelTotalExp(uint level)
     {
         // Copies the whole level table each call; called once or twice per level gained.
         var levels = MasterUserLevelData.ToList();
-        var data = levels.Find(x => x.UserLevel == nextLevel);
+        var data = levels.Find(x => x.UserLevel == level);
 
         if (data != null)
         {

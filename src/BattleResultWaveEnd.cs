@@ -56,8 +56,8 @@ public class BattleResultWaveEnd : MonoBehaviour
     // コルーチンハンドラ.
     private Coroutine m_Corou;
 
-	//Missonのクリアエフェクト
-	private GameObject m_MissonEff = null;
+	//ウェーブエンドの報酬エフェクト
+	private GameObject m_RewardEff = null;
     // 報酬アイテム
     private RewardData[] m_RewardDatas;
     // 報酬アイテムリスト
@@ -76,8 +76,8 @@ public class BattleResultWaveEnd : MonoBehaviour
         m_EndCallBack = endCallback;
 
 		//アイテム取得のエフェクト生成と非表示
-		m_MissonEff = BattleDataFactory.Instance.CreateWaveEndRewardEff(transform, Vector3.zero);
-		m_MissonEff.SetActive(false);
+		m_RewardEff = BattleDataFactory.Instance.CreateWaveEndRewardEff(transform, Vector3.zero);
+		m_RewardEff.SetActive(false);
 
         //リワードアイテムを格納
         m_RewardItemList = new List<GameObject>();
@@ -179,7 +179,7 @@ public class BattleResultWaveEnd : MonoBehaviour
 
 
 		//エフェクト発生
-		m_MissonEff.SetActive(true);
+		m_RewardEff.SetActive(true);
 
 		// アニメーション開始.
 		yield return StartCoroutine(

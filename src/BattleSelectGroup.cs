@@ -43,7 +43,7 @@ public class BattleSelectGroup : MonoBehaviour
 	/// <summary>
 	/// openingIndex holds this value while no stage is open.
 	/// </summary>
-	const int NULL_CHAPTER_INDEX = -1;
+	const int NULL_STAGE_INDEX = -1;
 
 	void Start() {
 		CommonUI.Show (CommonUI.eMenuType.Battle);
@@ -79,7 +79,7 @@ public class BattleSelectGroup : MonoBehaviour
         }
 
         m_StageButtonGroup.ResetChildReference();
-		openingIndex = NULL_CHAPTER_INDEX;
+		openingIndex = NULL_STAGE_INDEX;
 	}
 
     public System.Collections.IEnumerator InitOpenStage(int _openNum)
@@ -120,11 +120,11 @@ public class BattleSelectGroup : MonoBehaviour
 				SoundManager.PlaySE (1u, false);
 			}
 			openingIndex = index;
-			m_AnimCoroutine = StartCoroutine(ShowStoryCoroutine(m_Items[index]));
+			m_AnimCoroutine = StartCoroutine(ShowQuestCoroutine(m_Items[index]));
 		}
 	}
 
-	System.Collections.IEnumerator ShowStoryCoroutine(StageSelectItem item) {
+	System.Collections.IEnumerator ShowQuestCoroutine(StageSelectItem item) {
 		RectTransform questRect = m_QuestGroup.rectTransform;
 		if (m_OpeningItem != null) {
 			// The shared quest panel is hidden and the previously open item shrunk before the
@@ -143,13 +143,13 @@ public class BattleSelectGroup : MonoBehaviour
 	}
 
 	public YieldInstruction CloseQuest() {
-        if (openingIndex == NULL_CHAPTER_INDEX) {
+        if (openingIndex == NULL_STAGE_INDEX) {
 			return null;
 		}
 		if(m_AnimCoroutine != null) StopCoroutine(m_AnimCoroutine);
 		// openingIndex must be read before it is reset on the next line.
 		m_AnimCoroutine = StartCoroutine(CloseQuestCoroutine(m_Items[openingIndex]));
-        openingIndex = NULL_CHAPTER_INDEX;
+        openingIndex = NULL_STAGE_INDEX;
 		return m_AnimCoroutine;
 	}
 

@@ -165,15 +165,15 @@ public class Boot : MonoBehaviour
 			FileManager.DeleteFile( tokenPath );
 		}
 
-		string connectToken = Util.MakeDocumentPath( Configuration.CONNECT_SAVE_FILE_NAME );
-		if( FileManager.IsFileExists( connectToken ) ) {
-			FileManager.DeleteFile( connectToken );
+		string connectPath = Util.MakeDocumentPath( Configuration.CONNECT_SAVE_FILE_NAME );
+		if( FileManager.IsFileExists( connectPath ) ) {
+			FileManager.DeleteFile( connectPath );
 		}
 
-		string serverToken = Util.MakeDocumentPath( Configuration.SERVER_CONFIG_SAVE_FILE_NAME );
-		if (FileManager.IsFileExists(serverToken))
+		string serverConfigPath = Util.MakeDocumentPath( Configuration.SERVER_CONFIG_SAVE_FILE_NAME );
+		if (FileManager.IsFileExists(serverConfigPath))
 		{
-			FileManager.DeleteFile(serverToken);
+			FileManager.DeleteFile(serverConfigPath);
 		}
 		
 		PlayerPrefsManager.DeleteAll();

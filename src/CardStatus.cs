@@ -608,8 +608,8 @@ public class CardStatus : BaseMenu
 
         // m_IsCardEvolution was just flipped, so this picks the illustrator for the form now
         // shown.
-        MasterCardData n = MasterBase<MasterCardData>.Get((m_IsCardEvolution ? m_AfterEvolvedCardId : m_BeforeEvolvedCardId).ToString());
-        setIllustrator(n != null ? n.Illustrator : string.Empty);
+        MasterCardData mstCard = MasterBase<MasterCardData>.Get((m_IsCardEvolution ? m_AfterEvolvedCardId : m_BeforeEvolvedCardId).ToString());
+        setIllustrator(mstCard != null ? mstCard.Illustrator : string.Empty);
     }
 
     /// <summary>

@@ -244,7 +244,7 @@ public class ChapterSelectGroup : MonoBehaviour
 			m_ButtonGroup.ResetChildReference();
 		}
 
-		int activeItemCount = 0;
+		int lastVisibleIndex = 0;
 		for( int i=0; i<m_Items.Count; i++ )
 		{
 			if( i < mainStory.chapter.Count )
@@ -266,7 +266,7 @@ public class ChapterSelectGroup : MonoBehaviour
 					m_Items[i].Init(pageIndex,i,sprite );
 					// Ends at the last visible chapter, which opens by default; 0 if none are
 					// visible.
-					activeItemCount = i;
+					lastVisibleIndex = i;
 				}
 				else
 				{
@@ -279,7 +279,7 @@ public class ChapterSelectGroup : MonoBehaviour
 			}
 		}
 
-		ShowStory(activeItemCount);
+		ShowStory(lastVisibleIndex);
 
 		StartCoroutine( ResetScrollCoroutine() );
 	}

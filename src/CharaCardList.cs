@@ -80,15 +80,15 @@ public class CharaCardList : PagingListBase<CardInfo>
 
 		// アルバムカード情報を取得
 		var param = m_CardIDAlbums.FirstOrDefault(p => p.mstCardID == m_CardIDAlbums[index].mstCardID);
-		uint addcount = 0;
+		uint mstCardId = 0;
 		bool isAlbum = false;
 		if (param != null) {
-			addcount = param.mstCardID;
+			mstCardId = param.mstCardID;
 			isAlbum = param.isAlbum;
 		}
 
 		// 再描画がない場合は抜ける
-		if (item.cardId == addcount && item.isInitialized) {
+		if (item.cardId == mstCardId && item.isInitialized) {
 			onFinish();
 			yield break;
 		}
@@ -99,7 +99,7 @@ public class CharaCardList : PagingListBase<CardInfo>
 			item.CardImageResourceRelease();
 		}
 
-		var mstCard = MasterBase<MasterCardData>.Get(addcount.ToString());
+		var mstCard = MasterBase<MasterCardData>.Get(mstCardId.ToString());
 		int evoState = 0;
 		// Cards whose master data has a nonzero EvolutionType are shown in evolution state 2; all
 		// others use 0.
@@ -108,7 +108,7 @@ public class CharaCardList : PagingListBase<CardInfo>
 		}
 
 		// ここもリスト側からアイコンの取得を依頼
-		yield return item.InitSetCoroutine(addcount, evoState);
+		yield return item.InitSetCoroutine(mstCardId, evoState);
 		
 		// クリック時に呼ばれるコールバックメソッドを追加
 		item.SetClickCallback(m_OnCardSelect);
