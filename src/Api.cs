@@ -249,7 +249,7 @@ public class Api : SingletonMonoBehaviour<Api>
 						StartCoroutine(apiFailed(code, result
 							, () => {
 								DataBase data2 = new DataBase(result);
-								if (data2.getValue<int>("retryFlag") == (int)1)
+								if (data2.getValue<int>("retryFlag") == 1)
 								{
 									// Retries only when the server marks the error retryable,
 									// decrementing the count; with the default of 3 a request is

@@ -165,7 +165,7 @@ public class BattleCardDeck : MonoBehaviour
 			if (m_ThumList.Count <= 5) {
 				// A clone of slot 0 carries whatever state slot 0 last had, so it must be fully
 				// reinitialised just below.
-				GameObject thumFriend = UnityEngine.Object.Instantiate (m_ThumList [0].gameObject) as GameObject;
+				GameObject thumFriend = UnityEngine.Object.Instantiate (m_ThumList [0].gameObject);
 				Util.Attach (m_ThumParent, thumFriend.transform);
 				BattleCardThum thum = thumFriend.GetComponent<BattleCardThum> ();
 				m_ThumList.Add (thum);

@@ -139,7 +139,7 @@ public class BattleChara : MonoBehaviour
 		m_damageCrackImage.gameObject.SetActive(false);
 
 		// ダメージEFF生成
-		m_damageEff = GameObject.Instantiate(m_damageEffPref) as GameObject;
+		m_damageEff = GameObject.Instantiate(m_damageEffPref);
 
 		Transform cachedTransform = m_damageEff.transform;
 		cachedTransform.SetParent(transform);
@@ -148,7 +148,7 @@ public class BattleChara : MonoBehaviour
 		m_damageEff.SetActive(false);
 
 		// 回復グラスEFF生成
-		m_HealGlassEff = GameObject.Instantiate(m_HealGlassEffPref) as GameObject;
+		m_HealGlassEff = GameObject.Instantiate(m_HealGlassEffPref);
 
 		Transform cachedTransformHealGlass = m_HealGlassEff.transform;
 		cachedTransformHealGlass.SetParent(transform);

@@ -211,7 +211,7 @@ public class BattleCutInBossStart : BattleCutInBase
 	{
 		base.FirstInitialize();
 
-		m_CutInChild = (GameObject.Instantiate(m_CutInBossPref) as GameObject).GetComponent<CutInChild>();
+		m_CutInChild = GameObject.Instantiate(m_CutInBossPref).GetComponent<CutInChild>();
 		UtilBattle.AttachObject(m_CutInChild.gameObject, this.transform);
 	}
 	//処理

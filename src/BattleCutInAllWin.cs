@@ -29,7 +29,7 @@ public class BattleCutInAllWin : BattleCutInBase
 		base.FirstInitialize();
 		
 		// One child cut-in is made per instance and reused across runs.
-		m_CutInChild = (GameObject.Instantiate(m_CutInWinPref) as GameObject).GetComponent<CutInChild>();
+		m_CutInChild = GameObject.Instantiate(m_CutInWinPref).GetComponent<CutInChild>();
 		UtilBattle.AttachObject(m_CutInChild.gameObject, this.transform);
 		m_CutInChild.transform.localPosition = new Vector3(302.5f, 0, 0);
 	}

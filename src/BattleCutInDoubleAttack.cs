@@ -125,7 +125,7 @@ public class BattleCutInDoubleAttack : BattleCutInBase
 	
 	CutInChild CreateEffect( CutInChild effPref )
 	{
-		CutInChild cutIn = (CutInChild)GameObject.Instantiate( effPref );
+		CutInChild cutIn = GameObject.Instantiate( effPref );
 
 		Util.Attach(gameObject, cutIn.gameObject);
 		cutIn.SetActive(false);

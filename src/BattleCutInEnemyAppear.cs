@@ -19,7 +19,7 @@ public class BattleCutInEnemyAppear : BattleCutInBase
 	{
 		base.FirstInitialize();
 
-		GameObject eff = (GameObject)GameObject.Instantiate(m_CutInEnemyApperPref);
+		GameObject eff = GameObject.Instantiate(m_CutInEnemyApperPref);
 		m_CutInChild = eff.GetComponent<CutInChild>();
 		UtilBattle.AttachObject(m_CutInChild.gameObject, this.transform);
 	}

@@ -27,7 +27,7 @@ public class BattleCutInEvoRaidAppear : BattleCutInBase
 		int raid_type = (int)hash["raid_boss_type"];
 
 		// A new instance is created on every Initialize and never destroyed here.
-		GameObject eff = (GameObject)GameObject.Instantiate(m_CutInRaidApperPref);
+		GameObject eff = GameObject.Instantiate(m_CutInRaidApperPref);
 		m_Animator = eff.GetComponent<Animator>();
 		UtilBattle.AttachObject(m_Animator.gameObject, this.transform);
 		m_CutInChild = m_Animator.gameObject.GetComponent<CutInChild>();

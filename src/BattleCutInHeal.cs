@@ -238,7 +238,7 @@ public class BattleCutInHeal : BattleCutInBase
 		//背景フェードイン
 		yield return StartCoroutine(UtilBattle.ChangeValue(0, 1, 0.3f, (alpha) =>
 		{
-			m_BackGroundGroup.alpha = (float)alpha;
+			m_BackGroundGroup.alpha = alpha;
 		}));
 
 		m_CutInChild.disp(false);
@@ -454,7 +454,7 @@ public class BattleCutInHeal : BattleCutInBase
 		StartCoroutine(Move(m_CharaParentGroup.gameObject, new Vector3(0f, 0f, 0f), new Vector3(-302.5f, 0f, 0f), 0.5f));
 		yield return StartCoroutine(UtilBattle.ChangeValue(1f, 0f, 0.5f, (alpha) =>
 		{
-			m_CharaParentGroup.alpha = (float)alpha;
+			m_CharaParentGroup.alpha = alpha;
 		}));
 
 		// 非表示
@@ -484,7 +484,7 @@ public class BattleCutInHeal : BattleCutInBase
 
 		yield return StartCoroutine(UtilBattle.ChangeValue(1f, 0f, 0.2f, (alpha) =>
 		{
-			m_CharaParentGroup.alpha = (float)alpha;
+			m_CharaParentGroup.alpha = alpha;
 		}));
 
 		// 非表示

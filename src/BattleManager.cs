@@ -1537,11 +1537,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
             waitCount++;
 			Hashtable ht = new Hashtable();
 			ht.Add("chara", m_CharaObjList[0]);
-			ht.Add("chara_form", (int)0);
-			ht.Add("chara_face", (int)0);
+			ht.Add("chara_form", 0);
+			ht.Add("chara_face", 0);
 			ht.Add("vsChara", m_PvPEnemyCharaObjList[0]);
-			ht.Add("vsChara_form", (int)0);
-			ht.Add("vsChara_face", (int)0);
+			ht.Add("vsChara_form", 0);
+			ht.Add("vsChara_face", 0);
 
 			SingletonMonoBehaviour<BattleCutInManager>.Instance.StartCutIn(BattleCutInManager.eCutInType.PvPVS, ht, () =>
             {

@@ -120,7 +120,7 @@ public class BattleResultManager : MonoBehaviour
 	private BattleResultBase CreateResultObj(BattleResultBase pref)
 	{
 		//オブジェクト生成
-		BattleResultBase prefObj = GameObject.Instantiate(pref) as BattleResultBase;
+		BattleResultBase prefObj = GameObject.Instantiate(pref);
 		prefObj.transform.SetParent(m_ResultObjParent);
 		prefObj.transform.localPosition = new Vector3(0f, 0f, 0f);
 		prefObj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -211,7 +211,7 @@ public class BattleResultManager : MonoBehaviour
 		case eResultMode.Reward:
 			if(m_BattleResult.btr_userInfo != null)
 			{
-				battleResult = (BattleResultBase)m_Reward;
+				battleResult = m_Reward;
 				((BattleResultReward)battleResult).RctTapImage = m_TapImageRect;
 			}
 			break;

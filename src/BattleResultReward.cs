@@ -184,20 +184,20 @@ public class BattleResultReward : BattleResultBase
 
         if (m_UserlevelEffPref != null)
         {
-            m_UserlevelEff = Instantiate(m_UserlevelEffPref) as GameObject;
+            m_UserlevelEff = Instantiate(m_UserlevelEffPref);
             UtilBattle.AttachObject(m_UserlevelEff, m_LvTrans);
             m_UserlevelEff.SetActive(false);
         }
 
         if (m_RankupEffPref != null)
         {
-            m_RankupEff = Instantiate(m_RankupEffPref) as GameObject;
+            m_RankupEff = Instantiate(m_RankupEffPref);
             UtilBattle.AttachObject(m_RankupEff, m_RankUpTrans);
         }
 
         if (m_RankupMoonEffPref != null)
         {
-            m_RankupMoonEff = Instantiate(m_RankupMoonEffPref) as GameObject;
+            m_RankupMoonEff = Instantiate(m_RankupMoonEffPref);
             UtilBattle.AttachObject(m_RankupMoonEff, m_RankUpMoonTrans);
         }
 
@@ -206,11 +206,11 @@ public class BattleResultReward : BattleResultBase
         // there are none, which later steps use to skip that step.
         if (stageRewardData != null)
         {
-            m_StageRewardObj = Instantiate(m_StageRewardPref) as BattleResultAreaReward;
+            m_StageRewardObj = Instantiate(m_StageRewardPref);
             UtilBattle.AttachObject(m_StageRewardObj.gameObject, transform);
             m_StageRewardObj.Hide();
 
-            m_StageRewardPopup = Instantiate(m_StageRewardPopupPref) as BattleResultAreaRewardPopup;
+            m_StageRewardPopup = Instantiate(m_StageRewardPopupPref);
             m_StageRewardPopup.Init(stageRewardData, OnTap);
             UtilBattle.AttachObject(m_StageRewardPopup.gameObject, m_StageRewardObj.ObjParent);
         }

@@ -69,7 +69,7 @@ public class BattleSelectGroup : MonoBehaviour
 
         for (int i = 0; i < questList.Count; i++) {
             // クエスト項目作成
-            StageSelectItem item = (StageSelectItem)Instantiate(m_StageSelectPref);
+            StageSelectItem item = Instantiate(m_StageSelectPref);
 			item.transform.SetParent(m_ScrollRect.content.transform);
 			item.transform.localPosition = new Vector3(0, 0, 0);
 			item.transform.localScale = new Vector3(1, 1, 1);

@@ -225,10 +225,10 @@ public class CardStatus : BaseMenu
             // m_TargetUserId is set only on this path; it stays zero otherwise, which affects the
             // lock button visibility check later.
             m_TargetUserId = (uint)hash["targetUserId"];
-            Api.Request("card/cardDetail", data, (System.Action<object>)((object result) =>
+            Api.Request("card/cardDetail", data, (object result) =>
             {
                 GetCardStatusSuccess(result);
-            }), (System.Func<IEnumerator>)GetCardStatusFaild, true);
+            }, GetCardStatusFaild, true);
         }
     }
 
@@ -291,7 +291,7 @@ public class CardStatus : BaseMenu
             m_CardZoomSideBar.transform.SetParent(CommonUI.GetFrontRoot(), false);
             m_CardZoomSideBar.SetActive(false);
             // カード情報生成
-            GameObject cardInfoObj = (GameObject)Instantiate(m_PrefabCardInfo);
+            GameObject cardInfoObj = Instantiate(m_PrefabCardInfo);
             if (cardInfoObj.GetComponent<CardInfo>() != null)
             {
                 m_CardInfo = cardInfoObj.GetComponent<CardInfo>();
@@ -318,18 +318,18 @@ public class CardStatus : BaseMenu
             });
 
             // カードロック画像の生成
-            m_CardLockIcon = (GameObject)Instantiate(m_PrefabCardLockIcon);
+            m_CardLockIcon = Instantiate(m_PrefabCardLockIcon);
             m_CardLockIcon.transform.SetParent(CommonUI.GetFrontRoot(), false);
             m_CardLockIcon.transform.localPosition = CARDINFO_LOCK_ICON_OBJ_POS;
             m_CardLockIcon.transform.localScale = Vector3.one;
 
             // カードズーム時背景カバーの生成
-            m_CardZoomCover = (GameObject)Instantiate(m_PrefabZoomCover);
+            m_CardZoomCover = Instantiate(m_PrefabZoomCover);
             m_CardZoomCover.transform.SetParent(CommonUI.GetFrontRoot(), false);
             m_CardZoomCover.SetActive(false);
 
             // カードズーム時タップガードの生成
-            m_CardZoomTapGuard = (GameObject)Instantiate(m_PrefabCardZoomTapGuard);
+            m_CardZoomTapGuard = Instantiate(m_PrefabCardZoomTapGuard);
             m_CardZoomTapGuard.transform.SetParent(CommonUI.GetFrontRoot(), false);
             // The tap guard covers the screen while zoomed; tapping it advances the zoom state
             // machine.
@@ -642,12 +642,12 @@ public class CardStatus : BaseMenu
         data.Add("mstCardID", m_MstCardId);
         ScreenManager.touchGuardEnable = true;
         // There is no failure callback, so touchGuardEnable is turned back off only on success.
-        Api.Request("album/releaseAlbum", data, (System.Action<object>)((object _) =>
+        Api.Request("album/releaseAlbum", data, (object _) =>
         {
             ScreenManager.touchGuardEnable = false;
             AlbumRequester.DeleteCache();
             m_LockOrRemoveSwitch.isOn = false;
-        }), null);
+        }, null);
     }
 
     /// <summary>
@@ -679,10 +679,10 @@ public class CardStatus : BaseMenu
         Hashtable data = new Hashtable();
         data.Add("userID", Global.UserId);
         data.Add("mstCardID", m_MstCardId);
-        Api.Request("card/cardLock", data, (System.Action<object>)((object result) =>
+        Api.Request("card/cardLock", data, (object result) =>
         {
             ApiCardLockSuccess(result);
-        }), (System.Func<IEnumerator>)ApiCardLockFaild, true);
+        }, ApiCardLockFaild, true);
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ public class CardStoryMiniIconsController : MonoBehaviour {
 
 	public void AddIcon(Sprite sprite)
 	{
-		CardStoryMiniIcon icon = Object.Instantiate(m_MiniIcon) as CardStoryMiniIcon;
+		CardStoryMiniIcon icon = Object.Instantiate(m_MiniIcon);
 		icon.transform.SetParent(m_MiniIcon.transform.parent,false);
 		icon.SetSprite(sprite);
 		icon.gameObject.SetActive(true);

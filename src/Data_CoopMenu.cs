@@ -62,7 +62,7 @@ public class EventRaidData
             this.rule_image = new List<string>();
             // Each split part of rule_image becomes one entry; rule_image stays null when the key
             // is absent.
-            data.GetSplitCodes("rule_image", (System.Action<System.String>)delegate(System.String st) { rule_image.Add(st); });
+            data.GetSplitCodes("rule_image", delegate(System.String st) { rule_image.Add(st); });
         }
 
         this.start_time = data.getValue<DateTime>("start_time");
