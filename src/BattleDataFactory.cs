@@ -48,25 +48,21 @@ public class BattleDataFactory : SingletonMonoBehaviour<BattleDataFactory> {
 	public BattlePlayer CreateBattlePlayerObj( Vector3 anchoredPosition3D ) {
 		// GetComponent returns null if the prefab lacks the expected component, so each prefab
 		// must carry the matching script.
-		BattlePlayer obj = CreateCharaObj( fieldPlayerTrans, anchoredPosition3D, eCharaType.Player ).GetComponent<BattlePlayer>();
-
-		return obj;
+		return CreateCharaObj( fieldPlayerTrans, anchoredPosition3D, eCharaType.Player ).GetComponent<BattlePlayer>();
 	}
 
 	/// <summary>
 	/// 敵側のキャラのオブジェクト生成のみ
 	/// </summary>
 	public BattleEnemy CreateBattleEnemyObj( Vector3 anchoredPosition3D ) {
-		BattleEnemy obj = CreateCharaObj( fieldEnemyTrans, anchoredPosition3D, eCharaType.Enemy ).GetComponent<BattleEnemy>();
-		return obj;
+		return CreateCharaObj( fieldEnemyTrans, anchoredPosition3D, eCharaType.Enemy ).GetComponent<BattleEnemy>();
 	}
 
 	/// <summary>
 	/// PvPの敵側のキャラのオブジェクト生成のみ
 	/// </summary>
 	public BattlePvPEnemy CreateBattlePvPEnemyObj( Vector3 anchoredPosition3D ) {
-		BattlePvPEnemy obj = CreateCharaObj( fieldEnemyTrans, anchoredPosition3D, eCharaType.PvPEnemy ).GetComponent<BattlePvPEnemy>();
-		return obj;
+		return CreateCharaObj( fieldEnemyTrans, anchoredPosition3D, eCharaType.PvPEnemy ).GetComponent<BattlePvPEnemy>();
 	}
 
 	/// <summary>

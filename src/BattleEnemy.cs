@@ -63,7 +63,6 @@ public class BattleEnemy : BattleChara {
 	/// criticalType is ignored; every enemy attack uses the AtkOther sound.
 	/// </summary>
 	public uint GetAtkSeNo( uint criticalType ) {
-		uint seNo = ( uint )BattleConfig.eSeNo.AtkOther;
-		return seNo;
+		return ( uint )BattleConfig.eSeNo.AtkOther;
 	}
 }

@@ -427,9 +427,7 @@ public static class ClassExtension
 	public static int GetByteNum(this string str)
 	{
 		Encoding encoding = Encoding.GetEncoding("UTF-8");
-		int count = 0;
-		count = encoding.GetByteCount(str);
-		return count;   
+		return encoding.GetByteCount(str);
 	}
 
 	/// <summary>

@@ -68,9 +68,7 @@ public class Configuration
 	/// <summary>アプリバージョン取得</summary>
 	public static string GetAppVersion()
 	{
-		string version = "0.0.0";
-		version = Application.version;
-		return version;
+		return Application.version;
 	}
 
 	// PointType
