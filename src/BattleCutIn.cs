@@ -253,7 +253,7 @@ public class BattleCutInBossStart : BattleCutInBase
 
 		yield return UtilBattle.CreateWaitForSeconds(1.5f);
 
-		SoundManager.PlaySE(21);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.FormidableEnemy02);
 		bool endFlag = false;
 		// The child is checked only after the 1.5 s wait and the sound, and End runs once it
 		// reports completion.

@@ -94,7 +94,7 @@ public class BattleCutInAllWin : BattleCutInBase
 		UtilBattle.PlayVoice(BattleConfig.eBattleVoiceType.Win, m_CharaID);
 
 		m_CutInChild.disp(false);
-		SoundManager.PlaySE(22);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.Win);
 
 		//ここで待機
 		yield return UtilBattle.CreateWaitForSeconds(3f);

@@ -193,7 +193,7 @@ public class BattleCutInDoubleAttack : BattleCutInBase
 		m_CutInDoubleAttack01.disp(false);
 
 		//２回攻撃SE１
-		SoundManager.PlaySE(96u);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.DoubleAttackEye);
 
 		//ＣＶ演出追加
 		UtilBattle.PlayVoice(BattleConfig.eBattleVoiceType.DoubleAtk_First, charaDataList[ CONST_FIRST_INDEX ].m_CharaId, () => 

@@ -54,7 +54,7 @@ public class BattleCutInEnemyAppear : BattleCutInBase
 	{
 		m_CutInChild.disp(false);
 
-		SoundManager.PlaySE(19u);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.EnemyAppear);
 
 		bool endFlag = false;
 		do

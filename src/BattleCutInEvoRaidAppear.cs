@@ -59,8 +59,8 @@ public class BattleCutInEvoRaidAppear : BattleCutInBase
 
 	protected override IEnumerator TimeLine()
 	{
-		SoundManager.PlayJingle(5u);
-		SoundManager.PlaySE(1021u);
+		SoundManager.PlayJingle((uint)BattleConfig.eJingleNo.RaidBossAppear);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.RaidBossAppear);
 
 		m_Animator.gameObject.SetActive(true);
 

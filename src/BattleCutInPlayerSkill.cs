@@ -189,7 +189,7 @@ public class BattleCutInPlayerSkill : BattleCutInBase {
 		}));
 
 		// SE再生
-		SoundManager.PlaySE(27);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.SkillStart);
 
 		yield return UtilBattle.CreateWaitForSeconds(0.51f);
 
@@ -210,7 +210,7 @@ public class BattleCutInPlayerSkill : BattleCutInBase {
 		yield return UtilBattle.CreateWaitForSeconds(0.2f);
 
 		// SE再生
-		SoundManager.PlaySE(28);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.SkillNameDisp);
 
 		// アイコンスキルエフェクトを非表示
 		m_IconSkillEff.SetActive(false);

@@ -81,11 +81,11 @@ public class BattleCutInPvPVS : BattleCutInBase {
 		// Sound effects 1001 and 1002 are timed to the animation, at 0.5 and 0.83 seconds.
 		yield return new WaitForSeconds(0.5f);
 
-        SoundManager.PlaySE(1001);
+        SoundManager.PlaySE((uint)BattleConfig.eSeNo.PvPStart01);
 
         yield return new WaitForSeconds(0.33f);
 
-		SoundManager.PlaySE(1002);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.PvPStart02);
 
 		bool endFlag = false;
         do

@@ -53,8 +53,8 @@ public class BattleCutInRaidAppear : BattleCutInBase {
     // 進行処理
     protected override IEnumerator TimeLine() {
         // サウンド
-        SoundManager.PlayJingle( 5 );
-		SoundManager.PlaySE( 1021 );
+        SoundManager.PlayJingle( (uint)BattleConfig.eJingleNo.RaidBossAppear );
+		SoundManager.PlaySE( (uint)BattleConfig.eSeNo.RaidBossAppear );
 
 		m_Animator.gameObject.SetActive(true);
 

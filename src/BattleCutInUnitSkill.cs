@@ -153,7 +153,7 @@ public class BattleCutInUnitSkill : BattleCutInBase {
 		do {
 			yield return null;
 		} while (moveCount > 0);
-		SoundManager.PlaySE(25u, false);
+		SoundManager.PlaySE((uint)BattleConfig.eSeNo.UnitSkillCardAllIn, false);
 
 		yield return UtilBattle.CreateWaitForSeconds(0.03f);
 
@@ -210,7 +210,7 @@ public class BattleCutInUnitSkill : BattleCutInBase {
 			// Turning it off and on again restarts its animation for each skill.
 			m_CutInSkillNameEff.SetActive(false);
 			m_CutInSkillNameEff.SetActive(true);
-			SoundManager.PlaySE(26u, false);
+			SoundManager.PlaySE((uint)BattleConfig.eSeNo.UnitSkillDispSkillName, false);
 
 			UtilBattle.PlayVoice(unitSkillVoiceType, voiceCharaId);
 

@@ -2258,7 +2258,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 		hash.Add("charaID", chara.CharaId);
         hash.Add("skip", skipFlag); // 敵停止が復活するため
 
-		SoundManager.PlayJingle(2u); // SE勝利演出
+		SoundManager.PlayJingle((uint)BattleConfig.eJingleNo.BattleWin); // SE勝利演出
 		SingletonMonoBehaviour<BattleCutInManager>.Instance.StartCutIn(BattleCutInManager.eCutInType.AllWin, hash, () =>
 			{
 				isCutIn = false;
@@ -2312,7 +2312,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
 
         InputManager.BackKeyEventLock(true);
 
-		SoundManager.PlayJingle(3u); // 敗北演出SE
+		SoundManager.PlayJingle((uint)BattleConfig.eJingleNo.BattleLose); // 敗北演出SE
 		SingletonMonoBehaviour<BattleCutInManager>.Instance.StartCutIn(BattleCutInManager.eCutInType.Lose, null, () =>
         {
             // Stage losses offer a continue, showing the loss tutorial first if it has not been
@@ -2634,7 +2634,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>
                 // the result screen initializes.
                 if (ScreenManager.fadeState == ScreenManager.eFadeStatus.FinishFadeOut)
                 {
-                    SoundManager.PlayJingle(2u); // SE勝利演出
+                    SoundManager.PlayJingle((uint)BattleConfig.eJingleNo.BattleWin); // SE勝利演出
                     SingletonMonoBehaviour<BattleCutInManager>.Instance.ShowAllWinCutin();
 
                     ScreenManager.FadeIn(() =>

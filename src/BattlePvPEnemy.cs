@@ -201,11 +201,11 @@ public class BattlePvPEnemy : BattleChara
         {
             switch ((MasterCardData.eAtkType)m_CardData.mst_card.AtkType)
             {
-                case MasterCardData.eAtkType.Slash01: seNo = 40u; break;
-                case MasterCardData.eAtkType.Slash02: seNo = 41u; break;
-                case MasterCardData.eAtkType.Slash03: seNo = 42u; break;
-                case MasterCardData.eAtkType.Claw01: seNo = 45u; break;
-                case MasterCardData.eAtkType.Strike01: seNo = 46u; break;
+                case MasterCardData.eAtkType.Slash01: seNo = (uint)BattleConfig.eSeNo.AtkSwordCri01; break;
+                case MasterCardData.eAtkType.Slash02: seNo = (uint)BattleConfig.eSeNo.AtkSwordCri02; break;
+                case MasterCardData.eAtkType.Slash03: seNo = (uint)BattleConfig.eSeNo.AtkSwordCri03; break;
+                case MasterCardData.eAtkType.Claw01: seNo = (uint)BattleConfig.eSeNo.AtkClawCri; break;
+                case MasterCardData.eAtkType.Strike01: seNo = (uint)BattleConfig.eSeNo.AtkOtherCri; break;
                 default: break;
             }
         }
@@ -213,11 +213,11 @@ public class BattlePvPEnemy : BattleChara
         {
             switch ((MasterCardData.eAtkType)m_CardData.mst_card.AtkType)
             {
-                case MasterCardData.eAtkType.Slash01: seNo = 33u; break;
-                case MasterCardData.eAtkType.Slash02: seNo = 34u; break;
-                case MasterCardData.eAtkType.Slash03: seNo = 35u; break;
-                case MasterCardData.eAtkType.Claw01: seNo = 38u; break;
-                case MasterCardData.eAtkType.Strike01: seNo = 39u; break;
+                case MasterCardData.eAtkType.Slash01: seNo = (uint)BattleConfig.eSeNo.AtkSword01; break;
+                case MasterCardData.eAtkType.Slash02: seNo = (uint)BattleConfig.eSeNo.AtkSword02; break;
+                case MasterCardData.eAtkType.Slash03: seNo = (uint)BattleConfig.eSeNo.AtkSword03; break;
+                case MasterCardData.eAtkType.Claw01: seNo = (uint)BattleConfig.eSeNo.AtkClaw; break;
+                case MasterCardData.eAtkType.Strike01: seNo = (uint)BattleConfig.eSeNo.AtkOther; break;
                 default: break;
             }
         }

@@ -72,7 +72,7 @@ public class BattleResultMilitarycommander : BattleResultBase
         // every item finishes or on tap.
         if (first)
         {
-            SoundManager.PlaySE(59, true);
+            SoundManager.PlaySE((uint)BattleConfig.eSeNo.ExpGaugeUp, true);
             first = false;
         }
    
@@ -92,7 +92,7 @@ public class BattleResultMilitarycommander : BattleResultBase
             }
             if (allFinished)
             {
-                SoundManager.StopSEGroup(59);
+                SoundManager.StopSEGroup((uint)BattleConfig.eSeNo.ExpGaugeUp);
                 m_ResultType = eResultType.End;
             }
         }
@@ -108,7 +108,7 @@ public class BattleResultMilitarycommander : BattleResultBase
                 m_BushoItemList[i].DispLastData();
             }
             m_ResultType = eResultType.End;
-            SoundManager.StopSEGroup(59);
+            SoundManager.StopSEGroup((uint)BattleConfig.eSeNo.ExpGaugeUp);
         }
         else if (m_ResultType == eResultType.End)
         {

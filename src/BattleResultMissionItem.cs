@@ -39,7 +39,7 @@ public class BattleResultMissionItem : MonoBehaviour
             // Only a newly cleared mission plays the sound and effect; the default icon is hidden
             // so only the highlight shows.
             case BattleConfig.eMissionClearType.Clear:
-                SoundManager.PlaySE(62);
+                SoundManager.PlaySE((uint)BattleConfig.eSeNo.MissionClear);
                 m_MissionClearIcon.SetActive(true);
                 m_MissionClearIconDefault.SetActive(false);
                 m_MissonEff.SetActive(true);

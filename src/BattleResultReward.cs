@@ -143,7 +143,7 @@ public class BattleResultReward : BattleResultBase
             }
             else
             {
-                SoundManager.PlaySE(59, true);
+                SoundManager.PlaySE((uint)BattleConfig.eSeNo.ExpGaugeUp, true);
             }
         }
 
@@ -265,12 +265,12 @@ public class BattleResultReward : BattleResultBase
                     m_UserlevelEff.SetActive(true);
                 }
                 // レベルアップ音を鳴らすためにレベルアップが発生した場合にflag を上げる.
-                SoundManager.PlaySE(60);
+                SoundManager.PlaySE((uint)BattleConfig.eSeNo.UserLvUp);
                 LevelUp();
             }
             else if (m_GetExp <= 0)
             {
-                SoundManager.StopSEGroup(59);
+                SoundManager.StopSEGroup((uint)BattleConfig.eSeNo.ExpGaugeUp);
 
                 if (m_LevelupFlag)
                 {
@@ -340,7 +340,7 @@ public class BattleResultReward : BattleResultBase
 
                 if (m_UserLv != m_MaxLv)
                 {
-                    SoundManager.StopSEGroup(59);
+                    SoundManager.StopSEGroup((uint)BattleConfig.eSeNo.ExpGaugeUp);
                     m_NowExp += m_GetExp;
                     m_GetExp = 0;
                     // Loops one level per pass until the remainder fits or max level is reached,
@@ -410,7 +410,7 @@ public class BattleResultReward : BattleResultBase
 
     void GoNextResult()
     {
-        SoundManager.StopSEGroup(59);
+        SoundManager.StopSEGroup((uint)BattleConfig.eSeNo.ExpGaugeUp);
 
         for (int i = 0; i < resourceKeyList.Count; i++)
         {
@@ -446,7 +446,7 @@ public class BattleResultReward : BattleResultBase
         m_RewardWindow.SetActive(false);
         RctTapImage.localPosition = new Vector3(RctTapImage.localPosition.x, TAP_IMAGE_POSY_LVUP, RctTapImage.localPosition.z);
         m_ResultLvUp.disp();
-        SoundManager.PlaySE(60);
+        SoundManager.PlaySE((uint)BattleConfig.eSeNo.UserLvUp);
     }
 
     /// <summary>
