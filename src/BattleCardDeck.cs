@@ -162,7 +162,7 @@ public class BattleCardDeck : MonoBehaviour
 		if (friend != null) {
 			// The helper slot is cloned from the first thumbnail only once; later calls reuse
 			// index 5.
-			if (m_ThumList.Count <= 5) {
+			if (m_ThumList.Count <= DECK_CARD_NUM) {
 				// A clone of slot 0 carries whatever state slot 0 last had, so it must be fully
 				// reinitialised just below.
 				GameObject thumFriend = UnityEngine.Object.Instantiate (m_ThumList [0].gameObject);
@@ -170,7 +170,7 @@ public class BattleCardDeck : MonoBehaviour
 				BattleCardThum thum = thumFriend.GetComponent<BattleCardThum> ();
 				m_ThumList.Add (thum);
 			}
-			m_ThumList [5].Init (
+			m_ThumList [DECK_CARD_NUM].Init (
 				cardList [friend.mstCardID],
 				false,
 				Global.GetCardType( friend.mstCardID),
@@ -184,7 +184,7 @@ public class BattleCardDeck : MonoBehaviour
 				1
 			);
 			if (isShowSpecialSkillIcon) {
-				m_ThumList[5].ShowSpecialSkillIcon(friend.iconType);
+				m_ThumList[DECK_CARD_NUM].ShowSpecialSkillIcon(friend.iconType);
 			}
 		}
 		gameObject.SetActive (true);

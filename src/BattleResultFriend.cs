@@ -68,7 +68,7 @@ public class BattleResultFriend : BattleResultBase
 		}
 
 		// A friend type of 0 hides the rank image.
-		if (m_HelperInfo.friendType != 0)
+		if (m_HelperInfo.friendType != (uint)Configuration.eFriendType.NotFollowAndFollower)
 		{
 			m_FriendRankImg.gameObject.SetActive(true);
 			string imgName = SenkokuUtil.GetFriendRankImgName((Configuration.eFriendType)m_HelperInfo.friendType);

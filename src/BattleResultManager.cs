@@ -241,8 +241,8 @@ public class BattleResultManager : MonoBehaviour
 			if(m_BattleResult.btr_helperInfo != null)
 			{
 				// friendType 1 and 3 show no Friend page, so the sequence goes straight to End.
-				if(m_BattleResult.btr_helperInfo.friendType != 1u
-				&& m_BattleResult.btr_helperInfo.friendType != 3u)
+				if(m_BattleResult.btr_helperInfo.friendType != (uint)Configuration.eFriendType.Follow
+				&& m_BattleResult.btr_helperInfo.friendType != (uint)Configuration.eFriendType.MutalFollow)
 				{
 					// The back key is routed to the Friend page's tap and unlocked so it can close
 					// that page.

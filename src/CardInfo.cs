@@ -306,8 +306,8 @@ public class CardInfo : MonoBehaviour
             }
             // The evolved icon is shown only for evoState 2 and hidden for every other value, so a
             // reused view does not keep a stale icon.
-            this.m_EvolvedTypeColorIcon.gameObject.SetActive(_evoState == 2);
-            if(_evoState == 2)
+            this.m_EvolvedTypeColorIcon.gameObject.SetActive(_evoState == (int)Configuration.eCardEvolutionState.EVOLVED);
+            if(_evoState == (int)Configuration.eCardEvolutionState.EVOLVED)
             {
                 this.m_EvolvedTypeColorIcon.SetSprite(this.m_CardFrameAtlas, string.Format(this.CARD_EVOLUTION_TYPE_ICON_BASE_NAME, SenkokuUtil.GetCardTypeName(mstCard.CardType)), false);
             }

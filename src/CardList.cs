@@ -764,9 +764,9 @@ public class CardList : MonoBehaviour
     public void OnDispAddChange(bool isSE = true)
     {
         m_DispType++;
-        if (m_DispType > 3)
+        if (m_DispType > CardGridItem.MAX_DISP_INDEX)
         {
-            m_DispType = 0;
+            m_DispType = CardGridItem.MIN_DISP_INDEX;
         }
 
         OnDispChange(isSE);
@@ -775,7 +775,7 @@ public class CardList : MonoBehaviour
     public void SetDispChange(int dispType)
     {
         // Values above 3 are ignored and the current type is kept.
-        if(dispType > 3)
+        if(dispType > CardGridItem.MAX_DISP_INDEX)
         {
             return;
         }

@@ -325,7 +325,7 @@ public class CardSelectBase : CharaSelectBase
             {
                 // A card in state 1 is severed; finding any while the separation tutorial is
                 // unfinished runs that tutorial before the popup.
-                if (userCardList[i].BreakAwayState == 1)
+                if (userCardList[i].BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY)
                 {
                     isTutoSeparation = true;
                 }
@@ -591,7 +591,7 @@ public class CardSelectBase : CharaSelectBase
             if (cardParam != null)
             {
                 // State 2 means the severed status can be lifted, shown by the release icon.
-                gridItem.SetBreakAwayReleseIcon(cardParam.BreakAwayState == 2);
+                gridItem.SetBreakAwayReleseIcon(cardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY_RELEASE);
             }
 
             gridItem.SetLock(userCardList[index].LockFlg && isSelectMode);
@@ -625,7 +625,7 @@ public class CardSelectBase : CharaSelectBase
             // A deck card cannot be selected, so its release icon is hidden behind the editing
             // mask.
             if (m_Type == eType.SkinShip && isEditingCard
-                && cardParam != null && cardParam.BreakAwayState == 2)
+                && cardParam != null && cardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY_RELEASE)
             {
                 //編集中にする場合、断ち切りマークを消す
                 gridItem.SetBreakAwayReleseIcon(false);
@@ -641,7 +641,7 @@ public class CardSelectBase : CharaSelectBase
             if (cardParam != null)
             {
                 // Severed cards (state 1) play no tap sound; OnSelectCard does nothing for them.
-                if (cardParam.BreakAwayState == 1)
+                if (cardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY)
                 {
                     gridItem.SetSeEnable(false);
                 }
@@ -649,7 +649,7 @@ public class CardSelectBase : CharaSelectBase
                 {
                     gridItem.SetSeEnable(true);
                 }
-                gridItem.SetBreakAwayReleseIcon(cardParam.BreakAwayState == 2);
+                gridItem.SetBreakAwayReleseIcon(cardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY_RELEASE);
             }
             else
             {
@@ -715,10 +715,10 @@ public class CardSelectBase : CharaSelectBase
                     }
 
                     //断ち切りカードの場合、何もできない
-                    if (cardParam.BreakAwayState == 1)
+                    if (cardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY)
                     {
                     }
-                    else if (cardParam.BreakAwayState == 2)
+                    else if (cardParam.BreakAwayState == (int)Configuration.eCardBreakAwayState.BREAK_AWAY_RELEASE)
                     {
                         //断ち切り解放
                         BreakAwayRelease(cardParam);

@@ -753,7 +753,7 @@ public class CardStatus : BaseMenu
             if (m_AfterEvolvedCardId != 0)
             {
                 // 再度情報の初期化
-                m_CardInfo.Init(m_AfterEvolvedCardId, 2);
+                m_CardInfo.Init(m_AfterEvolvedCardId, (int)Configuration.eCardEvolutionState.EVOLVED);
             }
         }
         else
@@ -762,7 +762,7 @@ public class CardStatus : BaseMenu
             if (m_BeforeEvolvedCardId != 0)
             {
                 // 再度情報の初期化
-                m_CardInfo.Init(m_BeforeEvolvedCardId, 0);
+                m_CardInfo.Init(m_BeforeEvolvedCardId, (int)Configuration.eCardEvolutionState.NORMAL);
             }
         }
 

@@ -104,7 +104,7 @@ public class CharaCardList : PagingListBase<CardInfo>
 		// Cards whose master data has a nonzero EvolutionType are shown in evolution state 2; all
 		// others use 0.
 		if (null != mstCard && (mstCard.EvolutionType != 0)) {
-			evoState = 2;
+			evoState = (int)Configuration.eCardEvolutionState.EVOLVED;
 		}
 
 		// ここもリスト側からアイコンの取得を依頼

@@ -551,7 +551,7 @@ public class CommonUI : CommonBehaviour<CommonUI> {
 	private static string GetMenuIconName( eMenuArea areaType )
 	{
 		// The "other" icon is kept if the callback passed to Access is not run.
-		string	menuIconName = MenuIconName[ 2 ];	// その他に表示するファイル
+		string	menuIconName = MenuIconName[ (int)eMenuArea.Other ];	// その他に表示するファイル
 
 		Access( ins => {
 			menuIconName = MenuIconName[ (int)areaType ];
