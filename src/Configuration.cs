@@ -216,13 +216,13 @@ public class Configuration
 	/// <summary>呼ばれ名の最大文字数</summary>
 	public readonly static int NICKNAME_INVALID_MAX_NAME_LENGTH = 6;
 
-	/// <summary>クレジット決済 特例商取引法 Web遷移先URLV02019</summary>
+	/// <summary>クレジット決済 特例商取引法 Web遷移先URL</summary>
 	public readonly static string SPECIFIED_COMMERCIAL_WEBVIEW_URL = "/webview/tos/legal.html";
-	/// <summary>決済について Web遷移先URL202306-001-1</summary>
+	/// <summary>決済について Web遷移先URL</summary>
 	public readonly static string SETTLEMENT_WEBVIEW_URL = "/webview/tos/shikin.html";
-	/// <summary>よくある問い合わせ Web遷移先URL(本番)V15000 201906-006-1</summary>
+	/// <summary>よくある問い合わせ Web遷移先URL(本番)</summary>
 	public readonly static string CONTACT_RELEASE_URL = "/webview/help/faq/";
-	/// <summary>よくある問い合わせ Web遷移先URL(開発)V15000 201906-006-1</summary>
+	/// <summary>よくある問い合わせ Web遷移先URL(開発)</summary>
 	public readonly static string CONTACT_DEV_URL = "/webview/help/faq/";
 
 	/// <summary>ホームページ遷移先URL</summary>
