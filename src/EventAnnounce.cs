@@ -63,7 +63,7 @@ public class EventAnnounce : BaseMenu
 	/// <summary>アナウンスのテキスト</summary>
 	private Sprite m_AnnounceText;
 	/// <summary>読み込んだリソースのキーリスト</summary>
-	private List<System.UInt64> m_uKetList;
+	private List<System.UInt64> m_uKeyList;
 	/// <summary>再生コルーチン</summary>
 	private IEnumerator m_AnimCoroutine;
 	/// <summary>アニメーションが終了したか</summary>
@@ -124,7 +124,7 @@ public class EventAnnounce : BaseMenu
 		// length.
 		m_CardNameList = new Sprite[m_DataAnnounce.cardList.Count];
 		m_BushoBlurRenderTextures = new RenderTexture[m_DataAnnounce.cardList.Count];
-		m_uKetList = new List<ulong>();
+		m_uKeyList = new List<ulong>();
 
 		// Characters load before the background because both reuse m_BushoStandBlurBaseImg as the
 		// blur source, so the loads cannot overlap.
@@ -141,7 +141,7 @@ public class EventAnnounce : BaseMenu
 					m_TextMaterial.mainTexture = sp.texture;
 				}
 
-				m_uKetList.Add(ukey);
+				m_uKeyList.Add(ukey);
 			}));
 
 		//キービジュアル読み込み
@@ -152,7 +152,7 @@ public class EventAnnounce : BaseMenu
 				m_KeyImg.sprite = sp;
 				m_KeyImg.SetNativeSize();
 
-				m_uKetList.Add(ukey);
+				m_uKeyList.Add(ukey);
 			}));
 
 		// The key visual stays hidden until every card has been shown.
@@ -187,7 +187,7 @@ public class EventAnnounce : BaseMenu
 				(ukey, obj, sp) =>
 				{
 					m_CardList[cnt] = sp;
-					m_uKetList.Add(ukey);
+					m_uKeyList.Add(ukey);
 				}));
 
 			// 名前読み込み
@@ -200,7 +200,7 @@ public class EventAnnounce : BaseMenu
 					{
 						// This uses idx, not cnt, so it relies on the load finishing before ++idx.
 						m_CardNameList[idx] = sp;
-						m_uKetList.Add(ukey);
+						m_uKeyList.Add(ukey);
 					}
 				));
 			}
@@ -229,7 +229,7 @@ public class EventAnnounce : BaseMenu
 			{
 				m_BackImg.sprite = sp;
 				sprite = sp;
-				m_uKetList.Add(ukey);
+				m_uKeyList.Add(ukey);
 			}));
 
 		// ブラー画像
@@ -473,11 +473,11 @@ public class EventAnnounce : BaseMenu
 	{
 		base.OnExit();
 
-		// m_uKetList is null if Init closed early, so nothing is unloaded in that case.
-		int rcnt = m_uKetList != null ? m_uKetList.Count : 0;
+		// m_uKeyList is null if Init closed early, so nothing is unloaded in that case.
+		int rcnt = m_uKeyList != null ? m_uKeyList.Count : 0;
 		for (int a = 0; a < rcnt; ++a)
 		{
-			ResourceLoad.Unload(m_uKetList[a]);
+			ResourceLoad.Unload(m_uKeyList[a]);
 		}
 
 		RenderTextureCreate.DeleteRenderTexture();

@@ -390,18 +390,18 @@ public class MenuUnionBattleRewardList : MenuEventRewardListBase
 
 		// Only entries in the NotReceiveYet state can be claimed; if there are none, show an alert
 		// instead of calling the API.
-		bool anyItemNotAchieved = false;
+		bool anyItemReceivable = false;
 		for (int i = 0; i < list.Count; i++)
 		{
 			if (list[i].receive_type != Configuration.eReceiveButtonType.NotReceiveYet)
 			{
 				continue;
 			}
-			anyItemNotAchieved = true;
+			anyItemReceivable = true;
 			break;
 		}
 		// もし達成しているアイテムがない場合はReturn
-		if(!anyItemNotAchieved)
+		if(!anyItemReceivable)
 		{
 			PopupManager.ShowMessage(GlobalText.GetText(TITLE_RECIEVE),
 				GlobalText.GetText(CONST_RECIEVE_ALERT),

@@ -80,7 +80,7 @@ public class MenuUnionSelectItem : MonoBehaviour {
 	}
 
 	//移動用初期化
-	public void InitUnionMove( uint _armyID, StoryChara _keySprite ,System.Action _callback, Data_SupporterUnionMove data )
+	public void InitUnionMove( uint _armyID, StoryChara _storyChara ,System.Action _callback, Data_SupporterUnionMove data )
 	{
 		//コールバック保持
 		m_Callback = _callback;
@@ -96,7 +96,7 @@ public class MenuUnionSelectItem : MonoBehaviour {
 		EventDisplay( data );
 
 		//キャラを作る
-		StandChara( _keySprite );
+		StandChara( _storyChara );
 	}
 
 	/// <summary>
@@ -129,14 +129,14 @@ public class MenuUnionSelectItem : MonoBehaviour {
 	/// <summary>
 	/// キャラを表示する
 	/// </summary>
-	///  <param name="_keySprite">キービジュアル画像</param>
-	private void StandChara( StoryChara _keySprite  )
+	///  <param name="_storyChara">キービジュアル画像</param>
+	private void StandChara( StoryChara _storyChara  )
 	{
 		//たち絵を親に移動
-		_keySprite.transform.SetParent( m_CharaRoot, true );
+		_storyChara.transform.SetParent( m_CharaRoot, true );
 		// Reparented keeping world position, then placed by Show with the fixed offset, face and
 		// scale.
-		_keySprite.Show( m_Face, m_EverOrSecretCharaPos, m_Form );
+		_storyChara.Show( m_Face, m_EverOrSecretCharaPos, m_Form );
 	}
 
 	//ボタンを押す

@@ -63,7 +63,7 @@ public class MoviePlayer : MonoBehaviour
 	/// <summary>
 	/// cpk読み込みフラグ
 	/// </summary>
-	private bool m_LoadEndFlag = false;
+	private bool m_IsLoading = false;
 
 	private void Update()
 	{
@@ -122,7 +122,7 @@ public class MoviePlayer : MonoBehaviour
 		m_CpkPath = pathCpk;
 		m_CriPlayer.player.SetVolume(volume);
 		// Binding is started by name, so the coroutine runs on this component; MovieStart waits on
-		// m_LoadEndFlag until it finishes.
+		// m_IsLoading until it finishes.
 		StartCoroutine("BindCpk");
 
 		/// 再生開始までイメージを有効にしない
@@ -140,7 +140,7 @@ public class MoviePlayer : MonoBehaviour
 		m_Binder = null;
 		m_Callback = CallBack;
 		m_MovieName = path;
-		m_LoadEndFlag = false;
+		m_IsLoading = false;
 		m_CriPlayer.player.SetVolume(volume);
 
 		/// 再生開始までイメージを有効にしない
@@ -155,12 +155,12 @@ public class MoviePlayer : MonoBehaviour
 	{
 		// Set before the first yield, so a MovieStart called in the same frame already sees the
 		// load in progress.
-		m_LoadEndFlag = true;
+		m_IsLoading = true;
 
 		CriFsBindRequest request = CriFsUtility.BindCpk(m_Binder, m_CpkPath);
 		yield return request.WaitForDone(this);
 
-		m_LoadEndFlag = false;
+		m_IsLoading = false;
 
 		if (request.error == null)
 		{
@@ -203,7 +203,7 @@ public class MoviePlayer : MonoBehaviour
 	IEnumerator MovieStartCoru(bool loop)
 	{
 		// cpk読み込み終了待ち
-		while (m_LoadEndFlag)
+		while (m_IsLoading)
 		{
 			yield return new WaitForSeconds(0f);
 		}

@@ -158,17 +158,17 @@ public class OptionCredit : BaseMenu
         
         //スタッフロール用文章を整形して設定する
         //-------------------------------------
-        string[] strSplitOctows = GlobalText.GetText(TEXT_KEY_STAFFROLL).Split(new string[] { TEXT_KEY_SECTION_SEPARATION }, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] sections = GlobalText.GetText(TEXT_KEY_STAFFROLL).Split(new string[] { TEXT_KEY_SECTION_SEPARATION }, System.StringSplitOptions.RemoveEmptyEntries);
         // Items are stacked downward in local space, starting below the header. Height therefore
         // stays zero or negative.
         var height = - m_Header.sizeDelta.y;
-        var linNum = strSplitOctows.Length;
+        var linNum = sections.Length;
 
         var LINE_SEPERATION = GlobalText.GetText(TEXT_KEY_LINESEPARATION);
         for (int linQ = 0; linQ < linNum; ++linQ)
         {
             var item = new CreditItemData();
-            item.Init(strSplitOctows[linQ], LINE_SEPERATION);
+            item.Init(sections[linQ], LINE_SEPERATION);
 
             //設置
             var instans = Instantiate(m_ItemOrigin, m_Content);
