@@ -90,14 +90,14 @@ public class PersonalMapMenu : MonoBehaviour
 			m_CategoryOffBtnSprites[i] = m_SkinShipAtlas.GetSprite(string.Format("skp_btn_skpmap_{0}_off", (i + 1).ToString("00")));
 		}
 		m_PersonalNameList = new List<string>();
-		MasterPersonalData[] array = MasterBase<MasterPersonalData>.ToArray();
-		for (int j = 0; j < array.Length; j++)
+		MasterPersonalData[] personalMasters = MasterBase<MasterPersonalData>.ToArray();
+		for (int j = 0; j < personalMasters.Length; j++)
 		{
 			// Names, ids and max values are collected in master-table order. Every per-category
 			// list built below shares this index, which is also the button index.
-			if (array[j].CardId == userCardParam.MstCardId)
+			if (personalMasters[j].CardId == userCardParam.MstCardId)
 			{
-				m_PersonalNameList.Add(array[j].PersonalName);
+				m_PersonalNameList.Add(personalMasters[j].PersonalName);
 			}
 		}
 		// Labels are filled by index, so there must be at least as many personality names as
@@ -109,83 +109,83 @@ public class PersonalMapMenu : MonoBehaviour
 				m_TextLbls[k].text = m_PersonalNameList[k];
 			}
 		}
-		List<uint> list = new List<uint>(userCardParam.PersonalBonusIdList);
-		List<uint> list2 = new List<uint>();
-		List<int> list3 = new List<int>();
-		for (int l = 0; l < array.Length; l++)
+		List<uint> unlockedBonusIds = new List<uint>(userCardParam.PersonalBonusIdList);
+		List<uint> personalIds = new List<uint>();
+		List<int> personalMaxValues = new List<int>();
+		for (int l = 0; l < personalMasters.Length; l++)
 		{
-			if (array[l].CardId == userCardParam.MstCardId)
+			if (personalMasters[l].CardId == userCardParam.MstCardId)
 			{
-				list2.Add(array[l].PersonalId);
-				list3.Add(array[l].PersonalMaxValue);
+				personalIds.Add(personalMasters[l].PersonalId);
+				personalMaxValues.Add(personalMasters[l].PersonalMaxValue);
 			}
 		}
-		List<List<uint>> list4 = new List<List<uint>>();
-		List<List<uint>> list5 = new List<List<uint>>();
-		MasterPersonalBonusData[] array2 = MasterBase<MasterPersonalBonusData>.ToArray();
-		for (int m = 0; m < list2.Count; m++)
+		List<List<uint>> statusIdsPerPersonal = new List<List<uint>>();
+		List<List<uint>> bonusIdsPerPersonal = new List<List<uint>>();
+		MasterPersonalBonusData[] bonusMasters = MasterBase<MasterPersonalBonusData>.ToArray();
+		for (int m = 0; m < personalIds.Count; m++)
 		{
-			List<int> list6 = new List<int>();
-			List<uint> list7 = new List<uint>();
-			List<uint> list8 = new List<uint>();
-			for (int n = 0; n < array2.Length; n++)
+			List<int> bonusPercents = new List<int>();
+			List<uint> statusIds = new List<uint>();
+			List<uint> bonusIds = new List<uint>();
+			for (int n = 0; n < bonusMasters.Length; n++)
 			{
-				if (list2[m] == array2[n].PersonalId)
+				if (personalIds[m] == bonusMasters[n].PersonalId)
 				{
 					// Threshold is shown as a percentage of the personality's max value, rounded
 					// to one decimal and then floored. Example: bonus 37 of max 120 gives 30.83,
 					// rounded to 30.8, floored to 30. A max value of zero throws
 					// DivideByZeroException here.
-					decimal d = (decimal)array2[n].PersonalBonusValue / (decimal)list3[m] * 100;
-					decimal num = Math.Round(d, 1);
-					int item = Mathf.FloorToInt((float)num);
-					list6.Add(item);
-					list7.Add(array2[n].PersonalStatusId);
-					list8.Add(array2[n].PersonalBonusId);
+					decimal bonusRate = (decimal)bonusMasters[n].PersonalBonusValue / (decimal)personalMaxValues[m] * 100;
+					decimal roundedRate = Math.Round(bonusRate, 1);
+					int flooredRate = Mathf.FloorToInt((float)roundedRate);
+					bonusPercents.Add(flooredRate);
+					statusIds.Add(bonusMasters[n].PersonalStatusId);
+					bonusIds.Add(bonusMasters[n].PersonalBonusId);
 				}
 			}
-			m_PersonalBonusValueList.Add(list6);
-			list4.Add(list7);
-			list5.Add(list8);
+			m_PersonalBonusValueList.Add(bonusPercents);
+			statusIdsPerPersonal.Add(statusIds);
+			bonusIdsPerPersonal.Add(bonusIds);
 		}
-		for (int num2 = 0; num2 < list5.Count; num2++)
+		for (int i = 0; i < bonusIdsPerPersonal.Count; i++)
 		{
-			List <bool> list9 = new List<bool>();
-			for (int num3 = 0; num3 < list5[num2].Count; num3++)
+			List <bool> completeFlags = new List<bool>();
+			for (int j = 0; j < bonusIdsPerPersonal[i].Count; j++)
 			{
-				bool item2 = false;
+				bool isComplete = false;
 				// A bonus counts as complete when its id appears in the card's unlocked list.
 				// Duplicates in that list have no effect.
-				for (int num4 = 0; num4 < list.Count; num4++)
+				for (int k = 0; k < unlockedBonusIds.Count; k++)
 				{
-					if (list5[num2][num3] == list[num4])
+					if (bonusIdsPerPersonal[i][j] == unlockedBonusIds[k])
 					{
-						item2 = true;
+						isComplete = true;
 						break;
 					}
 				}
-				list9.Add(item2);
+				completeFlags.Add(isComplete);
 			}
-			m_PersonalCompleteBonusFlgList.Add(list9);
+			m_PersonalCompleteBonusFlgList.Add(completeFlags);
 		}
-		MasterPersonalStatusData[] array3 = MasterBase<MasterPersonalStatusData>.ToArray();
-		for (int num5 = 0; num5 < list4.Count; num5++)
+		MasterPersonalStatusData[] statusMasters = MasterBase<MasterPersonalStatusData>.ToArray();
+		for (int i = 0; i < statusIdsPerPersonal.Count; i++)
 		{
-			List <string> list10 = new List<string>();
-			for (int num6 = 0; num6 < list4[num5].Count; num6++)
+			List <string> statusNames = new List<string>();
+			for (int j = 0; j < statusIdsPerPersonal[i].Count; j++)
 			{
-				for (int num7 = 0; num7 < array3.Length; num7++)
+				for (int k = 0; k < statusMasters.Length; k++)
 				{
 					// Every status with a matching id is added. A duplicate id adds two names and
 					// an unmatched one adds none, so this list can drift out of line with the
 					// bonus and flag lists.
-					if (list4[num5][num6] == array3[num7].PersonalStatusId)
+					if (statusIdsPerPersonal[i][j] == statusMasters[k].PersonalStatusId)
 					{
-						list10.Add(array3[num7].PersonalStatusName);
+						statusNames.Add(statusMasters[k].PersonalStatusName);
 					}
 				}
 			}
-			m_PersonalStatusNameList.Add(list10);
+			m_PersonalStatusNameList.Add(statusNames);
 		}
 		CategoryBtnImgsAllOff();
 		m_PersonalCategoryWindow.gameObject.SetActive(false);
