@@ -334,9 +334,9 @@ public static class Easing
 	public static float InElastic( float value )
 	{
 		float s = 1;
-		float num1 = ( s * ( 0.3f ) );
-		float num2 = 0;
-		float num3 = 0;
+		float period = ( s * ( 0.3f ) );
+		float phase = 0;
+		float amplitude = 0;
 		// The guards pin the ends. Without the zero check, t = 0 would give about 0.0005. The
 		// quarter-period phase makes the sine −1 at t = 1, so the formula alone also gives 1
 		// there.
@@ -348,26 +348,26 @@ public static class Easing
 		{
 			return 1;
 		}
-		if( num3 < 1 )
+		if( amplitude < 1 )
 		{
-			num3 = 1;
-			num2 = num1 / 4;
+			amplitude = 1;
+			phase = period / 4;
 		}
 		else
 		{
-			num2 = num1 / ( 2 * Mathf.PI ) * Mathf.Asin( 1 / num3 );
+			phase = period / ( 2 * Mathf.PI ) * Mathf.Asin( 1 / amplitude );
 		}
 		// value -= 1 inside the Pow argument runs before the Sin argument reads value, so both use
 		// t − 1.
-		return -( num3 * Mathf.Pow( 2, 10 * ( value -= 1 ) ) * Mathf.Sin( ( value * s - num2 ) * ( 2 * Mathf.PI ) / num1 ) );
+		return -( amplitude * Mathf.Pow( 2, 10 * ( value -= 1 ) ) * Mathf.Sin( ( value * s - phase ) * ( 2 * Mathf.PI ) / period ) );
 	}
 
 	public static float OutElastic( float value )
 	{
 		float s = 1;
 		float period = ( s * ( 0.3f ) );
-		float num2 = 0;
-		float num3 = 0;
+		float phase = 0;
+		float amplitude = 0;
 		if( value == 0 )
 		{
 			return 0;
@@ -376,24 +376,24 @@ public static class Easing
 		{
 			return 1;
 		}
-		if( num3 < 1 )
+		if( amplitude < 1 )
 		{
-			num3 = 1;
-			num2 = period / 4;
+			amplitude = 1;
+			phase = period / 4;
 		}
 		else
 		{
-			num2 = period / ( 2 * Mathf.PI ) * Mathf.Asin( 1 / num3 );
+			phase = period / ( 2 * Mathf.PI ) * Mathf.Asin( 1 / amplitude );
 		}
-		return num3 * Mathf.Pow( 2, -10 * value ) * Mathf.Sin( ( value * s - num2 ) * ( 2 * Mathf.PI ) / period ) + 1;
+		return amplitude * Mathf.Pow( 2, -10 * value ) * Mathf.Sin( ( value * s - phase ) * ( 2 * Mathf.PI ) / period ) + 1;
 	}
 
 	public static float InOutElastic( float value )
 	{
 		float s = 1;
 		float period = ( s * ( 0.3f ) );
-		float num2 = 0;
-		float num3 = 0;
+		float phase = 0;
+		float amplitude = 0;
 		if( value == 0 )
 		{
 			return 0;
@@ -403,20 +403,20 @@ public static class Easing
 		{
 			return 1;
 		}
-		if( num3 < 1 )
+		if( amplitude < 1 )
 		{
-			num3 = 1;
-			num2 = period / 4;
+			amplitude = 1;
+			phase = period / 4;
 		}
 		else
 		{
-			num2 = period / ( 2 * Mathf.PI ) * Mathf.Asin( 1 / num3 );
+			phase = period / ( 2 * Mathf.PI ) * Mathf.Asin( 1 / amplitude );
 		}
 		if( value < 1 )
 		{
-			return -0.5f * ( num3 * Mathf.Pow( 2, 10 * ( value -= 1 ) ) * Mathf.Sin( ( value * s - num2 ) * ( 2 * Mathf.PI ) / period ) );
+			return -0.5f * ( amplitude * Mathf.Pow( 2, 10 * ( value -= 1 ) ) * Mathf.Sin( ( value * s - phase ) * ( 2 * Mathf.PI ) / period ) );
 		}
-		return num3 * Mathf.Pow( 2, -10 * ( value -= 1 ) ) * Mathf.Sin( ( value * s - num2 ) * ( 2 * Mathf.PI ) / period ) * 0.5f + 1;
+		return amplitude * Mathf.Pow( 2, -10 * ( value -= 1 ) ) * Mathf.Sin( ( value * s - phase ) * ( 2 * Mathf.PI ) / period ) * 0.5f + 1;
 	}
 
 	/// <summary>

@@ -26,11 +26,11 @@ public static class EventRuleInitialDisplayRecorder
 		// 空でないならID付け足して、","挟む
 		else
 		{
-			var i = savedItemData.Split(',');
-			var t = new string[i.Length + 1];
-			i.CopyTo(t, 0);
-			t[i.Length] = id.ToString();
-			savedEventIDString = string.Join(",", t);
+			var savedIds = savedItemData.Split(',');
+			var newIds = new string[savedIds.Length + 1];
+			savedIds.CopyTo(newIds, 0);
+			newIds[savedIds.Length] = id.ToString();
+			savedEventIDString = string.Join(",", newIds);
 		}
 		PlayerPrefsManager.SetString(key, savedEventIDString);
 	}

@@ -110,9 +110,9 @@ public class GridGroup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Children are placed at cell * index. num is the position within a line and num2 is the line.
+	/// Children are placed at cell * index. indexInLine is the position within a line and lineIndex is the line.
 	/// For example, Horizontal with MaxPerLine 3 and 200 by 200 cells puts the fifth visible child
-	/// (num 1, num2 1) at (200, -200).
+	/// (indexInLine 1, lineIndex 1) at (200, -200).
 	/// </summary>
 	public void Reposition()
 	{
@@ -123,8 +123,8 @@ public class GridGroup : MonoBehaviour
 			return;
 		}
 		Transform transform = base.transform;
-		int num = 0;
-		int num2 = 0;
+		int indexInLine = 0;
+		int lineIndex = 0;
 		// When sorted, the layout order is by child name. Otherwise it is the hierarchy order.
 		if (m_Sorted)
 		{
@@ -142,20 +142,20 @@ public class GridGroup : MonoBehaviour
 			int count = list.Count;
 			while (j < count)
 			{
-				Transform transform2 = list[j];
-				if (!transform2.gameObject.activeInHierarchy && m_HideInactive)
+				Transform child = list[j];
+				if (!child.gameObject.activeInHierarchy && m_HideInactive)
 				{
 					j++;
 					continue;
 				}
 				// Each child's existing z is kept. Only x and y are laid out.
-				float z = transform2.localPosition.z;
-				transform2.localPosition = ((m_Arrangement != 0) ? new Vector3(m_CellWidth * (float)num2, (0f - m_CellHeight) * (float)num, z) : new Vector3(m_CellWidth * (float)num, (0f - m_CellHeight) * (float)num2, z));
-				transform2.localPosition += ((m_Arrangement != 0) ? new Vector3(m_LineSlide.x * (float)num, m_LineSlide.y * (float)num2, 0f) : new Vector3(m_LineSlide.x * (float)num2, m_LineSlide.y * (float)num, 0f));
-				if (++num >= m_MaxPerLine && m_MaxPerLine > 0)
+				float z = child.localPosition.z;
+				child.localPosition = ((m_Arrangement != 0) ? new Vector3(m_CellWidth * (float)lineIndex, (0f - m_CellHeight) * (float)indexInLine, z) : new Vector3(m_CellWidth * (float)indexInLine, (0f - m_CellHeight) * (float)lineIndex, z));
+				child.localPosition += ((m_Arrangement != 0) ? new Vector3(m_LineSlide.x * (float)indexInLine, m_LineSlide.y * (float)lineIndex, 0f) : new Vector3(m_LineSlide.x * (float)lineIndex, m_LineSlide.y * (float)indexInLine, 0f));
+				if (++indexInLine >= m_MaxPerLine && m_MaxPerLine > 0)
 				{
-					num = 0;
-					num2++;
+					indexInLine = 0;
+					lineIndex++;
 				}
 				j++;
 			}
@@ -164,18 +164,18 @@ public class GridGroup : MonoBehaviour
 		{
 			for (int k = 0; k < transform.childCount; k++)
 			{
-				Transform child2 = transform.GetChild(k);
-				if (!child2.gameObject.activeInHierarchy && m_HideInactive)
+				Transform child = transform.GetChild(k);
+				if (!child.gameObject.activeInHierarchy && m_HideInactive)
 				{
 					continue;
 				}
-				float z2 = child2.localPosition.z;
-				child2.localPosition = ((m_Arrangement != 0) ? new Vector3(m_CellWidth * (float)num2, (0f - m_CellHeight) * (float)num, z2) : new Vector3(m_CellWidth * (float)num, (0f - m_CellHeight) * (float)num2, z2));
-				child2.localPosition += ((m_Arrangement != 0) ? new Vector3(m_LineSlide.x * (float)num, m_LineSlide.y * (float)num2, 0f) : new Vector3(m_LineSlide.x * (float)num2, m_LineSlide.y * (float)num, 0f));
-				if (++num >= m_MaxPerLine && m_MaxPerLine > 0)
+				float z2 = child.localPosition.z;
+				child.localPosition = ((m_Arrangement != 0) ? new Vector3(m_CellWidth * (float)lineIndex, (0f - m_CellHeight) * (float)indexInLine, z2) : new Vector3(m_CellWidth * (float)indexInLine, (0f - m_CellHeight) * (float)lineIndex, z2));
+				child.localPosition += ((m_Arrangement != 0) ? new Vector3(m_LineSlide.x * (float)indexInLine, m_LineSlide.y * (float)lineIndex, 0f) : new Vector3(m_LineSlide.x * (float)lineIndex, m_LineSlide.y * (float)indexInLine, 0f));
+				if (++indexInLine >= m_MaxPerLine && m_MaxPerLine > 0)
 				{
-					num = 0;
-					num2++;
+					indexInLine = 0;
+					lineIndex++;
 				}
 			}
 		}
@@ -201,41 +201,41 @@ public class GridGroup : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 position = list[0].position;
-		Vector3 position2 = list[0].position;
+		Vector3 max = list[0].position;
+		Vector3 min = list[0].position;
 		for (int i = 0; i < list.Count; i++)
 		{
-			if (position.x < list[i].position.x)
+			if (max.x < list[i].position.x)
 			{
-				position.x = list[i].position.x;
+				max.x = list[i].position.x;
 			}
-			if (position.y < list[i].position.y)
+			if (max.y < list[i].position.y)
 			{
-				position.y = list[i].position.y;
+				max.y = list[i].position.y;
 			}
-			if (position2.x > list[i].position.x)
+			if (min.x > list[i].position.x)
 			{
-				position2.x = list[i].position.x;
+				min.x = list[i].position.x;
 			}
-			if (position2.y > list[i].position.y)
+			if (min.y > list[i].position.y)
 			{
-				position2.y = list[i].position.y;
+				min.y = list[i].position.y;
 			}
 		}
 		// With Start the offset stays zero and children keep their grid positions.
-		Vector3 a = Vector3.zero;
+		Vector3 offset = Vector3.zero;
 		if (m_Pivot == GridGroup.Pivot.Center)
 		{
 			// This is the centre of the children's world bounding box. For example, children at x
 			// 0 and 400 with the group at 0 are all shifted by -200.
-			Vector3 vector = (position + position2) / 2f;
-			a -= vector - base.transform.position;
+			Vector3 center = (max + min) / 2f;
+			offset -= center - base.transform.position;
 		}
 		for (int j = 0; j < list.Count; j++)
 		{
 			Transform child = list[j];
 			// z is left alone, so only the x and y centring is applied.
-			child.position += new Vector3(a.x, a.y, 0f);
+			child.position += new Vector3(offset.x, offset.y, 0f);
 		}
 	}
 }

@@ -309,19 +309,19 @@ public class MainMenu : BaseMenu
 	{
 		if (TutorialManager.IsFirstTutorial)
 		{
-			GameObject gameObject = null;
+			GameObject tutorialTarget = null;
 			switch (SingletonMonoBehaviour<TutorialManager>.Instance.FirstProgress)
 			{
 			case TutorialManager.eFirstProgress.SkinshipMenuStartDesc:
 				// Index 2 is SkinShip in eMainMenuButton.
-				gameObject = m_MainMenuGroup.GetContent(2).gameObject;
+				tutorialTarget = m_MainMenuGroup.GetContent(2).gameObject;
 				break;
 			case TutorialManager.eFirstProgress.CreditDesc:
 				// Index 1 is Option in eInfoButton.
-				gameObject = m_InfoButtonGroup.GetContent(1).gameObject;
+				tutorialTarget = m_InfoButtonGroup.GetContent(1).gameObject;
 				break;
 			}
-			TutorialManager.TutorialProcessRun(gameObject);
+			TutorialManager.TutorialProcessRun(tutorialTarget);
 		}
 		else
 		{
@@ -346,16 +346,16 @@ public class MainMenu : BaseMenu
 	/// </summary>
 	private void BiteMarkScenario(string script)
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-		dictionary2.Add("biteMarkFinish", null);
-		dictionary.Add("story_name", script);
-		dictionary.Add("type", StoryScene.eStory_Type.EVENT);
-		dictionary.Add("back_menu", eMenu.MainMenu);
-		dictionary.Add("back_data", dictionary2);
+		Dictionary<string, object> hash = new Dictionary<string, object>();
+		Dictionary<string, object> backData = new Dictionary<string, object>();
+		backData.Add("biteMarkFinish", null);
+		hash.Add("story_name", script);
+		hash.Add("type", StoryScene.eStory_Type.EVENT);
+		hash.Add("back_menu", eMenu.MainMenu);
+		hash.Add("back_data", backData);
 		ScreenManager.FadeOut(0f, Color.black, delegate
 		{
-			UnitySceneManager.LoadScene(eScene.Story, dictionary, true);
+			UnitySceneManager.LoadScene(eScene.Story, hash, true);
 		});
 	}
 
@@ -366,9 +366,9 @@ public class MainMenu : BaseMenu
 	private void SetBannerLayout(bool isEnableCheerBanner)
 	{
 		m_CheerBannerTrans.gameObject.SetActive(isEnableCheerBanner);
-		float num = (!isEnableCheerBanner) ? 248 : 148;
-		m_BannerTrans.sizeDelta = new Vector2(m_BannerTrans.sizeDelta.x, num);
-		m_BottomBannerGridLayout.cellSize = new Vector2(m_BannerTrans.sizeDelta.x, num);
+		float height = (!isEnableCheerBanner) ? 248 : 148;
+		m_BannerTrans.sizeDelta = new Vector2(m_BannerTrans.sizeDelta.x, height);
+		m_BottomBannerGridLayout.cellSize = new Vector2(m_BannerTrans.sizeDelta.x, height);
 	}
 
 	private void OnClickMainMenu(int index)

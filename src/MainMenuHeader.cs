@@ -95,17 +95,17 @@ public class MainMenuHeader : MonoBehaviour
 		// totals of 100 and 300 with 250 exp show 75%.
 		if (Global.UserLevel == Global.UserMaxLevel)
 		{
-			double num = ((double)Global.UserExp - (double)GetTotalExp(Global.UserLevel - 1)) / ((double)GetTotalExp(Global.UserLevel) - (double)GetTotalExp(Global.UserLevel - 1)) * 100.0;
-			double num2 = System.Math.Floor(num);
+			double percent = ((double)Global.UserExp - (double)GetTotalExp(Global.UserLevel - 1)) / ((double)GetTotalExp(Global.UserLevel) - (double)GetTotalExp(Global.UserLevel - 1)) * 100.0;
+			double flooredPercent = System.Math.Floor(percent);
 			m_ExpFill.fillAmount = ((float)Global.UserExp - (float)GetTotalExp(Global.UserLevel - 1)) / ((float)GetTotalExp(Global.UserLevel) - (float)GetTotalExp(Global.UserLevel - 1));
-			m_ExpLbl.text = num2.ToString() + "%";
+			m_ExpLbl.text = flooredPercent.ToString() + "%";
 		}
 		else
 		{
-			double num3 = ((double)Global.UserExp - (double)GetTotalExp(Global.UserLevel)) / ((double)GetTotalExp(Global.UserLevel + 1) - (double)GetTotalExp(Global.UserLevel)) * 100.0;
-			double num4 = System.Math.Floor(num3);
+			double percent = ((double)Global.UserExp - (double)GetTotalExp(Global.UserLevel)) / ((double)GetTotalExp(Global.UserLevel + 1) - (double)GetTotalExp(Global.UserLevel)) * 100.0;
+			double flooredPercent = System.Math.Floor(percent);
 			m_ExpFill.fillAmount = ((float)Global.UserExp - (float)GetTotalExp(Global.UserLevel)) / ((float)GetTotalExp(Global.UserLevel + 1) - (float)GetTotalExp(Global.UserLevel));
-			m_ExpLbl.text = num4.ToString() + "%";
+			m_ExpLbl.text = flooredPercent.ToString() + "%";
 		}
 		m_BP = Global.UserBp;
 		m_BpGauge.amount = (float)Global.UserBp / (float)Global.UserMaxBp;

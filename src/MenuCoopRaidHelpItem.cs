@@ -45,9 +45,9 @@ public class MenuCoopRaidHelpItem : MonoBehaviour
 		{
 			if (_cardThum == null)
 			{
-				GameObject gameObject = Object.Instantiate(m_CardThumPre);
-				Util.Attach(m_CardParent, gameObject);
-				_cardThum = gameObject.GetComponent<BattleCardThum>();
+				GameObject thumObj = Object.Instantiate(m_CardThumPre);
+				Util.Attach(m_CardParent, thumObj);
+				_cardThum = thumObj.GetComponent<BattleCardThum>();
 			}
 			return _cardThum;
 		}

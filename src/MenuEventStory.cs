@@ -211,14 +211,14 @@ public class MenuEventStory : BaseMenu
 		{
 			DataBase data = new DataBase(result);
 
-			var wk = data.getValue<string>("scriptName");
+			var scriptName = data.getValue<string>("scriptName");
 
 			var list = data.CreateList<Data_RewardData>("rewardDataList");
 
 			var voiceList = new Data_DownloadList(data.getValue<object>("voiceDownloadData"));
 
 			var hash = new Dictionary<string, object>();
-			hash.Add("story_name", wk);
+			hash.Add("story_name", scriptName);
 			hash.Add("type", StoryScene.eStory_Type.EVENT);
 			hash.Add("back_menu", eMenu.MenuEventStorySelect);
 			hash.Add("first_rewards", list);
