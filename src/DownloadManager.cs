@@ -526,10 +526,10 @@ public class DownloadManager
 
                 if (dic.ContainsKey("path"))
                 {
-                    var Path = DataGetter.GetDictData<string>(dic, "path");
+                    var path = DataGetter.GetDictData<string>(dic, "path");
 
-                    m_LocalDownloadList[Path] = dic;
-                    cachedLocalDlListRawTexts[Path] = jList[i];
+                    m_LocalDownloadList[path] = dic;
+                    cachedLocalDlListRawTexts[path] = jList[i];
                 }
             }
         }

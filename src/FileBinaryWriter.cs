@@ -5,52 +5,52 @@ using System.IO;
 /// plain object write nothing.
 /// </summary>
 public class FileBinaryWriter : FileIO.IFileWriter {
-	private BinaryWriter write = null;
+	private BinaryWriter writer = null;
 	
 	public FileBinaryWriter(System.IO.Stream stream) {
-		write = new System.IO.BinaryWriter( stream );
+		writer = new System.IO.BinaryWriter( stream );
 	}
 	
 	public void Write(bool value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(char value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(char[] buffer) {
-		write.Write( buffer );
+		writer.Write( buffer );
 	}
 	public void Write(byte[] buffer) {
-		write.Write( buffer );
+		writer.Write( buffer );
 	}
 	public void Write(decimal value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(double value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(int value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(long value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(object value) {
 		// 何もしない.
 	}
 	public void Write(float value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(string value) {
 		// BinaryWriter prefixes the string with its length, which is the form
 		// FileBinaryReader.ReadString and ReadToEnd expect.
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(uint value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(ulong value) {
-		write.Write( value );
+		writer.Write( value );
 	}
 	public void Write(string format, object arg0) {
 		// 何もしない.
@@ -59,7 +59,7 @@ public class FileBinaryWriter : FileIO.IFileWriter {
 		// 何もしない.
 	}
 	public void Write(char[] buffer, int index, int count) {
-		write.Write( buffer, index, count );
+		writer.Write( buffer, index, count );
 	}
 	public void Write(string format, object arg0, object arg1) {
 		// 何もしない.
@@ -69,11 +69,11 @@ public class FileBinaryWriter : FileIO.IFileWriter {
 	}
 	public void Close() {
 		// ライターを閉じる.
-		if( write != null ) {
-			write.Close();
+		if( writer != null ) {
+			writer.Close();
 			// Nulled so a second Close does nothing; any Write after Close throws
 			// NullReferenceException.
-			write = null;
+			writer = null;
 		}
 	}
 };

@@ -152,10 +152,10 @@ public class HelpSelectItem : MonoBehaviour {
                     })
                 );
 
-                MasterHonorData novelHonorData = MasterBase<MasterHonorData>.Get(_help.equippedHonorList[i].masterHonorId.ToString());
-                if (novelHonorData != null)
+                MasterHonorData masterHonorData = MasterBase<MasterHonorData>.Get(_help.equippedHonorList[i].masterHonorId.ToString());
+                if (masterHonorData != null)
                 {
-                    m_HonorText[honorIdx].text = novelHonorData.HonorDescription;
+                    m_HonorText[honorIdx].text = masterHonorData.HonorDescription;
                 }
             }
         }

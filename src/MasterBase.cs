@@ -168,16 +168,16 @@ public abstract class MasterBase<T> where T : new()
     }
 
 
-    public static Type GetValue<Type>(string keyName)
+    public static TValue GetValue<TValue>(string keyName)
     {
-        // A missing key gives default(Type), for example 0 or null, rather than throwing.
+        // A missing key gives default(TValue), for example 0 or null, rather than throwing.
         if (s_Instance.m_HashTable.ContainsKey(keyName))
         {
-            return DataGetter.GetDictData(s_Instance.m_HashTable, keyName, default(Type));
+            return DataGetter.GetDictData(s_Instance.m_HashTable, keyName, default(TValue));
         }
         else
         {
-            return default(Type);
+            return default(TValue);
         }
     }
 
