@@ -304,7 +304,7 @@ public class DownloadOperator : MonoBehaviour
 			// ダウンロード総量を見る方式
 			if( m_IsDetailProgress &&  m_MaxDownload != 0 )
 			{
-				parsent = (float)m_DispProgress/(float)m_MaxDownload;
+				parsent = m_DispProgress/(float)m_MaxDownload;
 			}
 			// ダウンロード個数を見る方式 (大まかな進捗)
 			else

@@ -370,7 +370,7 @@ public class EventAnnounce : BaseMenu
 		// null-checked here.
 		for (var i = 0; i < mstCardData.CardRare; i++)
 		{
-			var rarityObj = (GameObject)Instantiate(m_RareIcon);
+			var rarityObj = Instantiate(m_RareIcon);
 			rarityObj.transform.SetParent(m_RareIconRoot, false);
 			rarityImages.Add(rarityObj.GetComponent<Image>());
 			// GetComponentInChildren also searches the object itself, so this may return the same

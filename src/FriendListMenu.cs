@@ -99,7 +99,7 @@ public class FriendListMenu : BaseMenu
 		hashtable["userID"] = Global.UserId;
 		// The icon loading and list building run as a coroutine from the success callback, because
 		// the icon loads are awaited.
-		Api.Request("friend/followList", (Hashtable)hashtable, (Action<object>)((object result) => {
+		Api.Request("friend/followList", hashtable, (Action<object>)((object result) => {
 			StartCoroutine(ApiFriendListSuccess(result));
 		}), new Func<IEnumerator>(ApiFriendListFaild), true);
 	}

@@ -63,7 +63,7 @@ public class GachaManager : MonoBehaviour
         if(typeParamData.PriceCount <= useItemCount)
         {
             popupType = PopupGachaConsumeConfirm.eGachaConsumePopupType.Consume;
-            remainingCount = (int)useItemCount - typeParamData.PriceCount;
+            remainingCount = useItemCount - typeParamData.PriceCount;
 
             // Stone prices go through billing first; item prices call the server draw directly.
             if(typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.PAY || typeParamData.PriceType == (int)Data_GachaTypeParam.ePriceType.NOTPAY)
@@ -96,11 +96,11 @@ public class GachaManager : MonoBehaviour
             {
                 popupType = PopupGachaConsumeConfirm.eGachaConsumePopupType.NotEnoughItem;
             }
-            remainingCount = typeParamData.PriceCount - (int)useItemCount;
+            remainingCount = typeParamData.PriceCount - useItemCount;
         }
 
         PopupManager.ShowPopupGachaConsumeConfirm(GlobalText.GetText(GlobalTextID.GACHA_CONSUME_CONFIRM_POPUP_TITLE), popupType, typeParamData.PriceValue,
-                typeParamData.PriceCount, (int)useItemCount, remainingCount, itemUnit, gachaListParam.GachaType, endEvent, consumeTitle, typeParamData.PrizeCount, typeParamData.PriceType,
+                typeParamData.PriceCount, useItemCount, remainingCount, itemUnit, gachaListParam.GachaType, endEvent, consumeTitle, typeParamData.PrizeCount, typeParamData.PriceType,
                 gachaScoutParam);
     }
 

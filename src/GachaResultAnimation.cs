@@ -736,7 +736,7 @@ public class GachaResultAnimation : BaseMenu
 	private void SetCharaMessage(MasterCardData _mstCardData)
 	{
 		// ウルトラレアの時ボイスを再生する.
-		MasterCharaMessageData charaMasterData = Global.GetMasterCharaMessageData((uint)_mstCardData.CharaId, (int)MasterCharaMessageData.eMessageType.GACHA);
+		MasterCharaMessageData charaMasterData = Global.GetMasterCharaMessageData(_mstCardData.CharaId, (int)MasterCharaMessageData.eMessageType.GACHA);
 		if (charaMasterData != null) {
 			if (charaMasterData != null) {
 				string str = charaMasterData.Message;

@@ -34,7 +34,7 @@ public class ItemObjectList<T> : Collection<T> where T : Component
 	/// </summary>
 	public T Add()
 	{
-		T val = (T)Object.Instantiate(prefab);
+		T val = Object.Instantiate(prefab);
 		val.transform.SetParent(parent, worldPositionStays);
 		base.Add(val);
 		return val;

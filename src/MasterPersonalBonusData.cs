@@ -52,7 +52,7 @@ public class MasterPersonalBonusData : MasterBase<MasterPersonalBonusData>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterPersonalBonusData m = new MasterPersonalBonusData(item);
             // A repeated mst_personal_bonus_id makes Add throw, which aborts the whole parse.
             m_Dic.Add(m.PersonalBonusId.ToString(), m);

@@ -51,7 +51,7 @@ public class MasterPersonalData : MasterBase<MasterPersonalData>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterPersonalData m = new MasterPersonalData(item);
             // Rows are keyed by mst_personal_id, not by card ID, so a card lookup needs a scan
             // over the values.

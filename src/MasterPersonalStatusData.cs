@@ -71,7 +71,7 @@ public class MasterPersonalStatusData : MasterBase<MasterPersonalStatusData>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterPersonalStatusData m = new MasterPersonalStatusData(item);
             // A repeated mst_personal_status_id makes Add throw during the parse.
             m_Dic.Add(m.PersonalStatusId.ToString(), m);

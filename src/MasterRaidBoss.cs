@@ -59,7 +59,7 @@ public class MasterRaidBoss : MasterBase<MasterRaidBoss>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterRaidBoss m = new MasterRaidBoss(item);
             // A repeated mst_raid_boss_id makes Add throw during the parse.
             m_Dic.Add(m.mst_raid_boss_id.ToString(), m);

@@ -75,7 +75,7 @@ public class MasterSkillData : MasterBase<MasterSkillData>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterSkillData m = new MasterSkillData(item);
             // A repeated mst_skill_id makes Add throw during the parse.
             m_Dic.Add(m.SkillId.ToString(), m);

@@ -59,7 +59,7 @@ public class MasterUnionData : MasterBase<MasterUnionData>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterUnionData m = new MasterUnionData(item);
             // Rows with union_act_season 0 are skipped, so those unions can never be looked up or
             // listed.

@@ -55,7 +55,7 @@ public class MasterUnitSkillData : MasterBase<MasterUnitSkillData>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterUnitSkillData m = new MasterUnitSkillData(item);
             // A repeated mst_unit_skill_id makes Add throw during the parse.
             m_Dic.Add(m.UnitSkillID.ToString(), m);

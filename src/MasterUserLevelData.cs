@@ -46,7 +46,7 @@ public class MasterUserLevelData : MasterBase<MasterUserLevelData>
         List<object> list = Json.Deserialize(json) as List<object>;
         for (int i = 0; i < list.Count; i++)
         {
-            object item = list[i] as object;
+            object item = list[i];
             MasterUserLevelData m = new MasterUserLevelData(item);
             // Keyed by mst_user_level_id rather than user_level, so finding a level needs a scan
             // unless the two match.

@@ -107,7 +107,7 @@ public class MenuRewardRankingListItem : MonoBehaviour
             // A fixed pool of ten slots is created once; rewards beyond ten have no slot.
             for (int i = 0; i < MAX_ITEM_NUM; i++)
             {
-                GameObject obj = Instantiate(m_RewardItem) as GameObject;
+                GameObject obj = Instantiate(m_RewardItem);
                 Util.Attach(m_ItemParent, obj);
                 m_ItemObjList.Add(obj.GetComponent<RewardItem>());
             }

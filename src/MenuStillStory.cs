@@ -112,7 +112,7 @@ public class MenuStillStory : BaseMenu {
 		for(int ids = 0 ; ids < MAX_SHOW_CNT;ids++){
 			MenuStillStoryItem obj = m_Item;
 			if(ids != 0){
-				obj = (MenuStillStoryItem)GameObject.Instantiate(m_Item);
+				obj = GameObject.Instantiate(m_Item);
 				Util.Attach(m_Item.transform.parent,obj.transform);
 			}
 			m_StillItemList.Add(obj);

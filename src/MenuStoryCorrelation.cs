@@ -95,7 +95,7 @@ public class MenuStoryCorrelation : BaseMenu
 		//軍勢icon作成
 		for(int i = 0; i < m_Data.Count; i++)
 		{
-			ArmyIcon icon = GameObject.Instantiate(m_Icon) as ArmyIcon;
+			ArmyIcon icon = GameObject.Instantiate(m_Icon);
 			Util.Attach(m_HederArmyGroup.gameObject, icon.gameObject);
 			icon.Init(i, m_Data[i].mst_union_id);
 			m_ArmyIcomList.Add(icon);

@@ -150,7 +150,7 @@ public class MenuStoryCorrelationItem : MonoBehaviour
 			}
 			else
 			{
-				icon = GameObject.Instantiate(m_CharaIcon) as CharaIcon;
+				icon = GameObject.Instantiate(m_CharaIcon);
 				Util.Attach(m_CharaIconPare.gameObject, icon.gameObject);
 				m_UnionIconList.Add(icon);
 			}
@@ -196,7 +196,7 @@ public class MenuStoryCorrelationItem : MonoBehaviour
 			}
 			else
 			{
-				icon = GameObject.Instantiate(m_CharaIcon) as CharaIcon;
+				icon = GameObject.Instantiate(m_CharaIcon);
 				Util.Attach(m_RelationIconPare.gameObject, icon.gameObject);
 				m_CorreIconList.Add(icon);
 			}

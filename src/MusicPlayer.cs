@@ -256,7 +256,7 @@ public class MusicPlayer : MonoBehaviour
 			CriAtomExAcb acb = CriAtom.GetAcb( mAtomSource.cueSheet );
 			if( acb.GetCueInfo( cue, out cueInfo ) )
 			{
-				return ( long )cueInfo.length; 
+				return cueInfo.length; 
 			}
 		}
 		

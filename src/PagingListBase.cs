@@ -62,7 +62,7 @@ public class PagingListBase<ItemType> : MonoBehaviour where ItemType : MonoBehav
 
 
 		// 現在ページを更新
-		m_NowPageIndex = (int)Mathf.Repeat(m_NowPageIndex + (int)direction, m_PageLength);
+		m_NowPageIndex = (int)Mathf.Repeat(m_NowPageIndex + direction, m_PageLength);
 		
 		// Input is blocked until the slide finishes; OnInitPageFinish's ShiftPage callback lifts
 		// it, so overrides must do the same.
