@@ -176,8 +176,7 @@ public class DebugDownloadModifiedData : MonoBehaviour
 		hashtable["masterVersion"] = Global.master_version;
 		hashtable["devicePushToken"] = string.Empty;
 		hashtable["deviceVersion"] = SysInfo.operatingSystem;
-		Hashtable hashtable2 = hashtable;
-		Api.Request("common/userLogin", hashtable2, delegate
+		Api.Request("common/userLogin", hashtable, delegate
 		{
 			PlayerConfigData playerConfigData = Global.GetPlayerConfigData();
 			Global.UserId = playerConfigData.userId;
@@ -206,8 +205,7 @@ public class DebugDownloadModifiedData : MonoBehaviour
 		hashtable["masterVersion"] = Global.master_version;
 		hashtable["deviceCd"] = Configuration.deviceCd;
 		hashtable["downloadType"] = (int)type;
-		Hashtable hashtable2 = hashtable;
-		Api.Request("download/fileList", hashtable2, delegate(object result)
+		Api.Request("download/fileList", hashtable, delegate(object result)
 		{
 			Data_DownloadList obj = new Data_DownloadList(result);
 			successedCallback(obj);

@@ -175,12 +175,9 @@ public class GachaMenu : BaseMenu
 						}
 					}
 				}
-				PagingGrid pageGridLayout = m_PageGridLayout;
-				int index = m_GachaPageIndex;
-				PagingGrid pageGridLayout2 = m_PageGridLayout;
 				// The page falls back to 0 only when the index is past pageLength. With pageLength
 				// 4, index 5 shows page 0, and index 4 is passed through unchanged.
-				pageGridLayout.SetPage((pageGridLayout2.pageLength < m_GachaPageIndex) ? 0 : index);
+				m_PageGridLayout.SetPage((m_PageGridLayout.pageLength < m_GachaPageIndex) ? 0 : m_GachaPageIndex);
 				ItemObjectList<MenuButtonContents> gachaBtnContentList = new ItemObjectList<MenuButtonContents>(m_ButtonContent, m_GachaList.GachaListParam.Count, m_ButtonGroup.transform);
 				for (int k = 0; k < gachaBtnContentList.Count; k++)
 				{

@@ -212,13 +212,11 @@ public class LoginBonusMenu : BaseMenu
 	/// <returns></returns>
 	YieldInstruction LoadLetter(uint charaId)
 	{
-		YieldInstruction result = null;
-		result = StartCoroutine(ResourceLoad.LoadLetterSprite(charaId, (key, resObj, obj) =>
+		return StartCoroutine(ResourceLoad.LoadLetterSprite(charaId, (key, resObj, obj) =>
 		{
 			m_LetterResource = obj;
 			m_LetterResourceKey = key;
 		}));
-		return result;
 	}
 
 	/// <summary>

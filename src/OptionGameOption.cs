@@ -471,8 +471,7 @@ public class OptionGameOption : BaseMenu
         });
         yield return new WaitUntil(() =>
         {
-            bool push = true;
-            return isDataSave == push;
+            return isDataSave;
         });
 
 

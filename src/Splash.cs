@@ -53,8 +53,7 @@ public class Splash : MonoBehaviour
 		// 設定読み込みが終わるまで待機.
 		yield return new WaitUntil(() =>
 		{
-			bool isEnd = true;
-			return (isUsrDataLoad == isEnd);
+			return isUsrDataLoad;
 		});
 
 		// PC独自データ読み込み
@@ -66,8 +65,7 @@ public class Splash : MonoBehaviour
 
 		yield return new WaitUntil(() =>
 		{
-			bool isEnd = true;
-			return (isConfigDataLoad == isEnd);
+			return isConfigDataLoad;
 		});
 
 		// PCコラボデータ読み込み.
@@ -79,8 +77,7 @@ public class Splash : MonoBehaviour
 
 		yield return new WaitUntil(() =>
 		{
-			bool isEnd = true;
-			return (isDataConnectDataLoad == isEnd);
+			return isDataConnectDataLoad;
 		});
 
 		bool isTokenDataLoad = false;
@@ -91,8 +88,7 @@ public class Splash : MonoBehaviour
 
 		yield return new WaitUntil(() =>
 		{
-			bool isEnd = true;
-			return (isTokenDataLoad == isEnd);
+			return isTokenDataLoad;
 		});
 
 		// チュートリアル用タップガード解除.
@@ -118,8 +114,7 @@ public class Splash : MonoBehaviour
 		{
 			yield return new WaitUntil(() =>
 			{
-				bool isLoadEnd = true;
-				return (MasterLoadManager.IsDataLoadComplete() == isLoadEnd);
+				return MasterLoadManager.IsDataLoadComplete();
 			});
 		}
 
