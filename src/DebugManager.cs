@@ -771,33 +771,33 @@ public class DebugProfileStats : MonoBehaviour {
 		}
 		
 		if(DebugManager.IsEnableState(DebugManager.eState.EnableDebug_DispMemory) == true) {
-			sb.Append("Used Mem:" + (m_UsedMemSize / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Used Mem:" + (m_UsedMemSize / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
-			sb.Append("Max Used Mem:" + (m_MaxUsedMemSize / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Max Used Mem:" + (m_MaxUsedMemSize / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
-			sb.Append("Used Prog Heap:" + (Profiler.usedHeapSize / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Used Prog Heap:" + (Profiler.usedHeapSize / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
-			sb.Append("Mono Used:" + (Profiler.GetMonoUsedSize() / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Mono Used:" + (Profiler.GetMonoUsedSize() / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
-			sb.Append("Mono Heap:" + (Profiler.GetMonoHeapSize() / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Mono Heap:" + (Profiler.GetMonoHeapSize() / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
-			sb.Append("Total Alloc Mem:" + (Profiler.GetTotalAllocatedMemory() / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Total Alloc Mem:" + (Profiler.GetTotalAllocatedMemory() / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
 			sb.Append("System Memory:" + SystemInfo.systemMemorySize.ToString() + " MB").AppendLine();
 			m_LineCount++;
 		}
 
 		if(DebugManager.IsEnableState(DebugManager.eState.EnableDebug_DispSubMemory) == true) {
-			sb.Append("Total Reserved Mem:" + (Profiler.GetTotalReservedMemory() / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Total Reserved Mem:" + (Profiler.GetTotalReservedMemory() / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
-			sb.Append("Total Unused Res-Mem:" + (Profiler.GetTotalUnusedReservedMemory() / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Total Unused Res-Mem:" + (Profiler.GetTotalUnusedReservedMemory() / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
 			sb.Append("Graphic Memory:" + SystemInfo.graphicsMemorySize.ToString() + " MB").AppendLine();
 			m_LineCount++;
 		}
 
 		if(DebugManager.IsEnableState(DebugManager.eState.EnableDebug_DispGC) == true) {
-			sb.Append("Allocation rate:" + (m_AllocRate / 1048576.0f).ToString("0.00") + " MB").AppendLine();
+			sb.Append("Allocation rate:" + (m_AllocRate / (float)SIZE_MB).ToString("0.00") + " MB").AppendLine();
 			m_LineCount++;
 			sb.Append("Collection frequency:" + m_CollectDeltaTime.ToString("0.00") + " s").AppendLine();
 			m_LineCount++;

@@ -51,11 +51,11 @@ public class GachaMenu : BaseMenu
 			switch (InputManager.GetFlickDir())
 			{
 			case TouchInput.eFlickDir.Left:
-				num = 1;
+				num = LEFT_FLICK_VALUE;
 				SoundManager.PlaySE(4u);
 				break;
 			case TouchInput.eFlickDir.Right:
-				num = -1;
+				num = RIGHT_FLICK_VALUE;
 				SoundManager.PlaySE(4u);
 				break;
 			}

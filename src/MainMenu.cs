@@ -366,7 +366,7 @@ public class MainMenu : BaseMenu
 	private void SetBannerLayout(bool isEnableCheerBanner)
 	{
 		m_CheerBannerTrans.gameObject.SetActive(isEnableCheerBanner);
-		float height = (!isEnableCheerBanner) ? 248 : 148;
+		float height = (!isEnableCheerBanner) ? LARGE_BANNER_HEIGHT : SMALL_BANNER_HEIGHT;
 		m_BannerTrans.sizeDelta = new Vector2(m_BannerTrans.sizeDelta.x, height);
 		m_BottomBannerGridLayout.cellSize = new Vector2(m_BannerTrans.sizeDelta.x, height);
 	}

@@ -165,7 +165,7 @@ public class MainMenuCommanderSet : MonoBehaviour
 			m_Serif = new string[charaMessages.Count];
 			for (int i = 0; i < charaMessages.Count; i++)
 			{
-				m_Serif[i] = Global.ReplaceUserNameText("<主人公>", charaMessages[i].charaMessage);
+				m_Serif[i] = Global.ReplaceUserNameText(USERNAME_REPLACE_PATTERN, charaMessages[i].charaMessage);
 			}
 		}
 	}

@@ -98,14 +98,14 @@ public class MainMenuHeader : MonoBehaviour
 			double percent = ((double)Global.UserExp - (double)GetTotalExp(Global.UserLevel - 1)) / ((double)GetTotalExp(Global.UserLevel) - (double)GetTotalExp(Global.UserLevel - 1)) * 100.0;
 			double flooredPercent = System.Math.Floor(percent);
 			m_ExpFill.fillAmount = ((float)Global.UserExp - (float)GetTotalExp(Global.UserLevel - 1)) / ((float)GetTotalExp(Global.UserLevel) - (float)GetTotalExp(Global.UserLevel - 1));
-			m_ExpLbl.text = flooredPercent.ToString() + "%";
+			m_ExpLbl.text = flooredPercent.ToString() + PERSENT_FORMAT;
 		}
 		else
 		{
 			double percent = ((double)Global.UserExp - (double)GetTotalExp(Global.UserLevel)) / ((double)GetTotalExp(Global.UserLevel + 1) - (double)GetTotalExp(Global.UserLevel)) * 100.0;
 			double flooredPercent = System.Math.Floor(percent);
 			m_ExpFill.fillAmount = ((float)Global.UserExp - (float)GetTotalExp(Global.UserLevel)) / ((float)GetTotalExp(Global.UserLevel + 1) - (float)GetTotalExp(Global.UserLevel));
-			m_ExpLbl.text = flooredPercent.ToString() + "%";
+			m_ExpLbl.text = flooredPercent.ToString() + PERSENT_FORMAT;
 		}
 		m_BP = Global.UserBp;
 		m_BpGauge.amount = (float)Global.UserBp / (float)Global.UserMaxBp;

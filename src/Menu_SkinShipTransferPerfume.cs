@@ -360,8 +360,8 @@ public class SkinShipTransferPerfumeMenu : BaseMenu {
 
     private void BottleParticleOrderChange()
     {
-        m_BottleParticleCross.GetComponent<Renderer>().sortingOrder = 102;
-        m_BottleParticleRiple.GetComponent<Renderer>().sortingOrder = 102;
+        m_BottleParticleCross.GetComponent<Renderer>().sortingOrder = BOTTLE_PARTICLE_ORDER;
+        m_BottleParticleRiple.GetComponent<Renderer>().sortingOrder = BOTTLE_PARTICLE_ORDER;
     }
 
     // 移転演出
@@ -386,7 +386,7 @@ public class SkinShipTransferPerfumeMenu : BaseMenu {
 				// オブジェクト切り替え（石 ⇒ 破片）
 				m_TransferPefumeItems[i].GetStoneObj.SetActive(false);
 				m_TransferPefumeItems[i].GetAnimStoneObj.SetActive(true);
-				m_TransferPefumeItems[i].BreakParticleOrderChenge(102);
+				m_TransferPefumeItems[i].BreakParticleOrderChenge(ITEM_BREAK_PARTICLE_ORADER);
 
 				m_TransferPefumeItems[i].AnimEnabled();
 			}else{

@@ -86,8 +86,8 @@ public class PersonalMapMenu : MonoBehaviour
 		m_PersonalStatusNameList = new List<List<string>>();
 		for (int i = 0; i < CATEGORY_BTN_SPRITE_CREATE_INIT; i++)
 		{
-			m_CategoryOnBtnsSprites[i] = m_SkinShipAtlas.GetSprite(string.Format("skp_btn_skpmap_{0}_on", (i + 1).ToString("00")));
-			m_CategoryOffBtnSprites[i] = m_SkinShipAtlas.GetSprite(string.Format("skp_btn_skpmap_{0}_off", (i + 1).ToString("00")));
+			m_CategoryOnBtnsSprites[i] = m_SkinShipAtlas.GetSprite(string.Format(CATEGORY_BTN_ON_BASE_NAME, (i + 1).ToString(TWO_DIGIT_FORMAT)));
+			m_CategoryOffBtnSprites[i] = m_SkinShipAtlas.GetSprite(string.Format(CATEGORY_BTN_OFF_BASE_NAME, (i + 1).ToString(TWO_DIGIT_FORMAT)));
 		}
 		m_PersonalNameList = new List<string>();
 		MasterPersonalData[] personalMasters = MasterBase<MasterPersonalData>.ToArray();
@@ -241,7 +241,7 @@ public class PersonalMapMenu : MonoBehaviour
 		}
 
 		float startTime = Time.timeSinceLevelLoad;
-		float endTime = 2f;
+		float endTime = MAP_ANIM_END_TIME;
 		float diffTime = 0f;
 		m_AfterPersonalMap.color = BEFORE_MAP_COLOR;
 		// Drawing follows the per-frame SetVerticesNoUpdate calls only while this is on. It is
