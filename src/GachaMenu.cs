@@ -116,7 +116,7 @@ public class GachaMenu : BaseMenu
 		}
 		// The army tutorial starts the first time a GachaType 3 page becomes current. The back key
 		// is locked first so the tutorial cannot be skipped by leaving the menu.
-		if (!TutorialManager.IsSeccondProgress(TutorialManager.eSecondProgress.GachaArmy) && m_GachaList != null && m_GachaList.GachaListParam[index].GachaType == 3)
+		if (!TutorialManager.IsSeccondProgress(TutorialManager.eSecondProgress.GachaArmy) && m_GachaList != null && m_GachaList.GachaListParam[index].GachaType == (int)Data_GachaList.eGachaType.UNION)
 		{
 			InputManager.BackKeyEventLock(bLock: true);
 			TutorialManager.SeccondTutorialRun(TutorialManager.eSecondProgress.GachaArmy);
@@ -152,7 +152,7 @@ public class GachaMenu : BaseMenu
 				{
 					// Only draws of GachaType 3 receive the union display index from the caller's
 					// hash.
-					if (m_GachaList.GachaListParam[i].GachaType == 3)
+					if (m_GachaList.GachaListParam[i].GachaType == (int)Data_GachaList.eGachaType.UNION)
 					{
 						pageItemList[i].Init(m_GachaList.GachaListParam[i], m_KeyVisualResourceSprite[i], m_UnionDisplayIndex);
 					}

@@ -328,7 +328,7 @@ public class GachaPageItem : MonoBehaviour
 		else if (m_IsDisChargeConnectInit)
 		{
 			// Type 6 asks for the rates of the multi set instead of the single set.
-			if (m_GachaType == 6)
+			if (m_GachaType == (int)Data_GachaList.eGachaType.SCOUT)
 			{
 				ApiGachaEmissions(m_MultiGachaSetId);
 			}

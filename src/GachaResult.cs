@@ -91,7 +91,7 @@ public class GachaResult : BaseMenu
 		if (m_GachaListParam != null)
 		{
 			// Type 6 hides the draw-again button on a single result.
-			m_GachaResultStatus.SetOneMoreButton(!(m_GachaListParam.GachaType == 6));
+			m_GachaResultStatus.SetOneMoreButton(!(m_GachaListParam.GachaType == (int)Data_GachaList.eGachaType.SCOUT));
 		}
 	}
 
@@ -155,7 +155,7 @@ public class GachaResult : BaseMenu
 		sendKeyValuePairs.Add("gachaDisplayId", m_GachaListParam.MstGachaDisplayId);
 		// Type 3 is the faction type, whose index is passed back so the draw menu can reopen on
 		// the same faction.
-		if (m_GachaListParam.GachaType == 3)
+		if (m_GachaListParam.GachaType == (int)Data_GachaList.eGachaType.UNION)
 		{
 			sendKeyValuePairs.Add("unionDisplayIndex", m_UnionSelectIndex);
 		}
@@ -277,7 +277,7 @@ public class GachaResult : BaseMenu
 			default:
 				var sendKeyValuePairs = new Dictionary<string, object>();
 				sendKeyValuePairs.Add("gachaDisplayId", m_GachaListParam.MstGachaDisplayId);
-				if (m_GachaListParam.GachaType == 3)
+				if (m_GachaListParam.GachaType == (int)Data_GachaList.eGachaType.UNION)
 				{
 					sendKeyValuePairs.Add("unionDisplayIndex", m_UnionSelectIndex);
 				}

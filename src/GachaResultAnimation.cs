@@ -312,7 +312,7 @@ public class GachaResultAnimation : BaseMenu
 		}
 
 		// ウルトラレアの時ボイスを再生する.
-		if (mstCardData.CardRare == 5) {
+		if (mstCardData.CardRare == (int)Configuration.eCardRare.UR) {
 			SetCharaMessage(mstCardData);
 		}
 
@@ -527,15 +527,15 @@ public class GachaResultAnimation : BaseMenu
 		switch( rare )
 		{
 		// ウルトラレア.
-		case 5:		name = ANIM_ULTRA_BOOL_NAME;		break;
+		case (int)Configuration.eCardRare.UR:		name = ANIM_ULTRA_BOOL_NAME;		break;
 		// レア.
-		case 3:		name = ANIM_RARE_BOOL_NAME;			break;
+		case (int)Configuration.eCardRare.R:		name = ANIM_RARE_BOOL_NAME;			break;
 		// SRレア.
-		case 4:		name = ANIM_SRARE_BOOL_NAME;		break;
+		case (int)Configuration.eCardRare.SR:		name = ANIM_SRARE_BOOL_NAME;		break;
 		// ノーマル.
-		case 1:
+		case (int)Configuration.eCardRare.N:
 		// Rarities 1, 2 and any unknown value all use the normal effect.
-		case 2:		name = ANIM_NORMAL_BOOL_NAME;		break;
+		case (int)Configuration.eCardRare.S:		name = ANIM_NORMAL_BOOL_NAME;		break;
 		default:	name = ANIM_NORMAL_BOOL_NAME;		break;
 		}
 		return name;
@@ -599,7 +599,7 @@ public class GachaResultAnimation : BaseMenu
 				// アニメーション操作用の変数名
 				string raraBoolName = GetAnimBoolName(rareList[0]);
 
-				if( rareList[0] == 5 ) {
+				if( rareList[0] == (int)Configuration.eCardRare.UR ) {
 					// The voice line comes from the card at index 0, even when a different card
 					// holds the top rarity.
 					SetCharaMessage(mstCardData);
@@ -720,9 +720,9 @@ public class GachaResultAnimation : BaseMenu
 		if (_ultraFlg) {
 			// In the ten-draw the sound sequence uses the ultra timing when any card is rarity 5.
 			// Otherwise it uses the normal timing.
-			m_AnimSoundCoroutine = SoundPlay(5);
+			m_AnimSoundCoroutine = SoundPlay((int)Configuration.eCardRare.UR);
 		} else {
-			m_AnimSoundCoroutine = SoundPlay(1);
+			m_AnimSoundCoroutine = SoundPlay((int)Configuration.eCardRare.N);
 		}
 
 		// 10連音再生.
@@ -834,7 +834,7 @@ public class GachaResultAnimation : BaseMenu
 
 		// Ultra adds 0.5 seconds before the gong, so the cue for se_gacha_ren5 comes at 6.1
 		// seconds instead of 5.6.
-		if (cardRare == 5) {
+		if (cardRare == (int)Configuration.eCardRare.UR) {
 			yield return new WaitForSeconds(0.5f);
 
 			// ウルトラレア SE39 銅鑼
@@ -849,7 +849,7 @@ public class GachaResultAnimation : BaseMenu
 		SoundManager.PlaySE((uint)CriWareCueSheet.CueId.se_gacha_ren5);
 
 		// ウルトラレアでボイスがあればボイスを再生する
-		if( cardRare == 5 && !string.IsNullOrEmpty(m_VoiceName) ) {
+		if( cardRare == (int)Configuration.eCardRare.UR && !string.IsNullOrEmpty(m_VoiceName) ) {
 			// ボイス
 			SoundManager.PlayVoiceName(m_VoiceName, delegate() {
 				m_GachaResultAnimator.SetBool(ANIM_ULTRA_WIPE_START_BOOL_NAME, true);// wipe開始.
@@ -857,7 +857,7 @@ public class GachaResultAnimation : BaseMenu
 				StartCoroutine(m_AnimSound2Coroutine);
 			});
 		}
-		else if (cardRare == 5)
+		else if (cardRare == (int)Configuration.eCardRare.UR)
 		{
 			// ボイスが無い時のタイマー
 			Observable.Timer(TimeSpan.FromSeconds(2.5))

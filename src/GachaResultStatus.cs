@@ -154,17 +154,17 @@ public class GachaResultStatus : MonoBehaviour
         // UIReset.
         switch( gachaCardParam.GetCardType )
         {
-            case 1:
+            case (int)Data_GachaList.eGachaResultType.New:
                 m_NewIcon.SetActive( true );
                 break;
-            case 2:
+            case (int)Data_GachaList.eGachaResultType.LimitBreak:
                 // Duplicate case: the level label already holds "Lv/Max" from ParameterSet, so the
                 // level-up suffix is appended rather than replacing it.
                 m_LimitBreakObj.SetActive( true );
                 m_ResultLimitBreakLbl.text = string.Format( GlobalText.GetText(GlobalTextID.STATUS_GETCARD_COUNT), gachaCardParam.LimitBreakNum );
                 m_LevelLbl.text += string.Format(LEVEL_UP_FORMAT, limimtBreakMaxLevel);
                 break;
-            case 3:
+            case (int)Data_GachaList.eGachaResultType.MaxLimitBreak:
                 if( mstCard != null )
                 {
                     // Converted card: only the first sale item is shown, and the list must hold at

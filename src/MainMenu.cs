@@ -235,7 +235,7 @@ public class MainMenu : BaseMenu
 			// list.
 			for (int i = 0; i < dataMainMenu.BannerList.Count; i++)
 			{
-				if (dataMainMenu.BannerList[i].BannerType == 1)
+				if (dataMainMenu.BannerList[i].BannerType == (int)Data_Banner.eBannerType.BOTTOM)
 				{
 					bottomBannerList.Add(dataMainMenu.BannerList[i]);
 				}
@@ -314,11 +314,11 @@ public class MainMenu : BaseMenu
 			{
 			case TutorialManager.eFirstProgress.SkinshipMenuStartDesc:
 				// Index 2 is SkinShip in eMainMenuButton.
-				tutorialTarget = m_MainMenuGroup.GetContent(2).gameObject;
+				tutorialTarget = m_MainMenuGroup.GetContent((int)eMainMenuButton.SkinShip).gameObject;
 				break;
 			case TutorialManager.eFirstProgress.CreditDesc:
 				// Index 1 is Option in eInfoButton.
-				tutorialTarget = m_InfoButtonGroup.GetContent(1).gameObject;
+				tutorialTarget = m_InfoButtonGroup.GetContent((int)eInfoButton.Option).gameObject;
 				break;
 			}
 			TutorialManager.TutorialProcessRun(tutorialTarget);

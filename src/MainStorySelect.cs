@@ -381,7 +381,7 @@ public class MainStorySelect : BaseMenu
 	{
 		// Each army's BGM follows BGM 5 in enum order: page 0 plays BGM 5, page 2 plays BGM 5 +
 		// 2.
-		SoundManager.PlayBGM((Configuration.eBGMNo)(5 + index));
+		SoundManager.PlayBGM((Configuration.eBGMNo)((int)Configuration.eBGMNo.ADVOda + index));
 	}
 
 	#endregion

@@ -93,7 +93,7 @@ public class MasterCardData : MasterBase<MasterCardData>
         // always holds one of the five values above.
         if (!_list.Contains(AtkType))
         {
-            AtkType = 1;
+            AtkType = (uint)eAtkType.Slash01;
         }
     }
 

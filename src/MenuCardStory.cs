@@ -139,7 +139,7 @@ public class MenuCardStory : BaseMenu
 
 		// Rarity value 2 selects the S layout, using another image position and the sub-character
 		// mini icons.
-		bool isRearity_S = m_Data.card_rare == 2; 
+		bool isRearity_S = m_Data.card_rare == (int)Configuration.eCardRare.S; 
 
 		MasterCharaData mstChara = MasterBase<MasterCharaData>.Get( m_Data.mst_chara_id.ToString() ); 
 		// The crest sprite name takes the union ID padded to three digits: union 7 gives

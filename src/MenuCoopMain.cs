@@ -393,7 +393,7 @@ public class MenuCoopMain : BaseMenu
                     // Type 3 is treated as a card: the name gains the card's nickname in brackets
                     // when one exists, and a long press opens that card's details with this menu
                     // as the return target.
-                    if ( m_Data.userPoint.presentType == 3 )
+                    if ( m_Data.userPoint.presentType == (int)Configuration.eRewardType.Card )
                     {
                         MasterCardData cardData = MasterCardData.Get ( m_Data.userPoint.presentValue.ToString () );
                         _name 
@@ -524,7 +524,7 @@ public class MenuCoopMain : BaseMenu
             // ストーリー.
             case eButton.Story:
                 // 3u is passed as the event type of the story select menu for this event.
-                hash["event_type"] = 3u;
+                hash["event_type"] = (uint)Configuration.eEventType.Coop;
                 hash["mst_event_id"] = m_Data.eventRaidData.mst_event_raid_id;
                 hash["back_eventpage"] = true;
                 ScreenManager.touchGuardEnable = true;

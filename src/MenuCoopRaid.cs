@@ -362,7 +362,7 @@ public class MenuCoopRaid : BaseMenu
 		{
 			{
 				"back_menu",
-				21
+				(int)eMenu.MenuCoopRaid
 			}
 		};
 		// The value 21 passed as "back_menu" tells deck editing which screen to return to.

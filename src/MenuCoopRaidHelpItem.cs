@@ -66,7 +66,7 @@ public class MenuCoopRaidHelpItem : MonoBehaviour
 		m_UserPower.text = Util.ThousandsSep(_data.deckData.totalPower);
 		// friendType 3 turns on the mutual marker; 0 hides the friend icon. The value is also an
 		// index into m_FriendImages.
-		m_MutualObj.SetActive(_data.friendType == 3);
+		m_MutualObj.SetActive(_data.friendType == (uint)Configuration.eFriendType.MutalFollow);
 		m_FriendImage.sprite = m_FriendImages[_data.friendType];
 		m_FriendImage.enabled = _data.friendType != 0;
 		m_button.buttonNum = num;

@@ -208,10 +208,10 @@ public class MenuStageBattleSelect : BaseMenu
             hash.Add("id", eventID);
             switch (eventType)
             {
-                case 3:
+                case (int)Configuration.eEventType.Coop:
                     UnitySceneManager.LoadMenu(eMenu.MenuCoopMain, hash);
                     break;
-                case 4:
+                case (int)Configuration.eEventType.UnionBattle:
                     hash.Add("back_menu", eMenu.MenuBattleSelect);
                     UnitySceneManager.LoadMenu(eMenu.UnionBattleMainMenu, hash);
                     break;
@@ -434,7 +434,7 @@ public class MenuStageBattleSelect : BaseMenu
     {
         // An ID of 1 starts the normal battle flow again with the new result. This passes back
         // through CheckBattleReturn, so the retry count still applies.
-        if (battleComeBackID == 1)
+        if (battleComeBackID == (uint)Configuration.eBattleReturnType.Normal)
         {
             StartCoroutine(BattleAPISucsess(result)); 
             return;
@@ -539,7 +539,7 @@ public class MenuStageBattleSelect : BaseMenu
         var hash = new Dictionary<string, object>();
         // 11 is the back_menu value passed to the unit edit screen. On return, Init takes the
         // "unitedit" branch.
-        hash.Add("back_menu", 11);
+        hash.Add("back_menu", (int)eMenu.MenuStageBattleSelect);
         ScreenManager.FadeOut(() =>
         {
             UnitySceneManager.LoadMenu(eMenu.UnitEdit, hash, false);

@@ -151,9 +151,9 @@ public class MenuUnionBattleRewardList : MenuEventRewardListBase
 		m_Toggle.onValueChanged += onValueChanged;
 		m_Toggle.ResetChildReference();
 		// 仮でランキング報酬をセットしている（使用中色で固定されるため）
-		m_Toggle.contents[0].isOn = false;
-		m_Toggle.contents[1].isOn = m_PointDataLatterHalf.Count == 0 ? true : false;
-		m_Toggle.contents[2].isOn = m_PointDataLatterHalf.Count == 0 ? false : true;
+		m_Toggle.contents[(int)eList.Ranking].isOn = false;
+		m_Toggle.contents[(int)eList.PointFormerHalf].isOn = m_PointDataLatterHalf.Count == 0 ? true : false;
+		m_Toggle.contents[(int)eList.PointLatterHalf].isOn = m_PointDataLatterHalf.Count == 0 ? false : true;
 
 		ScreenManager.FadeIn(delegate () 
 			{
@@ -258,7 +258,7 @@ public class MenuUnionBattleRewardList : MenuEventRewardListBase
 			return;
 		}
 		// ボタンの数以上なら処理しない
-		int contentNum = 3;
+		int contentNum = (int)eList.Length;
 		if (contentNum <= num ) 
 		{
 			return;
@@ -320,7 +320,7 @@ public class MenuUnionBattleRewardList : MenuEventRewardListBase
 		{
 			_data.icon = m_CardSpriteList[_data.present_value];
 			// For cached cards endCall runs at once without waiting a frame.
-			_data.item_name = _type == 0 ? m_PointCardNameList[_data.present_value] : m_RankCardNameList[_data.present_value];
+			_data.item_name = _type == eRewardType.POINT_REWARD ? m_PointCardNameList[_data.present_value] : m_RankCardNameList[_data.present_value];
 			if (endCall != null)
 			{
 				endCall();
@@ -355,7 +355,7 @@ public class MenuUnionBattleRewardList : MenuEventRewardListBase
 					m_CardSpriteList.Add(_data.present_value, _sp);
 				}
 
-				_name = _type == 0 ? m_PointCardNameList[_data.present_value] : m_RankCardNameList[_data.present_value];
+				_name = _type == eRewardType.POINT_REWARD ? m_PointCardNameList[_data.present_value] : m_RankCardNameList[_data.present_value];
 			}
 
 			// データの登録

@@ -557,7 +557,7 @@ public class MenuUnionSelect : BaseMenu {
 	private void TabButtonActiveChange( int index )
 	{
 		//タブ別でBGM切り替え
-		SoundManager.PlayBGM( (Configuration.eBGMNo)( 5 + index ) );
+		SoundManager.PlayBGM( (Configuration.eBGMNo)( (int)Configuration.eBGMNo.ADVOda + index ) );
 
 		// Defaults to 0 if no icon is on yet, so the first fade starts from army 1's colour.
 		int nowIndex = 0;

@@ -70,7 +70,7 @@ public class MissionItemDaily : MonoBehaviour {
             // Reward type 3 re-inits the reward icon with a long-click handler that calls
             // Global.OnLongThumnailClick with the daily menu as origin. Other types re-init
             // plainly.
-            if (missionData.rewardData.reward_type == 3) {
+            if (missionData.rewardData.reward_type == (int)eRewardType.Card) {
                 m_RewardItem.Init(sprite, missionData.rewardData.reward_count, rewardType, missionData.rewardData.reward_type_value, 0, (mstCardId, cardUserId) => {
                     Global.OnLongThumnailClick(mstCardId, cardUserId, eMenu.MissionDaily);
                 }, 1);

@@ -96,11 +96,11 @@ public class OptionGameOption : BaseMenu
     /// <summary>
     /// Sized 3 to match eParamSlider.Count; adding an enum value needs a larger array.
     /// </summary>
-    private GameOptionParameterSlider[] m_SldrPrms = new GameOptionParameterSlider[3];   // パラメータリスト
+    private GameOptionParameterSlider[] m_SldrPrms = new GameOptionParameterSlider[(int)eParamSlider.Count];   // パラメータリスト
     /// <summary>
     /// Sized 3 to match eFlagSlider.Count.
     /// </summary>
-    private GameOptionOnOffSlider[] m_SldrsFlg = new GameOptionOnOffSlider[3];       // ON/OFFリスト
+    private GameOptionOnOffSlider[] m_SldrsFlg = new GameOptionOnOffSlider[(int)eFlagSlider.Count];       // ON/OFFリスト
 
     [Header("--文字按鈕群組")]
     [SerializeField] private ToggleGroupContents m_ToggleGroupContents;     // テキスト速度用ボタン
@@ -361,7 +361,7 @@ public class OptionGameOption : BaseMenu
         // データの解析
         m_DataGameoption = m_DataGameoptionCache = new Data_GameOption(result);
         // Index 0 is PushNoticeAdmin.
-        m_SldrsFlg[0].SliderValue = m_DataGameoptionCache.receive_flg;
+        m_SldrsFlg[(int)eFlagSlider.PushNoticeAdmin].SliderValue = m_DataGameoptionCache.receive_flg;
 
         yield return ScreenManager.FadeIn(() =>
         {
