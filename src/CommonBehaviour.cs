@@ -45,8 +45,6 @@ public abstract class CommonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 			{
 				Debug.LogError( "missing " + typeof( T ) + " instance" );
 			}
-
-			return s_Instance;
 		}
 		return s_Instance;
 	}

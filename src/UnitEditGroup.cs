@@ -179,9 +179,7 @@ public class UnitEditGroup : MonoBehaviour
             if(m_CardList == null)
             {
                 // A failed first request builds the screen from the deck data already held.
-                nowDeckIndex = Mathf.Clamp(nowDeckIndex, 0, Global.cardDeckList.Count-1);
-                m_EditingCards = Global.DeckToCardParams(nowDeckIndex);
-                m_CardList = new CardList[Global.cardDeckList.Count];
+                SetEditingDeck();
             }
         }
 
@@ -262,14 +260,19 @@ public class UnitEditGroup : MonoBehaviour
             Global.cardDeckList  = mcData.CreateList<Data_CardDeck>("userDeckDataList");
             Global.userCardList  = mcData.CreateList<Data_CardParam>("userCardDataList");
 
-            // Keeps the saved index inside the deck count received from the server.
-            nowDeckIndex = Mathf.Clamp(nowDeckIndex, 0, Global.cardDeckList.Count-1);
-            m_EditingCards = Global.DeckToCardParams(nowDeckIndex);
+            SetEditingDeck();
+        }
+    }
 
-            if(m_CardList == null)
-            {
-                m_CardList = new CardList[Global.cardDeckList.Count];
-            }
+    void SetEditingDeck()
+    {
+        // Keeps the saved index inside the deck count received from the server.
+        nowDeckIndex = Mathf.Clamp(nowDeckIndex, 0, Global.cardDeckList.Count-1);
+        m_EditingCards = Global.DeckToCardParams(nowDeckIndex);
+
+        if(m_CardList == null)
+        {
+            m_CardList = new CardList[Global.cardDeckList.Count];
         }
     }
 
