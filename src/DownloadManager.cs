@@ -230,9 +230,9 @@ public class DownloadManager
 		m_LocalDownloadList.Keys.CopyTo(keyArray, 0);
         for (int i = 0; i < keyArray.Length; i++)
         {
-            // This is a substring match, so "a" removes every key containing "a", not only an
-            // exact path.
-            if (keyArray[i].Contains(pathKey))
+            // The path itself, or any path below it as a folder: "sound/voice/event/1" removes
+            // ".../event/1/x.acb" but not ".../event/10/x.acb".
+            if (keyArray[i].Contains(pathKey + "/") || keyArray[i].EndsWith(pathKey))
             {
                 m_LocalDownloadList.Remove(keyArray[i]);
                 cachedLocalDlListRawTexts.Remove(keyArray[i]);

@@ -238,9 +238,9 @@ public static class VoiceMangeUtil
 			s_READONLY_VOICE_TIMESTAMP.Keys.CopyTo(allKey, 0);
 			for (var i = 0; i < allKey.Length; i++)
 			{
-				// Substring match: "sound/voice/main/1" also matches keys under
+				// The path itself or a path below it: "sound/voice/main/1" does not match keys under
 				// "sound/voice/main/12".
-				if (allKey[i].Contains(targetPath))
+				if (allKey[i].Contains(targetPath + "/") || allKey[i].EndsWith(targetPath))
 				{
 					s_READONLY_VOICE_TIMESTAMP.Remove(allKey[i]);
 				}

@@ -190,10 +190,14 @@ namespace Tests
 				string voice = Path.Combine(game.PersistentDir, "data", "sound", "voice", "event", "1", "v.acb");
 				Directory.CreateDirectory(Path.GetDirectoryName(voice));
 				File.WriteAllText(voice, "voice");
+				// Event 10, which the list doesn't show, has its voices recorded as downloaded.
+				string dllist = Path.Combine(game.PersistentDir, "data", "dllist", "dllist.txt");
+				File.AppendAllText(dllist, "{\"path\":\"sound/voice/event/10/v.acb\",\"file_version\":1}\n");
 				string screen = PlayerState.Screens(game.Run(GameProcess.Home + Option(VoiceControl) + "tap VoiceMangeMenu.OnClickEventStory\nwait 3\n" +
 					"tap EventStoryVoiceMenu.OnAllDelete\nwait 1\ntap m_YesButton\nwait 3\nscreen\nquit\n"))[0];
 				Assert.Contains("m_MessageLbl1: Deleted all event story voices.", screen);
 				Assert.False(File.Exists(voice));
+				Assert.Contains("sound/voice/event/10/v.acb", File.ReadAllText(dllist));
 			}
 		}
 
