@@ -50,12 +50,14 @@ public class DownloadManager
     private readonly Dictionary<string, string> cachedLocalDlListRawTexts = new Dictionary<string, string>() {};
 
     /// <summary>
-    /// The callbacks are not stored. Finish is reported through m_DownloadFinishCallback from a
-    /// previous start, if one was made.
+    /// Checks the local files against the server's list and downloads what differs, reporting
+    /// through the given callbacks.
     /// </summary>
     public void LocalFileCheck(FileVersionCheckFinished _finish, FileVersionCheckProgress _progress)
     {
-        DownloadListApiPost();
+        m_DownloadFinishCallback = isSuccess => _finish(isSuccess);
+        m_DownloadProgressCallback = progress => _progress?.Invoke(progress);
+        LoadLocalList(DownloadListApiPost);
     }
 
     /// <summary>
@@ -246,8 +248,8 @@ public class DownloadManager
     public void SaveLocalListWithoutSerializeJson(Action success, Action<FileIO.eError> failed)
     {
         var dlListWriter = new StringBuilder();
-        // Only the cached raw lines are written. Entries added by SaveFinish during this session
-        // are not in the cache and are dropped by this save.
+        // Only the cached raw lines are written; SaveFinish adds each file finished this session
+        // to the cache.
         foreach (var cachedText in cachedLocalDlListRawTexts.Values)
         {
             dlListWriter.Append(cachedText);
@@ -417,6 +419,7 @@ public class DownloadManager
         // ローカルリストに書き込み
 		Util.CreateDownloadDataDirectory(DLLIST_DIR_NAME);
 		string data = MiniJSON.Json.Serialize(dict);
+		cachedLocalDlListRawTexts[path] = data;
         // Each finished file appends one JSON line, so the same path can appear several times in
         // the file. DLListToJsonList keeps the last line read for a path.
         File.AppendAllText(DLLIST_PATH, data + "\n", Encoding.UTF8);
@@ -520,11 +523,11 @@ public class DownloadManager
         {
             if (!String.IsNullOrEmpty(jList[i]))
             {
-                // A line that does not deserialize to an object gives null here, and the
-                // ContainsKey call below then throws.
+                // A line that does not deserialize to an object (one cut short) gives null here and
+                // is skipped; a file that only it named is downloaded again.
                 Dictionary<string, object> dic = MiniJSON.Json.Deserialize(jList[i]) as Dictionary<string, object>;
 
-                if (dic.ContainsKey("path"))
+                if (dic != null && dic.ContainsKey("path"))
                 {
                     var path = DataGetter.GetDictData<string>(dic, "path");
 

@@ -71,10 +71,13 @@ namespace Tests
 			{
 				string master = Path.Combine(game.PersistentDir, "data", "master", "card", "mst_card.json");
 				DateTime fetched = File.GetLastWriteTimeUtc(master);
-				int files = File.ReadAllLines(Path.Combine(game.PersistentDir, "data", "dllist", "dllist.txt")).Count(l => l.Length > 0);
+				string dllist = Path.Combine(game.PersistentDir, "data", "dllist", "dllist.txt");
+				int files = File.ReadAllLines(dllist).Count(l => l.Length > 0);
+				// The last line written was cut short (the app was stopped while it wrote).
+				File.AppendAllText(dllist, "{\"path\":\"master/card/mst_ca");
 
 				// The server says the player's data is older than its own: login goes by the download scene, which
-				// compares the list with dllist.txt (written by the first run) and fetches nothing.
+				// compares the list with dllist.txt (written by the first run, its cut line skipped) and fetches nothing.
 				EditState(game, state => PlayerIn(state)["downloadVersion"] = 1);
 				string output = game.Run(GameProcess.LoginCommands + "tap m_BaseButtonContent\nwait 5\nscreen\nquit\n");
 				Assert.Contains("menu: MainMenu", output);
