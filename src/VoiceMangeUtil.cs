@@ -287,9 +287,9 @@ public static class VoiceMangeUtil
 			var localRecordMap = dlManager.GetLocalList();
 			foreach (var record in localRecordMap.Where(record => record.Key.Contains(VOICE_DIR_PATH)))
 			{
-				// This is written in the current culture because DateTime.Parse in
-				// DeleteExpiredVoiceFiles reads it back in that culture.
-				s_READONLY_VOICE_TIMESTAMP[record.Key] = targetTime.ToString(CultureInfo.CurrentCulture);
+				// This is written in the invariant culture, which DeleteExpiredVoiceFiles reads back
+				// whatever the device's language is then.
+				s_READONLY_VOICE_TIMESTAMP[record.Key] = targetTime.ToString(CultureInfo.InvariantCulture);
 			}
 
 			finishedCallback();
@@ -354,7 +354,7 @@ public static class VoiceMangeUtil
 		foreach (var row in voiceApiResponseList.Cast<Dictionary<string, object>>())
 		{
 			string tmpPath = row.GetDictData("path", (string)null);
-			s_READONLY_VOICE_TIMESTAMP[tmpPath] = targetTime.ToString(CultureInfo.CurrentCulture);
+			s_READONLY_VOICE_TIMESTAMP[tmpPath] = targetTime.ToString(CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -379,7 +379,14 @@ public static class VoiceMangeUtil
 				{
 					continue;
 				}
-				var timeStamp = DateTime.Parse(row.Value);
+				// A stamp saved in the device's culture by an earlier version is read in the current one;
+				// one that neither reads is kept as it is.
+				DateTime timeStamp;
+				if (!DateTime.TryParse(row.Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out timeStamp) &&
+					!DateTime.TryParse(row.Value, out timeStamp))
+				{
+					continue;
+				}
 				var subtract = Global.localDateTime - timeStamp;
 				// At most 20 files are removed per call; with 35 expired, 20 go now and 15 on a
 				// later call.

@@ -23,6 +23,9 @@ namespace Tests
 		// Command-line arguments of the start (e.g. "--server-cd", "InReview").
 		public List<string> Arguments { get; } = new List<string>();
 
+		// Environment variables of the start beside the save folders (e.g. "LANG", the device's language).
+		public Dictionary<string, string> Environment { get; } = new Dictionary<string, string>();
+
 		public GameProcess()
 		{
 			Directory.CreateDirectory(SaveDir);
@@ -97,6 +100,10 @@ namespace Tests
 			info.Environment["UNITY_TEMP_CACHE_PATH"] = Path.Combine(SaveDir, "cache");
 			info.Environment.Remove("UNITY_URL_BASE");
 			info.Environment.Remove("GAME_SERVER_PORT");
+			foreach (KeyValuePair<string, string> variable in Environment)
+			{
+				info.Environment[variable.Key] = variable.Value;
+			}
 
 			using (Process process = Process.Start(info))
 			{

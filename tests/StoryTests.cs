@@ -156,6 +156,7 @@ namespace Tests
 					u["readStories"] = new JsonArray(101, 111);
 					u["openedStories"] = new JsonArray(111, 112);
 				});
+				game.Environment["LANG"] = "de_DE.UTF-8";
 				string output = game.Run(GameProcess.Home + StoryPlayer.OpenMainStory +
 					"tap m_StoryGroup1/m_LockSwitch/m_SwitchObjects0\nwait 2\nscreen\ntap m_BaseButtonContent\nwait 10\nscreen\nquit\n");
 				string[] screens = PlayerState.Screens(output);
@@ -165,6 +166,11 @@ namespace Tests
 				Assert.Contains("popups: PopupMultiSelect", screens[0]);
 				Assert.Contains("StoryScene/m_Scenario/m_ComText/m_Label: Smoke rises from the hills", screens[1]);
 				Assert.True(File.Exists(Path.Combine(game.PersistentDir, "data", "sound", "voice", "main", "1", "1", "main_u1_c1_s2.acb")));
+
+				// The voices' download time was saved on a German device; after a change of the device's language, the
+				// login (which deletes expired voices) still reaches the main menu.
+				game.Environment["LANG"] = "en_US.UTF-8";
+				Assert.Contains("menu: MainMenu", PlayerState.Screens(game.Run(GameProcess.Home + "screen\nquit\n"))[0]);
 			}
 		}
 
