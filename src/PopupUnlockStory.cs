@@ -55,7 +55,7 @@ public class PopupUnlockStory : PopupBase
 	private static string haveFormat
 	{
 		get{
-			return GlobalText.GetText( eTextFileId.Menu,"mainstory_unlock_title",string.Empty );
+			return GlobalText.GetText( eTextFileId.Menu,"mainstory_unlock_have",string.Empty );
 		}
 	}
 

@@ -92,9 +92,11 @@ namespace Tests
 				Assert.Contains("m_ChapterText: Chapter 1: Crimson Lancers", screens[0]);
 				Assert.Contains("m_StoryGroup0/m_StoryNum: Episode 1", screens[0]);
 				Assert.DoesNotContain("m_StoryNum: Episode 2", screens[0]);
-				// The unlock popup: the price in stones and in keys.
+				// The unlock popup: the price in stones and in keys, and how many of each the player has.
 				Assert.Contains("PopupUnlockStory(Clone)/m_UseStoneText: Use 5", screens[1]);
 				Assert.Contains("PopupUnlockStory(Clone)/m_UseKeyText: Use 1", screens[1]);
+				Assert.Contains("PopupUnlockStory(Clone)/m_HaveStoneText: Owned " + stones, screens[1]);
+				Assert.Contains("PopupUnlockStory(Clone)/m_HaveKeyText: Owned " + keys, screens[1]);
 				// Opened with a key.
 				Assert.Contains("CommonUI/m_KeyNumText: " + (keys - 1), screens[2]);
 				// The story plays: its title, then its lines with the player's nickname in them.
