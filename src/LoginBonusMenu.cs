@@ -282,10 +282,10 @@ public class LoginBonusMenu : BaseMenu
 				prefab = m_BeginnerGroupPrefab;
 				break;
 
-			// Special uses the normal group prefab; the group then switches to its special grid
-			// layout by type.
+			// Special has its own group prefab; the group also switches to its special grid layout
+			// by type.
 			case eLoginBonusType.Special:
-				prefab = m_NormalGroupPrefab;
+				prefab = m_SpecialGroupPrefab;
 				break;
 		}
 		if (eLoginBonusType.Beginner == type)

@@ -31,8 +31,8 @@ namespace Tests
 				Assert.Contains("m_BeginnerGroupPrefab(Clone)/m_LastItem/m_IDText: 7", screens[0]);
 				Assert.Contains("PopupRewardItem(Clone)/m_Title: Recruit Login Bonus", screens[0]);
 				Assert.Contains("PopupRewardItem(Clone)/m_Text: Stones ×10 received.", screens[0]);
-				// Then the event's bonus (five days).
-				Assert.Contains("m_LastItem/m_IDText: 5", screens[1]);
+				// Then the event's bonus (five days), in the special group.
+				Assert.Contains("m_SpecialGroupPrefab(Clone)/m_LastItem/m_IDText: 5", screens[1]);
 				Assert.Contains("PopupRewardItem(Clone)/m_Text: BP Potion ×1 received.", screens[1]);
 				// Then the main menu.
 				Assert.Contains("menu: MainMenu", screens[2]);
