@@ -37,8 +37,8 @@ public class BattleResultAreaReward : MonoBehaviour
 	}
 
     /// <summary>
-    /// Elapsed time grows by masterDeltaTime both before and after each yield, so it runs at twice
-    /// the frame delta; a cue at 1.0 s fires after about 0.5 s.
+    /// Elapsed time grows by masterDeltaTime once a frame, after each yield, so a cue at 1.0 s
+    /// fires after about 1.0 s.
     /// </summary>
     IEnumerator SETimeline()
     {
@@ -47,7 +47,6 @@ public class BattleResultAreaReward : MonoBehaviour
         // The body runs at least once, and with an empty seList it stops after one frame.
         do
         {
-            nowtime += BattleManager.masterDeltaTime;
             CheckPlaySE(nowtime, ref nowPlaySECount);
             yield return null;
             nowtime += BattleManager.masterDeltaTime;
