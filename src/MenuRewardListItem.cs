@@ -69,11 +69,13 @@ public class MenuRewardListItem : MonoBehaviour
     private static readonly eMenu[] BACK_MENU = new eMenu[]
     {
         eMenu.MenuCoopReward,
-        eMenu.UnionBattleRewardList
+        eMenu.UnionBattleRewardList,
+        eMenu.UnionBattleUnionRewardList
     };
     private static readonly string[] API_NAME = new string[]
     {
         "eventRaid/receiveReward",
+        "eventSupporter/receiveReward",
         "eventSupporter/receiveReward"
     };
 
@@ -148,8 +150,8 @@ public class MenuRewardListItem : MonoBehaviour
             //カードの場合、クリックでインフォメーション表示するため、特殊な呼び出し方に
             m_RewardItem.Init(_data.reward_data.icon, 0, rewardType, _data.reward_data.present_value, 0, (mstCardId, cardUserId) =>
                 {
-                    // The back menu is chosen by reward type; BACK_MENU has only two entries, so
-                    // its order must match eRewardType.
+                    // The back menu is chosen by reward type; BACK_MENU has one entry per
+                    // eRewardType, in its order.
                     Global.OnLongThumnailClick(mstCardId, cardUserId, BACK_MENU[(int)m_eRewardType]);
                 },2);
         else
@@ -195,6 +197,7 @@ public class MenuRewardListItem : MonoBehaviour
                 param["mstEventRaidID"] = m_EventId;
                 break;
             case eRewardType.UnionBattle:
+            case eRewardType.UnionBattleUnionReward:
                 param["achieveType"] = (int)m_Type;
                 param["achieveID"] = m_Data.achieve_id;
                 param["mstEventSupporterID"] = m_EventId;
@@ -204,7 +207,8 @@ public class MenuRewardListItem : MonoBehaviour
                 break;
         }
 
-        // API_NAME is indexed by reward type and has two entries, matching Coop and UnionBattle.
+        // API_NAME is indexed by reward type and has one entry per eRewardType; both union types use
+        // the supporter endpoint.
         Api.Request(API_NAME[(int)m_eRewardType], param, (result) =>
         {
             Data_RewardData[] datas = new Data_RewardData[1] { m_Data.reward_data };
