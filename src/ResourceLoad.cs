@@ -422,9 +422,7 @@ public static class ResourceLoad
 	public static IEnumerator LoadRaidBossTexture(uint id, Action<UInt64, ResourceObj, Sprite> action)
 	{
 		UInt64 ukey = 0;
-        // The RAID boss shares the en_stand key space with enemy stand images, so equal ids give
-        // equal keys for different files.
-        ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.en_stand, id, 6, 3);
+        ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.raid_boss, id, 6, 3);
 
 		string name = "raid/raid_" + id.ToString("00000");
 
@@ -435,8 +433,7 @@ public static class ResourceLoad
 	public static IEnumerator LoadRaidBossThumTexture(uint id, Action<UInt64, ResourceObj, Sprite> action)
 	{
 		UInt64 ukey = 0;
-        // The key shares the en_thum space with enemy thumbnails.
-        ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.en_thum, id, 6, 3);
+        ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.raid_boss_thum, id, 6, 3);
 
 		string name = "raid_thum/raid_" + id.ToString("00000");
 
@@ -548,10 +545,10 @@ public static class ResourceLoad
 	public static IEnumerator LoadSCardStandTextrure(uint id, Action<UInt64, ResourceObj, Sprite> action)
 	{
 		UInt64 ukey = 0;
-        ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.card_stand, id, 6, 3);
+        ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.card_stand_mini, id, 6, 3);
 
-		// The mini variant uses 7-digit padding, unlike the 9-digit full stand, under the same
-		// card_stand key type, so a mini and a full image with the same id share a key.
+		// The mini variant uses 7-digit padding, unlike the 9-digit full stand, and a key type of
+		// its own.
 		string name = "card_stand/ca_stand_mini_" + id.ToString("0000000");
 
 		//ダウンロードはできないので存在チェックはしない
@@ -566,7 +563,7 @@ public static class ResourceLoad
 		if (sprRes == null)
 		{
 			id = 1;
-			ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.card_stand, id, 6, 3);
+			ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.card_stand_mini, id, 6, 3);
 			name = "card_stand/ca_stand_mini_" + id.ToString("0000000");
 			yield return resMgr.StartCoroutine(LoadSprite(name, ukey, action));
 		}
@@ -834,17 +831,16 @@ public static class ResourceLoad
 
 		string[] list = name.Split('_');
 		uint id = 0;
-		// Builds an id from the underscore-separated parts of the name, weighting part i by 10 to
-		// the power i. Parts that do not parse add 0. For "adv_bg26_02" the parts are "adv",
-		// "bg26" and "02", so only index 2 adds anything: 2 * 100 = 200. Different names can
-		// therefore map to the same id.
+		// Builds an id from the digits of the underscore-separated parts of the name, weighting
+		// part i by 100 to the power i. Parts without digits add 0. For "adv_bg26_02" the parts
+		// are "adv", "bg26" and "02": 26 * 100 + 2 * 10000 = 22600.
 		for (int i = list.Length - 1; i >= 0; i--)
 		{
 			uint parseNum = 0;
-			uint.TryParse(list[i], out parseNum);
+			uint.TryParse(new string(Array.FindAll(list[i].ToCharArray(), char.IsDigit)), out parseNum);
 			// The Mathf.Pow result is a float cast to uint, and the sum can wrap in uint when a
 			// part is large or its index is high.
-			id += parseNum * ((uint)Mathf.Pow(10, i));
+			id += parseNum * ((uint)Mathf.Pow(100, i));
 		}
 
 
@@ -992,7 +988,7 @@ public static class ResourceLoad
 
 		uint id = uint.Parse(name.Substring(name.LastIndexOf("_") + 1));
 
-		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.raid, id, 6, 3);
+		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.union_battle, id, 6, 3);
 
 		string imgName = "event/unionbattle/" + name;
 
@@ -1006,7 +1002,7 @@ public static class ResourceLoad
 		if (sprRes == null)
 		{
 			imgName = "event/unionbattle/background_01";
-			ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.raid, id, 6, 3);
+			ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.union_battle, id, 6, 3);
 			yield return resMgr.StartCoroutine(LoadSprite(imgName, ukey, action));
 		}
 	}
@@ -1016,8 +1012,7 @@ public static class ResourceLoad
 	{
 		UInt64 ukey = 0;
 
-		// The tutorial images share the raid key type with raid and union battle visuals.
-		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.raid, id, 6, 3);
+		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.tutorial_key, id, 6, 3);
 
 		string imgName = "tutorial/tul_bg_" + id.ToString("00");
 
@@ -1030,7 +1025,7 @@ public static class ResourceLoad
 	{
 		UInt64 ukey = 0;
 
-		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.raid, id, 6, 3);
+		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.tutorial_text, id, 6, 3);
 
 		string imgName = "tutorial/tul_text_" + id.ToString("00");
 
@@ -1211,7 +1206,9 @@ public static class ResourceLoad
 	{
 		UInt64 ukey = 0;
 
-		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.announce_txt, 1, 6, 3);
+		uint id = uint.Parse(name.Substring(name.LastIndexOf("_") + 1));
+
+		ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.announce_txt, id, 6, 3);
 
 		name = "event/announce/" + name;
 
@@ -1226,7 +1223,7 @@ public static class ResourceLoad
 		{
 			//お知らせ画像が見つからなかったらデフォルト
 			name = "event/announce/EventAnnounce_text";
-			ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.announce_txt, 2, 6, 3);
+			ukey = ResourceObj.MakeResourceFlg(DataType.Texture, ResourceType.announce_txt, id, 6, 3);
 			yield return resMgr.StartCoroutine(LoadSprite(name, ukey, action));
 		}
 	}

@@ -53,4 +53,10 @@ public static class ResourceType
 	public const uint list_banner			= FIRST_FREE + 11;
 	public const uint announce_txt			= FIRST_FREE + 12;
 	public const uint rule					= FIRST_FREE + 13;
+	public const uint raid_boss				= FIRST_FREE + 14;
+	public const uint raid_boss_thum		= FIRST_FREE + 15;
+	public const uint card_stand_mini		= FIRST_FREE + 16;
+	public const uint union_battle			= FIRST_FREE + 17;
+	public const uint tutorial_key			= FIRST_FREE + 18;
+	public const uint tutorial_text			= FIRST_FREE + 19;
 }
