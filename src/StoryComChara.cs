@@ -121,8 +121,9 @@ public class StoryComChara : StoryComBase {
 
 	public bool SetSpeakChara ( string _name ) {
 		if ( m_CharaList == null ) { return false; }
-		// An empty name keeps the current speakers for the Contains checks below, but the Split
-		// still needs a non-null string.
+		// The speakers before this call, for the Contains checks below. An empty name keeps the
+		// current speakers, but the Split still needs a non-null string.
+		List<StoryChara> speakingBefore = new List<StoryChara>( m_SpeakChara );
 		if ( string.IsNullOrEmpty(_name) == false ) {
 			m_SpeakChara.Clear();
 		}
@@ -135,7 +136,7 @@ public class StoryComChara : StoryComBase {
 					work.Add( m_CharaList[idx] );
 					// Returns true only if some named character was not speaking before, e.g.
 					// going from "A" to "A/B" reports true, "A/B" to "A" reports false.
-					if ( m_SpeakChara.Contains( m_CharaList[idx] ) == false ) {
+					if ( speakingBefore.Contains( m_CharaList[idx] ) == false ) {
 						isNew = true;
 					}
 				}
