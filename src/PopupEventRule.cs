@@ -32,6 +32,16 @@ public class PopupEventRule : PopupBase
 	/// <summary> 画像非同期表示用 </summary>
 	private ItemObjectList<Image> m_TipsItems = null;
 
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		// Releases the rule images loaded by InitCoroutine.
+		for( int i = 0; m_uKeyList != null && i < m_uKeyList.Count; i++ )
+		{
+			ResourceLoad.Unload( m_uKeyList[i] );
+		}
+	}
+
 	public void Init(List<string> _dataList)
 	{
 		if(_dataList == null)
