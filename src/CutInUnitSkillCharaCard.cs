@@ -14,7 +14,7 @@ public class CutInUnitSkillCharaCard : CutInChild {
 	/// <summary>
 	/// Set while a move coroutine runs; a second MoveIn or Move2 during that time does not start
 	/// another, and its callback is never called, which would leave the caller's count waiting.
-	/// Init clears it, as hiding the card stops the coroutine.
+	/// Cleared when the card is hidden, as that stops the coroutine.
 	/// </summary>
 	private Coroutine corou;
 
@@ -30,9 +30,12 @@ public class CutInUnitSkillCharaCard : CutInChild {
 	/// </summary>
 	public void Init() {
 		hide();
-		corou = null;
 		// 白黒戻す
 		m_CardColor = eCardColor.White;
+	}
+
+	private void OnDisable() {
+		corou = null;
 	}
 
 	public void MoveIn( int cnt, float delay, System.Action endCallback ) {
